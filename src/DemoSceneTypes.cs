@@ -1,0 +1,9 @@
+/// <summary>
+/// Values follow declaration order from zero, so reordering changes any stored int.
+/// </summary>
+public enum DemoSceneTypes
+{
+    MainMenu,
+    TowerDefenseDemo,
+    LaserBeamsDemo
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// GooglePlay is zero and therefore the default value.
+/// </summary>
+public enum UniRateMarketType
+{
+    GooglePlay,
+    AmazonAppstore
+}

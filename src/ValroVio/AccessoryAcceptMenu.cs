@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ValroVio
+{
+	/// <summary>
+	/// Screen with no behaviour beyond ScreenController.
+	/// </summary>
+	public class AccessoryAcceptMenu : ScreenController
+	{
+	}
+}

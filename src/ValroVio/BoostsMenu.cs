@@ -1,0 +1,117 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace ValroVio
+{
+	public class BoostsMenu : ScreenController
+	{
+		public UIButton closeButton;
+		
+		public UIButton shieldButton;
+		public UIButton magnetButton;
+		public UIButton bootsButton;
+		
+		// info buttons and captions for about each boost
+		public UIButton shieldInfoButton;
+		public UIButton magnetInfoButton;
+		public UIButton bootsInfoButton;
+		
+		public UISprite infoPanel;
+		public UILabel infoTitle;
+		public UILabel infoDescription;
+		public UILabel infoUpgrade;
+		
+		public override void Start()
+		{
+			screenName = "BoostsMenu";
+			
+			base.Start();
+			EventDelegate.Add(closeButton.onClick, CloseScreen);
+			EventDelegate.Add(shieldButton.onClick, OnShield);
+			EventDelegate.Add(magnetButton.onClick, OnMagnet);
+			EventDelegate.Add(bootsButton.onClick, OnBoots);
+			
+			EventDelegate.Add(shieldInfoButton.onClick, OnShieldInfo);
+			EventDelegate.Add(magnetInfoButton.onClick, OnMagnetInfo);
+			EventDelegate.Add(bootsInfoButton.onClick, OnBootsInfo);
+			
+			TweenAlpha.Begin(infoPanel.gameObject, 0.0f, 0.0f);
+		}
+		
+		void OnEnable()
+		{
+			// Reopening the menu stops any running info fade and hides the panel at once.
+			StopCoroutine("ShowInfoPanel");
+			TweenAlpha.Begin(infoPanel.gameObject, 0f, 0f);
+		}
+
+		void OnShield()
+		{
+			BoostSelected(shieldButton, Powerup.j.Shield);
+		}
+		
+		void OnMagnet()
+		{
+			BoostSelected(magnetButton, Powerup.j.Magnet);
+		}
+		
+		void OnBoots()
+		{
+			BoostSelected(bootsButton, Powerup.j.Boots);
+		}
+		
+		void OnShieldInfo()
+		{
+			ShowInfo(shieldInfoButton.transform.position, Powerup.j.Shield);
+		}
+
+		void OnMagnetInfo()
+		{
+			ShowInfo(magnetInfoButton.transform.position, Powerup.j.Magnet);
+		}
+		
+		void OnBootsInfo()
+		{
+			ShowInfo(bootsInfoButton.transform.position, Powerup.j.Boots);
+		}
+		
+		void ShowInfo(Vector3 pos, Powerup.j type)
+		{
+			// Stops any running info panel, but does not start a new one, so the position and type
+			// go unused.
+			StopCoroutine("ShowInfoPanel");
+		}
+
+		IEnumerator ShowInfoPanel()
+		{
+			TweenScale scale = infoPanel.GetComponent<TweenScale>();
+			if (scale != null)
+			{
+				scale.ResetToBeginning();
+				scale.PlayForward();
+			}
+			
+			TweenAlpha.Begin(infoPanel.gameObject, 0.125f, 1.0f);
+			yield return new WaitForSeconds(2.0f);
+			TweenAlpha.Begin(infoPanel.gameObject, 0.125f, 0.0f);
+		}
+		
+		void BoostSelected(UIButton button, Powerup.j type)
+		{
+			try
+			{
+				if (GameManager.Singleton != null)
+				{
+					GameManager.Singleton.Boost = type;
+				}
+			}
+			catch (Soomla.Store.VirtualItemNotFoundException e)
+			{
+				Debug.Log(e);
+			}
+			
+			CloseScreen();
+		}
+	}
+}

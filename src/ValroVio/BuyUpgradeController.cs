@@ -1,0 +1,99 @@
+using UnityEngine;
+
+using Soomla;
+using Soomla.Store;
+
+namespace ValroVio
+{
+    /// The BuyUpgradeController (for objects that use upgrades, like Cannon & MiniBaby) consists of
+    ///  • buyButton for the user to upgrade
+    ///  • the powerup enum for the upgrade the user can buy
+    ///  • A reference to a union of maximized children that only show when all upgrades are completed
+	public class BuyUpgradeController : MonoBehaviour
+    {
+        
+        // Other members
+        public UIButton buyButton;
+        public UISlider progress;
+        public UILabel priceLabel;
+
+        public Powerup.StoreKey type;
+        public Transform maximized;
+
+        public Transform canAffordBg;
+
+        public Transform upgradeEffect;
+
+        private int level = 0;
+        private bool isShown = false;
+
+        // Set our initial state and register our buy and upgrade delegates
+        void Start () {
+
+            // Subscribed to static store events here and removed in OnDestroy; these pairs must
+            // stay matched or the events keep a reference to a destroyed object.
+            StoreEvents.OnItemPurchased += onItemPurchased;
+            StoreEvents.OnCurrencyBalanceChanged += onCurrencyBalanceChanged;
+
+            EventDelegate.Add(buyButton.onClick, OnBuy);
+        }
+
+        public void OnDestroy() {
+            StoreEvents.OnItemPurchased -= onItemPurchased;
+            StoreEvents.OnCurrencyBalanceChanged -= onCurrencyBalanceChanged;
+        }
+
+        void OnEnable()
+        {
+            // Refreshes on enable only after ShowButton(true), so a hidden controller does no
+            // work.
+            if(isShown)
+            {
+                UpdateUpgradeLevel();
+            }
+        }
+
+        // Primary method to show upgrades
+        public void ShowButton(bool flag)
+        {
+            // isShown gates refreshes from OnEnable and balance changes.
+            isShown = flag;
+            buyButton.gameObject.SetActive(flag);
+            // maximized is shown and hidden together with the buy button.
+            maximized.gameObject.SetActive(flag);
+
+            if(flag == true)
+            {
+                UpdateUpgradeLevel();
+            }
+        }
+    	
+        private void UpdateUpgradeLevel()
+        {
+        }
+
+        private void OnBuy() {
+        }
+
+        // Listen for any store events related to Purchasable Item changes
+        private void onItemPurchased(Soomla.Store.PurchasableVirtualItem pvi, string payload)
+        {
+        }
+
+        // Same but for currency balance changes
+        private void onCurrencyBalanceChanged(Soomla.Store.VirtualCurrency virtualCurrency, int balance, int amountAdded)
+        {
+            // Balance changes while hidden are ignored; the next ShowButton(true) or OnEnable
+            // refreshes instead.
+            if(isShown)
+            {
+                UpdateUpgradeLevel();
+            }
+        }
+
+        private bool CanAffordUpgrade()
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ValroVio {
+	[RequireComponent(typeof(Collider))]
+	public class ClimbPathTrigger : MonoBehaviour {
+		public ClimbPath path;
+	}
+}

@@ -1,0 +1,49 @@
+namespace ValroVio {
+  using System;
+  using UnityEngine;
+
+  /// <summary>
+  /// One slot of the spin wheel; its collider marks it as the current reward when the wheel's
+  /// trigger enters it.
+  /// </summary>
+  [RequireComponent(typeof(Collider))]
+  public class SpinWheelReward : MonoBehaviour {
+    public Transform activeState;
+    public Transform inactiveState;
+    public Type type;
+
+    /// <summary>
+    /// id and amount are not serialized, so they must be set at runtime.
+    /// </summary>
+    [NonSerialized]
+    public string id;
+
+    [NonSerialized]
+    public int amount;
+
+    public GameObject collectedPrefab;
+    public GameObject collectedEndPrefab;
+    public float collectDuration = 1f;
+
+    void Awake() {
+      // Every slot starts in its inactive look until the wheel selects it.
+      Activate(false);
+    }
+
+    public void Activate(bool flag) {
+      if(activeState != null) {
+        activeState.gameObject.SetActive(flag);
+      }
+      if(inactiveState != null) { 
+        inactiveState.gameObject.SetActive(!flag);
+      }
+    }
+
+    public enum Type {
+      Star,
+      Gem,
+      Hat,
+      SpinAgain
+    }
+  }
+}
