@@ -33,7 +33,7 @@ public class AnalyticsManager : MonoBehaviour
 	/// <summary>
 	/// Category becomes the event name; action, label and value become its parameters.
 	/// </summary>
-	public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
+	public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value = 0)
 	{
 		UnityEngine.Cloud.Analytics.UnityAnalytics.CustomEvent(eventCategory, new System.Collections.Generic.Dictionary<string, object>()
 	    {
@@ -55,7 +55,7 @@ public class AnalyticsManager : MonoBehaviour
 	/// <summary>
 	/// Passed straight to Unity Analytics along with the receipt and signature.
 	/// </summary>
-	public void LogTransaction(string productId, decimal amount, string currency, string receiptPurchaseData, string signature)
+	public void LogTransaction(string productId, decimal amount, string currency, string receiptPurchaseData = null, string signature = null)
 	{
 		UnityEngine.Cloud.Analytics.UnityAnalytics.Transaction(productId, amount, currency, receiptPurchaseData, signature);
 	}

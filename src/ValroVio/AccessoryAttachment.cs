@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace ValroVio {
 	public class AccessoryAttachment : MonoBehaviour {
-		public Accessory.Type type;
+		public Accessory.AccessoryType type;
 		
 		public Material previewMaterial;
 		

@@ -6,7 +6,7 @@ namespace ValroVio {
 	{
 		public float bonus;
 		
-		public Powerup.Type bonusType;
+		public Powerup.PowerupType bonusType;
 		
 		public Material material;
 		

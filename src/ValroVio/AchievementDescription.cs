@@ -261,7 +261,7 @@ namespace ValroVio
 				return;
 			}
 
-			if (collection.rarity == Collection.Rarity.Star)
+			if (collection.rarity == Collection.Rarity.Common)
 			{
 				// Star amounts are summed, so a negative amount lowers progress.
 				this.SetState(this.progress + amount, -1);

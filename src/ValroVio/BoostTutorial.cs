@@ -18,7 +18,7 @@ namespace ValroVio {
 			if (other.GetComponent<Player>() != null) EventManager.TriggerBoostTutorial();
 		}
 
-		void OnPowerup(Powerup.Type type) {
+		void OnPowerup(Powerup.PowerupType type) {
 			boostUsed = true;
 		}
 	}

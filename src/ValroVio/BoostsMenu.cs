@@ -48,35 +48,35 @@ namespace ValroVio
 
 		void OnShield()
 		{
-			BoostSelected(shieldButton, Powerup.j.Shield);
+			BoostSelected(shieldButton, Powerup.PowerupType.Shield);
 		}
 		
 		void OnMagnet()
 		{
-			BoostSelected(magnetButton, Powerup.j.Magnet);
+			BoostSelected(magnetButton, Powerup.PowerupType.Magnet);
 		}
 		
 		void OnBoots()
 		{
-			BoostSelected(bootsButton, Powerup.j.Boots);
+			BoostSelected(bootsButton, Powerup.PowerupType.Boots);
 		}
 		
 		void OnShieldInfo()
 		{
-			ShowInfo(shieldInfoButton.transform.position, Powerup.j.Shield);
+			ShowInfo(shieldInfoButton.transform.position, Powerup.PowerupType.Shield);
 		}
 
 		void OnMagnetInfo()
 		{
-			ShowInfo(magnetInfoButton.transform.position, Powerup.j.Magnet);
+			ShowInfo(magnetInfoButton.transform.position, Powerup.PowerupType.Magnet);
 		}
 		
 		void OnBootsInfo()
 		{
-			ShowInfo(bootsInfoButton.transform.position, Powerup.j.Boots);
+			ShowInfo(bootsInfoButton.transform.position, Powerup.PowerupType.Boots);
 		}
 		
-		void ShowInfo(Vector3 pos, Powerup.j type)
+		void ShowInfo(Vector3 pos, Powerup.PowerupType type)
 		{
 			// Stops any running info panel, but does not start a new one, so the position and type
 			// go unused.
@@ -97,7 +97,7 @@ namespace ValroVio
 			TweenAlpha.Begin(infoPanel.gameObject, 0.125f, 0.0f);
 		}
 		
-		void BoostSelected(UIButton button, Powerup.j type)
+		void BoostSelected(UIButton button, Powerup.PowerupType type)
 		{
 			try
 			{

@@ -17,7 +17,7 @@ namespace ValroVio
         public UISlider progress;
         public UILabel priceLabel;
 
-        public Powerup.StoreKey type;
+        public Powerup.PowerupType type;
         public Transform maximized;
 
         public Transform canAffordBg;

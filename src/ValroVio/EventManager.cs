@@ -63,7 +63,7 @@ namespace ValroVio
         /// </summary>
         public delegate void WeaponChanged(Weapon weapon, float duration);
 
-        public delegate void NewPowerup(Powerup.Type type);
+        public delegate void NewPowerup(Powerup.PowerupType type);
 
         public delegate void UpdatedCollection(Collection collectable, int amount);
 
@@ -157,7 +157,7 @@ namespace ValroVio
         /// </summary>
         public delegate void BoostEnergyChanged(int current, int max);
 
-        public delegate void BoostUpgraded(Powerup.Type type, int level);
+        public delegate void BoostUpgraded(Powerup.PowerupType type, int level);
 
         public delegate void NewWall(Wall w, bool running);
 
@@ -492,7 +492,7 @@ namespace ValroVio
                 OnWeaponChanged(weapon, duration);
         }
 
-        public static void TriggerPowerup(Powerup.Type type)
+        public static void TriggerPowerup(Powerup.PowerupType type)
         {
             if (OnPowerup != null)
                 OnPowerup(type);
@@ -741,7 +741,7 @@ namespace ValroVio
                 OnBoostEnergyChanged(current, max);
         }
 
-        public static void TriggerBoostUpgraded(Powerup.Type type, int level)
+        public static void TriggerBoostUpgraded(Powerup.PowerupType type, int level)
         {
             if (OnBoostUpgraded != null)
                 OnBoostUpgraded(type, level);

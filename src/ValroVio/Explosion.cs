@@ -98,7 +98,7 @@ namespace ValroVio
 			{
 				GameManager.GameState gameState = GameManager.Singleton.State;
 				
-				if (gameState == GameManager.GameState.None)
+				if (gameState == GameManager.GameState.Menu)
 				{
 					// we do not want to trigger explosions when we havn't even started playing...
 					return;

@@ -69,8 +69,8 @@ namespace ValroVio
 					if (endMarker != null && endMarker.tweenTarget != null)
 					{
 						Vector3 dir = (endMarker.transform.position - transform.position).normalized;
-						Quaternion rot = Quaternion.LookRotation(dir, cachedTransform.up);
-						cachedTransform.rotation = Quaternion.Slerp(cachedTransform.rotation, rot, Time.deltaTime);
+						Quaternion lookRot = Quaternion.LookRotation(dir, cachedTransform.up);
+						cachedTransform.rotation = Quaternion.Slerp(cachedTransform.rotation, lookRot, Time.deltaTime);
 					}
 				}
 				return;

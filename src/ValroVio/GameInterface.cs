@@ -350,7 +350,7 @@ namespace ValroVio
 			}
 		}
 
-		void OnPowerup(Powerup.j type)
+		void OnPowerup(Powerup.PowerupType type)
 		{
 			if ( boostTrailEffectPrefab != null && Player.Singleton.cachedTransform )
 			{
@@ -915,7 +915,7 @@ namespace ValroVio
 
 			if ( GameManager.Singleton != null )
 			{
-				Powerup.j powerup = GameManager.Singleton.Boost;
+				Powerup.PowerupType powerup = GameManager.Singleton.Boost;
 
 				for (int i=0; i<boostIcons.Length; i++) 
 				{
@@ -1686,7 +1686,7 @@ namespace ValroVio
 		{
 			if ( GameManager.Singleton != null )
 			{
-				Powerup.j p = GameManager.Singleton.Boost;
+				Powerup.PowerupType p = GameManager.Singleton.Boost;
 				EventManager.TriggerPowerup(p);
 			}
 		}

@@ -57,10 +57,10 @@ namespace ValroVio
 		int levelStars = 0;
 		float playTime = 0f;
 		/// <summary>
-		/// Index into boostEnergyRequired, so every Powerup.j value must be below that array's
+		/// Index into boostEnergyRequired, so every Powerup.PowerupType value must be below that array's
 		/// length.
 		/// </summary>
-		Powerup.j boost = 0;
+		Powerup.PowerupType boost = 0;
 		int jumps = 0;
 		int newStars = 0;
 		int multiplier = 0;
@@ -151,7 +151,7 @@ namespace ValroVio
 		/// Hyperspace levels always report Nuke, but boost energy thresholds still use the stored
 		/// value.
 		/// </summary>
-		public Powerup.j Boost
+		public Powerup.PowerupType Boost
 		{
 			get
 			{
@@ -159,7 +159,7 @@ namespace ValroVio
 				{
 					if(LevelManager.Singleton.IsHyperspace)
 					{
-						return Powerup.j.Nuke;
+						return Powerup.PowerupType.Nuke;
 					}
 				}
 				
@@ -1285,7 +1285,7 @@ namespace ValroVio
 		{
 		}
 		
-		void OnPowerup(Powerup.j type)
+		void OnPowerup(Powerup.PowerupType type)
 		{
 			if(AnalyticsManager.Singleton)
 			{

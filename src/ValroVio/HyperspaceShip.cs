@@ -168,7 +168,7 @@ namespace ValroVio {
       UpdateHover();
       
       // search nearest by type
-      EntType nearestType = EntType.Boss | EntType.Default;
+      EntType nearestType = EntType.Boss | EntType.Enemy;
       // Enemies must be within one depth unit of the ship; obstacles are only considered when none
       // are found.
       var nearestEnemy = FindNearestHyperspace(nearestType, Distance, Offset, true, movement.Depth - 1, movement.Depth + 1, 0, 65, 40);
@@ -291,7 +291,7 @@ namespace ValroVio {
         
         // homing projectile?
         if (p != null && p.movementTrajectory == Projectile.Movement.Homing) {
-          EntType homingType = EntType.Boss | EntType.Default;
+          EntType homingType = EntType.Boss | EntType.Enemy;
           // Homing search reaches further in depth (+5) but a narrower cone than targeting.
           var nearestEnemy = FindNearestHyperspace(homingType, Distance, Offset, true, movement.Depth - 1, movement.Depth + 5, 0, 50, 180);
           if (nearestEnemy != null) {

@@ -12,13 +12,13 @@ namespace ValroVio
 			
 			base.Start();
 			
-			// Only sets nextScreen after the delay; the switch itself is left to ScreenController.
 			Invoke("NextScene", delay);
 		}
 		
 		void NextScene()
 		{
 			nextScreen = "MainMenu";
+			SwitchScreen();
 		}
 	}
 }

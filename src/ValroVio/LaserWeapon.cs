@@ -74,7 +74,7 @@ namespace ValroVio
 
 			if (parentMovement == null || !parentMovement.gameObject.activeInHierarchy) return;
 			
-			GameEnt.EntType checkEnts = GameEnt.EntType.Enemy | GameEnt.EntType.Obstruction;
+			GameEnt.EntType checkEnts = GameEnt.EntType.Enemy | GameEnt.EntType.Obstacle;
 			int numEnts = GameEnt.sEnts.Count;
 			for (int i = 0; i < numEnts; i++)
 			{

@@ -571,8 +571,8 @@ namespace ValroVio
 			// The install gift is granted once, guarded by a saved key that MainMenu shares.
 			if (PlayerPrefs.GetInt("Installed", 0) <= 0)
 			{
-				GameStore.Singleton.GiveItem("currency_gem", 10, "install");
-				GameStore.Singleton.GiveItem("currency_star", 50, "install");
+				GameStore.Singleton.GiveItem("currency_gem", GameManager.NEW_INSTALL_GEMS, "install");
+				GameStore.Singleton.GiveItem("currency_star", GameManager.NEW_INSTALL_STARS, "install");
 				PlayerPrefs.SetInt("Installed", 1);
 			}
 

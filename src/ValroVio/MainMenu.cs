@@ -153,10 +153,11 @@ namespace ValroVio
 			storeControllerInitialized = true;
 
 			// Shares the "Installed" key with LevelSelectMenu, so whichever screen sees the store
-			// first gives the gift, and only that screen's gift amounts apply.
+			// first gives the gift.
 			if (PlayerPrefs.GetInt("Installed", 0) <= 0)
 			{
-				GameStore.Singleton.GiveItem("currency_gem", 10, "install");
+				GameStore.Singleton.GiveItem("currency_gem", GameManager.NEW_INSTALL_GEMS, "install");
+				GameStore.Singleton.GiveItem("currency_star", GameManager.NEW_INSTALL_STARS, "install");
 				PlayerPrefs.SetInt("Installed", 1);
 			}
 		}

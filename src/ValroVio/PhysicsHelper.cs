@@ -8,7 +8,7 @@ namespace ValroVio {
     /// <summary>
     /// Sets rigidbody velocity to follow a parabolic trajectory to the target position.
     /// </summary>
-    public static void AimAt(Transform t, Vector3 targetPosition, float lob, float maxSpeed) {
+    public static void AimAt(Transform t, Vector3 targetPosition, float lob = 1f, float maxSpeed = Mathf.Infinity) {
       // Speed is capped at maxSpeed while direction is kept, so a capped shot may fall short.
       var velocity = GetTrajectoryVelocity(t.position, targetPosition, lob, Physics.gravity);
       var velocityDir = Vector3.Magnitude(velocity);

@@ -2106,7 +2106,7 @@ namespace ValroVio
         }
 
         /* Powerups */
-        void OnPowerup(Powerup.j type)
+        void OnPowerup(Powerup.PowerupType type)
         {
             float bonus = 0f;
 
@@ -2127,22 +2127,22 @@ namespace ValroVio
 
             switch (type)
             {
-                case Powerup.j.Shield:
+                case Powerup.PowerupType.Shield:
                     {
                         Invincible(duration);
                         break;
                     }
-                case Powerup.j.Magnet:
+                case Powerup.PowerupType.Magnet:
                     {
                         Magnet(duration, 5.5f);
                         break;
                     }
-                case Powerup.j.Slow:
+                case Powerup.PowerupType.Slow:
                     {
                         SlowMotion(duration, 0.75f);
                         break;
                     }
-                case Powerup.j.Boots:
+                case Powerup.PowerupType.Boots:
                     {
                         Boots(duration, 1.15f);
                         break;

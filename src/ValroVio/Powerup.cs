@@ -7,7 +7,7 @@ namespace ValroVio {
         /// Count separates the real power-ups from the random modes; RandomPowerup picks only
         /// values below it.
         /// </summary>
-        public enum T {
+        public enum PowerupType {
             Shield,
             Magnet,
             Slow,
@@ -18,13 +18,13 @@ namespace ValroVio {
             RandomRuntime
         }
 		
-        public T type = T.RandomRuntime;
+        public PowerupType type = PowerupType.RandomRuntime;
 
         protected override void Awake() {
             base.Awake();
             // A pregame random type is fixed once in Awake, so it stays the same each time this
             // object is collected.
-            if (type == T.RandomPregame) {
+            if (type == PowerupType.RandomPregame) {
                 type = RandomPowerup();
             }
         }
@@ -32,17 +32,17 @@ namespace ValroVio {
 		public override void Collect(bool useMultiplier) {
             // A runtime random type is picked at collection and then stored, so later collections
             // reuse that result.
-            if (type == T.RandomRuntime) {
+            if (type == PowerupType.RandomRuntime) {
                 type = RandomPowerup();
             }
 			EventManager.TriggerPowerup(type);
 			base.Collect(false);
 		}
 
-        private T RandomPowerup() {
+        private PowerupType RandomPowerup() {
             // The int overload of Random.Range excludes its maximum, so this yields Shield through
             // Nuke and never Count.
-            return (T)Random.Range((int)T.Shield, (int)T.Count);
+            return (PowerupType)Random.Range((int)PowerupType.Shield, (int)PowerupType.Count);
         }
 	}
 }

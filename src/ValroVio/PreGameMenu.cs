@@ -83,7 +83,7 @@ namespace ValroVio {
 			}
 			else {
 				// With no game manager, the shield is highlighted by default.
-				SetBoost(GameManager.Singleton != null ? GameManager.Singleton.Boost : Powerup.j.Shield);
+				SetBoost(GameManager.Singleton != null ? GameManager.Singleton.Boost : Powerup.PowerupType.Shield);
 			}
 
 			EventDelegate.Add (buyHatButton.onClick, OnBuyAccessoryBundle);
@@ -157,7 +157,7 @@ namespace ValroVio {
 		void OnShield() {
 			// Shield is the only boost the tutorial allows. Picking it moves on to the hat step,
 			// and outside the tutorial EndBoostTutorial does nothing.
-			BoostSelected(shieldButton, Powerup.j.Shield);
+			BoostSelected(shieldButton, Powerup.PowerupType.Shield);
 			EndBoostTutorial();
 		}
 		
@@ -165,14 +165,14 @@ namespace ValroVio {
 			if(isTutorial) {
 				return;
 			}
-			BoostSelected(magnetButton, Powerup.j.Magnet);
+			BoostSelected(magnetButton, Powerup.PowerupType.Magnet);
 		}
 		
 		void OnBoots() {
 			if(isTutorial) {
 				return;
 			}
-			BoostSelected(slowMotionButton, Powerup.j.Slow);
+			BoostSelected(slowMotionButton, Powerup.PowerupType.Slow);
 		}
 
 		void StartBoostTutorial()
@@ -265,11 +265,11 @@ namespace ValroVio {
 		/// <summary>
 		/// Each info panel is placed a quarter unit to the right of its button.
 		/// </summary>
-		void OnShieldInfo() { ShowInfo(shieldInfoButton.transform.position + 0.25f * Vector3.right, Powerup.j.Shield); }
-		void OnMagnetInfo() { ShowInfo(magnetInfoButton.transform.position + 0.25f * Vector3.right, Powerup.j.Magnet); }
-		void OnSlowMotionInfo() { ShowInfo(slowMotionInfoButton.transform.position + 0.25f * Vector3.right, Powerup.j.Slow); }
+		void OnShieldInfo() { ShowInfo(shieldInfoButton.transform.position + 0.25f * Vector3.right, Powerup.PowerupType.Shield); }
+		void OnMagnetInfo() { ShowInfo(magnetInfoButton.transform.position + 0.25f * Vector3.right, Powerup.PowerupType.Magnet); }
+		void OnSlowMotionInfo() { ShowInfo(slowMotionInfoButton.transform.position + 0.25f * Vector3.right, Powerup.PowerupType.Slow); }
 		
-		void ShowInfo(Vector3 pos, Powerup.j type) { 
+		void ShowInfo(Vector3 pos, Powerup.PowerupType type) { 
 			// Stopping by name lets a new tap restart the display. Without it, the old coroutine
 			// would hide the new text early. StopCoroutine by string only stops coroutines that
 			// were started by string.
@@ -278,19 +278,19 @@ namespace ValroVio {
 			string title = "";
 			string description = "";
 			switch(type) {
-			case Powerup.j.Boots:
+			case Powerup.PowerupType.Boots:
 				title = "JumpLabel";
 				description = "JumpDescription";
 				break;
-			case Powerup.j.Slow:
+			case Powerup.PowerupType.Slow:
 				title = "SlowMotionLabel";
 				description = "SlowMotionDescription";
 				break;
-			case Powerup.j.Magnet:
+			case Powerup.PowerupType.Magnet:
 				title = "MagnetLabel";
 				description = "MagnetDescription";
 				break;
-			case Powerup.j.Shield:
+			case Powerup.PowerupType.Shield:
 			// Unknown types fall back to the shield text.
 			default:
 				title = "ShieldLabel";
@@ -334,19 +334,19 @@ namespace ValroVio {
 		
 		IEnumerator ShowHatInfoPanel() { return ShowPanel(hatInfoPanel); }
 		
-		void BoostSelected(UIButton button, Powerup.j type) {
+		void BoostSelected(UIButton button, Powerup.PowerupType type) {
 			SetBoost(type);
 		}
 		
-		void SetBoost(Powerup.j type) {
+		void SetBoost(Powerup.PowerupType type) {
 			if(GameManager.Singleton != null) {
 				GameManager.Singleton.Boost = type;
 			}
 			// Each button needs a child named "glow" with a UISprite. Only the selected boost's
 			// glow is lit, and a type with no button here leaves all three unlit.
-			shieldButton.transform.FindChild("glow").GetComponent<UISprite>().alpha = (type == Powerup.j.Shield) ? 1 : 0;
-			magnetButton.transform.FindChild("glow").GetComponent<UISprite>().alpha = (type == Powerup.j.Magnet) ? 1 : 0;
-			slowMotionButton.transform.FindChild("glow").GetComponent<UISprite>().alpha = (type == Powerup.j.Slow) ? 1 : 0;
+			shieldButton.transform.FindChild("glow").GetComponent<UISprite>().alpha = (type == Powerup.PowerupType.Shield) ? 1 : 0;
+			magnetButton.transform.FindChild("glow").GetComponent<UISprite>().alpha = (type == Powerup.PowerupType.Magnet) ? 1 : 0;
+			slowMotionButton.transform.FindChild("glow").GetComponent<UISprite>().alpha = (type == Powerup.PowerupType.Slow) ? 1 : 0;
 		}
 
 		void OnSelection(int oldSelectionIndex, int newSelectionIndex) {
@@ -484,13 +484,13 @@ namespace ValroVio {
 				hatBonusComponent.SetActive(showBonusIcon);
 				if(showBonusIcon) {
 					hatBonusLabel.text = "+"+bundle.bonus;
-					if(bundle.bonusType == Powerup.j.Magnet) {
+					if(bundle.bonusType == Powerup.PowerupType.Magnet) {
 						hatBonusBoost.spriteName = "Icon_magnet";
 					}
-					else if(bundle.bonusType == Powerup.j.Shield) {
+					else if(bundle.bonusType == Powerup.PowerupType.Shield) {
 						hatBonusBoost.spriteName = "Icon_shield";
 					}
-					else if(bundle.bonusType == Powerup.j.Slow) {
+					else if(bundle.bonusType == Powerup.PowerupType.Slow) {
 						hatBonusBoost.spriteName = "Icon_Spring";
 					}
 

@@ -76,7 +76,7 @@ namespace ValroVio {
 			}
 		}
 		
-        private void SwitchScreen() {
+        protected void SwitchScreen() {
             StartCoroutine(ScreenManager.ReplaceScreen(nextScreen));
         }
     }

@@ -1,0 +1,126 @@
+// The device: reads a player's commands, one a line, and turns them into touches, clicks and frames.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Soomla.Store;
+using UnityEngine;
+using ValroVio;
+
+namespace Host
+{
+	public static class Device
+	{
+		public const string Help = "frames N | click NAME | tap | hold | release | swipe DX DY | show | log | quit";
+
+		static int logShown;
+
+		/// <summary>Runs one command; false when the player quits.</summary>
+		public static bool Run(string line, TextWriter output)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+			{
+				return true;
+			}
+			switch (words[0])
+			{
+				case "frames":
+					Engine.Step(int.Parse(words[1]));
+					break;
+				case "click":
+					GameObject button = FindButton(words[1]);
+					if (button == null)
+					{
+						output.WriteLine("no button " + words[1]);
+						break;
+					}
+					UICamera.Notify(button, "OnClick", null);
+					Engine.Step();
+					break;
+				case "tap":
+					Touch(true);
+					Touch(false);
+					break;
+				case "hold":
+					Touch(true);
+					break;
+				case "release":
+					Touch(false);
+					break;
+				case "swipe":
+					Swipe(float.Parse(words[1]), float.Parse(words[2]));
+					break;
+				case "show":
+					output.Write(Show());
+					break;
+				case "log":
+					foreach (string logged in Engine.Log.Skip(Math.Min(logShown, Engine.Log.Count)))
+					{
+						output.WriteLine(logged);
+					}
+					logShown = Engine.Log.Count;
+					break;
+				case "quit":
+					return false;
+				default:
+					output.WriteLine(Help);
+					break;
+			}
+			return true;
+		}
+
+		static void Touch(bool down)
+		{
+			Input.SetMouseButton(0, down);
+			Engine.Step();
+		}
+
+		static void Swipe(float dx, float dy)
+		{
+			Vector3 start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+			Input.mousePosition = start;
+			Touch(true);
+			for (int i = 1; i <= 5; i++)
+			{
+				Input.mousePosition = start + new Vector3(dx, dy, 0) * (i / 5f);
+				Engine.Step();
+			}
+			Touch(false);
+			Input.mousePosition = start;
+		}
+
+		public static GameObject FindButton(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject).FirstOrDefault(g => g.name == name);
+		}
+
+		/// <summary>The current screen stack, its labels' texts, its buttons and the balances.</summary>
+		public static string Show()
+		{
+			StringBuilder b = new StringBuilder();
+			string[] screens = UnityEngine.Object.FindObjectsOfType<ScreenController>().Select(s => s.name).ToArray();
+			b.AppendLine("screens: " + string.Join(" ", screens) + " (current " + ScreenManager.CurrentScreen + ")");
+			foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+			{
+				b.AppendLine("label " + label.name + ": " + label.text);
+			}
+			b.AppendLine("buttons: " + string.Join(" ", UnityEngine.Object.FindObjectsOfType<UIButton>().Select(u => u.name)));
+			b.AppendLine("gems: " + Balance(StorePackages.MAIN_CURRENCY_ITEM_ID) + " stars: " + Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			return b.ToString();
+		}
+
+		static string Balance(string itemId)
+		{
+			try
+			{
+				return StoreInventory.GetItemBalance(itemId).ToString();
+			}
+			catch (Exception)
+			{
+				return "-";
+			}
+		}
+	}
+}

@@ -1,0 +1,459 @@
+// Stand-in for UnityEngine.GameObject and Component: components, active state, messages and the legacy shortcuts.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum SendMessageOptions
+	{
+		RequireReceiver = 0,
+		DontRequireReceiver = 1
+	}
+
+	public sealed class GameObject : Object
+	{
+		[NonSerialized] internal readonly List<Component> components = new List<Component>();
+		[NonSerialized] internal bool activeSelfValue = true;
+		[NonSerialized] internal bool isAsset;
+		[NonSerialized] internal bool keepOnLoad;
+		public int layer;
+		public string tag = "Untagged";
+
+		public GameObject() : this("New Game Object")
+		{
+		}
+
+		public GameObject(string name) : this(name, false)
+		{
+		}
+
+		public GameObject(string name, params Type[] components) : this(name, false)
+		{
+			foreach (Type t in components)
+			{
+				AddComponent(t);
+			}
+		}
+
+		internal GameObject(string name, bool suspended)
+		{
+			this.name = name;
+			isAsset = Engine.BuildingAssets;
+			Attach(new Transform());
+			if (!isAsset)
+			{
+				Engine.Register(this);
+			}
+		}
+
+		internal void Attach(Component c)
+		{
+			c.owner = this;
+			components.Add(c);
+			if (c is MonoBehaviour mb && !isAsset)
+			{
+				Engine.behaviours.Add(mb);
+			}
+		}
+
+		public GameObject gameObject
+		{
+			get { return this; }
+		}
+
+		public Transform transform
+		{
+			get { return (Transform)components[0]; }
+		}
+
+		public bool activeSelf
+		{
+			get { return activeSelfValue; }
+		}
+
+		public bool activeInHierarchy
+		{
+			get
+			{
+				if (destroyed || isAsset || !activeSelfValue)
+				{
+					return false;
+				}
+				Transform parent = transform.parent;
+				return parent == null || parent.gameObject.activeInHierarchy;
+			}
+		}
+
+		public bool active
+		{
+			get { return activeInHierarchy; }
+			set { SetActive(value); }
+		}
+
+		public void SetActive(bool value)
+		{
+			if (value == activeSelfValue)
+			{
+				return;
+			}
+			bool was = activeInHierarchy;
+			if (!value)
+			{
+				if (was)
+				{
+					Engine.Deactivate(this);
+				}
+				activeSelfValue = false;
+			}
+			else
+			{
+				activeSelfValue = true;
+				if (activeInHierarchy)
+				{
+					Engine.Activate(this);
+				}
+			}
+		}
+
+		public bool CompareTag(string t)
+		{
+			return tag == t;
+		}
+
+		public T AddComponent<T>() where T : Component
+		{
+			return (T)AddComponent(typeof(T));
+		}
+
+		public Component AddComponent(Type type)
+		{
+			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+			{
+				foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				{
+					if (needed != null && GetComponent(needed) == null && !needed.IsAbstract)
+					{
+						AddComponent(needed);
+					}
+				}
+			}
+			Component c = (Component)Activator.CreateInstance(type, true);
+			Attach(c);
+			if (c is MonoBehaviour mb && activeInHierarchy)
+			{
+				Engine.Awaken(mb);
+			}
+			return c;
+		}
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in components)
+			{
+				if (type.IsInstanceOfType(c) && !c.destroyed)
+				{
+					return c;
+				}
+			}
+			return null;
+		}
+
+		public Component GetComponent(string type)
+		{
+			return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
+		}
+
+		public T GetComponent<T>()
+		{
+			return (T)(object)GetComponent(typeof(T));
+		}
+
+		public Component[] GetComponents(Type type)
+		{
+			return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
+		}
+
+		public T[] GetComponents<T>()
+		{
+			return GetComponents(typeof(T)).Cast<T>().ToArray();
+		}
+
+		public Component GetComponentInChildren(Type type)
+		{
+			if (!activeInHierarchy && !isAsset)
+			{
+				return null;
+			}
+			Component c = GetComponent(type);
+			if (c != null)
+			{
+				return c;
+			}
+			foreach (Transform child in transform.children)
+			{
+				if (child.gameObject.activeSelf)
+				{
+					c = child.gameObject.GetComponentInChildren(type);
+					if (c != null)
+					{
+						return c;
+					}
+				}
+			}
+			return null;
+		}
+
+		public T GetComponentInChildren<T>()
+		{
+			return (T)(object)GetComponentInChildren(typeof(T));
+		}
+
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			List<Component> found = new List<Component>();
+			Collect(type, includeInactive, found);
+			return found.ToArray();
+		}
+
+		void Collect(Type type, bool includeInactive, List<Component> found)
+		{
+			if (!includeInactive && !activeSelfValue)
+			{
+				return;
+			}
+			found.AddRange(GetComponents(type));
+			foreach (Transform child in transform.children)
+			{
+				child.gameObject.Collect(type, includeInactive, found);
+			}
+		}
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		{
+			return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+		}
+
+		public Component GetComponentInParent(Type type)
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				Component c = t.gameObject.GetComponent(type);
+				if (c != null)
+				{
+					return c;
+				}
+			}
+			return null;
+		}
+
+		public T GetComponentInParent<T>()
+		{
+			return (T)(object)GetComponentInParent(typeof(T));
+		}
+
+		public T[] GetComponentsInParent<T>(bool includeInactive = false)
+		{
+			List<T> found = new List<T>();
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				found.AddRange(t.gameObject.GetComponents<T>());
+			}
+			return found.ToArray();
+		}
+
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			if (!activeInHierarchy)
+			{
+				return;
+			}
+			bool received = false;
+			foreach (Component c in components.ToArray())
+			{
+				if (c is MonoBehaviour mb && !mb.destroyed)
+				{
+					received |= Engine.Call(mb, methodName, value, true);
+				}
+			}
+			if (!received && options == SendMessageOptions.RequireReceiver)
+			{
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			}
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options)
+		{
+			SendMessage(methodName, null, options);
+		}
+
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+			foreach (Transform child in transform.children.ToArray())
+			{
+				child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
+		{
+			BroadcastMessage(methodName, null, options);
+		}
+
+		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+
+		public static GameObject Find(string name)
+		{
+			string[] path = name.Split(new[] { '/' }, 2);
+			foreach (GameObject go in Engine.SceneObjects())
+			{
+				if (go.activeInHierarchy && go.name == path[0] && (path.Length == 1 || go.transform.parent == null))
+				{
+					Transform found = path.Length == 1 ? go.transform : go.transform.Find(path[1]);
+					if (found != null && found.gameObject.activeInHierarchy)
+					{
+						return found.gameObject;
+					}
+				}
+			}
+			return null;
+		}
+
+		public static GameObject FindWithTag(string tag)
+		{
+			return Engine.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
+		}
+
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			return FindWithTag(tag);
+		}
+
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			return Engine.SceneObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
+		}
+
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Light light { get { return GetComponent<Light>(); } }
+	}
+
+	public class Component : Object
+	{
+		[NonSerialized] internal GameObject owner;
+
+		public GameObject gameObject
+		{
+			get { return owner; }
+		}
+
+		public Transform transform
+		{
+			get { return owner == null ? null : owner.transform; }
+		}
+
+		public override string name
+		{
+			get { return owner == null ? base.name : owner.name; }
+			set { if (owner != null) owner.name = value; }
+		}
+
+		public string tag
+		{
+			get { return owner.tag; }
+			set { owner.tag = value; }
+		}
+
+		public bool CompareTag(string t)
+		{
+			return owner.tag == t;
+		}
+
+		public Component GetComponent(Type type) { return owner.GetComponent(type); }
+		public Component GetComponent(string type) { return owner.GetComponent(type); }
+		public T GetComponent<T>() { return owner.GetComponent<T>(); }
+		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
+		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
+		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
+		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return owner.GetComponentsInChildren(type, includeInactive); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
+		public Component GetComponentInParent(Type type) { return owner.GetComponentInParent(type); }
+		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
+		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return owner.GetComponentsInParent<T>(includeInactive); }
+
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			owner.SendMessage(methodName, value, options);
+		}
+
+		public void SendMessage(string methodName, SendMessageOptions options)
+		{
+			owner.SendMessage(methodName, null, options);
+		}
+
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			owner.BroadcastMessage(methodName, value, options);
+		}
+
+		public void BroadcastMessage(string methodName, SendMessageOptions options)
+		{
+			owner.BroadcastMessage(methodName, null, options);
+		}
+
+		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			owner.SendMessageUpwards(methodName, value, options);
+		}
+
+		public Rigidbody rigidbody { get { return owner.rigidbody; } }
+		public Collider collider { get { return owner.collider; } }
+		public Renderer renderer { get { return owner.renderer; } }
+		public AudioSource audio { get { return owner.audio; } }
+		public Animation animation { get { return owner.animation; } }
+		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
+		public Camera camera { get { return owner.camera; } }
+		public Light light { get { return owner.light; } }
+	}
+
+	public class Behaviour : Component
+	{
+		[NonSerialized] internal bool enabledValue = true;
+
+		public bool enabled
+		{
+			get { return enabledValue; }
+			set
+			{
+				if (value == enabledValue)
+				{
+					return;
+				}
+				enabledValue = value;
+				if (this is MonoBehaviour mb && owner != null && owner.activeInHierarchy && mb.awoken)
+				{
+					Engine.Call(mb, value ? "OnEnable" : "OnDisable", null, false);
+				}
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return enabledValue && owner != null && owner.activeInHierarchy; }
+		}
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.TextureFormat: the pixel formats the game names.
+namespace UnityEngine
+{
+	public enum TextureFormat
+	{
+		ARGB32 = 5
+	}
+}
