@@ -22,7 +22,7 @@ namespace ValroVio
         protected EntType entType;
 
         public EntType Type { get { return entType; } }
-        public Vector3 StartPos { get { return startPos; } set { startPos = value; } }
+        public Vector3 StartPos { get { return ks; } set { ks = value; } }
         public Quaternion StartRot { get { return startRot; } set { startRot = value; } }
 
         [Tooltip("entity health  -- damage it can take")]
@@ -102,7 +102,7 @@ namespace ValroVio
         public bool canTarget = true;
 
         //vectors
-        protected Vector3 startPos;
+        protected Vector3 ks;
         protected Quaternion startRot;
         protected Vector3 startScale;
 
@@ -306,7 +306,7 @@ namespace ValroVio
                 baseMaterial = mainRenderer.material;
             }
 
-            startPos = cachedTransform.position;
+            ks = cachedTransform.position;
             startRot = cachedTransform.rotation;
             startScale = cachedTransform.localScale;
             startHealth = health;
@@ -367,7 +367,7 @@ namespace ValroVio
                         // The tween values are offsets and factors relative to the captured start
                         // position and scale, so the tween's from and to values are relative, not
                         // world values.
-                        cachedTransform.position = startPos + birthMove.value;
+                        cachedTransform.position = ks + birthMove.value;
                     }
 
                     if(birthScale != null && birthScale.gameObject.activeSelf)
@@ -760,7 +760,7 @@ namespace ValroVio
                 collider.enabled = true;
             }
 
-            cachedTransform.position = startPos;
+            cachedTransform.position = ks;
 
             // A birth-tweened entity starts at the tween's from pose, so the later birth does not
             // snap the entity from its resting position.
@@ -768,7 +768,7 @@ namespace ValroVio
             {
                 if (birthMove != null)
                 {
-                    cachedTransform.position = startPos + birthMove.from;
+                    cachedTransform.position = ks + birthMove.from;
                 }
                 if (birthScale != null)
                 {

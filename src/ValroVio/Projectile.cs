@@ -58,7 +58,7 @@ namespace ValroVio {
         void OnEnable() {
             // Start pose is captured on every enable, so pooled instances reuse the pose they are
             // spawned with.
-            startPos = cachedTransform.position;
+            StartPos = cachedTransform.position;
             startRot = cachedTransform.rotation;
             if (homingTarget != null) {
                 homingTargetMovement = homingTarget.GetComponent<EntMovement>();

@@ -111,7 +111,7 @@ namespace UnityEngine
 
 		static IEnumerable<MonoBehaviour> Live()
 		{
-			return behaviours.ToArray().Where(b => !b.destroyed && b.enabledValue && b.owner.activeInHierarchy);
+			return behaviours.ToArray().Where(b => !b.destroyed && b.enabledValue && b.holder.activeInHierarchy);
 		}
 
 		static void Frame()
@@ -154,9 +154,9 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour b in Live())
 			{
-				if (!b.started && b.awoken)
+				if (!b.startCalled && b.awoken)
 				{
-					b.started = true;
+					b.startCalled = true;
 					object result = CallResult(b, "Start", null);
 					if (result is IEnumerator routine)
 					{
@@ -175,7 +175,7 @@ namespace UnityEngine
 				b.awoken = true;
 				Call(b, "Awake", null, false);
 			}
-			if (b.enabledValue && !b.destroyed && b.owner.activeInHierarchy)
+			if (b.enabledValue && !b.destroyed && b.holder.activeInHierarchy)
 			{
 				Call(b, "OnEnable", null, false);
 			}
@@ -212,7 +212,7 @@ namespace UnityEngine
 					Call(b, "OnDisable", null, false);
 				}
 			}
-			coroutines.RemoveAll(c => c.owner.owner == go);
+			coroutines.RemoveAll(c => c.owner.holder == go);
 			foreach (Transform child in go.transform.children.ToArray())
 			{
 				if (child.gameObject.activeSelf)
@@ -261,7 +261,7 @@ namespace UnityEngine
 			{
 				if (c is MonoBehaviour b)
 				{
-					if (b.awoken && b.enabledValue && b.owner.activeInHierarchy)
+					if (b.awoken && b.enabledValue && b.holder.activeInHierarchy)
 					{
 						Call(b, "OnDisable", null, false);
 					}
@@ -272,7 +272,7 @@ namespace UnityEngine
 					Forget(b);
 				}
 				c.destroyed = true;
-				c.owner.components.Remove(c);
+				c.holder.components.Remove(c);
 			}
 			else
 			{
@@ -429,7 +429,7 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			if (!owner.owner.activeInHierarchy)
+			if (!owner.holder.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
@@ -560,7 +560,7 @@ namespace UnityEngine
 			build();
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
-				if (!b.destroyed && b.owner.activeInHierarchy)
+				if (!b.destroyed && b.holder.activeInHierarchy)
 				{
 					Call(b, "OnLevelWasLoaded", sceneOrder.IndexOf(name), true);
 				}

@@ -49,7 +49,7 @@ namespace UnityEngine
 
 		internal void Attach(Component c)
 		{
-			c.owner = this;
+			c.holder = this;
 			components.Add(c);
 			if (c is MonoBehaviour mb && !isAsset)
 			{
@@ -353,81 +353,81 @@ namespace UnityEngine
 
 	public class Component : Object
 	{
-		[NonSerialized] internal GameObject owner;
+		[NonSerialized] internal GameObject holder;
 
 		public GameObject gameObject
 		{
-			get { return owner; }
+			get { return holder; }
 		}
 
 		public Transform transform
 		{
-			get { return owner == null ? null : owner.transform; }
+			get { return holder == null ? null : holder.transform; }
 		}
 
 		public override string name
 		{
-			get { return owner == null ? base.name : owner.name; }
-			set { if (owner != null) owner.name = value; }
+			get { return holder == null ? base.name : holder.name; }
+			set { if (holder != null) holder.name = value; }
 		}
 
 		public string tag
 		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
+			get { return holder.tag; }
+			set { holder.tag = value; }
 		}
 
 		public bool CompareTag(string t)
 		{
-			return owner.tag == t;
+			return holder.tag == t;
 		}
 
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
-		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
-		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
-		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return owner.GetComponentsInChildren(type, includeInactive); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type type) { return owner.GetComponentInParent(type); }
-		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return owner.GetComponentsInParent<T>(includeInactive); }
+		public Component GetComponent(Type type) { return holder.GetComponent(type); }
+		public Component GetComponent(string type) { return holder.GetComponent(type); }
+		public T GetComponent<T>() { return holder.GetComponent<T>(); }
+		public Component[] GetComponents(Type type) { return holder.GetComponents(type); }
+		public T[] GetComponents<T>() { return holder.GetComponents<T>(); }
+		public Component GetComponentInChildren(Type type) { return holder.GetComponentInChildren(type); }
+		public T GetComponentInChildren<T>() { return holder.GetComponentInChildren<T>(); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return holder.GetComponentsInChildren(type, includeInactive); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return holder.GetComponentsInChildren<T>(includeInactive); }
+		public Component GetComponentInParent(Type type) { return holder.GetComponentInParent(type); }
+		public T GetComponentInParent<T>() { return holder.GetComponentInParent<T>(); }
+		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return holder.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			owner.SendMessage(methodName, value, options);
+			holder.SendMessage(methodName, value, options);
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
-			owner.SendMessage(methodName, null, options);
+			holder.SendMessage(methodName, null, options);
 		}
 
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			owner.BroadcastMessage(methodName, value, options);
+			holder.BroadcastMessage(methodName, value, options);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
-			owner.BroadcastMessage(methodName, null, options);
+			holder.BroadcastMessage(methodName, null, options);
 		}
 
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
-			owner.SendMessageUpwards(methodName, value, options);
+			holder.SendMessageUpwards(methodName, value, options);
 		}
 
-		public Rigidbody rigidbody { get { return owner.rigidbody; } }
-		public Collider collider { get { return owner.collider; } }
-		public Renderer renderer { get { return owner.renderer; } }
-		public AudioSource audio { get { return owner.audio; } }
-		public Animation animation { get { return owner.animation; } }
-		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
-		public Camera camera { get { return owner.camera; } }
-		public Light light { get { return owner.light; } }
+		public Rigidbody rigidbody { get { return holder.rigidbody; } }
+		public Collider collider { get { return holder.collider; } }
+		public Renderer renderer { get { return holder.renderer; } }
+		public AudioSource audio { get { return holder.audio; } }
+		public Animation animation { get { return holder.animation; } }
+		public ParticleSystem particleSystem { get { return holder.particleSystem; } }
+		public Camera camera { get { return holder.camera; } }
+		public Light light { get { return holder.light; } }
 	}
 
 	public class Behaviour : Component
@@ -444,7 +444,7 @@ namespace UnityEngine
 					return;
 				}
 				enabledValue = value;
-				if (this is MonoBehaviour mb && owner != null && owner.activeInHierarchy && mb.awoken)
+				if (this is MonoBehaviour mb && holder != null && holder.activeInHierarchy && mb.awoken)
 				{
 					Engine.Call(mb, value ? "OnEnable" : "OnDisable", null, false);
 				}
@@ -453,7 +453,7 @@ namespace UnityEngine
 
 		public bool isActiveAndEnabled
 		{
-			get { return enabledValue && owner != null && owner.activeInHierarchy; }
+			get { return enabledValue && holder != null && holder.activeInHierarchy; }
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool awoken;
-		[NonSerialized] internal bool started;
+		[NonSerialized] internal bool startCalled;
 
 		public bool useGUILayout = true;
 
