@@ -32,6 +32,9 @@ namespace Host
 
 				achievementManager = new GameObject("AchievementManager").AddComponent<AchievementManager>();
 				accessoriesManager = new GameObject("AccessoriesManager").AddComponent<AccessoriesManager>();
+				AddBundle(accessoriesManager.gameObject, "none", "", 0);
+				AddBundle(accessoriesManager.gameObject, "top", StorePackages.HAT_TOP_ID, 1);
+				AddBundle(accessoriesManager.gameObject, "samurai", StorePackages.HAT_SAMURAI_ID, 2);
 				adManager = new GameObject("AdManager").AddComponent<AdManager>();
 				analyticsManager = new GameObject("AnalyticsManager").AddComponent<AnalyticsManager>();
 				dailyChallengeManager = new GameObject("DailyChallengeManager").AddComponent<DailyChallengeManager>();
@@ -41,6 +44,27 @@ namespace Host
 			finally
 			{
 				Engine.BuildingAssets = false;
+			}
+		}
+
+		static void AddBundle(GameObject manager, string id, string storeId, float bonus)
+		{
+			GameObject go = new GameObject(id);
+			go.transform.SetParent(manager.transform, false);
+			AccessoryBundle bundle = go.AddComponent<AccessoryBundle>();
+			bundle.id = id;
+			bundle.storeId = storeId;
+			bundle.displayName = id;
+			bundle.bonus = bonus;
+			bundle.bonusType = Powerup.PowerupType.Magnet;
+			bundle.accessories = new Accessory[0];
+			if (storeId != "")
+			{
+				Accessory hat = new GameObject(id + "Hat").AddComponent<Accessory>();
+				hat.transform.SetParent(go.transform, false);
+				hat.type = Accessory.AccessoryType.Hat;
+				hat.modelPrefab = new GameObject(id + "Model").transform;
+				bundle.accessories = new[] { hat };
 			}
 		}
 

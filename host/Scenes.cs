@@ -14,6 +14,7 @@ namespace Host
 		static readonly Dictionary<string, string> screenClasses = new Dictionary<string, string>
 		{
 			{ "DailyChallenge", "DailyChallengeMenu" },
+			{ "Game", "GameInterface" },
 			{ "DailyChallengeTokens", "DailyChallengeTokensMenu" },
 			{ "IntroCinematic", "IntroCinematicMenu" },
 			{ "PurchaseHardMenu", "PurchaseMenu" },
@@ -23,11 +24,13 @@ namespace Host
 		/// <summary>Full screens that fade through a "spotlight" effect.</summary>
 		static readonly string[] fadeScreens = { "IntroMenu", "MainMenu", "LevelSelectMenu", "PreGameMenu" };
 
-		static Prefabs prefabs;
+		public static Prefabs prefabs;
 
 		public static void Register()
 		{
 			prefabs = new Prefabs();
+			MenuScenes.Register();
+			RunnerLevels.Register();
 			Assembly game = typeof(ScreenController).Assembly;
 			foreach (Type type in game.GetTypes().Where(t => t.IsSubclassOf(typeof(ScreenController)) && !t.IsAbstract))
 			{
@@ -78,31 +81,65 @@ namespace Host
 			return child;
 		}
 
+		/// <summary>What a screen holds beyond its controller's UI fields, by screen name.</summary>
+		public static readonly Dictionary<string, Action<ScreenController>> dressing = new Dictionary<string, Action<ScreenController>>();
+
 		/// <summary>A screen from its controller: each empty UI field gets a child of that field's name with that component.</summary>
 		public static ScreenController BuildScreen(Type controllerType, string name)
 		{
 			GameObject root = Root(name);
 			ScreenController controller = (ScreenController)root.AddComponent(controllerType);
-			foreach (FieldInfo field in controllerType.GetFields(BindingFlags.Instance | BindingFlags.Public))
+			if (dressing.TryGetValue(name, out Action<ScreenController> dress))
 			{
-				if (field.GetValue(controller) == null)
+				dress(controller);
+			}
+			Fill(controller);
+			if (fadeScreens.Contains(name))
+			{
+				Fades(root);
+			}
+			root.SetActive(true);
+			return controller;
+		}
+
+		/// <summary>Gives each empty UI field of a component a child of that field's name with that component.</summary>
+		public static void Fill(Component component)
+		{
+			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (field.GetValue(component) == null && field.FieldType.IsArray)
 				{
-					object made = MakeWidget(root, field.Name, field.FieldType);
+					field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+				}
+				else if (field.GetValue(component) == null)
+				{
+					object made = MakeWidget(component.gameObject, field.Name, field.FieldType);
 					if (made != null)
 					{
-						field.SetValue(controller, made);
+						field.SetValue(component, made);
 					}
 				}
 			}
-			if (fadeScreens.Contains(name))
+		}
+
+		/// <summary>A child holding a component of the game's, its own UI fields filled.</summary>
+		public static T Widget<T>(GameObject parent, string name) where T : Component
+		{
+			T made = (T)MakeWidget(parent, name, typeof(T)) ?? Child(parent, name).AddComponent<T>();
+			Fill(made);
+			return made;
+		}
+
+		/// <summary>The screen fades the game names: "spotlight" and "spiral".</summary>
+		public static void Fades(GameObject root)
+		{
+			foreach (string name in new[] { "spotlight", "spiral" })
 			{
-				GameObject fade = Child(root, "spotlight");
+				GameObject fade = Child(root, name);
 				ScreenFade screenFade = fade.AddComponent<ScreenFade>();
 				screenFade.startEffect = Child(fade, "startEffect");
 				screenFade.endEffect = Child(fade, "endEffect");
 			}
-			root.SetActive(true);
-			return controller;
 		}
 
 		static object MakeWidget(GameObject parent, string name, Type type)

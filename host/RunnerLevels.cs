@@ -1,0 +1,96 @@
+// The runner levels the host provides, small and built in code as a designer would lay them out: the level start, the hero, platforms to run on with a gap to fall through, stars, a key collectable, a checkpoint, the level boundary, the finish and the camera.
+using UnityEngine;
+using ValroVio;
+
+namespace Host
+{
+	public static class RunnerLevels
+	{
+		public static void Register()
+		{
+			Engine.RegisterScene("level1", () => Build(0));
+			Engine.RegisterScene("level2", () => Build(1));
+		}
+
+		static GameObject Box(GameObject parent, string name, Vector3 position, Vector3 size, bool trigger)
+		{
+			GameObject go = Scenes.Child(parent, name);
+			go.transform.position = position;
+			BoxCollider box = go.AddComponent<BoxCollider>();
+			box.size = size;
+			box.isTrigger = trigger;
+			return go;
+		}
+
+		static void Platform(GameObject root, string name, float fromX, float toX)
+		{
+			GameObject go = Box(root, name, new Vector3((fromX + toX) / 2f, -0.5f, 0), new Vector3(toX - fromX, 1, 4), false);
+			Rigidbody body = go.AddComponent<Rigidbody>();
+			body.isKinematic = true;
+			go.AddComponent<Wall>().movementSpeed = 6f;
+		}
+
+		static TweenScale ScaleTween(GameObject holder, float to)
+		{
+			TweenScale tween = holder.AddComponent<TweenScale>();
+			tween.to = Vector3.one * to;
+			tween.duration = 0.2f;
+			tween.enabled = false;
+			return tween;
+		}
+
+		static void Star(GameObject root, int i, float x, float y)
+		{
+			GameObject star = Box(root, "star" + i, new Vector3(x, y, 0), Vector3.one, true);
+			star.AddComponent<Collection>();
+		}
+
+		/// <summary>A level: start at x 0, platforms to x 60 with a gap at 24 to 27, the checkpoint at 30, the finish at 55.</summary>
+		static void Build(int keyIndex)
+		{
+			GameObject root = Scenes.Root("Level");
+			GameObject start = Scenes.Child(root, "LevelStart");
+			start.transform.position = new Vector3(0, 1, 0);
+			start.AddComponent<Level>();
+
+			Platform(root, "platformA", -5, 24);
+			Platform(root, "platformB", 27, 60);
+			for (int i = 0; i < 5; i++)
+			{
+				Star(root, i, 6 + 3 * i, 1);
+			}
+			GameObject key = Box(root, "key", new Vector3(20, 1, 0), Vector3.one, true);
+			key.AddComponent<Collectable>();
+
+			Box(root, "checkpoint", new Vector3(30, 1, 0), new Vector3(1, 6, 4), true).AddComponent<Checkpoint>();
+			Box(root, "boundary", new Vector3(30, -20, 0), new Vector3(200, 4, 20), true).AddComponent<LevelBoundary>();
+			LevelContinued finish = Box(root, "finish", new Vector3(55, 1, 0), new Vector3(1, 6, 4), true).AddComponent<LevelContinued>();
+			finish.isLevelEnd = true;
+
+			GameObject player = Scenes.Child(root, "Player");
+			player.transform.position = start.transform.position;
+			player.AddComponent<Rigidbody>();
+			player.AddComponent<SphereCollider>().radius = 0.5f;
+			Player hero = player.AddComponent<Player>();
+			hero.animRoot = Scenes.Child(player, "animRoot").transform;
+			hero.anim = Scenes.Child(hero.animRoot.gameObject, "anim").AddComponent<Animator>();
+			hero.body = Scenes.Child(player, "body").transform;
+			hero.sideCamAnchor = Scenes.Child(player, "sideCamAnchor").transform;
+			hero.movementSpeed = 1f;
+			GameObject tweens = Scenes.Child(player, "tweens");
+			hero.expandTween = ScaleTween(tweens, 1.2f);
+			hero.shrinkTween = ScaleTween(tweens, 0.8f);
+			hero.pancakeTween = ScaleTween(tweens, 0.5f);
+			hero.springyTween = ScaleTween(tweens, 1.3f);
+			hero.stretchyTween = ScaleTween(tweens, 1.1f);
+			hero.stretchVerticalTween = ScaleTween(tweens, 1.4f);
+
+			GameObject camera = Scenes.Child(root, "Main Camera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			camera.AddComponent<GameFollowCamera>().target = hero.sideCamAnchor;
+			Scenes.Fades(root);
+			root.SetActive(true);
+		}
+	}
+}
