@@ -66,6 +66,7 @@ namespace Host
 			Box(root, "boundary", new Vector3(30, -20, 0), new Vector3(200, 4, 20), true).AddComponent<LevelBoundary>();
 			LevelContinued finish = Box(root, "finish", new Vector3(55, 1, 0), new Vector3(1, 6, 4), true).AddComponent<LevelContinued>();
 			finish.isLevelEnd = true;
+			finish.nextSceneName = "WinMenu";
 
 			GameObject player = Scenes.Child(root, "Player");
 			player.transform.position = start.transform.position;
@@ -77,6 +78,7 @@ namespace Host
 			hero.body = Scenes.Child(player, "body").transform;
 			hero.sideCamAnchor = Scenes.Child(player, "sideCamAnchor").transform;
 			hero.movementSpeed = 1f;
+			hero.jumpForce = 10f;
 			GameObject tweens = Scenes.Child(player, "tweens");
 			hero.expandTween = ScaleTween(tweens, 1.2f);
 			hero.shrinkTween = ScaleTween(tweens, 0.8f);
