@@ -13,6 +13,64 @@ namespace Host
 			Scenes.dressing["LevelSelectMenu"] = DressLevelSelect;
 			Scenes.dressing["PreGameMenu"] = DressPreGame;
 			Scenes.dressing["Game"] = DressGame;
+			Scenes.dressing["WinMenu"] = DressWin;
+		}
+
+		static void Medals(GameObject root, List<UILabel> labels, List<Transform> earned, List<Transform> missing, List<Transform> effects)
+		{
+			for (int m = 0; m < 3; m++)
+			{
+				labels.Add(Scenes.Widget<UILabel>(root, "medal" + m));
+				earned.Add(Scenes.Child(root, "earned" + m, typeof(Animator), typeof(JiggleItem)).transform);
+				missing.Add(Scenes.Child(root, "missing" + m).transform);
+				effects?.Add(Scenes.Child(root, "effect" + m).transform);
+			}
+		}
+
+		static CurrencyBank Bank(GameObject root, string name, CurrencyBank.CurrencyType currency)
+		{
+			CurrencyBank bank = Scenes.Widget<CurrencyBank>(root, name);
+			bank.currency = currency;
+			return bank;
+		}
+
+		/// <summary>The win screen: the medals, the star pile and its sprites, the banks, the hero and the spin wheel with a slot for each reward.</summary>
+		static void DressWin(ScreenController screen)
+		{
+			WinMenu menu = (WinMenu)screen;
+			GameObject root = menu.gameObject;
+			Medals(root, menu.medalLabels, menu.medalsEarned, menu.medalsMissing, menu.medalsEffect);
+			menu.starBank = Bank(root, "starBank", CurrencyBank.CurrencyType.SoftCurrency);
+			menu.gemBank = Bank(root, "gemBank", CurrencyBank.CurrencyType.HardCurrency);
+			menu.anim = Scenes.Child(root, "anim").AddComponent<Animator>();
+			menu.commonIcon = Scenes.Child(root, "commonIcon", typeof(Animator), typeof(JiggleItem)).AddComponent<UISprite>();
+			menu.commonCollectables = Scenes.Child(root, "commonCollectables", typeof(Animator), typeof(JiggleItem)).AddComponent<UILabel>();
+			menu.bestCollectables = Scenes.Child(root, "bestCollectables", typeof(Animator), typeof(JiggleItem)).AddComponent<UILabel>();
+			Engine.BuildingAssets = true;
+			foreach (string pile in new[] { "starPilePrefab", "starPileGoldPrefab", "starPileSilverPrefab", "starPileBronzePrefab", "starPileEmptyPrefab" })
+			{
+				UISprite sprite = new GameObject(pile).AddComponent<UISprite>();
+				sprite.width = sprite.height = 20;
+				typeof(WinMenu).GetField(pile).SetValue(menu, sprite);
+			}
+			Engine.BuildingAssets = false;
+			GameObject wheel = Scenes.Child(root, "spinWheel");
+			wheel.AddComponent<SphereCollider>().isTrigger = true;
+			menu.spinWheel = wheel.AddComponent<SpinWheel>();
+			menu.spinWheel.spinButton = Scenes.Child(root, "spinWheelButton", typeof(BoxCollider)).AddComponent<PressDownButton>();
+			menu.spinWheel.wheelBody = Scenes.Child(wheel, "wheelBody").AddComponent<Rigidbody>();
+			menu.spinWheel.wheelBody.useGravity = false;
+			SpinWheelReward.Type[] types = { SpinWheelReward.Type.Star, SpinWheelReward.Type.Gem, SpinWheelReward.Type.Star, SpinWheelReward.Type.SpinAgain };
+			for (int i = 0; i < types.Length; i++)
+			{
+				float angle = i * Mathf.PI * 2 / types.Length;
+				GameObject slot = Scenes.Child(menu.spinWheel.wheelBody.gameObject, "slot" + i, typeof(SphereCollider));
+				slot.transform.localPosition = new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle));
+				SpinWheelReward reward = slot.AddComponent<SpinWheelReward>();
+				reward.type = types[i];
+				reward.amount = types[i] == SpinWheelReward.Type.Gem ? 1 : 25;
+				menu.spinWheel.slots.Add(reward);
+			}
 		}
 
 		static T[] Widgets<T>(GameObject parent, string name, int count) where T : Component
@@ -63,7 +121,7 @@ namespace Host
 		{
 			LevelSelectMenu menu = (LevelSelectMenu)screen;
 			menu.gameObject.AddComponent<SwipeDetector>();
-			menu.currencyBank = Scenes.Widget<CurrencyBank>(menu.gameObject, "gemBank");
+			menu.currencyBank = Bank(menu.gameObject, "gemBank", CurrencyBank.CurrencyType.HardCurrency);
 			GameObject pages = Scenes.Child(menu.gameObject, "pages", typeof(PageScrollView));
 			List<LevelButton> buttons = new List<LevelButton>();
 			foreach (LevelDescription level in Scenes.prefabs.levelManager.GetComponents<LevelDescription>())

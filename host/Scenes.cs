@@ -22,7 +22,7 @@ namespace Host
 		};
 
 		/// <summary>Full screens that fade through a "spotlight" effect.</summary>
-		static readonly string[] fadeScreens = { "IntroMenu", "MainMenu", "LevelSelectMenu", "PreGameMenu" };
+		static readonly string[] fadeScreens = { "IntroMenu", "MainMenu", "LevelSelectMenu", "PreGameMenu", "WinMenu", "WinBossMenu", "IntroCinematic" };
 
 		public static Prefabs prefabs;
 

@@ -12,13 +12,8 @@ namespace ValroVio {
     public Transform inactiveState;
     public Type type;
 
-    /// <summary>
-    /// id and amount are not serialized, so they must be set at runtime.
-    /// </summary>
-    [NonSerialized]
     public string id;
 
-    [NonSerialized]
     public int amount;
 
     public GameObject collectedPrefab;
