@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class Device
 	{
-		public const string Help = "frames N | click NAME | tap | hold | release | swipe DX DY | show | log | quit";
+		public const string Help = "frames N | click NAME | tap | hold | release | swipe DX DY | press BUTTON | show | log | quit";
 
 		static int logShown;
 
@@ -42,6 +42,12 @@ namespace Host
 				case "tap":
 					Touch(true);
 					Touch(false);
+					break;
+				case "press":
+					Input.SetButton(words[1], true);
+					Engine.Step();
+					Input.SetButton(words[1], false);
+					Engine.Step();
 					break;
 				case "hold":
 					Touch(true);

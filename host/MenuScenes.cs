@@ -14,6 +14,7 @@ namespace Host
 			Scenes.dressing["PreGameMenu"] = DressPreGame;
 			Scenes.dressing["Game"] = DressGame;
 			Scenes.dressing["WinMenu"] = DressWin;
+			Scenes.dressing["ReviveMenu"] = screen => ((ReviveMenu)screen).levelProgress = Scenes.Widget<LevelProgressBar>(screen.gameObject, "levelProgress");
 		}
 
 		static void Medals(GameObject root, List<UILabel> labels, List<Transform> earned, List<Transform> missing, List<Transform> effects)
@@ -92,6 +93,9 @@ namespace Host
 			hud.playerHealthBar.slots = Enumerable.Range(0, 3).Select(i => Scenes.Child(hud.playerHealthBar.gameObject, "slot" + i).transform).ToArray();
 			hud.boostBar = Scenes.Widget<EnergyBarToolkitNGUIAnchor>(root, "boostBar");
 			hud.hyperspaceComboBar = Scenes.Widget<EnergyBarToolkitNGUIAnchor>(root, "hyperspaceComboBar");
+			LevelProgressBar progress = Scenes.Widget<LevelProgressBar>(root, "levelProgressBar");
+			progress.isMaster = true;
+			hud.levelProgressBar = progress.gameObject.AddComponent<UISprite>();
 		}
 
 		static void DressPreGame(ScreenController screen)
@@ -101,7 +105,6 @@ namespace Host
 			foreach (string boost in new[] { "shieldButton", "magnetButton", "slowMotionButton" })
 			{
 				UIButton button = Scenes.Widget<UIButton>(menu.gameObject, boost);
-				Scenes.Widget<UISprite>(button.gameObject, "glow");
 				typeof(PreGameMenu).GetField(boost).SetValue(menu, button);
 			}
 			menu.buyHatButton = Scenes.Widget<UIButton>(menu.gameObject, "buyHatButton");

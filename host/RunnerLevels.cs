@@ -10,6 +10,7 @@ namespace Host
 		{
 			Engine.RegisterScene("level1", () => Build(0));
 			Engine.RegisterScene("level2", () => Build(1));
+			Engine.RegisterScene("ExitLevelMenu", () => Scenes.Child(Scenes.Root("ExitLevelMenu"), "loading", typeof(LoadingScreen)).transform.parent.gameObject.SetActive(true));
 		}
 
 		static GameObject Box(GameObject parent, string name, Vector3 position, Vector3 size, bool trigger)
@@ -45,7 +46,7 @@ namespace Host
 			star.AddComponent<Collection>();
 		}
 
-		/// <summary>A level: start at x 0, platforms to x 60 with a gap at 24 to 27, the checkpoint at 30, the finish at 55.</summary>
+		/// <summary>A level: start at x 0, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
 		static void Build(int keyIndex)
 		{
 			GameObject root = Scenes.Root("Level");
@@ -54,7 +55,8 @@ namespace Host
 			start.AddComponent<Level>();
 
 			Platform(root, "platformA", -5, 24);
-			Platform(root, "platformB", 27, 60);
+			Platform(root, "platformB", 27, 40);
+			Platform(root, "platformC", 43, 60);
 			for (int i = 0; i < 5; i++)
 			{
 				Star(root, i, 6 + 3 * i, 1);

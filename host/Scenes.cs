@@ -161,6 +161,7 @@ namespace Host
 			{
 				child.AddComponent<BoxCollider>();
 				child.AddComponent<UISprite>();
+				Child(child, "glow", typeof(UISprite));
 			}
 			return child.AddComponent(type);
 		}

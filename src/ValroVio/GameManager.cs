@@ -754,6 +754,7 @@ namespace ValroVio
 			
 			// reset time
 			playTime = 0f;
+			jumps = 0;
 			// Assigning through the properties fires their events, so listeners see the reset
 			// values.
 			BoostEnergy = 0;

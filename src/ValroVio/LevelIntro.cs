@@ -94,6 +94,9 @@ namespace ValroVio
 		
 		void EndIntro ()
 		{
+			if (activated) {
+				CompleteTransition();
+			}
 		}
 		
 		void CompleteTransition ()

@@ -78,7 +78,7 @@ public class LevelManager : MonoBehaviour
 		levels = GetComponents<LevelDescription>();
 	}
 
-	void Destroy()
+	void OnDestroy()
 	{
 		EventManager.OnLevelSelected -= OnLevelSelected;
 		EventManager.OnLevelExit -= OnLevelExit;
@@ -122,7 +122,7 @@ public class LevelManager : MonoBehaviour
 
 	public int LastWonLevelIndex
 	{
-		get { return PlayerPrefs.GetInt("LastWonLevelIndex", 0); }
+		get { return PlayerPrefs.GetInt("LastWonLevelIndex", -1); }
 		set { PlayerPrefs.SetInt("LastWonLevelIndex", value); }
 	}
 	public float CurrentDifficulty
@@ -427,11 +427,10 @@ public class LevelManager : MonoBehaviour
 			// convert string to array
 			for (int j = 0; j < found.Length; ++j) {
 				int val;
-				// A digit character marks slot j of that level's slice as found; other characters
-				// leave it false. A stored string longer than collectableCount spills into the
-				// next level's slice or past the array end.
+				// Each digit is the index of a found slot in that level's slice, as Collectable
+				// saves them; other characters are skipped.
 				if (int.TryParse(found[j].ToString(), out val)) {
-					collectables[j + index] = true;
+					collectables[val + index] = true;
 				}
 			}
 			index += lvl.collectableCount;

@@ -476,7 +476,7 @@ namespace ValroVio {
 					}
 
 					// The preview event fires only for locked bundles.
-					AccessoriesManager.TriggerAccessoryBundlePreviewed (bundle.storeId);
+					AccessoriesManager.TriggerAccessoryBundlePreviewed (bundle.id);
 				}
 
 				// Show/hide bonus icons and label
