@@ -11,7 +11,7 @@ using Xunit;
 
 namespace ValroVio.Tests
 {
-	/// <summary>Starts the game as the host does, in a data folder of its own, and plays it.</summary>
+	/// <summary>Starts the game as the host does, in a data folder of its own, and plays it as a player would.</summary>
 	public static class Play
 	{
 		public static string NewData()
@@ -24,14 +24,59 @@ namespace ValroVio.Tests
 		public static void StartToMainMenu(string data)
 		{
 			Boot.Start(data);
-			Assert.True(Boot.RunUntil(() => ScreenManager.CurrentScreen == "MainMenu" && UnityEngine.Object.FindObjectOfType<MainMenu>() != null));
+			Until(() => ScreenManager.CurrentScreen == "MainMenu" && UnityEngine.Object.FindObjectOfType<MainMenu>() != null);
 			Engine.Step();
 		}
 
+		public static void Until(Func<bool> condition, int maxFrames = 3000)
+		{
+			Assert.True(Boot.RunUntil(condition, maxFrames), "waited in vain; log: " + string.Join("\n", Engine.Log.TakeLast(20)));
+		}
+
+		/// <summary>Clicks a button the player sees: a frame has shown it.</summary>
 		public static void Click(string button)
 		{
+			Engine.Step();
 			Assert.NotNull(Device.FindButton(button));
 			Device.Run("click " + button, TextWriter.Null);
+		}
+
+		public static void Do(string command)
+		{
+			Device.Run(command, TextWriter.Null);
+		}
+
+		public static T Screen<T>() where T : ScreenController
+		{
+			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>From the main menu of a new install to level select.</summary>
+		public static LevelSelectMenu ToLevelSelect(string data)
+		{
+			StartToMainMenu(data);
+			Click("startButton");
+			Until(() => Screen<LevelSelectMenu>() != null);
+			Engine.Step(2);
+			return Screen<LevelSelectMenu>();
+		}
+
+		/// <summary>Through level select and pre-game into a running level.</summary>
+		public static void ToLevel(string data, string level)
+		{
+			ToLevelSelect(data);
+			Click(level);
+			Until(() => Screen<PreGameMenu>() != null);
+			Engine.Step(2);
+			Click("shieldButton");
+			Click("playButton");
+			Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton != null && Player.Singleton.gameObject.activeSelf);
+		}
+
+		/// <summary>Runs until the hero has run past x.</summary>
+		public static void RunTo(float x)
+		{
+			Until(() => Player.Singleton.transform.position.x >= x, 1000);
 		}
 
 		public static int Balance(string itemId)

@@ -1,0 +1,93 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace ValroVio.Tests
+{
+	public class RunnerTests
+	{
+		const string Gem = StorePackages.MAIN_CURRENCY_ITEM_ID;
+
+		[Fact]
+		public void LevelSelectShowsEachLevelAndBuysTheLockedOneWithGems()
+		{
+			Play.ToLevelSelect(Play.NewData());
+			Assert.Equal(2, Play.Screen<LevelSelectMenu>().levelButtons.Length);
+			Assert.Contains("label title: Level 2", Device.Show());
+			Assert.Equal(LevelManager.LevelState.Locked, LevelManager.Singleton.GetLockState("level2"));
+			Assert.Equal("10", Play.Screen<LevelSelectMenu>().levelButtons[1].buyUnlockLabel.text);
+
+			Play.Until(() => Device.FindButton("level2BuyUnlock") != null);
+			Play.Click("level2BuyUnlock");
+			Assert.Equal(0, Play.Balance(Gem));
+			Assert.Equal(LevelManager.LevelState.Unlocked, LevelManager.Singleton.GetLockState("level2"));
+			Play.Click("level2");
+			Play.Until(() => Play.Screen<PreGameMenu>() != null);
+		}
+
+		[Fact]
+		public void UnlockingWithTooFewGemsOpensTheGemStore()
+		{
+			Play.ToLevelSelect(Play.NewData());
+			GameStore.Singleton.TakeItem(Gem, 5, "test");
+			Play.Until(() => Device.FindButton("level2BuyUnlock") != null);
+			Play.Click("level2BuyUnlock");
+			Assert.Equal("PurchaseHardMenu", ScreenManager.CurrentScreen);
+			Assert.Equal(5, Play.Balance(Gem));
+		}
+
+		[Fact]
+		public void ARunJumpsTheGapsCollectsStarsAndTheKeyAndWins()
+		{
+			string data = Play.NewData();
+			Play.ToLevel(data, "level1");
+			Play.RunTo(22.5f);
+			Play.Do("tap");
+			Assert.Equal(1, GameManager.Singleton.Jumps);
+			Assert.Equal(6, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Play.RunTo(38.5f);
+			Play.Do("tap");
+			Play.Until(() => Play.Screen<WinMenu>() != null);
+			Engine.Step(1000);
+
+			Assert.Equal(LevelManager.LevelState.Completed, LevelManager.Singleton.GetLockState("level1"));
+			Assert.Equal(LevelManager.LevelState.Unlocked, LevelManager.Singleton.GetLockState("level2"));
+			Assert.Equal(GameManager.NEW_INSTALL_STARS + 6, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Assert.Equal(new[] { true, false, false, false, false, false, false, false, false, false }, LevelManager.Singleton.GetCollectablesFound());
+			Assert.Equal(2, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.TotalJumps, "level1"));
+			Assert.Empty(Play.Errors());
+
+			Play.Click("menuButton");
+			Play.Until(() => Play.Screen<LevelSelectMenu>() != null);
+			Play.StartToMainMenu(data);
+			Assert.Equal(2, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.TotalJumps, "level1"));
+			Assert.Equal(LevelManager.LevelState.Completed, LevelManager.Singleton.GetLockState("level1"));
+		}
+
+		[Fact]
+		public void FallingWithoutACheckpointAddsAnAttemptAndRestarts()
+		{
+			Play.ToLevel(Play.NewData(), "level1");
+			Play.Until(() => !Player.Singleton.gameObject.activeSelf);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.gameObject.activeSelf);
+			Assert.Equal(1, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts, "level1"));
+			Assert.True(Player.Singleton.transform.position.x < 5);
+		}
+
+		[Fact]
+		public void FallingAfterTheCheckpointOffersARevive()
+		{
+			Play.ToLevel(Play.NewData(), "level1");
+			Play.RunTo(22.5f);
+			Play.Do("tap");
+			Play.Until(() => Play.Screen<ReviveMenu>() != null);
+			Engine.Step(2);
+			Play.Click("buyButton");
+			Assert.Equal(GameManager.NEW_INSTALL_GEMS - 4, Play.Balance(Gem));
+			Assert.Equal(0, Play.Balance(StorePackages.REVIVE_ID));
+			Play.Until(() => Player.Singleton.gameObject.activeSelf && GameManager.Singleton.State == GameManager.GameState.Started);
+			Assert.InRange(Player.Singleton.transform.position.x, 29, 33);
+		}
+	}
+}
