@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class Device
 	{
-		public const string Help = "frames N | click NAME | tap | hold | release | swipe DX DY | show | log | quit";
+		public const string Help = "frames N | click NAME | open SCREEN | tap | hold | release | swipe DX DY | show | log | quit";
 
 		static int logShown;
 
@@ -37,6 +37,10 @@ namespace Host
 						break;
 					}
 					UICamera.Notify(button, "OnClick", null);
+					Engine.Step();
+					break;
+				case "open":
+					ScreenManager.PushScreen(words[1]);
 					Engine.Step();
 					break;
 				case "tap":
@@ -93,7 +97,8 @@ namespace Host
 
 		public static GameObject FindButton(string name)
 		{
-			return UnityEngine.Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject).FirstOrDefault(g => g.name == name);
+			// A button that takes touches comes first: screens under the current one have theirs off.
+			return UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => b.name == name).OrderBy(b => !b.isEnabled).Select(b => b.gameObject).FirstOrDefault();
 		}
 
 		/// <summary>The current screen stack, its labels' texts, its buttons and the balances.</summary>

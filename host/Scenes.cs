@@ -94,6 +94,7 @@ namespace Host
 					}
 				}
 			}
+			StoreScenes.Dress(name, controller);
 			if (fadeScreens.Contains(name))
 			{
 				GameObject fade = Child(root, "spotlight");

@@ -78,9 +78,26 @@ namespace ValroVio
 		
 		void ShowInfo(Vector3 pos, Powerup.PowerupType type)
 		{
-			// Stops any running info panel, but does not start a new one, so the position and type
-			// go unused.
+			// Stops any running info panel so a new tap restarts the display.
 			StopCoroutine("ShowInfoPanel");
+
+			string title = "ShieldLabel";
+			string description = "ShieldDescription";
+			if (type == Powerup.PowerupType.Magnet)
+			{
+				title = "MagnetLabel";
+				description = "MagnetDescription";
+			}
+			else if (type == Powerup.PowerupType.Boots)
+			{
+				title = "JumpLabel";
+				description = "JumpDescription";
+			}
+			infoTitle.text = SmartLocalization.LanguageManager.Instance.GetTextValue(title);
+			infoDescription.text = SmartLocalization.LanguageManager.Instance.GetTextValue(description);
+
+			infoPanel.transform.position = pos;
+			StartCoroutine("ShowInfoPanel");
 		}
 
 		IEnumerator ShowInfoPanel()

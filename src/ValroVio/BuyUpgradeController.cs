@@ -36,6 +36,8 @@ namespace ValroVio
             StoreEvents.OnCurrencyBalanceChanged += onCurrencyBalanceChanged;
 
             EventDelegate.Add(buyButton.onClick, OnBuy);
+
+            ShowButton(true);
         }
 
         public void OnDestroy() {
@@ -70,14 +72,41 @@ namespace ValroVio
     	
         private void UpdateUpgradeLevel()
         {
+            // The level is the number of this boost's upgrades owned, in order.
+            VirtualGood[] upgrades = StorePackages.GetUpgrades(type);
+            level = 0;
+            while(level < upgrades.Length && GameStore.Singleton.GetItemBalance(upgrades[level].ItemId) > 0)
+            {
+                level++;
+            }
+            progress.value = (float)level / upgrades.Length;
+
+            bool isMaximized = level >= upgrades.Length;
+            buyButton.gameObject.SetActive(!isMaximized);
+            maximized.gameObject.SetActive(isMaximized);
+            if(!isMaximized)
+            {
+                priceLabel.text = ((PurchaseWithVirtualItem)upgrades[level].PurchaseType).Amount.ToString();
+                canAffordBg.gameObject.SetActive(CanAffordUpgrade());
+            }
         }
 
         private void OnBuy() {
+            if(CanAffordUpgrade())
+            {
+                GameStore.Singleton.BuyItem(StorePackages.GetUpgrades(type)[level].ItemId, "upgrade");
+            }
         }
 
         // Listen for any store events related to Purchasable Item changes
         private void onItemPurchased(Soomla.Store.PurchasableVirtualItem pvi, string payload)
         {
+            VirtualGood[] upgrades = StorePackages.GetUpgrades(type);
+            if(level < upgrades.Length && pvi.ItemId == upgrades[level].ItemId)
+            {
+                UpdateUpgradeLevel();
+                EventManager.TriggerBoostUpgraded(type, level);
+            }
         }
 
         // Same but for currency balance changes
@@ -93,7 +122,8 @@ namespace ValroVio
 
         private bool CanAffordUpgrade()
         {
-            return false;
+            VirtualGood[] upgrades = StorePackages.GetUpgrades(type);
+            return level < upgrades.Length && GameStore.Singleton.CanAffordItem(upgrades[level].ItemId);
         }
     }
 }

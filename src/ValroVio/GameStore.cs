@@ -63,10 +63,10 @@ namespace ValroVio
 
 		void OnGoodBalanceChanged (PurchasableVirtualItem pvi, int balance, int amountAdded)
 		{
-			// Fires on every balance change of the pack, so a later change with a positive balance
-			// grants the bundle again.
-			if(pvi.ItemId == "starter_pack" && balance > 0)
+			// The bundle is granted once, on the first positive balance of the pack.
+			if(pvi.ItemId == "starter_pack" && balance > 0 && PlayerPrefs.GetInt("StarterPackGiven", 0) <= 0)
 			{
+				PlayerPrefs.SetInt("StarterPackGiven", 1);
 				TrackCompletedPurchase("starter_pack", "starter-pack");
 				GiveBundle(StorePackages.STARTER_PACK_BUNDLE);
 			}
@@ -95,9 +95,9 @@ namespace ValroVio
 			{
 				// log analytics event for currency package
 				if(vc.CurrencyItemId == "currency_gem")
-					TrackCompletedPurchase(vc.Name, "gems");
+					TrackCompletedPurchase(vc.ItemId, "gems");
 				else if(vc.CurrencyItemId == "currency_star")
-					TrackCompletedPurchase(vc.Name, "stars");
+					TrackCompletedPurchase(vc.ItemId, "stars");
 			}
 		}
 
@@ -259,7 +259,7 @@ namespace ValroVio
 		// analytics: track a completed purchase
 		public void TrackCompletedPurchase(string itemId, string itemCategory)
 		{
-			VirtualGood currencyItem = StorePackages.GetGoodById(itemId);
+			PurchasableVirtualItem currencyItem = StoreInfo.GetItemByItemId(itemId) as PurchasableVirtualItem;
 			if(currencyItem != null)
 			{
 				// use Market, since purchases through Market normally

@@ -240,12 +240,12 @@ namespace ValroVio
 
 		void UpdateStarterPack()
 		{
-			// When the store is not up the button is hidden here, but the lookup below still runs
-			// and may override it.
+			// When the store is not up the button is hidden until it is.
 			if (!GameStore.storeControllerInitialized)
 			{
 				NGUITools.SetActive(starterPackButton.gameObject, false);
 				starterPackAvailable = false;
+				return;
 			}
 			
 			// Hide starter pack if purchased

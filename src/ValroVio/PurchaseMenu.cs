@@ -37,6 +37,10 @@ namespace ValroVio {
 		
 		void OnMarketPurchase(Soomla.Store.PurchasableVirtualItem pvi, string payload, Dictionary<string, string> extra)
 		{
+			// The screen is re-enabled after every purchase, not only currency packs, before a
+			// confirmation is pushed over it.
+			EnableScreen();
+
 			Soomla.Store.VirtualCurrencyPack currencyPack = pvi as Soomla.Store.VirtualCurrencyPack;
 			if(currencyPack != null) {
 				string description = SmartLocalization.LanguageManager.Instance.GetTextValue(currencyPack.Name);
@@ -47,9 +51,6 @@ namespace ValroVio {
 				PurchaseConfirmedMenu.Description = description;
 				ScreenManager.PushScreen ("PurchaseConfirmedMenu");
 			}
-
-			// The screen is re-enabled after every purchase, not only currency packs.
-			EnableScreen(true);
 		}
 
 		/// <summary>

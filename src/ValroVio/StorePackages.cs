@@ -540,6 +540,32 @@ namespace ValroVio {
                 new PurchaseWithVirtualItem(MAIN_CURRENCY_ITEM_ID, 10) // Purchase it with main currency
             );
 
+        /** Upgrades **/
+        // Each boost's upgrade levels in order; owning the first n of them is upgrade level n.
+        public static VirtualGood SHIELD_UPGRADE_1 = new LifetimeVG("Shield Upgrade 1", "", "shield_upgrade_1", new PurchaseWithVirtualItem(SOFT_CURRENCY_ITEM_ID, 50));
+        public static VirtualGood SHIELD_UPGRADE_2 = new LifetimeVG("Shield Upgrade 2", "", "shield_upgrade_2", new PurchaseWithVirtualItem(SOFT_CURRENCY_ITEM_ID, 150));
+        public static VirtualGood SHIELD_UPGRADE_3 = new LifetimeVG("Shield Upgrade 3", "", "shield_upgrade_3", new PurchaseWithVirtualItem(SOFT_CURRENCY_ITEM_ID, 300));
+        public static VirtualGood MAGNET_UPGRADE_1 = new LifetimeVG("Magnet Upgrade 1", "", "magnet_upgrade_1", new PurchaseWithVirtualItem(SOFT_CURRENCY_ITEM_ID, 50));
+        public static VirtualGood MAGNET_UPGRADE_2 = new LifetimeVG("Magnet Upgrade 2", "", "magnet_upgrade_2", new PurchaseWithVirtualItem(SOFT_CURRENCY_ITEM_ID, 150));
+        public static VirtualGood MAGNET_UPGRADE_3 = new LifetimeVG("Magnet Upgrade 3", "", "magnet_upgrade_3", new PurchaseWithVirtualItem(SOFT_CURRENCY_ITEM_ID, 300));
+        public static VirtualGood BOOTS_UPGRADE_1 = new LifetimeVG("Boots Upgrade 1", "", "boots_upgrade_1", new PurchaseWithVirtualItem(SOFT_CURRENCY_ITEM_ID, 50));
+        public static VirtualGood BOOTS_UPGRADE_2 = new LifetimeVG("Boots Upgrade 2", "", "boots_upgrade_2", new PurchaseWithVirtualItem(SOFT_CURRENCY_ITEM_ID, 150));
+        public static VirtualGood BOOTS_UPGRADE_3 = new LifetimeVG("Boots Upgrade 3", "", "boots_upgrade_3", new PurchaseWithVirtualItem(SOFT_CURRENCY_ITEM_ID, 300));
+
+        public static VirtualGood[] GetUpgrades(Powerup.PowerupType type)
+        {
+            switch (type)
+            {
+                case Powerup.PowerupType.Shield:
+                    return new VirtualGood[] { SHIELD_UPGRADE_1, SHIELD_UPGRADE_2, SHIELD_UPGRADE_3 };
+                case Powerup.PowerupType.Magnet:
+                    return new VirtualGood[] { MAGNET_UPGRADE_1, MAGNET_UPGRADE_2, MAGNET_UPGRADE_3 };
+                case Powerup.PowerupType.Boots:
+                    return new VirtualGood[] { BOOTS_UPGRADE_1, BOOTS_UPGRADE_2, BOOTS_UPGRADE_3 };
+            }
+            return new VirtualGood[0];
+        }
+
         // VIRTUAL CATEGORIES
         public static VirtualCategory GENERAL_CATEGORY = new VirtualCategory(
             "General", new List<string>(new string[] { 
@@ -589,7 +615,7 @@ namespace ValroVio {
         public int GetVersion() {
             // Raise this number whenever any item definition changes, so the store rebuilds its
             // saved economy data.
-            return 11;
+            return 12;
         }
 
         /// <summary>
@@ -655,7 +681,11 @@ namespace ValroVio {
                 HAT_FISHBOWL,
                 HAT_SKULL,
                 HAT_KNIGHT,
-                HAT_SOMBRERO
+                HAT_SOMBRERO,
+
+                SHIELD_UPGRADE_1, SHIELD_UPGRADE_2, SHIELD_UPGRADE_3,
+                MAGNET_UPGRADE_1, MAGNET_UPGRADE_2, MAGNET_UPGRADE_3,
+                BOOTS_UPGRADE_1, BOOTS_UPGRADE_2, BOOTS_UPGRADE_3
 			};
         }
         public static VirtualGood GetGoodById(string id) {
