@@ -94,6 +94,7 @@ namespace Host
 				dress(controller);
 			}
 			Fill(controller);
+			StoreScenes.Dress(name, controller);
 			if (fadeScreens.Contains(name))
 			{
 				Fades(root);
