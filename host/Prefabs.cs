@@ -37,6 +37,7 @@ namespace Host
 				dailyChallengeManager = new GameObject("DailyChallengeManager").AddComponent<DailyChallengeManager>();
 				leaderboardManager = new GameObject("LeaderboardManager").AddComponent<LeaderboardManager>();
 				loadingIndicator = new GameObject("LoadingIndicator").AddComponent<LoadingIndicator>();
+				MetaScenes.AddPrefabData(this);
 			}
 			finally
 			{

@@ -43,6 +43,7 @@ namespace Host
 					Engine.RegisterScene(name, () => BuildScreen(type, name));
 				}
 			}
+			MetaScenes.Register(prefabs);
 			Engine.RegisterScene(Boot.FirstScene, BuildBoot);
 		}
 

@@ -199,6 +199,7 @@ namespace ValroVio
 		
 		private void ReportProgress(string achievementId, float progress)
 		{
+			Social.ReportProgress(achievementId, progress, (bool success) => {});
 		}
 		
 		// find description for a given achievement id

@@ -37,10 +37,10 @@ namespace ValroVio
 			// Get the amount of gems the user has
 			int balance = GameStore.Singleton.GetItemBalance("currency_gem");
 
-            // Show the number of currency in the pack
-			int currAmount = currencyPack.CurrencyAmount;
+			// Get the amount of gems needed to buy the currency
+			double price = ((Soomla.Store.PurchaseWithVirtualItem)((Soomla.Store.PurchasableVirtualItem)currencyPack).PurchaseType).Amount;
 
-			if(balance < currAmount)
+			if(balance < price)
 			{
 				// user's don't have enough gems, the player needs to buy more gems!
                 ScreenManager.PushScreen("PurchaseHardMenu");
@@ -52,7 +52,7 @@ namespace ValroVio
 
         private Soomla.Store.VirtualCurrencyPack GetCurrencyPack(int index)
         {
-            return null;
+            return StorePackages.TokenPacks()[index];
         }
 	}
 }

@@ -42,7 +42,7 @@ namespace ValroVio
 
 		public void Start()
 		{	
-			// Missing key parses as 0 ticks, so the first Update sees more than a day since refill
+			// Missing key parses as 0 ticks, so the first Update sees an earlier day than today
 			// and starts a new challenge.
 			string ticks = PlayerPrefs.GetString(lastTokenKey, "0");
 			long val = Int64.Parse(ticks);
@@ -61,16 +61,11 @@ namespace ValroVio
 
 		public void Update()
 		{
-			// is daily challenge over and does it need resetting
-			if (this.TimeRemaining.TotalSeconds <= 0)
-			{
-				EventManager.TriggerNewDailyChallenge();
-			}
-			
-			// is it time to start a new challenge?
-			if ((DateTime.Now - this.LastTokenRefill).TotalDays >= 1)
+			// is it time to start a new challenge? a challenge ends at midnight
+			if (GameStore.storeControllerInitialized && DateTime.Now.Date > this.LastTokenRefill.Date)
 			{
 				this.StartNewChallenge();
+				EventManager.TriggerNewDailyChallenge();
 			}
 		}
 
@@ -87,7 +82,7 @@ namespace ValroVio
 		{
 			get
 			{
-				return 0;
+				return GameStore.Singleton.GetItemBalance(StorePackages.TOKEN_CURRENCY_ITEM_ID);
 			}
 		}
 
@@ -175,6 +170,11 @@ namespace ValroVio
 
 			// Resetting best score also persists 0 through the setter.
 			this.BestScore = 0;
+
+			if (this.TokensRemaining < this.maxTokens)
+			{
+				GameStore.Singleton.GiveItem(StorePackages.TOKEN_CURRENCY_ITEM_ID, this.maxTokens - this.TokensRemaining, "daily-challenge");
+			}
 
 			// Stored as a tick count string so Start can parse it back with Int64.Parse.
 			PlayerPrefs.SetString(this.lastTokenKey, string.Empty + DateTime.Now.Ticks);

@@ -117,10 +117,14 @@ namespace ValroVio
 		
 		void OnPlay()
 		{
-			// With tokens left this does nothing. With none it opens the token screen.
+			// With tokens left one is spent on a run. With none it opens the token screen.
 			if(DailyChallengeManager.Singleton.TokensRemaining <= 0)
 			{
 				ScreenManager.PushScreen("DailyChallengeTokens");
+			}
+			else if(GameStore.Singleton.TakeItem(StorePackages.TOKEN_CURRENCY_ITEM_ID, 1, "daily-challenge"))
+			{
+				TransitionLevel();
 			}
 		}
 
@@ -134,6 +138,8 @@ namespace ValroVio
 		
 		void  onCurrencyBalanceChanged (VirtualCurrency virtualCurrency, int balance, int amountAdded)
 		{
+			if(virtualCurrency.ItemId == StorePackages.TOKEN_CURRENCY_ITEM_ID)
+				UpdateTokens();
 		}
 		
 		void TransitionLevel()

@@ -63,6 +63,7 @@ namespace ValroVio
 		
 		void DidCompleteRewardedVideo(ChartboostSDK.CBLocation location, int reward)
 		{
+			GameStore.Singleton.GiveItem(StorePackages.TOKEN_CURRENCY_ITEM_ID, 1, "rewarded-video");
 		}
 		
 		/// <summary>

@@ -3,9 +3,6 @@ using UnityEngine.SocialPlatforms;
 
 namespace ValroVio
 {
-	/// <summary>
-	/// Leaderboard calls all stop early while SupportsLeaderboard returns false.
-	/// </summary>
 	public class LeaderboardManager : MonoBehaviour
 	{
 		private string DailyChallengeId = "daily_challenge";
@@ -20,7 +17,7 @@ namespace ValroVio
 
 		public bool SupportsLeaderboard()
 		{
-			return false;
+			return true;
 		}
 		
 		public void ShowLevelLeaderboard(string leaderboardId, TimeScope timescope)
@@ -61,11 +58,9 @@ namespace ValroVio
 			}
 		}
 
-		/// <summary>
-		/// Body is empty, so nothing is shown even after authentication.
-		/// </summary>
 		private void ShowLeaderboardHelper(string leaderboardId, TimeScope timescope)
 		{
+			Social.ShowLeaderboardUI();
 		}
 
 		public void ReportScore(int score, string leaderboardId)
@@ -84,6 +79,8 @@ namespace ValroVio
 		{
 			// Scores are dropped when the user is not authenticated.
 			if(!Social.localUser.authenticated) return;
+
+			Social.ReportScore(score, leaderboardId, (bool success) => {});
 		}
 
 

@@ -99,6 +99,7 @@ namespace ValroVio
 			EventDelegate.Add(prevButton.onClick, OnPrev);
 			EventDelegate.Add(slider.onChange, OnSliderChange);
 			EventDelegate.Add(achievementsButton.onClick, OnAchievements);
+			EventDelegate.Add(dailyChallengeButton.onClick, OnDailyChallenge);
 
 			EventManager.OnLevelSelected += OnLevelSelected;
 			EventManager.OnCompletedEndFade += OnCompletedEndFade;

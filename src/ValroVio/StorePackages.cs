@@ -13,7 +13,7 @@ using System;
 
 namespace ValroVio {
     /// <summary>
-    /// Defines the whole store economy that Soomla builds from: two currencies, eight currency
+    /// Defines the whole store economy that Soomla builds from: three currencies, ten currency
     /// packs, and the goods and category below. Every item ID must be unique across all of them,
     /// because lookups here and in the store go by ItemId.
     /// </summary>
@@ -215,6 +215,41 @@ namespace ValroVio {
                 SOFT_CURRENCY_ITEM_ID, 		        // We give stars when purchased
                 new PurchaseWithMarket(STAR_20_PACK_PRODUCT_ID, 19.99)
             );
+
+        // DAILY CHALLENGE TOKENS: refilled each day, more bought with gems
+        public const string TOKEN_CURRENCY_ITEM_ID = "currency_token";
+
+        public static VirtualCurrency TOKEN_CURRENCY =
+            new VirtualCurrency(
+                "Token",						        // Name
+                "",						            // Description
+                TOKEN_CURRENCY_ITEM_ID              // Item ID
+            );
+
+        public static VirtualCurrencyPack TOKEN_3_PACK =
+            new VirtualCurrencyPack(
+                "TokenPack",				            // Name
+                "3 daily challenge tokens",         // Description
+                "token_3",					        // Item ID
+                3,						            // Number of currencies in the pack
+                TOKEN_CURRENCY_ITEM_ID, 		        // We give tokens when purchased
+                new PurchaseWithVirtualItem(MAIN_CURRENCY_ITEM_ID, 5)
+            );
+
+        public static VirtualCurrencyPack TOKEN_10_PACK =
+            new VirtualCurrencyPack(
+                "TokenPack",				            // Name
+                "10 daily challenge tokens",        // Description
+                "token_10",					        // Item ID
+                10,						            // Number of currencies in the pack
+                TOKEN_CURRENCY_ITEM_ID, 		        // We give tokens when purchased
+                new PurchaseWithVirtualItem(MAIN_CURRENCY_ITEM_ID, 15)
+            );
+
+        public static VirtualCurrencyPack[] TokenPacks()
+        {
+            return new VirtualCurrencyPack[] { TOKEN_3_PACK, TOKEN_10_PACK };
+        }
 
         // VIRTUAL GOODS
 
@@ -599,7 +634,8 @@ namespace ValroVio {
         public VirtualCurrency[] GetCurrencies() {
             return new VirtualCurrency[] {
                 MAIN_CURRENCY,
-                SOFT_CURRENCY
+                SOFT_CURRENCY,
+                TOKEN_CURRENCY
             };
         }
 
@@ -669,8 +705,8 @@ namespace ValroVio {
         /// </summary>
         /// <returns>The currency packs.</returns>
         public VirtualCurrencyPack[] GetCurrencyPacks() {
-            // Lists all eight packs. HardCurrencyPacks and SoftCurrencyPacks return the gem and
-            // star halves of this list.
+            // Lists all ten packs. HardCurrencyPacks, SoftCurrencyPacks and TokenPacks return the
+            // gem, star and token parts of this list.
             return new VirtualCurrencyPack[] {
                 GEM_2_PACK,
                 GEM_5_PACK,
@@ -679,7 +715,9 @@ namespace ValroVio {
                 STAR_2_PACK,
                 STAR_5_PACK,
                 STAR_10_PACK,
-                STAR_20_PACK
+                STAR_20_PACK,
+                TOKEN_3_PACK,
+                TOKEN_10_PACK
             };
         }
 

@@ -27,6 +27,24 @@ namespace UnityEngine
 			Debug.Log("Social: ShowLeaderboardUI");
 		}
 
+		public static void ReportScore(long score, string board, Action<bool> callback)
+		{
+			Debug.Log("Social: ReportScore " + score + " to " + board);
+			if (callback != null)
+			{
+				callback(false);
+			}
+		}
+
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			Debug.Log("Social: ReportProgress " + achievementID + " " + progress);
+			if (callback != null)
+			{
+				callback(false);
+			}
+		}
+
 		class OfflineLocalUser : ILocalUser
 		{
 			public bool authenticated
