@@ -95,9 +95,9 @@ namespace ValroVio
 			{
 				// log analytics event for currency package
 				if(vc.CurrencyItemId == "currency_gem")
-					TrackCompletedPurchase(vc.Name, "gems");
+					TrackCompletedPurchase(vc.ItemId, "gems");
 				else if(vc.CurrencyItemId == "currency_star")
-					TrackCompletedPurchase(vc.Name, "stars");
+					TrackCompletedPurchase(vc.ItemId, "stars");
 			}
 		}
 
@@ -259,7 +259,7 @@ namespace ValroVio
 		// analytics: track a completed purchase
 		public void TrackCompletedPurchase(string itemId, string itemCategory)
 		{
-			VirtualGood currencyItem = StorePackages.GetGoodById(itemId);
+			PurchasableVirtualItem currencyItem = StoreInfo.GetItemByItemId(itemId) as PurchasableVirtualItem;
 			if(currencyItem != null)
 			{
 				// use Market, since purchases through Market normally
