@@ -111,6 +111,7 @@ namespace ValroVio.Tests
 			Assert.Equal(0, Play.Balance(Tokens));
 			Play.Click("tokenPack0");
 			Assert.Equal(3, Play.Balance(Tokens));
+			Assert.NotNull(GameObject.Find("token2"));
 			Assert.Equal(GameManager.NEW_INSTALL_GEMS - 5, Play.Balance(StorePackages.MAIN_CURRENCY_ITEM_ID));
 		}
 
