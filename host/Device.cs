@@ -107,7 +107,7 @@ namespace Host
 				b.AppendLine("label " + label.name + ": " + label.text);
 			}
 			b.AppendLine("buttons: " + string.Join(" ", UnityEngine.Object.FindObjectsOfType<UIButton>().Select(u => u.name)));
-			b.AppendLine("gems: " + Balance(StorePackages.MAIN_CURRENCY_ITEM_ID) + " stars: " + Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			b.AppendLine("gems: " + Balance(StorePackages.MAIN_CURRENCY_ITEM_ID) + " stars: " + Balance(StorePackages.SOFT_CURRENCY_ITEM_ID) + " tokens: " + Balance(StorePackages.TOKEN_CURRENCY_ITEM_ID));
 			return b.ToString();
 		}
 

@@ -163,19 +163,24 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void ARunIsRecordedAndTheReplayMenuPlaysAndSharesIt()
+		public void ARunIsRecordedSharedFromTheWinScreenAndPlayedAndSharedFromTheReplayMenu()
 		{
 			Play.StartToMainMenu(Play.NewData());
 			ToDailyChallenge();
 			PlayDailyChallenge(2);
 			Assert.Equal(1, Logged("Everyplay: recording started"));
+			ScreenManager.PushScreen("WinMenu");
+			Assert.True(Boot.RunUntil(() => UnityEngine.Object.FindObjectOfType<WinMenu>() != null));
+			Engine.Step();
+			Play.Click("shareReplayButton");
+			Assert.Equal(1, Logged("Everyplay: sharing last recording"));
 			ScreenManager.PushScreen("ReplayMenu");
 			Assert.True(Boot.RunUntil(() => UnityEngine.Object.FindObjectOfType<ReplayMenu>() != null));
 			Engine.Step();
 			Play.Click("watchReplayButton");
 			Assert.Equal(1, Logged("Everyplay: playing last recording"));
-			Play.Click("shareReplayButton");
-			Assert.Equal(1, Logged("Everyplay: sharing last recording"));
+			UICamera.Notify(UnityEngine.Object.FindObjectOfType<ReplayMenu>().shareReplayButton.gameObject, "OnClick", null);
+			Assert.Equal(2, Logged("Everyplay: sharing last recording"));
 		}
 
 		[Fact]
