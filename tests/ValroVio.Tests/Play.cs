@@ -79,6 +79,17 @@ namespace ValroVio.Tests
 			Until(() => Player.Singleton.transform.position.x >= x, 1000);
 		}
 
+		/// <summary>Jumps both gaps of a runner level and runs to its finish.</summary>
+		public static void WinLevel1()
+		{
+			RunTo(22.5f);
+			Do("tap");
+			RunTo(38.5f);
+			Do("tap");
+			Until(() => Screen<WinMenu>() != null);
+			Engine.Step(2);
+		}
+
 		public static int Balance(string itemId)
 		{
 			return StoreInventory.GetItemBalance(itemId);

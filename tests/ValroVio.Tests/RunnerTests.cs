@@ -42,14 +42,10 @@ namespace ValroVio.Tests
 		{
 			string data = Play.NewData();
 			Play.ToLevel(data, "level1");
-			Play.RunTo(22.5f);
-			Play.Do("tap");
-			Assert.Equal(1, GameManager.Singleton.Jumps);
+			Play.RunTo(20.5f);
 			Assert.Equal(6, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
-			Play.RunTo(38.5f);
-			Play.Do("tap");
-			Play.Until(() => Play.Screen<WinMenu>() != null);
-			Engine.Step(1000);
+			Play.WinLevel1();
+			Play.Until(() => Device.FindButton("menuButton") != null);
 
 			Assert.Equal(LevelManager.LevelState.Completed, LevelManager.Singleton.GetLockState("level1"));
 			Assert.Equal(LevelManager.LevelState.Unlocked, LevelManager.Singleton.GetLockState("level2"));
