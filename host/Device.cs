@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class Device
 	{
-		public const string Help = "frames N | click NAME | tap | hold | release | swipe DX DY | show | log | quit";
+		public const string Help = "frames N | click NAME | slide NAME V | tap | hold | release | swipe DX DY | show | log | quit";
 
 		static int logShown;
 
@@ -37,6 +37,10 @@ namespace Host
 						break;
 					}
 					UICamera.Notify(button, "OnClick", null);
+					Engine.Step();
+					break;
+				case "slide":
+					UnityEngine.Object.FindObjectsOfType<UISlider>().First(u => u.name == words[1]).value = float.Parse(words[2]);
 					Engine.Step();
 					break;
 				case "tap":
@@ -93,7 +97,7 @@ namespace Host
 
 		public static GameObject FindButton(string name)
 		{
-			return UnityEngine.Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject).FirstOrDefault(g => g.name == name);
+			return UnityEngine.Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<UIToggle>().Select(t => t.gameObject)).Where(g => g.name == name).OrderBy(g => g.GetComponent<Collider>() != null && !g.GetComponent<Collider>().enabled).FirstOrDefault();
 		}
 
 		/// <summary>The current screen stack, its labels' texts, its buttons and the balances.</summary>

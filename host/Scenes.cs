@@ -44,6 +44,7 @@ namespace Host
 				}
 			}
 			Engine.RegisterScene(Boot.FirstScene, BuildBoot);
+			SettingsScenes.Register();
 		}
 
 		/// <summary>The first scene: every spawner with its prefab, and the intro screen.</summary>
@@ -120,7 +121,7 @@ namespace Host
 				return null;
 			}
 			GameObject child = Child(parent, name);
-			if (type == typeof(UIButton))
+			if (type == typeof(UIButton) || type == typeof(UIToggle))
 			{
 				child.AddComponent<BoxCollider>();
 				child.AddComponent<UISprite>();

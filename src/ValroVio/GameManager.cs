@@ -469,7 +469,8 @@ namespace ValroVio
 			
 			if(Singleton && 
 				Singleton.EnableTutorials && 
-				!mechanicTutorials.ContainsKey(tutorialName))
+				!mechanicTutorials.ContainsKey(tutorialName) &&
+				PlayerPrefs.GetInt(tutorialName) <= 0)
 			{
 				// Leaves cinematic mode first so the cinematic timer cannot pull the game back out
 				// in the middle of the tutorial.

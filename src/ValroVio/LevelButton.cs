@@ -294,7 +294,8 @@ public class LevelButton : MonoBehaviour
     
     void OnPreview()
     {
-        Application.OpenURL("https://www.youtube.com/watch?v=" + youTubeVideoId );
+        LevelPreviewMenu.LevelId = levelId;
+        ScreenManager.PushScreen("LevelPreviewMenu");
     }
     
     // buy key unlocks all levels in area not just our level

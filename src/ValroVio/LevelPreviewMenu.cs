@@ -59,7 +59,7 @@ namespace ValroVio
 			// levelIndex stays 0 when nothing matched, so the first video id is used then.
 			if (youtubeVideoIds != null && levelIndex < youtubeVideoIds.Length)
 			{
-				Application.OpenURL("https://www.youtube.com/v=" + youtubeVideoIds[levelIndex]);
+				Application.OpenURL("https://www.youtube.com/watch?v=" + youtubeVideoIds[levelIndex]);
 
 			}
 		}

@@ -38,9 +38,10 @@ namespace ValroVio
 			{
 				setDefaultLanguage = true;
 
-				// Only the system language is applied here; the saved choice is restored in
-				// LevelSelectMenu.
-				string languageCode = LanguageManager.Instance.GetSupportedSystemLanguageCode();
+				// The saved choice is applied, else the system language.
+				string languageCode = PlayerPrefs.GetString("language", string.Empty);
+				if (!LanguageManager.Instance.IsLanguageSupported(languageCode))
+					languageCode = LanguageManager.Instance.GetSupportedSystemLanguageCode();
 				if (LanguageManager.Instance.IsLanguageSupported(languageCode))
 				{
 					LanguageManager.Instance.defaultLanguage = languageCode;

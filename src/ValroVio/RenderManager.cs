@@ -56,10 +56,8 @@ namespace ValroVio {
         }
 
         void Refresh() {
-            // StopCoroutine by string only stops coroutines started by string, so the earlier
-            // blend started here may keep running alongside the new one.
             StopCoroutine("UpdateSettings");
-            StartCoroutine(UpdateSettings());
+            StartCoroutine("UpdateSettings");
         }
 
         /// <summary>

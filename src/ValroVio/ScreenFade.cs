@@ -81,6 +81,7 @@ namespace ValroVio {
         // Deactivating and then reactivating restarts the effect's animations from the beginning.
         startEffect.SetActive(false);
         startEffect.SetActive(true);
+        beganStart = true;
 
         beginStartTime = CurrentTime;
       }

@@ -21,6 +21,7 @@ namespace ValroVio
 		void Start()
 		{
 			ValroVio.EventManager.OnGameStart += new ValroVio.EventManager.GameStart(OnGameStart);
+			gameObject.AddComponent<SwipeDetector>().OnSwipeCompleted += delegate { On_Swipe(); };
 		}
 		
 		void OnGameStart()
