@@ -139,5 +139,156 @@ namespace ValroVio.Tests
 			Assert.True(completed > 0);
 			Assert.False(Find<ScreenFade>("spotlight").startEffect.activeSelf);
 		}
+			[Fact]
+		public void MechanicTutorialShowsOnceAcrossStartsAndItsTipPausesTheRun()
+		{
+			string data = Play.NewData();
+			Play.StartToMainMenu(data);
+			GameManager.Singleton.ShowMechanicTutorial("HowToKeysMenu01", false, 0f);
+			Engine.Step(5);
+			Assert.Equal("HowToKeysMenu01", ScreenManager.CurrentScreen);
+			Assert.Equal(0f, Time.timeScale);
+			Play.Click("continueButton");
+			Assert.Equal("HowToKeysMenu01", ScreenManager.CurrentScreen);
+			Engine.Step(40);
+			Play.Click("continueButton");
+			Engine.Step(20);
+			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+			Assert.True(Time.timeScale > 0f);
+
+			Play.StartToMainMenu(data);
+			GameManager.Singleton.ShowMechanicTutorial("HowToKeysMenu01", false, 0f);
+			Engine.Step(2);
+			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+		}
+
+		[Fact]
+		public void TipTriggerOpensItsTipWhileTutorialsAreOn()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			Collider player = NewPlayer();
+			GameObject trigger = new GameObject("tip", typeof(BoxCollider));
+			trigger.AddComponent<TipTrigger>().screenName = "TipJumpMenu";
+			GameManager.Singleton.EnableTutorials = false;
+			trigger.SendMessage("OnTriggerEnter", player);
+			Engine.Step(2);
+			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+			GameManager.Singleton.EnableTutorials = true;
+			trigger.SendMessage("OnTriggerEnter", player);
+			Engine.Step(2);
+			Assert.Equal("TipJumpMenu", ScreenManager.CurrentScreen);
+			Assert.NotNull(Object.FindObjectOfType<TipMenu>());
+		}
+
+		[Fact]
+		public void TutorialStepFreezesTheRunUntilASwipe()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameObject step = new GameObject("step", typeof(BoxCollider));
+			step.AddComponent<TutorialStep>();
+			Engine.Step();
+			step.SendMessage("OnTriggerEnter", NewPlayer());
+			Assert.Equal(0f, Time.timeScale);
+			Device.Run("swipe 200 0", System.IO.TextWriter.Null);
+			Assert.Equal(1f, Time.timeScale);
+		}
+
+		[Fact]
+		public void RenderVolumeBlendsFogAndLightInAndBackAndLosingResetsThem()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			RenderSettings.fog = false;
+			RenderSettings.ambientLight = Color.white;
+			RenderManager manager = new GameObject("RenderManager").AddComponent<RenderManager>();
+			GameObject volume = new GameObject("fogVolume", typeof(BoxCollider));
+			RenderSettingsVolume settings = volume.AddComponent<RenderSettingsVolume>();
+			settings.fog = true;
+			settings.fogDensity = 0.5f;
+			settings.ambientLight = Color.red;
+			Engine.Step();
+			Collider player = NewPlayer();
+			volume.SendMessage("OnTriggerEnter", player);
+			Engine.Step(3);
+			Assert.True(RenderSettings.fog);
+			Assert.InRange(RenderSettings.fogDensity, 0.01f, 0.49f);
+			Engine.Step(20);
+			Assert.Equal(0.5f, RenderSettings.fogDensity);
+			Assert.Equal(Color.red, RenderSettings.ambientLight);
+			volume.SendMessage("OnTriggerExit", player);
+			Engine.Step(20);
+			Assert.False(RenderSettings.fog);
+			Assert.Equal(Color.white, RenderSettings.ambientLight);
+
+			volume.SendMessage("OnTriggerEnter", player);
+			Engine.Step();
+			manager.SendMessage("OnLose");
+			Engine.Step();
+			Assert.Single(Blends());
+			Engine.Step(20);
+			Assert.False(RenderSettings.fog);
+			Assert.Equal(Color.white, RenderSettings.ambientLight);
+		}
+
+		static System.Collections.IList Blends()
+		{
+			System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			System.Collections.IList running = (System.Collections.IList)typeof(Engine).GetField("coroutines", hidden).GetValue(null);
+			return running.Cast<Coroutine>().Where(c => typeof(Coroutine).GetField("owner", hidden).GetValue(c) is RenderManager).ToList();
+		}
+
+		[Fact]
+		public void MusicKeepsPlayingAcrossItsScenesAndStartsWithTheGame()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameObject music = Scenes.Root("Music");
+			music.AddComponent<AudioSource>();
+			BackgroundMusic background = music.AddComponent<BackgroundMusic>();
+			background.persistAcrossScene = "LevelSelectMenu";
+			background.waitForGameStart = true;
+			music.SetActive(true);
+			Engine.LoadScene("MainMenu", true);
+			Engine.LoadScene("LevelSelectMenu");
+			Assert.False(music.GetComponent<AudioSource>().isPlaying);
+			EventManager.TriggerGameStart();
+			Assert.True(BackgroundMusic.currentSource.isPlaying);
+			Engine.LoadScene("MainMenu");
+			Engine.Step();
+			Assert.Null(BackgroundMusic.currentSource);
+
+			GameObject trigger = new GameObject("sound", typeof(BoxCollider));
+			trigger.AddComponent<SoundTrigger>().sound = new AudioClip { name = "whoosh" };
+			trigger.SendMessage("OnTriggerEnter", NewPlayer());
+			Assert.Equal("whoosh", MasterAudio.LastPlayedSound);
+		}
+
+		[Fact]
+		public void LibraryPiecesWorkAsTheirCallersUseThem()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			BuildManifestObject manifest = BuildManifestObject.LoadCloudBuildManifest();
+			Assert.Empty(manifest.ToDictionary());
+			manifest.SetValue("buildNumber", "7");
+			Assert.Equal("7", manifest.GetValue("buildNumber"));
+			Assert.Equal("{\"buildNumber\":\"7\"}", manifest.ToJson());
+
+			System.DateTime asked = new System.DateTime(2020, 5, 1, 12, 0, 0);
+			UniRatePlayerPrefs.SetDate("UniRateFirstUse", asked);
+			Assert.Equal(asked, UniRatePlayerPrefs.GetDate("UniRateFirstUse"));
+
+			new GameObject("FrameRate").AddComponent<TargetFrameRate>().target = 30;
+
+			CurvySpline spline = CurvySpline.Create();
+			foreach (CurvySplineSegment point in spline.Add(Vector3.zero, new Vector3(10, 0, 0)))
+			{
+				point.UserValues = new[] { new Vector3(5, 0, 0) };
+			}
+			GameObject follower = new GameObject("follower");
+			follower.SetActive(false);
+			follower.AddComponent<FollowSplineVariableSpeed>().Spline = spline;
+			follower.SetActive(true);
+			Engine.Step(51);
+			Assert.Equal(30, Application.targetFrameRate);
+			Assert.InRange(follower.transform.position.x, 4.8f, 5.2f);
+		}
 	}
 }
