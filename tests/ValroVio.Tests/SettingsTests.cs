@@ -290,5 +290,23 @@ namespace ValroVio.Tests
 			Assert.Equal(30, Application.targetFrameRate);
 			Assert.InRange(follower.transform.position.x, 4.8f, 5.2f);
 		}
+			[Fact]
+		public void LevelPreviewButtonOpensThePreviewOfItsLevelAndItsVideo()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameObject button = Scenes.Root("level2Button");
+			LevelButton level = button.AddComponent<LevelButton>();
+			level.levelId = "level2";
+			level.previewButton = Scenes.Child(button, "previewButton", typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>();
+			button.SetActive(true);
+			Engine.Step();
+			level.previewButton.gameObject.SetActive(true);
+			Play.Click("previewButton");
+			Engine.Step(2);
+			Assert.Equal("LevelPreviewMenu", ScreenManager.CurrentScreen);
+			Assert.DoesNotContain(Object.FindObjectsOfType<UISprite>(), u => u.name == "level1Preview");
+			Play.Click("watchButton");
+			Assert.Contains("OpenURL: https://www.youtube.com/watch?v=level2video", Engine.Log);
+		}
 	}
 }
