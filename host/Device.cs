@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class Device
 	{
-		public const string Help = "frames N | click NAME | open SCREEN | tap | hold | release | swipe DX DY | press BUTTON | show | log | quit";
+		public const string Help = "frames N | click NAME | open SCREEN | slide NAME V | tap | hold | release | swipe DX DY | press BUTTON | show | log | quit";
 
 		static int logShown;
 
@@ -41,6 +41,10 @@ namespace Host
 					break;
 				case "open":
 					ScreenManager.PushScreen(words[1]);
+					Engine.Step();
+					break;
+				case "slide":
+					UnityEngine.Object.FindObjectsOfType<UISlider>().First(u => u.name == words[1]).value = float.Parse(words[2]);
 					Engine.Step();
 					break;
 				case "tap":
@@ -103,8 +107,7 @@ namespace Host
 
 		public static GameObject FindButton(string name)
 		{
-			// A button that takes touches comes first: screens under the current one have theirs off.
-			return UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => b.name == name).OrderBy(b => !b.isEnabled).Select(b => b.gameObject).FirstOrDefault();
+			return UnityEngine.Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<UIToggle>().Select(t => t.gameObject)).Where(g => g.name == name).OrderBy(g => g.GetComponent<Collider>() != null && !g.GetComponent<Collider>().enabled).FirstOrDefault();
 		}
 
 		/// <summary>The current screen stack, its labels' texts, its buttons and the balances.</summary>

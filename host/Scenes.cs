@@ -48,6 +48,7 @@ namespace Host
 			}
 			MetaScenes.Register(prefabs);
 			Engine.RegisterScene(Boot.FirstScene, BuildBoot);
+			SettingsScenes.Register();
 		}
 
 		/// <summary>The first scene: every spawner with its prefab, and the intro screen.</summary>
@@ -159,7 +160,7 @@ namespace Host
 				return null;
 			}
 			GameObject child = Child(parent, name);
-			if (type == typeof(UIButton))
+			if (type == typeof(UIButton) || type == typeof(UIToggle))
 			{
 				child.AddComponent<BoxCollider>();
 				child.AddComponent<UISprite>();

@@ -61,10 +61,11 @@ namespace ValroVio.Tests
 			return Screen<LevelSelectMenu>();
 		}
 
-		/// <summary>Through level select and pre-game into a running level.</summary>
+		/// <summary>Through level select and pre-game into a running level, tutorials off as the settings offer.</summary>
 		public static void ToLevel(string data, string level)
 		{
 			ToLevelSelect(data);
+			GameManager.Singleton.EnableTutorials = false;
 			Click(level);
 			Until(() => Screen<PreGameMenu>() != null);
 			Engine.Step(2);

@@ -1,0 +1,312 @@
+using System.Linq;
+using DarkTonic.MasterAudio;
+using FluffyUnderware.Curvy;
+using FluffyUnderware.Curvy.Examples;
+using Host;
+using SmartLocalization;
+using UnityCloud;
+using UnityEngine;
+using Xunit;
+
+namespace ValroVio.Tests
+{
+	public class SettingsTests
+	{
+		static T Find<T>(string name) where T : Component
+		{
+			return Object.FindObjectsOfType<T>().First(c => c.name == name);
+		}
+
+		static void OpenSettings()
+		{
+			Play.Click("settingsButton");
+			Engine.Step(2);
+		}
+
+		static void Close(string screen)
+		{
+			UICamera.Notify(Find<ScreenController>(screen).transform.Find("closeButton").gameObject, "OnClick", null);
+			Engine.Step(20);
+		}
+
+		/// <summary>A player stand-in for trigger volumes: a collider with the Player script, never woken.</summary>
+		static Collider NewPlayer()
+		{
+			GameObject go = Scenes.Root("Player");
+			go.AddComponent<Player>();
+			Player.Singleton = go.GetComponent<Player>();
+			return go.AddComponent<BoxCollider>();
+		}
+
+		[Fact]
+		public void SettingsKeepVolumesAndTutorialsAndOpenTheirScreens()
+		{
+			string data = Play.NewData();
+			Play.StartToMainMenu(data);
+			OpenSettings();
+			Assert.Equal(1f, Find<UISlider>("musicVolume").value);
+			Device.Run("slide musicVolume 0.3", System.IO.TextWriter.Null);
+			Assert.Equal(0.3f, MasterAudio.PlaylistMasterVolume);
+			Find<UISlider>("sfxVolume").value = 0.6f;
+			Find<UIToggle>("tutorialToggle").value = true;
+			Play.Click("tutorialToggle");
+			Assert.False(GameManager.Singleton.EnableTutorials);
+			Play.Click("restoreButton");
+			foreach (string screen in new[] { "LanguageMenu", "CreditsMenu", "SupportMenu" })
+			{
+				Play.Click(screen.Replace("Menu", "Button").ToLower().Replace("button", "Button"));
+				Engine.Step(2);
+				Assert.Equal(screen, ScreenManager.CurrentScreen);
+				Close(screen);
+				Assert.Equal("SettingsMenu", ScreenManager.CurrentScreen);
+			}
+			Close("SettingsMenu");
+			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+			Assert.Empty(Play.Errors());
+
+			Play.StartToMainMenu(data);
+			Assert.False(GameManager.Singleton.EnableTutorials);
+			OpenSettings();
+			Assert.Equal(0.3f, Find<UISlider>("musicVolume").value);
+			Assert.Equal(0.6f, MasterAudio.PersistentAudioSettings.MixerVolume);
+		}
+
+		[Fact]
+		public void LanguageButtonSwitchesTextsAndIsAppliedAtTheNextStart()
+		{
+			string data = Play.NewData();
+			Play.StartToMainMenu(data);
+			Assert.Equal("Level 1", LanguageManager.Instance.GetTextValue("Level 1"));
+			OpenSettings();
+			Play.Click("languageButton");
+			Engine.Step(2);
+			Play.Click("germanButton");
+			Assert.Contains(Engine.Log, l => l.Contains("language de is not supported"));
+			Assert.Equal("Level 1", LanguageManager.Instance.GetTextValue("Level 1"));
+			Engine.Step(20);
+			Play.Click("languageButton");
+			Engine.Step(2);
+			Play.Click("spanishButton");
+			Engine.Step(20);
+			Assert.Equal("Nivel 1", LanguageManager.Instance.GetTextValue("Level 1"));
+			Assert.Equal("SettingsMenu", ScreenManager.CurrentScreen);
+
+			Play.StartToMainMenu(data);
+			Assert.Equal("Nivel 1", LanguageManager.Instance.GetTextValue("Level 1"));
+		}
+
+		[Fact]
+		public void CreditsAndSupportOpenTheirLinks()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			OpenSettings();
+			Play.Click("creditsButton");
+			Engine.Step(2);
+			Play.Click("websiteButton");
+			Close("CreditsMenu");
+			Play.Click("supportButton");
+			Engine.Step(2);
+			Play.Click("supportButton");
+			Play.Click("privacyButton");
+			Assert.Equal(new[] { "OpenURL: http://www.studio.example", "OpenURL: mailto:support@gamestudio.example", "OpenURL: http://www.gamestudio.example/privacy" },
+				Engine.Log.Where(l => l.StartsWith("OpenURL")));
+		}
+
+		[Fact]
+		public void IntroCinematicLoadsHyperspaceFirstAndLevelSelectLater()
+		{
+			string data = Play.NewData();
+			Play.StartToMainMenu(data);
+			Engine.LoadScene("IntroCinematic");
+			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "HyperspaceCinematic", 300));
+			Assert.Equal(1, PlayerPrefs.GetInt("CompletedCinematic"));
+
+			Play.StartToMainMenu(data);
+			Engine.LoadScene("IntroCinematic");
+			Engine.Step(2);
+			Play.Click("skipButton");
+			Assert.True(Find<ScreenFade>("spiral").endEffect.activeSelf);
+			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "LevelSelectMenu", 100));
+		}
+
+		[Fact]
+		public void StartFadeHidesItsEffectAndIsReported()
+		{
+			int completed = 0;
+			Play.StartToMainMenu(Play.NewData());
+			EventManager.OnCompletedStartFade += () => completed++;
+			Engine.Step(60);
+			Assert.True(completed > 0);
+			Assert.False(Find<ScreenFade>("spotlight").startEffect.activeSelf);
+		}
+			[Fact]
+		public void MechanicTutorialShowsOnceAcrossStartsAndItsTipPausesTheRun()
+		{
+			string data = Play.NewData();
+			Play.StartToMainMenu(data);
+			GameManager.Singleton.ShowMechanicTutorial("HowToKeysMenu01", false, 0f);
+			Engine.Step(5);
+			Assert.Equal("HowToKeysMenu01", ScreenManager.CurrentScreen);
+			Assert.Equal(0f, Time.timeScale);
+			Play.Click("continueButton");
+			Assert.Equal("HowToKeysMenu01", ScreenManager.CurrentScreen);
+			Engine.Step(40);
+			Play.Click("continueButton");
+			Engine.Step(20);
+			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+			Assert.True(Time.timeScale > 0f);
+
+			Play.StartToMainMenu(data);
+			GameManager.Singleton.ShowMechanicTutorial("HowToKeysMenu01", false, 0f);
+			Engine.Step(2);
+			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+		}
+
+		[Fact]
+		public void TipTriggerOpensItsTipWhileTutorialsAreOn()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			Collider player = NewPlayer();
+			GameObject trigger = new GameObject("tip", typeof(BoxCollider));
+			trigger.AddComponent<TipTrigger>().screenName = "TipJumpMenu";
+			GameManager.Singleton.EnableTutorials = false;
+			trigger.SendMessage("OnTriggerEnter", player);
+			Engine.Step(2);
+			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+			GameManager.Singleton.EnableTutorials = true;
+			trigger.SendMessage("OnTriggerEnter", player);
+			Engine.Step(2);
+			Assert.Equal("TipJumpMenu", ScreenManager.CurrentScreen);
+			Assert.NotNull(Object.FindObjectOfType<TipMenu>());
+		}
+
+		[Fact]
+		public void TutorialStepFreezesTheRunUntilASwipe()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameObject step = new GameObject("step", typeof(BoxCollider));
+			step.AddComponent<TutorialStep>();
+			Engine.Step();
+			step.SendMessage("OnTriggerEnter", NewPlayer());
+			Assert.Equal(0f, Time.timeScale);
+			Device.Run("swipe 200 0", System.IO.TextWriter.Null);
+			Assert.Equal(1f, Time.timeScale);
+		}
+
+		[Fact]
+		public void RenderVolumeBlendsFogAndLightInAndBackAndLosingResetsThem()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			RenderSettings.fog = false;
+			RenderSettings.ambientLight = Color.white;
+			RenderManager manager = new GameObject("RenderManager").AddComponent<RenderManager>();
+			GameObject volume = new GameObject("fogVolume", typeof(BoxCollider));
+			RenderSettingsVolume settings = volume.AddComponent<RenderSettingsVolume>();
+			settings.fog = true;
+			settings.fogDensity = 0.5f;
+			settings.ambientLight = Color.red;
+			Engine.Step();
+			Collider player = NewPlayer();
+			volume.SendMessage("OnTriggerEnter", player);
+			Engine.Step(3);
+			Assert.True(RenderSettings.fog);
+			Assert.InRange(RenderSettings.fogDensity, 0.01f, 0.49f);
+			Engine.Step(20);
+			Assert.Equal(0.5f, RenderSettings.fogDensity);
+			Assert.Equal(Color.red, RenderSettings.ambientLight);
+			volume.SendMessage("OnTriggerExit", player);
+			Engine.Step(20);
+			Assert.False(RenderSettings.fog);
+			Assert.Equal(Color.white, RenderSettings.ambientLight);
+
+			volume.SendMessage("OnTriggerEnter", player);
+			Engine.Step();
+			manager.SendMessage("OnLose");
+			Engine.Step();
+			Assert.Single(Blends());
+			Engine.Step(20);
+			Assert.False(RenderSettings.fog);
+			Assert.Equal(Color.white, RenderSettings.ambientLight);
+		}
+
+		static System.Collections.IList Blends()
+		{
+			System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			System.Collections.IList running = (System.Collections.IList)typeof(Engine).GetField("coroutines", hidden).GetValue(null);
+			return running.Cast<Coroutine>().Where(c => typeof(Coroutine).GetField("owner", hidden).GetValue(c) is RenderManager).ToList();
+		}
+
+		[Fact]
+		public void MusicKeepsPlayingAcrossItsScenesAndStartsWithTheGame()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameObject music = Scenes.Root("Music");
+			music.AddComponent<AudioSource>();
+			BackgroundMusic background = music.AddComponent<BackgroundMusic>();
+			background.persistAcrossScene = "LevelSelectMenu";
+			background.waitForGameStart = true;
+			music.SetActive(true);
+			Engine.LoadScene("MainMenu", true);
+			Engine.LoadScene("LevelSelectMenu");
+			Assert.False(music.GetComponent<AudioSource>().isPlaying);
+			EventManager.TriggerGameStart();
+			Assert.True(BackgroundMusic.currentSource.isPlaying);
+			Engine.LoadScene("MainMenu");
+			Engine.Step();
+			Assert.Null(BackgroundMusic.currentSource);
+
+			GameObject trigger = new GameObject("sound", typeof(BoxCollider));
+			trigger.AddComponent<SoundTrigger>().sound = new AudioClip { name = "whoosh" };
+			trigger.SendMessage("OnTriggerEnter", NewPlayer());
+			Assert.Equal("whoosh", MasterAudio.LastPlayedSound);
+		}
+
+		[Fact]
+		public void LibraryPiecesWorkAsTheirCallersUseThem()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			BuildManifestObject manifest = BuildManifestObject.LoadCloudBuildManifest();
+			Assert.Empty(manifest.ToDictionary());
+			manifest.SetValue("buildNumber", "7");
+			Assert.Equal("7", manifest.GetValue("buildNumber"));
+			Assert.Equal("{\"buildNumber\":\"7\"}", manifest.ToJson());
+
+			System.DateTime asked = new System.DateTime(2020, 5, 1, 12, 0, 0);
+			UniRatePlayerPrefs.SetDate("UniRateFirstUse", asked);
+			Assert.Equal(asked, UniRatePlayerPrefs.GetDate("UniRateFirstUse"));
+
+			new GameObject("FrameRate").AddComponent<TargetFrameRate>().target = 30;
+
+			CurvySpline spline = CurvySpline.Create();
+			foreach (CurvySplineSegment point in spline.Add(Vector3.zero, new Vector3(10, 0, 0)))
+			{
+				point.UserValues = new[] { new Vector3(5, 0, 0) };
+			}
+			GameObject follower = new GameObject("follower");
+			follower.SetActive(false);
+			follower.AddComponent<FollowSplineVariableSpeed>().Spline = spline;
+			follower.SetActive(true);
+			Engine.Step(51);
+			Assert.Equal(30, Application.targetFrameRate);
+			Assert.InRange(follower.transform.position.x, 4.8f, 5.2f);
+		}
+			[Fact]
+		public void LevelPreviewButtonOpensThePreviewOfItsLevelAndItsVideo()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameObject button = Scenes.Root("level2Button");
+			LevelButton level = button.AddComponent<LevelButton>();
+			level.levelId = "level2";
+			level.previewButton = Scenes.Child(button, "previewButton", typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>();
+			button.SetActive(true);
+			Engine.Step();
+			level.previewButton.gameObject.SetActive(true);
+			Play.Click("previewButton");
+			Engine.Step(2);
+			Assert.Equal("LevelPreviewMenu", ScreenManager.CurrentScreen);
+			Assert.DoesNotContain(Object.FindObjectsOfType<UISprite>(), u => u.name == "level1Preview");
+			Play.Click("watchButton");
+			Assert.Contains("OpenURL: https://www.youtube.com/watch?v=level2video", Engine.Log);
+		}
+	}
+}
