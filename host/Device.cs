@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class Device
 	{
-		public const string Help = "frames N | click NAME | tap | hold | release | swipe DX DY | show | log | quit";
+		public const string Help = "frames N | level NAME | tilt X | click NAME | tap | hold | release | swipe DX DY | show | log | quit";
 
 		static int logShown;
 
@@ -28,6 +28,14 @@ namespace Host
 			{
 				case "frames":
 					Engine.Step(int.Parse(words[1]));
+					break;
+				case "level":
+					LevelManager.Singleton.LoadLevel(words[1]);
+					Engine.Step();
+					break;
+				case "tilt":
+					Input.acceleration = new Vector3(float.Parse(words[1]), 0, 0);
+					Engine.Step();
 					break;
 				case "click":
 					GameObject button = FindButton(words[1]);

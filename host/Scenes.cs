@@ -14,6 +14,7 @@ namespace Host
 		static readonly Dictionary<string, string> screenClasses = new Dictionary<string, string>
 		{
 			{ "DailyChallenge", "DailyChallengeMenu" },
+			{ "Game", "GameInterface" },
 			{ "DailyChallengeTokens", "DailyChallengeTokensMenu" },
 			{ "IntroCinematic", "IntroCinematicMenu" },
 			{ "PurchaseHardMenu", "PurchaseMenu" },
@@ -44,6 +45,7 @@ namespace Host
 				}
 			}
 			Engine.RegisterScene(Boot.FirstScene, BuildBoot);
+			HyperspaceScenes.Register();
 		}
 
 		/// <summary>The first scene: every spawner with its prefab, and the intro screen.</summary>
@@ -83,17 +85,7 @@ namespace Host
 		{
 			GameObject root = Root(name);
 			ScreenController controller = (ScreenController)root.AddComponent(controllerType);
-			foreach (FieldInfo field in controllerType.GetFields(BindingFlags.Instance | BindingFlags.Public))
-			{
-				if (field.GetValue(controller) == null)
-				{
-					object made = MakeWidget(root, field.Name, field.FieldType);
-					if (made != null)
-					{
-						field.SetValue(controller, made);
-					}
-				}
-			}
+			FillWidgets(root, controller, 2);
 			if (fadeScreens.Contains(name))
 			{
 				GameObject fade = Child(root, "spotlight");
@@ -105,6 +97,26 @@ namespace Host
 			return controller;
 		}
 
+		/// <summary>Gives each empty UI field of the component a widget; the widgets made get theirs, depth levels down.</summary>
+		static void FillWidgets(GameObject parent, Component component, int depth)
+		{
+			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (field.GetValue(component) == null)
+				{
+					object made = MakeWidget(parent, field.Name, field.FieldType);
+					if (made != null)
+					{
+						field.SetValue(component, made);
+						if (made is Component widget && depth > 0 && !(made is Transform))
+						{
+							FillWidgets(widget.gameObject, widget, depth - 1);
+						}
+					}
+				}
+			}
+		}
+
 		static object MakeWidget(GameObject parent, string name, Type type)
 		{
 			if (type == typeof(GameObject))
@@ -114,6 +126,10 @@ namespace Host
 			if (type == typeof(Transform))
 			{
 				return Child(parent, name).transform;
+			}
+			if (type.IsArray)
+			{
+				return Array.CreateInstance(type.GetElementType(), 0);
 			}
 			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.Namespace != null)
 			{

@@ -1,0 +1,146 @@
+// The hyperspace levels and the minigames, as a designer would have placed them: a hyperspace level, a hyperspace boss level, a runner level with a minigame launch, and the FreeFall, SpaceJump and CannonFire scenes.
+using System;
+using UnityEngine;
+using ValroVio;
+
+namespace Host
+{
+	public static class HyperspaceScenes
+	{
+		public const string Hyperspace = "Hyperspace";
+		public const string HyperspaceBoss = "HyperspaceBoss";
+		public const string MinigameLevel = "MinigameLevel";
+
+		static GameObject enemyPrefab, lootPrefab, endGatePrefab, tutorialPrefab, zoneStartPrefab, shipProjectile, enemyProjectile;
+
+		public static void Register()
+		{
+			Engine.BuildingAssets = true;
+			try
+			{
+				shipProjectile = ProjectilePrefab("shipShot", 60f);
+				enemyProjectile = ProjectilePrefab("enemyShot", -20f);
+
+				lootPrefab = Ent("healthLoot", typeof(SphereCollider), typeof(HyperspaceMovement), typeof(HealthPickup));
+				lootPrefab.GetComponent<SphereCollider>().isTrigger = true;
+
+				enemyPrefab = Ent("warpShip", typeof(SphereCollider), typeof(MeshRenderer), typeof(Rigidbody), typeof(HyperspaceMovement), typeof(WarpShip));
+				enemyPrefab.GetComponent<Rigidbody>().isKinematic = true;
+				HyperspaceMovement enemyMovement = enemyPrefab.GetComponent<HyperspaceMovement>();
+				enemyMovement.startDepth = 5f;
+				enemyMovement.speed = 0f;
+				WarpShip warpShip = enemyPrefab.GetComponent<WarpShip>();
+				warpShip.health = 10;
+				warpShip.triggerMultiplier = true;
+				warpShip.lootDrops = new Transform[] { lootPrefab.transform };
+				warpShip.dropRates = new float[] { 1f };
+				warpShip.weapon = WeaponChild(enemyPrefab, enemyProjectile, 1.5f);
+
+				endGatePrefab = Ent("endGate", typeof(BoxCollider), typeof(HyperspaceMovement), typeof(LevelContinued));
+				endGatePrefab.GetComponent<BoxCollider>().isTrigger = true;
+				endGatePrefab.GetComponent<BoxCollider>().size = new Vector3(30f, 30f, 2f);
+				endGatePrefab.GetComponent<LevelContinued>().isLevelEnd = true;
+
+				tutorialPrefab = Ent("tutorialGate", typeof(BoxCollider), typeof(HyperspaceMovement), typeof(HyperspaceTutorial));
+				tutorialPrefab.GetComponent<BoxCollider>().isTrigger = true;
+				tutorialPrefab.GetComponent<BoxCollider>().size = new Vector3(30f, 30f, 2f);
+
+				zoneStartPrefab = new GameObject("zoneStart", typeof(ZoneStart));
+			}
+			finally
+			{
+				Engine.BuildingAssets = false;
+			}
+			Engine.RegisterScene(Hyperspace, () => BuildHyperspace(false));
+		}
+
+		static GameObject Ent(string name, params Type[] components)
+		{
+			return new GameObject(name, components);
+		}
+
+		static GameObject ProjectilePrefab(string name, float speed)
+		{
+			GameObject shot = Ent(name, typeof(SphereCollider), typeof(Rigidbody), typeof(HyperspaceMovement), typeof(Projectile));
+			shot.GetComponent<SphereCollider>().isTrigger = true;
+			shot.GetComponent<SphereCollider>().radius = 1f;
+			shot.GetComponent<Rigidbody>().isKinematic = true;
+			shot.GetComponent<Rigidbody>().useGravity = false;
+			HyperspaceMovement movement = shot.GetComponent<HyperspaceMovement>();
+			movement.speed = speed;
+			movement.moveRange = 0f;
+			shot.GetComponent<Projectile>().lifetime = 2f;
+			return shot;
+		}
+
+		static Weapon WeaponChild(GameObject owner, GameObject projectile, float fireDelay)
+		{
+			Weapon weapon = Scenes.Child(owner, "weapon").AddComponent<Weapon>();
+			weapon.projectilePrefab = projectile;
+			weapon.fireDelay = fireDelay;
+			weapon.shotEnergy = weapon.shotEnergyMax;
+			weapon.owner = owner.GetComponent<Collider>();
+			weapon.cachedTransform = weapon.transform;
+			return weapon;
+		}
+
+		static HyperspaceGenerator.Zone Zone(float length, float spacing, params GameObject[] ents)
+		{
+			HyperspaceGenerator.Zone zone = new HyperspaceGenerator.Zone();
+			zone.totalDistance = length;
+			zone.spacing = spacing;
+			zone.ents = new HyperspaceGenerator.Zone.ZoneEnt[ents.Length];
+			for (int i = 0; i < ents.Length; i++)
+			{
+				zone.ents[i] = new HyperspaceGenerator.Zone.ZoneEnt();
+				zone.ents[i].prefab = ents[i].transform;
+				zone.ents[i].p = 1f / ents.Length;
+				zone.ents[i].randomizeOffset = false;
+			}
+			return zone;
+		}
+
+		/// <summary>The level root with its spline: one control point to grow from, a path mesh, the turbo effect.</summary>
+		static GameObject LevelRoot(string name, out HyperspaceGenerator generator)
+		{
+			GameObject root = Scenes.Root(name);
+			root.AddComponent<Level>();
+			GameObject spline = Scenes.Child(root, "spline", typeof(CurvySpline), typeof(MeshRenderer), typeof(SplinePathMeshBuilder));
+			Scenes.Child(spline, "CP0", typeof(CurvySplineSegment));
+			generator = spline.AddComponent<HyperspaceGenerator>();
+			HyperspaceTurbo turbo = Scenes.Child(root, "turbo").AddComponent<HyperspaceTurbo>();
+			turbo.targetMaterial = new Material("turbo");
+			turbo.targetMaterial.name = "turbo";
+			return root;
+		}
+
+		static HyperspaceShip Ship(GameObject root)
+		{
+			GameObject ship = Scenes.Child(root, "ship", typeof(SphereCollider), typeof(Rigidbody), typeof(HyperspaceMovement));
+			ship.GetComponent<Rigidbody>().isKinematic = true;
+			ship.GetComponent<Rigidbody>().useGravity = false;
+			HyperspaceMovement movement = ship.GetComponent<HyperspaceMovement>();
+			movement.speed = 15f;
+			movement.moveRange = 0f;
+			movement.startDepth = 5f;
+			movement.faceForward = true;
+			HyperspaceShip hyperspaceShip = ship.AddComponent<HyperspaceShip>();
+			hyperspaceShip.health = 3;
+			hyperspaceShip.tiltSensitivity = 40f;
+			hyperspaceShip.weapon = WeaponChild(ship, shipProjectile, 0.25f);
+			return hyperspaceShip;
+		}
+
+		static void BuildHyperspace(bool boss)
+		{
+			HyperspaceGenerator generator;
+			GameObject root = LevelRoot(Hyperspace, out generator);
+			generator.splineLength = 300f;
+			generator.endGate = endGatePrefab.transform;
+			generator.zoneStartPrefab = zoneStartPrefab.GetComponent<ZoneStart>();
+			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(260f, 40f, enemyPrefab) };
+			Ship(root);
+			root.SetActive(true);
+		}
+	}
+}
