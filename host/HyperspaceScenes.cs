@@ -11,6 +11,7 @@ namespace Host
 		public const string HyperspaceBoss = "HyperspaceBoss";
 		public const string MinigameLevel = "MinigameLevel";
 
+		static GameObject starPrefab, obstaclePrefab, platformPrefab, cannonPrefab, minigameEndPrefab;
 		static GameObject enemyPrefab, lootPrefab, endGatePrefab, tutorialPrefab, zoneStartPrefab, shipProjectile, enemyProjectile;
 
 		public static void Register()
@@ -46,12 +47,33 @@ namespace Host
 				tutorialPrefab.GetComponent<BoxCollider>().size = new Vector3(30f, 30f, 2f);
 
 				zoneStartPrefab = new GameObject("zoneStart", typeof(ZoneStart));
+
+				starPrefab = Ent("star", typeof(SphereCollider), typeof(Collection));
+				starPrefab.GetComponent<SphereCollider>().isTrigger = true;
+				starPrefab.GetComponent<SphereCollider>().radius = 1f;
+				obstaclePrefab = Ent("rock", typeof(SphereCollider), typeof(Obstacle));
+				obstaclePrefab.GetComponent<SphereCollider>().isTrigger = true;
+				platformPrefab = Ent("platform", typeof(BoxCollider), typeof(Bounce));
+				platformPrefab.GetComponent<BoxCollider>().isTrigger = true;
+				platformPrefab.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+				cannonPrefab = Ent("cannon", typeof(BoxCollider), typeof(Cannon));
+				cannonPrefab.GetComponent<BoxCollider>().isTrigger = true;
+				cannonPrefab.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+				cannonPrefab.GetComponent<Cannon>().autoFire = true;
+				cannonPrefab.GetComponent<Cannon>().force = 30f;
+				minigameEndPrefab = Ent("minigameEnd", typeof(BoxCollider), typeof(MinigameEnd));
+				minigameEndPrefab.GetComponent<BoxCollider>().isTrigger = true;
+				minigameEndPrefab.GetComponent<BoxCollider>().size = new Vector3(60f, 8f, 60f);
 			}
 			finally
 			{
 				Engine.BuildingAssets = false;
 			}
 			Engine.RegisterScene(Hyperspace, () => BuildHyperspace(false));
+			Engine.RegisterScene(MinigameLevel, BuildMinigameLevel);
+			Engine.RegisterScene("FreeFall", BuildFreeFall);
+			Engine.RegisterScene("SpaceJump", BuildSpaceJump);
+			Engine.RegisterScene("CannonFire", BuildCannonFire);
 		}
 
 		static GameObject Ent(string name, params Type[] components)
@@ -140,6 +162,80 @@ namespace Host
 			generator.zoneStartPrefab = zoneStartPrefab.GetComponent<ZoneStart>();
 			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(260f, 40f, enemyPrefab) };
 			Ship(root);
+			root.SetActive(true);
+		}
+	
+		static T Player<T>(GameObject root, bool gravity) where T : GameEnt
+		{
+			GameObject player = Scenes.Child(root, "player", typeof(SphereCollider), typeof(Rigidbody));
+			player.GetComponent<Rigidbody>().useGravity = gravity;
+			player.GetComponent<Rigidbody>().isKinematic = !gravity;
+			return player.AddComponent<T>();
+		}
+
+		/// <summary>A runner stretch with a checkpoint and, past it, a launch into the FreeFall minigame.</summary>
+		static void BuildMinigameLevel()
+		{
+			GameObject root = Scenes.Root(MinigameLevel);
+			root.AddComponent<Level>();
+			GameObject checkpoint = Scenes.Child(root, "checkpoint", typeof(BoxCollider), typeof(Checkpoint));
+			checkpoint.transform.position = new Vector3(20f, 0f, 0f);
+			MinigameLaunch launch = Scenes.Child(root, "minigameLaunch", typeof(BoxCollider)).AddComponent<MinigameLaunch>();
+			launch.transform.position = new Vector3(25f, 0f, 0f);
+			launch.type = LevelManager.Minigame.Falling;
+			launch.difficulty = 0.5f;
+			launch.returnCheckpoint = checkpoint.GetComponent<Checkpoint>();
+			root.SetActive(true);
+		}
+
+		static void BuildFreeFall()
+		{
+			GameObject root = Scenes.Root("FreeFall");
+			root.AddComponent<Level>();
+			GameObject spline = Scenes.Child(root, "spline", typeof(CurvySpline));
+			Scenes.Child(spline, "CP0", typeof(CurvySplineSegment));
+			FreeFallGenerator generator = spline.AddComponent<FreeFallGenerator>();
+			generator.endPrefab = minigameEndPrefab.transform;
+			generator.starPrefab = starPrefab.transform;
+			generator.obstaclePrefab = obstaclePrefab.transform;
+			FluffyUnderware.Curvy.FollowSpline follow = Scenes.Child(root, "follow").AddComponent<FluffyUnderware.Curvy.FollowSpline>();
+			follow.Spline = spline.GetComponent<CurvySpline>();
+			follow.Speed = 15f;
+			generator.playerFollow = follow;
+			Player<FreeFaller>(root, false).follow = follow;
+			root.SetActive(true);
+		}
+
+		static void BuildSpaceJump()
+		{
+			GameObject root = Scenes.Root("SpaceJump");
+			root.AddComponent<Level>();
+			SpaceJumpGenerator generator = Scenes.Child(root, "generator").AddComponent<SpaceJumpGenerator>();
+			generator.endPrefab = minigameEndPrefab.transform;
+			generator.starPrefab = starPrefab.transform;
+			generator.platformPrefab = platformPrefab.transform;
+			generator.maxHeight = 60f;
+			generator.minStarsPerPlatform = 1;
+			SpaceJumper jumper = Player<SpaceJumper>(root, true);
+			jumper.cameraTransform = Scenes.Child(root, "camera").transform;
+			root.SetActive(true);
+		}
+
+		static void BuildCannonFire()
+		{
+			GameObject root = Scenes.Root("CannonFire");
+			root.AddComponent<Level>();
+			CannonFireGenerator generator = Scenes.Child(root, "generator").AddComponent<CannonFireGenerator>();
+			generator.endPrefab = minigameEndPrefab.transform;
+			generator.starPrefab = starPrefab.transform;
+			generator.cannonPrefab = cannonPrefab.transform;
+			generator.maxLength = 60f;
+			generator.movingProbability = 0f;
+			generator.rotatingProbability = 0f;
+			generator.maxVerticalOffset = 0f;
+			CannonFirePlayer player = Player<CannonFirePlayer>(root, false);
+			player.gameCamera = Scenes.Child(root, "camera").AddComponent<GameFollowCamera>();
+			player.gameCamera.target = Scenes.Child(root, "cameraTarget").transform;
 			root.SetActive(true);
 		}
 	}

@@ -23,7 +23,7 @@ namespace ValroVio
 		public Fuse fuse;
 
 		private float lastFire = Mathf.Infinity;
-		private Player cargo;
+		private GameEnt cargo;
 		private Transform startState;
 		private Transform enteredState;
 		private Transform exitedState;
@@ -143,7 +143,7 @@ namespace ValroVio
 		/// Ignores the same player again and any catch within half a second of firing, so a
 		/// launched player is not recaught.
 		/// </summary>
-		public void Attach(Player cargo)
+		public void Attach(GameEnt cargo)
 		{
 			if (cargo != this.cargo && lastFire > .5f)
 			{
@@ -154,7 +154,7 @@ namespace ValroVio
 					// the cannon.
 					cargo.cachedRigidbody.isKinematic = true;
 					cargo.cachedRigidbody.interpolation = RigidbodyInterpolation.None;
-					cargo.ShowPlayer(false);
+					cargo.SendMessage("ShowPlayer", false, SendMessageOptions.DontRequireReceiver);
 
 					SetState(State.Entered);
 
@@ -205,7 +205,7 @@ namespace ValroVio
 				cargo.cachedTransform.position = cachedTransform.position;
 				cargo.cachedRigidbody.velocity = cachedTransform.up*force;
 				UpdateCargoFacing();
-				cargo.ShowPlayer(true);
+				cargo.SendMessage("ShowPlayer", true, SendMessageOptions.DontRequireReceiver);
 
 				cargo = null;
 
@@ -222,7 +222,7 @@ namespace ValroVio
 			if (cargo != null)
 			{
 				// Player faces right or left by the sign of the cannon's up x.
-				cargo.FaceDirection(Vector3.right * (cachedTransform.up.x >= 0f ? 1f : -1f));
+				cargo.SendMessage("FaceDirection", Vector3.right * (cachedTransform.up.x >= 0f ? 1f : -1f), SendMessageOptions.DontRequireReceiver);
 			}
 		}
 		

@@ -50,13 +50,13 @@ namespace ValroVio
 		protected override void OnTriggerEnter(Collider collider)
 		{
 			Cannon cannon = collider.GetComponent<Cannon>();
-			// Entering a new cannon halts and deactivates the player; the same cannon twice is
-			// ignored.
+			// Entering a new cannon halts the player and loads it into the cannon; the same cannon
+			// twice is ignored.
 			if (cannon != null && cannon != lastCannon)
 			{
 				lastCannon = cannon;
 				cachedRigidbody.velocity = Vector3.zero;
-				gameObject.SetActive(false);
+				cannon.Attach(this);
 			}
 		}
 		

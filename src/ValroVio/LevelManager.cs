@@ -32,7 +32,7 @@ public class LevelManager : MonoBehaviour
 		"SpaceJump",
 		"CannonFire"
 	};
-	public enum Minigame { Surfing, Falling, Jumping, Cannon, Count, RandomSelection }
+	public enum Minigame { Falling, Jumping, Cannon, Count, RandomSelection }
 
 	/// <summary>
 	/// None is -1 so that a missing PlayerPrefs entry, read with default -1, means no mastery
@@ -178,8 +178,7 @@ public class LevelManager : MonoBehaviour
 			currentLevelId = Application.loadedLevelName;
 		}
 		
-		// Indexes minigameScenes by enum value, so only values 0 to 2 are valid; Cannon, Count and
-		// RandomSelection are past the end and throw.
+		// Indexes minigameScenes by enum value; Count and RandomSelection are past the end and throw.
 		string scene = minigameScenes[(int)type];
 		// The coroutine is started by name, so renaming LoadAsync breaks this call without a
 		// compile error.

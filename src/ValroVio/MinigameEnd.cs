@@ -46,6 +46,10 @@ namespace ValroVio
 		
 		void ReturnToLevel ()
 		{
+			// back to the level the minigame was launched from, resumed at its checkpoint with the stars saved above
+			LevelManager.Singleton.LoadCurrentLevel(true);
+			ScreenManager.ReplaceScreenBlocking("Game", true);
+			EventManager.TriggerRevive();
 		}
 	}
 }

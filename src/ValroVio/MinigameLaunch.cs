@@ -55,9 +55,9 @@ namespace ValroVio
 				returnCheckpoint.Trigger(true);
 			}
 			
-			// RandomSelection picks among the first four Minigame values; Random.Range with ints
-			// excludes the upper bound, so 0 to 3. Adding minigames means changing this 4.
-			int minigame = ((type == LevelManager.Minigame.RandomSelection) ? Random.Range(0, 4) : (int)type);
+			// RandomSelection picks among the Minigame values below Count; Random.Range with ints
+			// excludes the upper bound.
+			int minigame = ((type == LevelManager.Minigame.RandomSelection) ? Random.Range(0, (int)LevelManager.Minigame.Count) : (int)type);
 			
 			// start next minigame
 			LevelManager.Singleton.LoadMinigame((LevelManager.Minigame)minigame, difficulty);

@@ -51,6 +51,7 @@ namespace ValroVio
 		{
 			cachedTransform.position = startPos;
 			StopFiring();
+			InvokeRepeating("ReadyFire", 1, 1 / fireRate);
 		}
 		
 		void OnEnable() 
