@@ -117,6 +117,11 @@ namespace UnityEngine
 
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
+			if (newParent != null && newParent.IsChildOf(this))
+			{
+				Debug.LogWarning("Cannot set the parent of " + name + " to itself or its child.");
+				return;
+			}
 			Vector3 pos = position;
 			Quaternion rot = rotation;
 			Vector3 scale = lossyScale;
