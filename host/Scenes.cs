@@ -49,6 +49,7 @@ namespace Host
 			MetaScenes.Register(prefabs);
 			Engine.RegisterScene(Boot.FirstScene, BuildBoot);
 			SettingsScenes.Register();
+			HyperspaceScenes.Register();
 		}
 
 		/// <summary>The first scene: every spawner with its prefab, and the intro screen.</summary>
@@ -110,11 +111,7 @@ namespace Host
 		{
 			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
-				if (field.GetValue(component) == null && field.FieldType.IsArray)
-				{
-					field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
-				}
-				else if (field.GetValue(component) == null)
+				if (field.GetValue(component) == null)
 				{
 					object made = MakeWidget(component.gameObject, field.Name, field.FieldType);
 					if (made != null)
@@ -154,6 +151,10 @@ namespace Host
 			if (type == typeof(Transform))
 			{
 				return Child(parent, name).transform;
+			}
+			if (type.IsArray)
+			{
+				return Array.CreateInstance(type.GetElementType(), 0);
 			}
 			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.Namespace != null)
 			{
