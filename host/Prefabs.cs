@@ -24,7 +24,7 @@ namespace Host
 				gameManager = new GameObject("GameManager").AddComponent<GameManager>();
 				gameManager.comboBonus = 10;
 				gameManager.freeSpinMultiplier = 5;
-				gameManager.boostEnergyRequired = new int[] { 20, 20, 20, 20, 20 };
+				gameManager.boostEnergyRequired = new int[] { 5, 5, 5, 5, 5 };
 
 				levelManager = new GameObject("LevelManager").AddComponent<LevelManager>();
 				AddLevel(levelManager.gameObject, "level1", "Level 1", "", 5);

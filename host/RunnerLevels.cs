@@ -40,10 +40,19 @@ namespace Host
 			return tween;
 		}
 
+		static GameObject flyingStar;
+
+		/// <summary>A star, with the flying star the HUD counts in when it is collected.</summary>
 		static void Star(GameObject root, int i, float x, float y)
 		{
+			if (flyingStar == null)
+			{
+				Engine.BuildingAssets = true;
+				flyingStar = new GameObject("flyingStar");
+				Engine.BuildingAssets = false;
+			}
 			GameObject star = Box(root, "star" + i, new Vector3(x, y, 0), Vector3.one, true);
-			star.AddComponent<Collection>();
+			star.AddComponent<Collection>().collectedPrefab = flyingStar;
 		}
 
 		/// <summary>A level: start at x 0, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>

@@ -85,5 +85,43 @@ namespace ValroVio.Tests
 			Play.Until(() => Player.Singleton.gameObject.activeSelf && GameManager.Singleton.State == GameManager.GameState.Started);
 			Assert.InRange(Player.Singleton.transform.position.x, 29, 33);
 		}
+	
+		[Fact]
+		public void AFullBoostBarLetsTheBoostButtonFireTheChosenPowerUp()
+		{
+			Play.ToLevel(Play.NewData(), "level1");
+			Assert.Null(Device.FindButton("boostButton"));
+			Play.Until(() => Device.FindButton("boostButton") != null, 500);
+			Assert.True(GameManager.Singleton.IsBoostReady);
+			Play.Click("boostButton");
+			Assert.Equal(0, GameManager.Singleton.BoostEnergy);
+			Player.Singleton.TakeDamage(1, null);
+			Assert.Equal(1, Player.Singleton.health);
+		}
+
+		[Fact]
+		public void ThePauseInputPausesAndTheMenuResumesRestartsOrLeaves()
+		{
+			Play.ToLevel(Play.NewData(), "level1");
+			Play.Do("press Pause");
+			Play.Until(() => Play.Screen<PauseMenu>() != null);
+			Assert.Equal(0, Time.timeScale);
+			float x = Player.Singleton.transform.position.x;
+			Engine.Step(50);
+			Assert.Equal(x, Player.Singleton.transform.position.x);
+			Play.Click("resumeButton");
+			Play.Until(() => Play.Screen<PauseMenu>() == null && Player.Singleton.transform.position.x > x + 1);
+
+			Play.Do("press Pause");
+			Play.Until(() => Play.Screen<PauseMenu>() != null);
+			Play.Click("restartButton");
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.transform.position.x < 2);
+			Assert.Equal(1, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts, "level1"));
+
+			Play.Do("press Pause");
+			Play.Until(() => Play.Screen<PauseMenu>() != null);
+			Play.Click("menuButton");
+			Play.Until(() => Play.Screen<LevelSelectMenu>() != null);
+		}
 	}
 }

@@ -247,7 +247,9 @@ namespace ValroVio.Tests
 			background.waitForGameStart = true;
 			music.SetActive(true);
 			Engine.LoadScene("MainMenu", true);
+			Engine.Step();
 			Engine.LoadScene("LevelSelectMenu");
+			Engine.Step();
 			Assert.False(music.GetComponent<AudioSource>().isPlaying);
 			EventManager.TriggerGameStart();
 			Assert.True(BackgroundMusic.currentSource.isPlaying);

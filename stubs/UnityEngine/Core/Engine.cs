@@ -35,6 +35,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<Tuple<Type, string, int>, MethodInfo> methods = new Dictionary<Tuple<Type, string, int>, MethodInfo>();
 		static float fixedAccumulator;
+		static int levelWasLoaded = -1;
 
 		/// <summary>Real seconds one frame lasts.</summary>
 		public static float FrameTime = 0.02f;
@@ -88,6 +89,7 @@ namespace UnityEngine
 			Input.Reset();
 			Application.loadedLevelName = null;
 			fixedAccumulator = 0;
+			levelWasLoaded = -1;
 			PlayerPrefs.Reload();
 		}
 
@@ -118,6 +120,7 @@ namespace UnityEngine
 		{
 			Time.BeginFrame(FrameTime);
 			RunStarts();
+			SendLevelWasLoaded();
 			fixedAccumulator += Time.deltaTime;
 			int steps = 0;
 			while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0 && steps < 10)
@@ -517,6 +520,24 @@ namespace UnityEngine
 
 		// Scenes
 
+		/// <summary>OnLevelWasLoaded reaches every active script, the loaded scene's too, once they have started.</summary>
+		static void SendLevelWasLoaded()
+		{
+			int level = levelWasLoaded;
+			levelWasLoaded = -1;
+			if (level < 0)
+			{
+				return;
+			}
+			foreach (MonoBehaviour b in behaviours.ToArray())
+			{
+				if (!b.destroyed && b.holder.activeInHierarchy)
+				{
+					Call(b, "OnLevelWasLoaded", level, true);
+				}
+			}
+		}
+
 		internal static AsyncOperation QueueLoad(string name, bool additive, bool async)
 		{
 			AsyncOperation op = new AsyncOperation();
@@ -558,13 +579,7 @@ namespace UnityEngine
 				Application.loadedLevel = sceneOrder.IndexOf(name);
 			}
 			build();
-			foreach (MonoBehaviour b in behaviours.ToArray())
-			{
-				if (!b.destroyed && b.holder.activeInHierarchy)
-				{
-					Call(b, "OnLevelWasLoaded", sceneOrder.IndexOf(name), true);
-				}
-			}
+			levelWasLoaded = sceneOrder.IndexOf(name);
 		}
 	}
 }
