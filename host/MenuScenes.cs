@@ -128,6 +128,8 @@ namespace Host
 			menu.gameObject.AddComponent<SwipeDetector>();
 			menu.currencyBank = Bank(menu.gameObject, "gemBank", CurrencyBank.CurrencyType.HardCurrency);
 			GameObject pages = Scenes.Child(menu.gameObject, "pages", typeof(PageScrollView));
+			menu.slider = Scenes.Widget<UISlider>(menu.gameObject, "slider");
+			pages.GetComponent<PageScrollView>().horizontalScrollBar = menu.slider;
 			List<LevelButton> buttons = new List<LevelButton>();
 			foreach (LevelDescription level in Scenes.prefabs.levelManager.GetComponents<LevelDescription>())
 			{

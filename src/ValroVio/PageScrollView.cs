@@ -3,10 +3,13 @@ using UnityEngine;
 namespace ValroVio
 {
 	/// <summary>
-	/// Pages of the level select screen: each child of this transform is one page.
+	/// Pages of the level select screen: each child of this transform is one page. Its scroll bar
+	/// follows the page shown.
 	/// </summary>
 	public class PageScrollView : MonoBehaviour
 	{
+		public UISlider horizontalScrollBar;
+
 		int page;
 
 		public int NumPages()
@@ -22,6 +25,10 @@ namespace ValroVio
 		public void SetPage(int index)
 		{
 			page = Mathf.Clamp(index, 0, Mathf.Max(NumPages() - 1, 0));
+			if (horizontalScrollBar != null)
+			{
+				horizontalScrollBar.value = (float)page / (float)NumPages();
+			}
 		}
 
 		public bool HasNextPage()

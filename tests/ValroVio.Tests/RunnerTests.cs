@@ -123,5 +123,37 @@ namespace ValroVio.Tests
 			Play.Click("menuButton");
 			Play.Until(() => Play.Screen<LevelSelectMenu>() != null);
 		}
+	
+		[Fact]
+		public void ATapInTheAirBallSmashesDownward()
+		{
+			Play.ToLevel(Play.NewData(), "level1");
+			Play.Do("tap");
+			Engine.Step(25);
+			Assert.False(Player.Singleton.IsBallSmash);
+			Play.Do("tap");
+			Assert.True(Player.Singleton.IsBallSmash);
+			Assert.True(Player.Singleton.rigidbody.velocity.y < -10);
+			Assert.Equal(1, GameManager.Singleton.Jumps);
+		}
+
+		[Fact]
+		public void OnceTheFirstLevelIsWonLevelSelectPagesByButtonsAndSwipes()
+		{
+			string data = Play.NewData();
+			Play.StartToMainMenu(data);
+			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Lock, (int)LevelManager.LevelState.Completed, "level1");
+			Play.ToLevelSelect(data);
+			PageScrollView pages = Play.Screen<LevelSelectMenu>().GetComponentInChildren<PageScrollView>();
+			Play.Until(() => Device.FindButton("nextButton") != null);
+			Assert.Null(Device.FindButton("prevButton"));
+			Play.Click("nextButton");
+			Assert.Equal(1, pages.GetPage());
+			Play.Until(() => Device.FindButton("prevButton") != null);
+			Play.Do("swipe 200 0");
+			Assert.Equal(0, pages.GetPage());
+			Play.Do("swipe -200 0");
+			Assert.Equal(1, pages.GetPage());
+		}
 	}
 }
