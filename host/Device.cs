@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class Device
 	{
-		public const string Help = "frames N | level NAME | tilt X | click NAME | open SCREEN | slide NAME V | tap | hold | release | swipe DX DY | press BUTTON | show | log | quit";
+		public const string Help = "frames N | level NAME | tilt X | click NAME | open SCREEN | slide NAME V | tap | hold | release | swipe DX DY [FRAMES] | press BUTTON | show | log | quit";
 
 		static int logShown;
 
@@ -72,7 +72,7 @@ namespace Host
 					Touch(false);
 					break;
 				case "swipe":
-					Swipe(float.Parse(words[1]), float.Parse(words[2]));
+					Swipe(float.Parse(words[1]), float.Parse(words[2]), words.Length > 3 ? int.Parse(words[3]) : 5);
 					break;
 				case "show":
 					output.Write(Show());
@@ -99,14 +99,14 @@ namespace Host
 			Engine.Step();
 		}
 
-		static void Swipe(float dx, float dy)
+		static void Swipe(float dx, float dy, int frames)
 		{
 			Vector3 start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 			Input.mousePosition = start;
 			Touch(true);
-			for (int i = 1; i <= 5; i++)
+			for (int i = 1; i <= frames; i++)
 			{
-				Input.mousePosition = start + new Vector3(dx, dy, 0) * (i / 5f);
+				Input.mousePosition = start + new Vector3(dx, dy, 0) * ((float)i / frames);
 				Engine.Step();
 			}
 			Touch(false);

@@ -74,6 +74,15 @@ namespace Host
 			}
 		}
 
+		/// <summary>The hero's hat slot: an anchor on its head where the equipped or previewed hat is shown.</summary>
+		public static AccessoryAttachment Hat(GameObject hero)
+		{
+			AccessoryAttachment attachment = hero.AddComponent<AccessoryAttachment>();
+			attachment.type = Accessory.AccessoryType.Hat;
+			attachment.anchor = Scenes.Child(hero, "head").transform;
+			return attachment;
+		}
+
 		static T[] Widgets<T>(GameObject parent, string name, int count) where T : Component
 		{
 			return Enumerable.Range(0, count).Select(i => Scenes.Widget<T>(parent, name + i)).ToArray();
@@ -114,6 +123,7 @@ namespace Host
 			Scenes.Child(menu.buyHatButton.gameObject, "star");
 			Scenes.Child(menu.buyHatButton.gameObject, "gem");
 			menu.heroPreview = Scenes.Child(menu.gameObject, "heroPreview").AddComponent<RotatableObject>();
+			Hat(menu.heroPreview.gameObject);
 			menu.accessoryList = Scenes.Child(menu.gameObject, "accessoryList").AddComponent<ScrollList>();
 			foreach (AccessoryBundle bundle in Scenes.prefabs.accessoriesManager.GetComponentsInChildren<AccessoryBundle>())
 			{

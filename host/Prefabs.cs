@@ -33,7 +33,8 @@ namespace Host
 				achievementManager = new GameObject("AchievementManager").AddComponent<AchievementManager>();
 				accessoriesManager = new GameObject("AccessoriesManager").AddComponent<AccessoriesManager>();
 				AddBundle(accessoriesManager.gameObject, "none", "", 0);
-				AddBundle(accessoriesManager.gameObject, "top", StorePackages.HAT_TOP_ID, 1);
+				AddBundle(accessoriesManager.gameObject, "radar", StorePackages.HAT_RADAR_ID, 1);
+				AddBundle(accessoriesManager.gameObject, "cowboy", StorePackages.HAT_COWBOY_ID, 1);
 				AddBundle(accessoriesManager.gameObject, "samurai", StorePackages.HAT_SAMURAI_ID, 2);
 				adManager = new GameObject("AdManager").AddComponent<AdManager>();
 				analyticsManager = new GameObject("AnalyticsManager").AddComponent<AnalyticsManager>();

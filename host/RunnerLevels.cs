@@ -90,6 +90,7 @@ namespace Host
 			hero.sideCamAnchor = Scenes.Child(player, "sideCamAnchor").transform;
 			hero.movementSpeed = 1f;
 			hero.jumpForce = 10f;
+			MenuScenes.Hat(hero.body.gameObject);
 			GameObject tweens = Scenes.Child(player, "tweens");
 			hero.expandTween = ScaleTween(tweens, 1.2f);
 			hero.shrinkTween = ScaleTween(tweens, 0.8f);

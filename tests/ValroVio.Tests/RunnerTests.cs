@@ -155,5 +155,47 @@ namespace ValroVio.Tests
 			Play.Do("swipe -200 0");
 			Assert.Equal(1, pages.GetPage());
 		}
+	
+		[Fact]
+		public void PreGameChoosesTheBoostAndBuysAndEquipsAPreviewedHat()
+		{
+			Play.ToLevelSelect(Play.NewData());
+			Play.Click("level1");
+			Play.Until(() => Play.Screen<PreGameMenu>() != null);
+			Engine.Step(2);
+			PreGameMenu menu = Play.Screen<PreGameMenu>();
+			Play.Click("magnetButton");
+			Assert.Equal(Powerup.PowerupType.Shield, GameManager.Singleton.Boost);
+			Play.Click("shieldButton");
+			Assert.Equal(Powerup.PowerupType.Shield, GameManager.Singleton.Boost);
+
+			Play.Do("swipe -25 0 40");
+			Engine.Step(20);
+			Assert.Equal(1, menu.accessoryList.CurrentSelection);
+			Assert.Equal("25", menu.buyHatButton.transform.Find("price").GetComponent<UILabel>().text);
+			Transform head = menu.heroPreview.transform.Find("head");
+			Assert.Equal("radarModel(Clone)", head.GetChild(0).name);
+			Play.Click("buyHatButton");
+			Assert.Equal(GameManager.NEW_INSTALL_STARS - 25, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Assert.Equal("radar", AccessoriesManager.Singleton.GetEquippedAccessoryBundle().id);
+
+			Play.Click("playButton");
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.gameObject.activeSelf);
+			Engine.Step(2);
+			Assert.Equal("radarModel(Clone)", Player.Singleton.body.Find("head").GetChild(0).name);
+
+			Play.Do("press Pause");
+			Play.Until(() => Play.Screen<PauseMenu>() != null);
+			Play.Click("menuButton");
+			Play.Until(() => Play.Screen<LevelSelectMenu>() != null);
+			Play.Until(() => Device.FindButton("level1") != null && Device.FindButton("level1").GetComponent<Collider>().enabled);
+			Play.Click("level1");
+			Play.Until(() => Play.Screen<PreGameMenu>() != null);
+			Engine.Step(2);
+			Play.Click("slowMotionButton");
+			Assert.Equal(Powerup.PowerupType.Slow, GameManager.Singleton.Boost);
+			Play.Click("magnetButton");
+			Assert.Equal(Powerup.PowerupType.Magnet, GameManager.Singleton.Boost);
+		}
 	}
 }
