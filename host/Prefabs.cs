@@ -76,7 +76,7 @@ namespace Host
 			level.levelId = id;
 			level.displayName = displayName;
 			level.requirementLevelId = requirement;
-			level.collectableCount = stars;
+			level.collectableCount = 2;
 			level.bronzeStarRequirement = 1;
 			level.silverStarRequirement = stars / 2;
 			level.goldStarRequirement = stars;

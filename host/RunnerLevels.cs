@@ -1,4 +1,4 @@
-// The runner levels the host provides, small and built in code as a designer would lay them out: the level start, the hero, platforms to run on with a gap to fall through, stars, a key collectable, a checkpoint, the level boundary, the finish and the camera.
+// The runner levels the host provides, small and built in code as a designer would lay them out: the level start, the hero, platforms to run on with a gap to fall through, stars, two key collectables (one up high), a checkpoint, the level boundary, the finish and the camera.
 using UnityEngine;
 using ValroVio;
 
@@ -8,8 +8,8 @@ namespace Host
 	{
 		public static void Register()
 		{
-			Engine.RegisterScene("level1", () => Build(0));
-			Engine.RegisterScene("level2", () => Build(1));
+			Engine.RegisterScene("level1", Build);
+			Engine.RegisterScene("level2", Build);
 			Engine.RegisterScene("ExitLevelMenu", () => Scenes.Child(Scenes.Root("ExitLevelMenu"), "loading", typeof(LoadingScreen)).transform.parent.gameObject.SetActive(true));
 		}
 
@@ -56,7 +56,7 @@ namespace Host
 		}
 
 		/// <summary>A level: start at x 0, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
-		static void Build(int keyIndex)
+		static void Build()
 		{
 			GameObject root = Scenes.Root("Level");
 			GameObject start = Scenes.Child(root, "LevelStart");
@@ -70,8 +70,8 @@ namespace Host
 			{
 				Star(root, i, 6 + 3 * i, 1);
 			}
-			GameObject key = Box(root, "key", new Vector3(20, 1, 0), Vector3.one, true);
-			key.AddComponent<Collectable>();
+			Box(root, "keyHigh", new Vector3(12, 5, 0), Vector3.one, true).AddComponent<Collectable>();
+			Box(root, "key", new Vector3(20, 1, 0), Vector3.one, true).AddComponent<Collectable>();
 
 			Box(root, "checkpoint", new Vector3(30, 1, 0), new Vector3(1, 6, 4), true).AddComponent<Checkpoint>();
 			Box(root, "boundary", new Vector3(30, -20, 0), new Vector3(200, 4, 20), true).AddComponent<LevelBoundary>();

@@ -50,7 +50,7 @@ namespace ValroVio.Tests
 			Assert.Equal(LevelManager.LevelState.Completed, LevelManager.Singleton.GetLockState("level1"));
 			Assert.Equal(LevelManager.LevelState.Unlocked, LevelManager.Singleton.GetLockState("level2"));
 			Assert.Equal(GameManager.NEW_INSTALL_STARS + 6, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
-			Assert.Equal(new[] { true, false, false, false, false, false, false, false, false, false }, LevelManager.Singleton.GetCollectablesFound());
+			Assert.Equal(new[] { false, true, false, false }, LevelManager.Singleton.GetCollectablesFound());
 			Assert.Equal(2, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.TotalJumps, "level1"));
 			Assert.Empty(Play.Errors());
 
@@ -58,6 +58,9 @@ namespace ValroVio.Tests
 			Play.Until(() => Play.Screen<LevelSelectMenu>() != null);
 			Play.StartToMainMenu(data);
 			Assert.Equal(2, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.TotalJumps, "level1"));
+			Assert.InRange(LevelManager.Singleton.GetStat(LevelManager.LevelMetric.TotalTime, "level1"), 8, 10);
+			Assert.Equal(1, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts, "level1"));
+			Assert.True(LevelManager.Singleton.GetCollectablesFound()[1]);
 			Assert.Equal(LevelManager.LevelState.Completed, LevelManager.Singleton.GetLockState("level1"));
 		}
 
@@ -77,6 +80,8 @@ namespace ValroVio.Tests
 			Play.ToLevel(Play.NewData(), "level1");
 			Play.RunTo(22.5f);
 			Play.Do("tap");
+			Play.RunTo(31);
+			Assert.True(Play.Screen<GameInterface>().levelProgressBar.GetComponent<UISlider>().value > 0);
 			Play.Until(() => Play.Screen<ReviveMenu>() != null);
 			Engine.Step(2);
 			Play.Click("buyButton");
@@ -196,6 +201,27 @@ namespace ValroVio.Tests
 			Assert.Equal(Powerup.PowerupType.Slow, GameManager.Singleton.Boost);
 			Play.Click("magnetButton");
 			Assert.Equal(Powerup.PowerupType.Magnet, GameManager.Singleton.Boost);
+		}
+	
+		[Fact]
+		public void TheReviveCountdownEndsInALossAndShortGemsOpenTheGemStore()
+		{
+			Play.ToLevel(Play.NewData(), "level1");
+			Play.RunTo(22.5f);
+			Play.Do("tap");
+			Play.Until(() => Play.Screen<ReviveMenu>() != null);
+			Play.Until(() => Play.Screen<ReviveMenu>() == null && GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.gameObject.activeSelf);
+			Assert.Equal(1, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts, "level1"));
+			Assert.True(Player.Singleton.transform.position.x < 5);
+
+			GameStore.Singleton.TakeItem(Gem, GameManager.NEW_INSTALL_GEMS - 3, "test");
+			Play.RunTo(22.5f);
+			Play.Do("tap");
+			Play.Until(() => Play.Screen<ReviveMenu>() != null);
+			Engine.Step(2);
+			Play.Click("buyButton");
+			Assert.Equal("PurchaseHardMenu", ScreenManager.CurrentScreen);
+			Assert.Equal(3, Play.Balance(Gem));
 		}
 	}
 }
