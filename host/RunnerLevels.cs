@@ -8,8 +8,8 @@ namespace Host
 	{
 		public static void Register()
 		{
-			Engine.RegisterScene("level1", Build);
-			Engine.RegisterScene("level2", Build);
+			Engine.RegisterScene("level1", () => Build(false));
+			Engine.RegisterScene("level2", () => Build(true));
 			Engine.RegisterScene("ExitLevelMenu", () => Scenes.Child(Scenes.Root("ExitLevelMenu"), "loading", typeof(LoadingScreen)).transform.parent.gameObject.SetActive(true));
 		}
 
@@ -55,8 +55,8 @@ namespace Host
 			star.AddComponent<Collection>().collectedPrefab = flyingStar;
 		}
 
-		/// <summary>A level: start at x 0, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
-		static void Build()
+		/// <summary>A level (the second opens with an intro): start at x 0, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
+		static void Build(bool intro)
 		{
 			GameObject root = Scenes.Root("Level");
 			GameObject start = Scenes.Child(root, "LevelStart");
@@ -103,6 +103,10 @@ namespace Host
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
 			camera.AddComponent<GameFollowCamera>().target = hero.sideCamAnchor;
+			if (intro)
+			{
+				Scenes.Child(root, "intro").AddComponent<LevelIntro>().startEffect = Scenes.Child(root, "introEffect");
+			}
 			Scenes.Fades(root);
 			root.SetActive(true);
 		}

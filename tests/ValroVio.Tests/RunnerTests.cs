@@ -24,6 +24,11 @@ namespace ValroVio.Tests
 			Assert.Equal(LevelManager.LevelState.Unlocked, LevelManager.Singleton.GetLockState("level2"));
 			Play.Click("level2");
 			Play.Until(() => Play.Screen<PreGameMenu>() != null);
+			Engine.Step(2);
+			Play.Click("shieldButton");
+			Play.Click("playButton");
+			Play.Until(() => UnityEngine.Object.FindObjectOfType<LevelIntro>() != null);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.gameObject.activeSelf);
 		}
 
 		[Fact]
@@ -68,10 +73,16 @@ namespace ValroVio.Tests
 		public void FallingWithoutACheckpointAddsAnAttemptAndRestarts()
 		{
 			Play.ToLevel(Play.NewData(), "level1");
-			Play.Until(() => !Player.Singleton.gameObject.activeSelf);
-			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.gameObject.activeSelf);
-			Assert.Equal(1, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts, "level1"));
-			Assert.True(Player.Singleton.transform.position.x < 5);
+			for (int run = 1; run <= 2; run++)
+			{
+				Play.RunTo(5);
+				Play.Do("tap");
+				Play.Until(() => !Player.Singleton.gameObject.activeSelf);
+				Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.gameObject.activeSelf);
+				Assert.Equal(run, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts, "level1"));
+				Assert.Equal(run, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.TotalJumps, "level1"));
+				Assert.True(Player.Singleton.transform.position.x < 5);
+			}
 		}
 
 		[Fact]
@@ -151,6 +162,7 @@ namespace ValroVio.Tests
 			Play.ToLevelSelect(data);
 			PageScrollView pages = Play.Screen<LevelSelectMenu>().GetComponentInChildren<PageScrollView>();
 			Play.Until(() => Device.FindButton("nextButton") != null);
+			Assert.Equal(0, pages.GetPage());
 			Assert.Null(Device.FindButton("prevButton"));
 			Play.Click("nextButton");
 			Assert.Equal(1, pages.GetPage());
