@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class Device
 	{
-		public const string Help = "frames N | level NAME | tilt X | click NAME | open SCREEN | slide NAME V | tap | hold | release | swipe DX DY [FRAMES] | press BUTTON | show | log | quit";
+		public const string Help = "frames N | level NAME | tilt X | click NAME | slide NAME V | tap | hold | release | swipe DX DY [FRAMES] | press BUTTON | show | log | quit";
 
 		static int logShown;
 
@@ -45,10 +45,6 @@ namespace Host
 						break;
 					}
 					UICamera.Notify(button, "OnClick", null);
-					Engine.Step();
-					break;
-				case "open":
-					ScreenManager.PushScreen(words[1]);
 					Engine.Step();
 					break;
 				case "slide":

@@ -10,9 +10,16 @@ namespace ValroVio.Tests
 {
 	public class StoreTests
 	{
-		static void Open(string screen)
+		/// <summary>Level select once the first level is won, where its screens open from their buttons.</summary>
+		static void Open(string button, string screen)
 		{
-			Device.Run("open " + screen, TextWriter.Null);
+			string data = Play.NewData();
+			Play.StartToMainMenu(data);
+			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Lock, (int)LevelManager.LevelState.Completed, "level1");
+			Play.ToLevelSelect(data);
+			Play.Until(() => Device.FindButton(button) != null && Device.FindButton(button).GetComponent<UIButton>().isEnabled);
+			Play.Click(button);
+			Play.Until(() => ScreenManager.CurrentScreen == screen);
 			Engine.Step(2);
 		}
 
@@ -61,8 +68,7 @@ namespace ValroVio.Tests
 		[Fact]
 		public void TheStarterPackGivesItsBundleOnceWhenPaid()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			Open("StarterPackMenu");
+			Open("starterPackButton", "StarterPackMenu");
 			Assert.Equal("$4.99", Label("priceLabel"));
 			Play.Click("buyButton");
 			Assert.Equal(0, Play.Balance(StorePackages.NO_ADS_PRODUCT_ID));
@@ -71,7 +77,8 @@ namespace ValroVio.Tests
 			SoomlaStore.PayNextMarketPurchase = true;
 			Play.Click("buyButton");
 			Engine.Step(20);
-			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+			Assert.Equal("LevelSelectMenu", ScreenManager.CurrentScreen);
+			Assert.Null(Device.FindButton("starterPackButton"));
 			Assert.Equal(1, Play.Balance(StorePackages.NO_ADS_PRODUCT_ID));
 			Assert.Equal(85, Play.Balance(StorePackages.MAIN_CURRENCY_ITEM_ID));
 			Assert.Equal(1, Play.Balance(StorePackages.HAT_SAMURAI_ID));
@@ -85,9 +92,8 @@ namespace ValroVio.Tests
 		[Fact]
 		public void OwningNoAdsStopsTheInterstitials()
 		{
-			Play.StartToMainMenu(Play.NewData());
+			Open("starterPackButton", "StarterPackMenu");
 			Assert.True(AdManager.ShowInterstitial());
-			Open("StarterPackMenu");
 			SoomlaStore.PayNextMarketPurchase = true;
 			Play.Click("buyButton");
 			Assert.False(AdManager.ShowInterstitial());
@@ -118,10 +124,9 @@ namespace ValroVio.Tests
 		[Fact]
 		public void AnUpgradeIsBoughtWhenAffordableUntilItIsMaximized()
 		{
-			Play.StartToMainMenu(Play.NewData());
+			Open("boostsButton", "BoostsMenu");
 			List<int> upgraded = new List<int>();
 			EventManager.OnBoostUpgraded += (type, level) => upgraded.Add(level);
-			Open("BoostsMenu");
 			Assert.Equal("50", Label("shieldUpgradePrice"));
 
 			Play.Click("shieldUpgradeBuy");
