@@ -28,12 +28,6 @@ namespace Host
 			}
 		}
 
-		static CurrencyBank Bank(GameObject root, string name, CurrencyBank.CurrencyType currency)
-		{
-			CurrencyBank bank = Scenes.Widget<CurrencyBank>(root, name);
-			bank.currency = currency;
-			return bank;
-		}
 
 		/// <summary>The win screen: the medals, the star pile and its sprites, the banks, the hero and the spin wheel with a slot for each reward.</summary>
 		static void DressWin(ScreenController screen)
@@ -41,8 +35,8 @@ namespace Host
 			WinMenu menu = (WinMenu)screen;
 			GameObject root = menu.gameObject;
 			Medals(root, menu.medalLabels, menu.medalsEarned, menu.medalsMissing, menu.medalsEffect);
-			menu.starBank = Bank(root, "starBank", CurrencyBank.CurrencyType.SoftCurrency);
-			menu.gemBank = Bank(root, "gemBank", CurrencyBank.CurrencyType.HardCurrency);
+			menu.starBank = StoreScenes.Counter(root, "starBank", CurrencyBank.CurrencyType.SoftCurrency);
+			menu.gemBank = StoreScenes.Counter(root, "gemBank", CurrencyBank.CurrencyType.HardCurrency);
 			menu.anim = Scenes.Child(root, "anim").AddComponent<Animator>();
 			menu.commonIcon = Scenes.Child(root, "commonIcon", typeof(Animator), typeof(JiggleItem)).AddComponent<UISprite>();
 			menu.commonCollectables = Scenes.Child(root, "commonCollectables", typeof(Animator), typeof(JiggleItem)).AddComponent<UILabel>();
@@ -136,7 +130,7 @@ namespace Host
 		{
 			LevelSelectMenu menu = (LevelSelectMenu)screen;
 			menu.gameObject.AddComponent<SwipeDetector>();
-			menu.currencyBank = Bank(menu.gameObject, "gemBank", CurrencyBank.CurrencyType.HardCurrency);
+			menu.currencyBank = StoreScenes.Counter(menu.gameObject, "gemBank", CurrencyBank.CurrencyType.HardCurrency);
 			GameObject pages = Scenes.Child(menu.gameObject, "pages", typeof(PageScrollView));
 			menu.slider = Scenes.Widget<UISlider>(menu.gameObject, "slider");
 			pages.GetComponent<PageScrollView>().horizontalScrollBar = menu.slider;

@@ -1,4 +1,4 @@
-// The store's scene data, added as each screen is built: the currency screens with one pack button each, the boosts screen with an upgrade slot for each boost, currency counters (on the main menu and in a screen's counter fields), and level select's boosts button.
+// The store's scene data, added as each screen is built: the currency screens with one pack button each, the boosts screen with an upgrade slot for each boost, currency counters (in a screen's counter fields), and level select's boosts button.
 using System.Reflection;
 using UnityEngine;
 using ValroVio;
@@ -18,11 +18,6 @@ namespace Host
 				{
 					field.SetValue(controller, Counter(controller.gameObject, field.Name, field.Name.Contains("star") ? CurrencyBank.CurrencyType.SoftCurrency : CurrencyBank.CurrencyType.HardCurrency));
 				}
-			}
-			if (controller is MainMenu)
-			{
-				Counter(controller.gameObject, "gemBank", CurrencyBank.CurrencyType.HardCurrency);
-				Counter(controller.gameObject, "starBank", CurrencyBank.CurrencyType.SoftCurrency);
 			}
 			if (controller is PurchaseMenu)
 			{
@@ -57,7 +52,7 @@ namespace Host
 			}
 		}
 
-		static CurrencyBank Counter(GameObject parent, string name, CurrencyBank.CurrencyType currency)
+		public static CurrencyBank Counter(GameObject parent, string name, CurrencyBank.CurrencyType currency)
 		{
 			GameObject counter = Scenes.Child(parent, name);
 			CurrencyBank bank = counter.AddComponent<CurrencyBank>();

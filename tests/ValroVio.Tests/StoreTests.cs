@@ -36,10 +36,7 @@ namespace ValroVio.Tests
 		[Fact]
 		public void AGemPackFromTheCounterPaysOnlyWhenBillingDoesAndIsConfirmed()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			Play.Click("gemBankButton");
-			Engine.Step(2);
-			Assert.Equal("PurchaseHardMenu", ScreenManager.CurrentScreen);
+			Open("gemBankButton", "PurchaseHardMenu");
 			Assert.Equal("$4.99", Label("price1"));
 			Assert.Equal("55", Label("amount1"));
 			Assert.Equal("8%", Label("bonus1"));
