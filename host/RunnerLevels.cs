@@ -55,7 +55,7 @@ namespace Host
 			star.AddComponent<Collection>().collectedPrefab = flyingStar;
 		}
 
-		/// <summary>A level (the second opens with an intro): start at x 0, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
+		/// <summary>A level (the second opens with an intro and has a ball smash tip up in the air at x 10): start at x 0, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
 		static void Build(bool intro)
 		{
 			GameObject root = Scenes.Root("Level");
@@ -106,6 +106,7 @@ namespace Host
 			if (intro)
 			{
 				Scenes.Child(root, "intro").AddComponent<LevelIntro>().startEffect = Scenes.Child(root, "introEffect");
+				Box(root, "smashTip", new Vector3(10, 4, 0), new Vector3(1, 3, 4), true).AddComponent<BasicTip>();
 			}
 			Scenes.Fades(root);
 			root.SetActive(true);

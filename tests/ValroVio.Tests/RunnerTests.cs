@@ -235,5 +235,24 @@ namespace ValroVio.Tests
 			Assert.Equal("PurchaseHardMenu", ScreenManager.CurrentScreen);
 			Assert.Equal(3, Play.Balance(Gem));
 		}
+	
+		[Fact]
+		public void TheBallSmashTipPausesTheRunInTheAirUntilTheSmash()
+		{
+			string data = Play.NewData();
+			Play.StartToMainMenu(data);
+			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Lock, (int)LevelManager.LevelState.Completed, "level1");
+			Play.ToLevel(data, "level2");
+			Play.RunTo(6.5f);
+			Play.Do("tap");
+			Play.Until(() => Time.timeScale == 0, 200);
+			GameObject tip = Play.Screen<GameInterface>().tapTip;
+			Assert.True(tip.activeSelf);
+			Engine.Step(20);
+			Play.Do("tap");
+			Assert.True(Time.timeScale > 0);
+			Assert.False(tip.activeSelf);
+			Assert.True(Player.Singleton.IsBallSmash);
+		}
 	}
 }
