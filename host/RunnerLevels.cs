@@ -55,7 +55,7 @@ namespace Host
 			star.AddComponent<Collection>().collectedPrefab = flyingStar;
 		}
 
-		/// <summary>A level (the second opens with an intro and has a ball smash tip up in the air at x 10): start at x 0, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
+		/// <summary>A level (the second opens with an intro and has a ball smash tip up in the air at x 10): start at x 0, a jump tip at 3, a fog volume over the first gap, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
 		static void Build(bool intro)
 		{
 			GameObject root = Scenes.Root("Level");
@@ -73,6 +73,12 @@ namespace Host
 			Box(root, "keyHigh", new Vector3(12, 5, 0), Vector3.one, true).AddComponent<Collectable>();
 			Box(root, "key", new Vector3(20, 1, 0), Vector3.one, true).AddComponent<Collectable>();
 
+			Box(root, "jumpTip", new Vector3(3, 1, 0), new Vector3(1, 6, 4), true).AddComponent<TipTrigger>().screenName = "TipJumpMenu";
+			root.AddComponent<RenderManager>();
+			RenderSettingsVolume fog = Box(root, "fogVolume", new Vector3(26, 0, 0), new Vector3(10, 12, 4), true).AddComponent<RenderSettingsVolume>();
+			fog.fog = true;
+			fog.fogDensity = 0.5f;
+			fog.ambientLight = Color.red;
 			Box(root, "checkpoint", new Vector3(30, 1, 0), new Vector3(1, 6, 4), true).AddComponent<Checkpoint>();
 			Box(root, "boundary", new Vector3(30, -20, 0), new Vector3(200, 4, 20), true).AddComponent<LevelBoundary>();
 			LevelContinued finish = Box(root, "finish", new Vector3(55, 1, 0), new Vector3(1, 6, 4), true).AddComponent<LevelContinued>();

@@ -163,21 +163,24 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void TipTriggerOpensItsTipWhileTutorialsAreOn()
+		public void TipTriggerInALevelOpensItsTipWhileTutorialsAreOn()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			Collider player = NewPlayer();
-			GameObject trigger = new GameObject("tip", typeof(BoxCollider));
-			trigger.AddComponent<TipTrigger>().screenName = "TipJumpMenu";
-			GameManager.Singleton.EnableTutorials = false;
-			trigger.SendMessage("OnTriggerEnter", player);
-			Engine.Step(2);
-			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+			string data = Play.NewData();
+			Play.ToLevel(data, "level1");
+			Play.RunTo(4);
+			Assert.Equal("Game", ScreenManager.CurrentScreen);
+
+			Play.StartToMainMenu(data);
 			GameManager.Singleton.EnableTutorials = true;
-			trigger.SendMessage("OnTriggerEnter", player);
+			Play.Click("startButton");
+			Play.Until(() => Device.FindButton("level1") != null && Device.FindButton("level1").GetComponent<Collider>().enabled);
+			Play.Click("level1");
+			Play.Until(() => Play.Screen<PreGameMenu>() != null);
 			Engine.Step(2);
+			Play.Click("playButton");
+			Play.Until(() => Object.FindObjectOfType<TipMenu>() != null);
 			Assert.Equal("TipJumpMenu", ScreenManager.CurrentScreen);
-			Assert.NotNull(Object.FindObjectOfType<TipMenu>());
+			Assert.InRange(Player.Singleton.transform.position.x, 2, 4);
 		}
 
 		[Fact]
@@ -194,39 +197,32 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void RenderVolumeBlendsFogAndLightInAndBackAndLosingResetsThem()
+		public void RenderVolumeInALevelBlendsFogAndLightInAndBackAndLosingResetsThem()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			RenderSettings.fog = false;
-			RenderSettings.ambientLight = Color.white;
-			RenderManager manager = new GameObject("RenderManager").AddComponent<RenderManager>();
-			GameObject volume = new GameObject("fogVolume", typeof(BoxCollider));
-			RenderSettingsVolume settings = volume.AddComponent<RenderSettingsVolume>();
-			settings.fog = true;
-			settings.fogDensity = 0.5f;
-			settings.ambientLight = Color.red;
-			Engine.Step();
-			Collider player = NewPlayer();
-			volume.SendMessage("OnTriggerEnter", player);
+			Play.ToLevel(Play.NewData(), "level1");
+			Color ambient = RenderSettings.ambientLight;
+			Assert.False(RenderSettings.fog);
+			Play.RunTo(20.5f);
 			Engine.Step(3);
 			Assert.True(RenderSettings.fog);
 			Assert.InRange(RenderSettings.fogDensity, 0.01f, 0.49f);
-			Engine.Step(20);
-			Assert.Equal(0.5f, RenderSettings.fogDensity);
-			Assert.Equal(Color.red, RenderSettings.ambientLight);
-			volume.SendMessage("OnTriggerExit", player);
-			Engine.Step(20);
-			Assert.False(RenderSettings.fog);
-			Assert.Equal(Color.white, RenderSettings.ambientLight);
-
-			volume.SendMessage("OnTriggerEnter", player);
-			Engine.Step();
-			manager.SendMessage("OnLose");
-			Engine.Step();
 			Assert.Single(Blends());
 			Engine.Step(20);
+			Assert.Equal(0.5f, RenderSettings.fogDensity);
+			Assert.True(Color.red == RenderSettings.ambientLight);
+
+			Play.Until(() => !Player.Singleton.gameObject.activeSelf);
+			Engine.Step(30);
 			Assert.False(RenderSettings.fog);
-			Assert.Equal(Color.white, RenderSettings.ambientLight);
+			Assert.True(ambient == RenderSettings.ambientLight);
+
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.gameObject.activeSelf);
+			Play.RunTo(22.5f);
+			Play.Do("tap");
+			Play.RunTo(32);
+			Engine.Step(20);
+			Assert.False(RenderSettings.fog);
+			Assert.True(ambient == RenderSettings.ambientLight);
 		}
 
 		static System.Collections.IList Blends()

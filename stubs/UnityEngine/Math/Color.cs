@@ -74,7 +74,8 @@ namespace UnityEngine
 
 		public static bool operator ==(Color lhs, Color rhs)
 		{
-			return lhs.r == rhs.r && lhs.g == rhs.g && lhs.b == rhs.b && lhs.a == rhs.a;
+			float r = lhs.r - rhs.r, g = lhs.g - rhs.g, b = lhs.b - rhs.b, a = lhs.a - rhs.a;
+			return r * r + g * g + b * b + a * a < 9.99999944E-11f;
 		}
 
 		public static bool operator !=(Color lhs, Color rhs)
