@@ -51,6 +51,7 @@ namespace ValroVio
 
 		void Awake()
 		{			
+			isReady = true;
 			EventManager.OnGameStart += OnGameStart;			
 		}
 

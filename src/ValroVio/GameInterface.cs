@@ -1363,6 +1363,7 @@ namespace ValroVio
 			{
 				weaponTimeleft = (int)duration;
 				weaponCountdown.text = weaponTimeleft.ToString();
+				CancelInvoke("WeaponCountdown");
 				InvokeRepeating("WeaponCountdown", 1, 1);
 			}
 			else

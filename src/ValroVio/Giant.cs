@@ -181,7 +181,10 @@ namespace ValroVio
 		{
 			base.OnDamage(damage, attacker);
 
-			EnterState(AIState.Hit);
+			if (state != AIState.Dead)
+			{
+				EnterState(AIState.Hit);
+			}
 		}
 
 		protected override void OnDeath(GameEnt attacker, bool showEffect, bool bonusMultiplier)

@@ -39,6 +39,7 @@ namespace ValroVio
 		
 		void OnGameStart ()
 		{
+			started = false;
 			if (tween != null) {
 				tween.ResetToBeginning();
 			}
@@ -54,8 +55,7 @@ namespace ValroVio
 		
 		void Begin ()
 		{
-			// Plays once per object; started is not cleared on game start, so later runs only
-			// reset the tween.
+			// Plays once per run; game start clears started and resets the tween.
 			if (!started && tween != null) {
 				tween.PlayForward();
 				started = true;

@@ -35,6 +35,7 @@ namespace ValroVio
 			// after a restart.
 			this.CancelInvoke();
 			lastArmFired = null;
+			isAttacking = false;
 			for (int i = 0; i < limbs.Length; i++) {
 				limbs[i].movement.Distance = movement.Distance;
 				limbs[i].movement.Offset = movement.Offset;

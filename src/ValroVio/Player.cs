@@ -238,6 +238,7 @@ namespace ValroVio
             EventManager.OnExitedClimbingPath += this.OnExitedClimbingPath;
             EventManager.OnExitedVehicle += this.OnExitedVehicle;
             EventManager.OnExitedRope += this.OnExitedRope;
+            EventManager.OnExitedBalloon += this.OnExitedBalloon;
             EventManager.OnExitedCannon += this.OnExitedCannon;
             EventManager.OnWallVanished += this.OnWallVanished;
             EventManager.OnBoostEnergyChanged += this.OnBoostEnergyChanged;
@@ -423,6 +424,7 @@ namespace ValroVio
             EventManager.OnExitedClimbingPath -= this.OnExitedClimbingPath;
             EventManager.OnExitedVehicle -= this.OnExitedVehicle;
             EventManager.OnExitedRope -= this.OnExitedRope;
+            EventManager.OnExitedBalloon -= this.OnExitedBalloon;
             EventManager.OnExitedCannon -= this.OnExitedCannon;
             EventManager.OnWallVanished -= this.OnWallVanished;
             EventManager.OnBoostEnergyChanged -= this.OnBoostEnergyChanged;
@@ -560,7 +562,7 @@ namespace ValroVio
             PlayAnimation(fallingHash, 0.25f);
         }
 
-        void OnExitedBalloon(Balloon balloon)
+        void OnExitedBalloon(Balloon b)
         {
             balloon = null;
             PlayAnimation(fallingHash, 0.25f);
@@ -598,6 +600,7 @@ namespace ValroVio
                 }
 
                 this.CancelInvoke("DeactivateShooter");
+                this.Invoke("DeactivateShooter", pickup.duration);
 
                 if (sidekick != null)
                 {
@@ -1622,7 +1625,7 @@ namespace ValroVio
             if (col.gameObject.GetComponent<Wall>() != null)
             {
                 cachedRigidbody.isKinematic = false;
-                cachedRigidbody.useGravity = true;
+                cachedRigidbody.useGravity = !IsGravityBootsActive;
                 bool landed = true;
                 bool hitHorizontal = false;
 

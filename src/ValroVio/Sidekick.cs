@@ -153,7 +153,7 @@ namespace ValroVio
 		{
 			// Game restart cancels any pending weapon revert and restores the default at once, so
 			// a pickup timer from the last run cannot fire later.
-			StopCoroutine("FireLaser");
+			StopCoroutine("FireLightning");
 			CancelInvoke("EquipDefaultWeapon");
 			EquipDefaultWeapon();
 			cachedTransform.position = followAnchor.position;
