@@ -13,7 +13,7 @@ namespace Host
 			Engine.RegisterScene("ExitLevelMenu", () => Scenes.Child(Scenes.Root("ExitLevelMenu"), "loading", typeof(LoadingScreen)).transform.parent.gameObject.SetActive(true));
 		}
 
-		static GameObject Box(GameObject parent, string name, Vector3 position, Vector3 size, bool trigger)
+		public static GameObject Box(GameObject parent, string name, Vector3 position, Vector3 size, bool trigger)
 		{
 			GameObject go = Scenes.Child(parent, name);
 			go.transform.position = position;
@@ -23,12 +23,13 @@ namespace Host
 			return go;
 		}
 
-		static void Platform(GameObject root, string name, float fromX, float toX)
+		public static GameObject Platform(GameObject root, string name, float fromX, float toX)
 		{
 			GameObject go = Box(root, name, new Vector3((fromX + toX) / 2f, -0.5f, 0), new Vector3(toX - fromX, 1, 4), false);
 			Rigidbody body = go.AddComponent<Rigidbody>();
 			body.isKinematic = true;
 			go.AddComponent<Wall>().movementSpeed = 6f;
+			return go;
 		}
 
 		static TweenScale ScaleTween(GameObject holder, float to)
@@ -70,8 +71,16 @@ namespace Host
 			finish.isLevelEnd = true;
 			finish.nextSceneName = "WinMenu";
 
+			Hero(root, start.transform.position);
+			Scenes.Fades(root);
+			root.SetActive(true);
+		}
+
+		/// <summary>The hero with its children and tweens at the level start, and the camera following it.</summary>
+		public static Player Hero(GameObject root, Vector3 position)
+		{
 			GameObject player = Scenes.Child(root, "Player");
-			player.transform.position = start.transform.position;
+			player.transform.position = position;
 			player.AddComponent<Rigidbody>();
 			player.AddComponent<SphereCollider>().radius = 0.5f;
 			Player hero = player.AddComponent<Player>();
@@ -93,8 +102,7 @@ namespace Host
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
 			camera.AddComponent<GameFollowCamera>().target = hero.sideCamAnchor;
-			Scenes.Fades(root);
-			root.SetActive(true);
+			return hero;
 		}
 	}
 }

@@ -31,6 +31,7 @@ namespace Host
 			prefabs = new Prefabs();
 			MenuScenes.Register();
 			RunnerLevels.Register();
+			RideLevels.Register();
 			Assembly game = typeof(ScreenController).Assembly;
 			foreach (Type type in game.GetTypes().Where(t => t.IsSubclassOf(typeof(ScreenController)) && !t.IsAbstract))
 			{

@@ -615,6 +615,7 @@ namespace ValroVio
             {
                 Expand();
                 shooter.gameObject.SetActive(false);
+                cachedRigidbody.isKinematic = false;
                 EventManager.TriggerDeactivatedShooter();
 
                 if (sidekick != null)

@@ -1,0 +1,78 @@
+// The ride, combat and boss levels the host provides, built in code as a designer would lay them out: a long floor, the hero, and one of each pickup, ride, enemy and level object where the hero meets it.
+using System;
+using UnityEngine;
+using ValroVio;
+
+namespace Host
+{
+	public static class RideLevels
+	{
+		public static void Register()
+		{
+			Engine.RegisterScene("pickups1", () => Build(Pickups));
+		}
+
+		/// <summary>A level: the start at x 0, a floor to x 300, the boundary below, the finish at 290 and what place lays out.</summary>
+		static void Build(Action<GameObject, Player> place)
+		{
+			GameObject root = Scenes.Root("Level");
+			GameObject start = Scenes.Child(root, "LevelStart");
+			start.transform.position = new Vector3(0, 1, 0);
+			start.AddComponent<Level>();
+			RunnerLevels.Platform(root, "floor", -5, 300);
+			RunnerLevels.Box(root, "boundary", new Vector3(150, -20, 0), new Vector3(400, 4, 20), true).AddComponent<LevelBoundary>();
+			LevelContinued finish = RunnerLevels.Box(root, "finish", new Vector3(290, 1, 0), new Vector3(1, 6, 4), true).AddComponent<LevelContinued>();
+			finish.isLevelEnd = true;
+			finish.nextSceneName = "WinMenu";
+			Player hero = RunnerLevels.Hero(root, start.transform.position);
+			place(root, hero);
+			Scenes.Fades(root);
+			root.SetActive(true);
+		}
+
+		/// <summary>An ability the hero carries, off until its pickup.</summary>
+		static T Ability<T>(Player hero, string name) where T : Component
+		{
+			GameObject go = Scenes.Child(hero.gameObject, name);
+			go.SetActive(false);
+			T ability = go.AddComponent<T>();
+			typeof(T).GetField("cargo").SetValue(ability, hero);
+			Scenes.Fill(ability);
+			return ability;
+		}
+
+		static T Pickup<T>(GameObject root, string name, float x, string label) where T : AbilityPickup
+		{
+			T pickup = RunnerLevels.Box(root, name, new Vector3(x, 1, 0), Vector3.one, true).AddComponent<T>();
+			pickup.localizeText = label;
+			return pickup;
+		}
+
+		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235.</summary>
+		static void Pickups(GameObject root, Player hero)
+		{
+			hero.jetpack = Ability<Jetpack>(hero, "jetpack");
+			hero.jetpack.xSpeed = 6f;
+			hero.jetpack.thrustForce = 1000f;
+			hero.jetpack.fallForce = -1000f;
+			hero.glider = Ability<Glider>(hero, "glider");
+			hero.glider.xSpeed = 6f;
+			hero.pogoStick = Ability<PogoStick>(hero, "pogoStick");
+			hero.pogoStick.xSpeed = 6f;
+			hero.pogoStick.minBounce = 8f;
+			hero.pogoStick.maxBounce = 12f;
+			hero.gravityBoots = Ability<GravityBoots>(hero, "gravityBoots");
+			hero.gravityBoots.riseForce = 1000f;
+			hero.gravityBoots.fallForce = 1000f;
+			hero.shooter = Ability<ShooterShip>(hero, "shooter");
+			Pickup<JetpackPickup>(root, "jetpackPickup", 5, "JetpackLabel").duration = 2f;
+			Pickup<GliderPickup>(root, "gliderPickup", 40, "GliderLabel").duration = 2f;
+			Pickup<PogoStickPickup>(root, "pogoStickPickup", 70, "PogoStickLabel").duration = 5f;
+			Pickup<GravityBootsPickup>(root, "gravityBootsPickup", 140, "GravityBootsLabel").duration = 4f;
+			RunnerLevels.Platform(root, "ceiling", 135, 185).transform.position += Vector3.up * 8;
+			Pickup<ShooterPickup>(root, "shooterPickup", 200, "ShooterLabel").duration = 1f;
+			Pickup<GliderPickup>(root, "gliderPickup2", 220, "GliderLabel").duration = 10f;
+			RunnerLevels.Box(root, "deactivatePickup", new Vector3(235, 10, 0), new Vector3(1, 30, 4), true).AddComponent<DeactivatePickup>();
+		}
+	}
+}
