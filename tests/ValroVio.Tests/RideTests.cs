@@ -19,7 +19,7 @@ namespace ValroVio.Tests
 
 		static void RunTo(float x)
 		{
-			Assert.True(Boot.RunUntil(() => Player.Singleton.transform.position.x >= x, 2000), Device.Show() + string.Join("\n", Play.Errors()));
+			Assert.True(Boot.RunUntil(() => Player.Singleton.transform.position.x >= x, 4000), Device.Show());
 		}
 
 		static float Y { get { return Player.Singleton.transform.position.y; } }
@@ -73,6 +73,51 @@ namespace ValroVio.Tests
 			Assert.True(hero.IsGliderActive);
 			RunTo(236);
 			Assert.False(hero.IsGliderActive);
+			Assert.Empty(Play.Errors());
+		}
+	
+		static void Until(Func<bool> condition, int frames)
+		{
+			Assert.True(Boot.RunUntil(condition, frames), Device.Show());
+		}
+
+		[Fact]
+		public void RidesCarryTheHeroAndLetGoAndAfterwardsTheHeroRunsAndJumpsAgain()
+		{
+			Player hero = StartLevel("rides1");
+			RunTo(8);
+			Until(() => Y > 4f, 60);
+			RunTo(30);
+			Until(() => Y > 3f, 40);
+			RunTo(49);
+			Until(() => Mathf.Abs(hero.transform.position.x - 70f) < 0.5f && Mathf.Abs(Y - 3f) < 0.5f, 100);
+
+			RunTo(89);
+			Until(() => hero.IsBallooning, 60);
+			Until(() => !hero.IsBallooning, 600);
+			Assert.True(hero.transform.position.x > 129f);
+			Until(() => hero.IsGrounded, 100);
+			Tap();
+			Until(() => Y > 2f, 30);
+
+			Until(() => hero.IsSwinging, 600);
+			Engine.Step(20);
+			Tap();
+			Assert.False(hero.IsSwinging);
+			Until(() => hero.IsClimbing, 600);
+			Until(() => !hero.IsClimbing, 300);
+			Assert.True(hero.transform.position.x > 194f);
+			Until(() => hero.IsSwimming, 600);
+			Tap();
+			Until(() => !hero.IsSwimming, 600);
+			Assert.True(hero.transform.position.x > 229f);
+
+			Until(() => hero.cachedRigidbody.isKinematic, 600);
+			Engine.Step(30);
+			Assert.Equal(250f, hero.transform.position.x, 1);
+			Tap();
+			Until(() => Y > 5f && hero.transform.position.x > 254f, 60);
+			Until(() => hero.IsGrounded && hero.transform.position.x > 256f, 200);
 			Assert.Empty(Play.Errors());
 		}
 	}

@@ -117,6 +117,11 @@ namespace UnityEngine
 
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
+			// As Unity, a transform cannot become its own or its descendant's child.
+			if (newParent != null && newParent.IsChildOf(this))
+			{
+				return;
+			}
 			Vector3 pos = position;
 			Quaternion rot = rotation;
 			Vector3 scale = lossyScale;
