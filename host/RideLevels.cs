@@ -11,16 +11,29 @@ namespace Host
 		{
 			Engine.RegisterScene("pickups1", () => Build(Pickups));
 			Engine.RegisterScene("rides1", () => Build(Rides));
+			Engine.RegisterScene("combat1", () => Build(Combat, 135, 141));
+			Action<ScreenController> dressGame = Scenes.dressing["Game"];
+			Scenes.dressing["Game"] = screen =>
+			{
+				dressGame(screen);
+				GameObject hudText = Asset("multiplierHudText", 1, true);
+				Engine.BuildingAssets = true;
+				hudText.AddComponent<UIFollowTarget>();
+				hudText.AddComponent<HUDText>();
+				Engine.BuildingAssets = false;
+				((GameInterface)screen).multiplierHudTextPrefab = hudText;
+			};
 		}
 
-		/// <summary>A level: the start at x 0, a floor to x 300, the boundary below, the finish at 290 and what place lays out.</summary>
-		static void Build(Action<GameObject, Player> place)
+		/// <summary>A level: the start at x 0, a floor to x 300 with a pit where given, the boundary below, the finish at 290 and what place lays out.</summary>
+		static void Build(Action<GameObject, Player> place, float pitFrom = 300, float pitTo = 300)
 		{
 			GameObject root = Scenes.Root("Level");
 			GameObject start = Scenes.Child(root, "LevelStart");
 			start.transform.position = new Vector3(0, 1, 0);
 			start.AddComponent<Level>();
-			RunnerLevels.Platform(root, "floor", -5, 300);
+			RunnerLevels.Platform(root, "floor", -5, pitFrom);
+			RunnerLevels.Platform(root, "floorAfterPit", pitTo, 300);
 			RunnerLevels.Box(root, "boundary", new Vector3(150, -20, 0), new Vector3(400, 4, 20), true).AddComponent<LevelBoundary>();
 			LevelContinued finish = RunnerLevels.Box(root, "finish", new Vector3(290, 1, 0), new Vector3(1, 6, 4), true).AddComponent<LevelContinued>();
 			finish.isLevelEnd = true;
@@ -119,6 +132,88 @@ namespace Host
 			cannon.force = 12f;
 			cannon.damageOnImpact = false;
 			RunnerLevels.Platform(root, "cannonLedge", 256, 270).transform.position += Vector3.up * 9;
+		}
+
+		/// <summary>A prefab: an asset object that never runs until spawned or cloned.</summary>
+		static GameObject Asset(string name, float size, bool trigger)
+		{
+			Engine.BuildingAssets = true;
+			GameObject go = new GameObject(name);
+			go.AddComponent<BoxCollider>().size = Vector3.one * size;
+			go.GetComponent<BoxCollider>().isTrigger = trigger;
+			Engine.BuildingAssets = false;
+			return go;
+		}
+
+		static T Ent<T>(GameObject root, string name, Vector3 position, Vector3 size, bool trigger) where T : GameEnt
+		{
+			GameObject go = RunnerLevels.Box(root, name, position, size, trigger);
+			go.AddComponent<Rigidbody>().isKinematic = true;
+			return go.AddComponent<T>();
+		}
+
+		/// <summary>Five bats at 10 to 48, a bounce apart, that pay a star each, a crab at 60 that hurts from the side and one at 69 to land on, an obstacle at 80, a projectile spawner at 100 firing back along the floor, a bomb at 118 armed by a toggle trigger at 110 beside a crab, a vanishing platform over the pit at 135 to 141.</summary>
+		static void Combat(GameObject root, Player hero)
+		{
+			hero.health = 5;
+			Engine.BuildingAssets = true;
+			GameObject star = Asset("starPrefab", 1, true);
+			Engine.BuildingAssets = true;
+			star.AddComponent<Collection>();
+			Engine.BuildingAssets = false;
+			float[] bats = { 10, 19.5f, 29, 38.6f, 48.2f };
+			for (int i = 0; i < bats.Length; i++)
+			{
+				Enemy bat = Ent<Enemy>(root, "bat" + i, new Vector3(bats[i], 1, 0), Vector3.one, true);
+				bat.moveBehavior = Enemy.MoveBehavior.Stationary;
+				bat.damageOnImpact = false;
+				bat.triggerMultiplier = true;
+				bat.collectionPrefab = star;
+			}
+			Enemy crab = Ent<Enemy>(root, "crab", new Vector3(60, 0.5f, 0), new Vector3(1, 1, 4), false);
+			crab.moveBehavior = Enemy.MoveBehavior.Stationary;
+			crab.damageOrientation = Vector3.left;
+			Enemy landingCrab = Ent<Enemy>(root, "landingCrab", new Vector3(68.8f, 0.5f, 0), new Vector3(1.6f, 1, 4), false);
+			landingCrab.moveBehavior = Enemy.MoveBehavior.Stationary;
+			landingCrab.damageOrientation = Vector3.left;
+			Ent<Obstacle>(root, "obstacle", new Vector3(80, 1, 0), Vector3.one, true).canAttack = false;
+
+			GameObject bullet = Asset("bulletPrefab", 0.5f, true);
+			Engine.BuildingAssets = true;
+			bullet.AddComponent<Rigidbody>().useGravity = false;
+			Projectile shot = bullet.AddComponent<Projectile>();
+			shot.lifetime = 3f;
+			shot.canAttack = false;
+			shot.deathOnImpact = true;
+			Engine.BuildingAssets = false;
+			ProjectileSpawner spawner = Scenes.Child(root, "projectileSpawner").AddComponent<ProjectileSpawner>();
+			spawner.transform.position = new Vector3(100, 1, 0);
+			spawner.transform.rotation = Quaternion.LookRotation(Vector3.left);
+			spawner.projectilePrefab = bullet.transform;
+			spawner.projectileSpeed = 10f;
+			spawner.randomRadialSpeed = 0f;
+			spawner.playerMinRange = 5f;
+			spawner.playerMaxRange = 15f;
+			spawner.spawnRate = 1.5f;
+
+			GameObject blast = Asset("explosionPrefab", 1, true);
+			Engine.BuildingAssets = true;
+			Explosion explosion = blast.AddComponent<Explosion>();
+			Engine.BuildingAssets = false;
+			explosion.radius = 3f;
+			explosion.target = Explosion.Target.NotPlayer;
+			Bomb bomb = RunnerLevels.Box(root, "bomb", new Vector3(118, 1, 0), Vector3.one * 0.5f, true).AddComponent<Bomb>();
+			bomb.explosionPrefab = explosion;
+			bomb.lifetime = 0.5f;
+			bomb.gameObject.SetActive(false);
+			GameToggleTrigger toggle = RunnerLevels.Box(root, "bombTrigger", new Vector3(110, 1, 0), new Vector3(1, 6, 4), true).AddComponent<GameToggleTrigger>();
+			toggle.toggleOn = bomb.gameObject;
+			Enemy bombCrab = Ent<Enemy>(root, "bombCrab", new Vector3(119, 2.2f, 0), Vector3.one, true);
+			bombCrab.moveBehavior = Enemy.MoveBehavior.Stationary;
+
+			Vanishing vanishing = RunnerLevels.Platform(root, "vanishingPlatform", 134, 142).AddComponent<Vanishing>();
+			vanishing.delay = 0.3f;
+			vanishing.damageOnImpact = false;
 		}
 	}
 }
