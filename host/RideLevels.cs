@@ -12,6 +12,7 @@ namespace Host
 			Engine.RegisterScene("pickups1", () => Build(Pickups));
 			Engine.RegisterScene("rides1", () => Build(Rides));
 			Engine.RegisterScene("combat1", () => Build(Combat, 135, 141));
+			Engine.RegisterScene("boss1", () => Build(BossLevel));
 			Action<ScreenController> dressGame = Scenes.dressing["Game"];
 			Scenes.dressing["Game"] = screen =>
 			{
@@ -214,6 +215,39 @@ namespace Host
 			Vanishing vanishing = RunnerLevels.Platform(root, "vanishingPlatform", 134, 142).AddComponent<Vanishing>();
 			vanishing.delay = 0.3f;
 			vanishing.damageOnImpact = false;
+		}
+
+		/// <summary>The boss fight: its trigger around the start, the Giant hovering over the hero with its eye beams, projectiles and debris, and the level end to WinBossMenu it continues to when it dies.</summary>
+		static void BossLevel(GameObject root, Player hero)
+		{
+			hero.health = 3;
+			LevelContinued levelEnd = RunnerLevels.Box(root, "bossLevelEnd", new Vector3(1000, 1, 0), Vector3.one, true).AddComponent<LevelContinued>();
+			levelEnd.isLevelEnd = true;
+			levelEnd.nextSceneName = "WinBossMenu";
+			Giant giant = Ent<Giant>(root, "giant", new Vector3(0, 5.8f, 0), new Vector3(2, 1.5f, 4), true);
+			giant.health = 3;
+			giant.damageOnImpact = false;
+			giant.displayName = "Giant";
+			giant.levelEnd = levelEnd;
+			giant.projectileAnchor = Scenes.Child(giant.gameObject, "projectileAnchor").transform;
+			giant.projectileAnchor.localPosition = new Vector3(1.5f, -1.2f, 0);
+			giant.leftEyeBeam = Scenes.Child(giant.gameObject, "leftEyeBeam").transform;
+			giant.rightEyeBeam = Scenes.Child(giant.gameObject, "rightEyeBeam").transform;
+			GameObject shot = Asset("giantShot", 0.5f, true);
+			Engine.BuildingAssets = true;
+			shot.AddComponent<Rigidbody>();
+			shot.AddComponent<Projectile>().deathOnImpact = true;
+			GameObject debris = new GameObject("debris");
+			debris.AddComponent<BoxCollider>();
+			debris.AddComponent<Rigidbody>();
+			Obstacle rock = debris.AddComponent<Obstacle>();
+			rock.deathOnImpact = true;
+			rock.damageOrientation = Vector3.down;
+			Engine.BuildingAssets = false;
+			giant.projectilePrefab = shot.transform;
+			giant.debrisPrefab = debris.transform;
+			BossFight fight = RunnerLevels.Box(root, "bossFight", new Vector3(0, 1, 0), new Vector3(4, 6, 4), true).AddComponent<BossFight>();
+			fight.boss = giant;
 		}
 	}
 }
