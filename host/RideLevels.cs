@@ -13,6 +13,7 @@ namespace Host
 			Engine.RegisterScene("rides1", () => Build(Rides));
 			Engine.RegisterScene("combat1", () => Build(Combat, 135, 141));
 			Engine.RegisterScene("boss1", () => Build(BossLevel));
+			Engine.RegisterScene("objects1", () => Build(Objects, 22, 28));
 			Action<ScreenController> dressGame = Scenes.dressing["Game"];
 			Scenes.dressing["Game"] = screen =>
 			{
@@ -248,6 +249,30 @@ namespace Host
 			giant.debrisPrefab = debris.transform;
 			BossFight fight = RunnerLevels.Box(root, "bossFight", new Vector3(0, 1, 0), new Vector3(4, 6, 4), true).AddComponent<BossFight>();
 			fight.boss = giant;
+		}
+
+		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a direction trigger at 40 turning the hero and spikes at 50.</summary>
+		static void Objects(GameObject root, Player hero)
+		{
+			RunnerLevels.Box(root, "jump", new Vector3(3, 1, 0), new Vector3(1, 6, 4), true).AddComponent<ActionCommand>().targetName = "Player";
+			RunnerLevels.Box(root, "gameText", new Vector3(10, 3, 0), new Vector3(1, 10, 4), true).AddComponent<GameTextTrigger>().text = "Mind the gap!";
+			GameObject bridge = RunnerLevels.Platform(root, "bridge", 22, 28);
+			TweenPosition rise = bridge.AddComponent<TweenPosition>();
+			rise.duration = 0.3f;
+			rise.enabled = false;
+			RunnerLevels.Box(root, "moveTrigger", new Vector3(16, 3, 0), new Vector3(1, 10, 4), true).AddComponent<MoveTrigger>().target = bridge.transform;
+
+			Chaser chaser = Ent<Chaser>(root, "chaser", new Vector3(20, 6, 0), Vector3.one, true);
+			chaser.damageOnImpact = false;
+			chaser.spline = Spline(root, "chaserPath", new Vector3(20, 6, 0), new Vector3(120, 6, 0));
+			foreach (CurvySplineSegment point in ((CurvySpline)chaser.spline).ControlPoints)
+			{
+				point.UserValues = new[] { new Vector3(0.1f, 0, 0) };
+			}
+			GameTrigger trigger = RunnerLevels.Box(root, "chaseTrigger", new Vector3(32, 3, 0), new Vector3(1, 10, 4), true).AddComponent<GameTrigger>();
+			trigger.Action = new EventDelegate(chaser, "BeginChase");
+			RunnerLevels.Box(root, "turnBack", new Vector3(40, 3, 0), new Vector3(1, 10, 4), true).AddComponent<PlayerDirectionTrigger>().direction = Vector3.left;
+			Ent<Obstacle>(root, "spikes", new Vector3(50, 1, 0), Vector3.one, true).canAttack = false;
 		}
 	}
 }

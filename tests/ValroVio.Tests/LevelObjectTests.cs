@@ -1,0 +1,46 @@
+using System;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace ValroVio.Tests
+{
+	public class LevelObjectTests
+	{
+		static void Until(Func<bool> condition, int frames)
+		{
+			Assert.True(Boot.RunUntil(condition, frames), Device.Show());
+		}
+
+		static float X { get { return Player.Singleton.transform.position.x; } }
+
+		[Fact]
+		public void TriggersJumpTheHeroShowTextRaiseTheBridgeEachRunStartTheChaseAndTurnTheHero()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			LevelManager.Singleton.LoadLevel("objects1");
+			Until(() => GameManager.Singleton != null && GameManager.Singleton.State == GameManager.GameState.Started, 1500);
+			Transform bridge = GameObject.Find("bridge").transform;
+			Transform chaser = GameObject.Find("chaser").transform;
+			Assert.True(bridge.position.y < -20f);
+			Until(() => X > 4f, 200);
+			Assert.Equal(1, GameManager.Singleton.Jumps);
+			Until(() => X > 11f, 200);
+			Assert.Equal("Mind the gap!", UnityEngine.Object.FindObjectOfType<GameInterface>().gameText.text);
+			Until(() => X > 30f, 300);
+			Assert.Equal(-0.5f, bridge.position.y, 1);
+			Assert.Equal(20f, chaser.position.x, 1);
+			Until(() => X > 34f, 100);
+			Assert.True(chaser.position.x > 20.5f);
+			Until(() => X > 41f, 100);
+			Assert.Equal(Vector3.left, Player.Singleton.FacingDirection);
+
+			Until(() => !Player.Singleton.gameObject.activeSelf, 200);
+			Until(() => GameManager.Singleton.State == GameManager.GameState.Started && X < 1f, 600);
+			Assert.True(bridge.position.y < -20f);
+			Until(() => X > 30f, 600);
+			Assert.True(Player.Singleton.transform.position.y > 0f);
+			Assert.Empty(Play.Errors());
+		}
+	}
+}
