@@ -64,7 +64,7 @@ namespace Host
 			return pickup;
 		}
 
-		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235.</summary>
+		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 for the sidekick.</summary>
 		static void Pickups(GameObject root, Player hero)
 		{
 			hero.jetpack = Ability<Jetpack>(hero, "jetpack");
@@ -89,6 +89,23 @@ namespace Host
 			Pickup<ShooterPickup>(root, "shooterPickup", 200, "ShooterLabel").duration = 1f;
 			Pickup<GliderPickup>(root, "gliderPickup2", 220, "GliderLabel").duration = 10f;
 			RunnerLevels.Box(root, "deactivatePickup", new Vector3(235, 10, 0), new Vector3(1, 30, 4), true).AddComponent<DeactivatePickup>();
+
+			GameObject sidekick = Scenes.Child(root, "sidekick");
+			sidekick.AddComponent<EntMovement>();
+			sidekick.AddComponent<LineRenderer>();
+			hero.sidekick = sidekick.AddComponent<Sidekick>();
+			hero.sidekick.followAnchor = Scenes.Child(hero.gameObject, "sidekickAnchor").transform;
+			hero.sidekick.sidearmAnchor = Scenes.Child(hero.gameObject, "sidearmAnchor").transform;
+			hero.sidekick.weapon = Scenes.Child(sidekick, "blaster").AddComponent<Weapon>();
+			hero.sidekick.groundAttackTrail = sidekick.GetComponent<LineRenderer>();
+			Engine.BuildingAssets = true;
+			Weapon laser = new GameObject("laser").AddComponent<Weapon>();
+			laser.iconName = "laser";
+			Engine.BuildingAssets = false;
+			WeaponPickup weapon = RunnerLevels.Box(root, "weaponPickup", new Vector3(250, 1, 0), Vector3.one, true).AddComponent<WeaponPickup>();
+			weapon.weaponPrefab = laser;
+			weapon.duration = 3f;
+			weapon.displayName = "LaserLabel";
 		}
 
 		static CurvySpline Spline(GameObject root, string name, params Vector3[] points)

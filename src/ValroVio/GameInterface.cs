@@ -1345,13 +1345,16 @@ namespace ValroVio
 		}
 		
 		/// <summary>
-		/// Repeats every second until cancelled, re-applying the pending weapon UI, and each call
-		/// restarts WeaponCountdown.
+		/// Repeats every second until cancelled; the pending weapon UI is applied once, which
+		/// starts WeaponCountdown.
 		/// </summary>
 		void NextWeapon()
 		{
 			if ( nextWeapon != null )
+			{
 				SetWeaponUI(nextWeapon.iconName, nextWeaponDuration);
+				nextWeapon = null;
+			}
 		}
 
 		/// <summary>
@@ -1363,7 +1366,6 @@ namespace ValroVio
 			{
 				weaponTimeleft = (int)duration;
 				weaponCountdown.text = weaponTimeleft.ToString();
-				CancelInvoke("WeaponCountdown");
 				InvokeRepeating("WeaponCountdown", 1, 1);
 			}
 			else

@@ -73,6 +73,15 @@ namespace ValroVio.Tests
 			Assert.True(hero.IsGliderActive);
 			RunTo(236);
 			Assert.False(hero.IsGliderActive);
+
+			RunTo(251);
+			Assert.Equal("laser", hero.sidekick.weapon.iconName);
+			UILabel countdown = UnityEngine.Object.FindObjectOfType<GameInterface>().weaponCountdown;
+			Until(() => countdown.text == "3", 60);
+			Engine.Step(50);
+			Assert.Equal("2", countdown.text);
+			Until(() => hero.sidekick.weapon.name == "blaster", 100);
+			Assert.Equal("", countdown.text);
 			Assert.Empty(Play.Errors());
 		}
 	
