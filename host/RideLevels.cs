@@ -14,6 +14,7 @@ namespace Host
 			Engine.RegisterScene("combat1", () => Build(Combat, 135, 141));
 			Engine.RegisterScene("boss1", () => Build(BossLevel));
 			Engine.RegisterScene("objects1", () => Build(Objects, 22, 28));
+			Engine.RegisterScene("vehicle1", () => Build(VehicleLevel));
 			Action<ScreenController> dressGame = Scenes.dressing["Game"];
 			Scenes.dressing["Game"] = screen =>
 			{
@@ -290,6 +291,25 @@ namespace Host
 			trigger.Action = new EventDelegate(chaser, "BeginChase");
 			RunnerLevels.Box(root, "turnBack", new Vector3(40, 3, 0), new Vector3(1, 10, 4), true).AddComponent<PlayerDirectionTrigger>().direction = Vector3.left;
 			Ent<Obstacle>(root, "spikes", new Vector3(50, 1, 0), Vector3.one, true).canAttack = false;
+		}
+
+		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35.</summary>
+		static void VehicleLevel(GameObject root, Player hero)
+		{
+			hero.body.gameObject.AddComponent<MeshRenderer>();
+			Vehicle vehicle = Ent<Vehicle>(root, "vehicle", new Vector3(10, 0.5f, 0), new Vector3(1, 1, 4), true);
+			vehicle.damageOnImpact = false;
+			vehicle.normalSpeed = 8f;
+			vehicle.turnBehavior = Vehicle.TurnBehavior.SwitchLanes;
+			vehicle.splines = new CurvySplineBase[] { Spline(root, "lane0", new Vector3(10, 0.5f, 0), new Vector3(70, 0.5f, 0)), Spline(root, "lane1", new Vector3(10, 0.5f, 2), new Vector3(70, 0.5f, 2)) };
+			foreach (CurvySplineBase lane in vehicle.splines)
+			{
+				foreach (CurvySplineSegment point in ((CurvySpline)lane).ControlPoints)
+				{
+					point.UserValues = new[] { Vector3.right };
+				}
+			}
+			RunnerLevels.Box(root, "ramp", new Vector3(35, 0.5f, 1), new Vector3(1, 2, 6), true).AddComponent<VehicleRamp>().force = 10f;
 		}
 	}
 }

@@ -129,5 +129,22 @@ namespace ValroVio.Tests
 			Until(() => hero.IsGrounded && hero.transform.position.x > 256f, 200);
 			Assert.Empty(Play.Errors());
 		}
+	
+		[Fact]
+		public void TheVehicleChangesLaneOnATapJumpsAtTheRampAndLetsTheHeroGoAtTheTrackEnd()
+		{
+			Player hero = StartLevel("vehicle1");
+			Transform vehicle = GameObject.Find("vehicle").transform;
+			RunTo(15);
+			Assert.Equal(hero.transform.position.x, vehicle.position.x, 1);
+			Tap();
+			Until(() => vehicle.position.z > 1.9f, 100);
+			Until(() => vehicle.position.x > 35f, 200);
+			Until(() => vehicle.position.y > 3f, 50);
+			Until(() => hero.transform.position.x > 71f, 400);
+			Assert.Equal(70f, vehicle.position.x, 1);
+			Until(() => hero.IsGrounded, 200);
+			Assert.Empty(Play.Errors());
+		}
 	}
 }
