@@ -269,7 +269,7 @@ namespace Host
 			fight.boss = giant;
 		}
 
-		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a direction trigger at 40 turning the hero and spikes at 50.</summary>
+		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a shake effect at 36, a direction trigger at 40 turning the hero, a shaking rock at 45 and spikes at 50; the bridge sags when landed on; a star at 60 randomised and a sign at 65 toggled on game start.</summary>
 		static void Objects(GameObject root, Player hero)
 		{
 			RunnerLevels.Box(root, "jump", new Vector3(3, 1, 0), new Vector3(1, 6, 4), true).AddComponent<ActionCommand>().targetName = "Player";
@@ -291,6 +291,28 @@ namespace Host
 			trigger.Action = new EventDelegate(chaser, "BeginChase");
 			RunnerLevels.Box(root, "turnBack", new Vector3(40, 3, 0), new Vector3(1, 10, 4), true).AddComponent<PlayerDirectionTrigger>().direction = Vector3.left;
 			Ent<Obstacle>(root, "spikes", new Vector3(50, 1, 0), Vector3.one, true).canAttack = false;
+
+			CollisionReaction sag = bridge.AddComponent<CollisionReaction>();
+			sag.localTarget = Scenes.Child(bridge, "bridgeModel").transform;
+			TweenPosition sagTween = Scenes.Child(bridge, "sag").AddComponent<TweenPosition>();
+			sagTween.to = Vector3.down * 0.3f;
+			sagTween.duration = 0.2f;
+			sag.tween = sagTween;
+			ShakeEffect rumble = RunnerLevels.Box(root, "rumble", new Vector3(36, 3, 0), new Vector3(1, 10, 4), true).AddComponent<ShakeEffect>();
+			rumble.effect = Scenes.Child(rumble.gameObject, "dust");
+			GameObject rock = RunnerLevels.Box(root, "shakingRock", new Vector3(45, 5, 0), Vector3.one, false);
+			rock.AddComponent<Rigidbody>().useGravity = false;
+			rock.GetComponent<Rigidbody>().isKinematic = true;
+			rock.AddComponent<Shaker>();
+			RandomizeOnStart randomize = Scenes.Child(root, "randomStar").AddComponent<RandomizeOnStart>();
+			randomize.transform.position = new Vector3(60, 3, 0);
+			randomize.items = new[] { Scenes.Child(root, "starA").transform, Scenes.Child(root, "starB").transform };
+			ToggleItems toggle = Scenes.Child(root, "blinkingSign").AddComponent<ToggleItems>();
+			toggle.transform.position = new Vector3(65, 3, 0);
+			toggle.loopItems = true;
+			Engine.BuildingAssets = true;
+			toggle.itemPrefabs = new[] { new GameObject("signOn", typeof(MeshRenderer)).transform, new GameObject("signOff", typeof(MeshRenderer)).transform };
+			Engine.BuildingAssets = false;
 		}
 
 		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35.</summary>

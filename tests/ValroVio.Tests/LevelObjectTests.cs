@@ -23,16 +23,24 @@ namespace ValroVio.Tests
 			Transform bridge = GameObject.Find("bridge").transform;
 			Transform chaser = GameObject.Find("chaser").transform;
 			Assert.True(bridge.position.y < -20f);
+			Assert.True(GameObject.Find("starA") == null ^ GameObject.Find("starB") == null);
+			Until(() => GameObject.Find("signOff(Clone)") != null, 100);
 			Until(() => X > 4f, 200);
 			Assert.Equal(1, GameManager.Singleton.Jumps);
 			Until(() => X > 11f, 200);
 			Assert.Equal("Mind the gap!", UnityEngine.Object.FindObjectOfType<GameInterface>().gameText.text);
-			Until(() => X > 30f, 300);
+			Until(() => X > 24f, 300);
 			Assert.Equal(-0.5f, bridge.position.y, 1);
+			Until(() => bridge.Find("bridgeModel").localPosition.y < -0.1f, 30);
+			Until(() => X > 30f, 300);
 			Assert.Equal(20f, chaser.position.x, 1);
 			Until(() => X > 34f, 100);
 			Assert.True(chaser.position.x > 20.5f);
+			Until(() => X > 37f, 100);
+			Assert.True(GameObject.Find("dust").activeSelf);
+			Vector3 rock = GameObject.Find("shakingRock").transform.position;
 			Until(() => X > 41f, 100);
+			Assert.NotEqual(rock, GameObject.Find("shakingRock").transform.position);
 			Assert.Equal(Vector3.left, Player.Singleton.FacingDirection);
 
 			Until(() => !Player.Singleton.gameObject.activeSelf, 200);
