@@ -269,7 +269,7 @@ namespace Host
 			fight.boss = giant;
 		}
 
-		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a shake effect at 36, a direction trigger at 40 turning the hero, a shaking rock at 45 and spikes at 50; the bridge sags when landed on; a star at 60 randomised and a sign at 65 toggled on game start.</summary>
+		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a shake effect at 36, a direction trigger at 40 turning the hero, a shaking rock at 45, an egg at 47, a bird at 48 and spikes at 50; the bridge sags when landed on; a star at 60 randomised and a sign at 65 toggled on game start.</summary>
 		static void Objects(GameObject root, Player hero)
 		{
 			RunnerLevels.Box(root, "jump", new Vector3(3, 1, 0), new Vector3(1, 6, 4), true).AddComponent<ActionCommand>().targetName = "Player";
@@ -304,6 +304,18 @@ namespace Host
 			rock.AddComponent<Rigidbody>().useGravity = false;
 			rock.GetComponent<Rigidbody>().isKinematic = true;
 			rock.AddComponent<Shaker>();
+			GameEntEgg egg = Scenes.Child(root, "egg").AddComponent<GameEntEgg>();
+			egg.transform.position = new Vector3(47, 3, 0);
+			egg.normalState = Scenes.Child(egg.gameObject, "shell");
+			egg.triggeredState = Scenes.Child(egg.gameObject, "cracked");
+			egg.spawnInstance = Scenes.Child(root, "hatchling", typeof(Rigidbody), typeof(TweenRotation));
+			egg.spawnInstance.SetActive(false);
+			egg.spawnedOffset = new Vector3(-20, 0, 0);
+			AvoidanceCreature bird = Scenes.Child(root, "bird", typeof(MeshRenderer)).AddComponent<AvoidanceCreature>();
+			bird.transform.position = new Vector3(48, 3, 0);
+			bird.startledTweenPos = Scenes.Child(bird.gameObject, "flyAway").AddComponent<TweenPosition>();
+			bird.startledTweenPos.to = Vector3.up * 10;
+			bird.startledTweenPos.enabled = false;
 			RandomizeOnStart randomize = Scenes.Child(root, "randomStar").AddComponent<RandomizeOnStart>();
 			randomize.transform.position = new Vector3(60, 3, 0);
 			randomize.items = new[] { Scenes.Child(root, "starA").transform, Scenes.Child(root, "starB").transform };

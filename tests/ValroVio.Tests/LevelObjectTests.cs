@@ -41,6 +41,10 @@ namespace ValroVio.Tests
 			Vector3 rock = GameObject.Find("shakingRock").transform.position;
 			Until(() => X > 41f, 100);
 			Assert.NotEqual(rock, GameObject.Find("shakingRock").transform.position);
+			Until(() => X > 44f, 100);
+			Until(() => GameObject.Find("bird").transform.position.y > 4f, 50);
+			Until(() => GameObject.Find("hatchling") != null && GameObject.Find("cracked") != null, 100);
+			Assert.Null(GameObject.Find("shell"));
 			Assert.Equal(Vector3.left, Player.Singleton.FacingDirection);
 
 			Until(() => !Player.Singleton.gameObject.activeSelf, 200);
