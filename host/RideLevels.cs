@@ -14,7 +14,7 @@ namespace Host
 			Engine.RegisterScene("combat1", () => Build(Combat, 135, 141));
 			Engine.RegisterScene("boss1", () => Build(BossLevel));
 			Engine.RegisterScene("objects1", () => Build(Objects, 22, 28));
-			Engine.RegisterScene("vehicle1", () => Build(VehicleLevel));
+			Engine.RegisterScene("vehicle1", () => Build(VehicleLevel, 100, 110, 120, 130));
 			Action<ScreenController> dressGame = Scenes.dressing["Game"];
 			Scenes.dressing["Game"] = screen =>
 			{
@@ -28,15 +28,20 @@ namespace Host
 			};
 		}
 
-		/// <summary>A level: the start at x 0, a floor to x 300 with a pit where given, the boundary below, the finish at 290 and what place lays out.</summary>
-		static void Build(Action<GameObject, Player> place, float pitFrom = 300, float pitTo = 300)
+		/// <summary>A level: the start at x 0, a floor to x 300 with pits (from, to) where given, the boundary below, the finish at 290 and what place lays out.</summary>
+		static void Build(Action<GameObject, Player> place, params float[] pits)
 		{
 			GameObject root = Scenes.Root("Level");
 			GameObject start = Scenes.Child(root, "LevelStart");
 			start.transform.position = new Vector3(0, 1, 0);
 			start.AddComponent<Level>();
-			RunnerLevels.Platform(root, "floor", -5, pitFrom);
-			RunnerLevels.Platform(root, "floorAfterPit", pitTo, 300);
+			float from = -5;
+			for (int i = 0; i < pits.Length; i += 2)
+			{
+				RunnerLevels.Platform(root, "floor" + i / 2, from, pits[i]);
+				from = pits[i + 1];
+			}
+			RunnerLevels.Platform(root, "floor", from, 300);
 			RunnerLevels.Box(root, "boundary", new Vector3(150, -20, 0), new Vector3(400, 4, 20), true).AddComponent<LevelBoundary>();
 			LevelContinued finish = RunnerLevels.Box(root, "finish", new Vector3(290, 1, 0), new Vector3(1, 6, 4), true).AddComponent<LevelContinued>();
 			finish.isLevelEnd = true;
@@ -327,7 +332,7 @@ namespace Host
 			Engine.BuildingAssets = false;
 		}
 
-		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35.</summary>
+		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35, a tilting platform over the pit at 100 to 110 and a spinning one over the pit at 120 to 130.</summary>
 		static void VehicleLevel(GameObject root, Player hero)
 		{
 			hero.body.gameObject.AddComponent<MeshRenderer>();
@@ -344,6 +349,10 @@ namespace Host
 				}
 			}
 			RunnerLevels.Box(root, "ramp", new Vector3(35, 0.5f, 1), new Vector3(1, 2, 6), true).AddComponent<VehicleRamp>().force = 10f;
+			RunnerLevels.Platform(root, "seesaw", 99, 111).GetComponent<Wall>().tilts = true;
+			Wall spinner = RunnerLevels.Platform(root, "spinner", 119, 131).GetComponent<Wall>();
+			spinner.spins = true;
+			spinner.spinChild = Scenes.Child(spinner.gameObject, "wheel").transform;
 		}
 	}
 }

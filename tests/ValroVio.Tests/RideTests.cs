@@ -144,6 +144,10 @@ namespace ValroVio.Tests
 			Until(() => hero.transform.position.x > 71f, 400);
 			Assert.Equal(70f, vehicle.position.x, 1);
 			Until(() => hero.IsGrounded, 200);
+			RunTo(108);
+			Assert.NotEqual(Quaternion.identity, GameObject.Find("seesaw").transform.rotation);
+			RunTo(128);
+			Assert.NotEqual(Quaternion.identity, GameObject.Find("wheel").transform.rotation);
 			Assert.Empty(Play.Errors());
 		}
 	}
