@@ -332,7 +332,7 @@ namespace Host
 			Engine.BuildingAssets = false;
 		}
 
-		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35, a tilting platform over the pit at 100 to 110 and a spinning one over the pit at 120 to 130.</summary>
+		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35, a tilting platform over the pit at 100 to 110 and a spinning one over the pit at 120 to 130, and a platform generator from 140 laying steps overhead.</summary>
 		static void VehicleLevel(GameObject root, Player hero)
 		{
 			hero.body.gameObject.AddComponent<MeshRenderer>();
@@ -353,6 +353,18 @@ namespace Host
 			Wall spinner = RunnerLevels.Platform(root, "spinner", 119, 131).GetComponent<Wall>();
 			spinner.spins = true;
 			spinner.spinChild = Scenes.Child(spinner.gameObject, "wheel").transform;
+			PlatformGenerator generator = Scenes.Child(root, "platformGenerator").AddComponent<PlatformGenerator>();
+			generator.transform.position = new Vector3(140, 0, 0);
+			generator.minVerticalOffset = 3f;
+			generator.maxVerticalOffset = 5f;
+			generator.generateAheadDistance = 20f;
+			GameObject step = Asset("stepPrefab", 1, false);
+			Engine.BuildingAssets = true;
+			step.GetComponent<BoxCollider>().size = new Vector3(4, 1, 4);
+			step.AddComponent<Rigidbody>().isKinematic = true;
+			step.AddComponent<Wall>();
+			Engine.BuildingAssets = false;
+			generator.platformPrefab = step.transform;
 		}
 	}
 }

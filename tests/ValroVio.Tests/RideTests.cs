@@ -148,6 +148,9 @@ namespace ValroVio.Tests
 			Assert.NotEqual(Quaternion.identity, GameObject.Find("seesaw").transform.rotation);
 			RunTo(128);
 			Assert.NotEqual(Quaternion.identity, GameObject.Find("wheel").transform.rotation);
+			int steps = UnityEngine.Object.FindObjectsOfType<Wall>().Length;
+			RunTo(160);
+			Assert.True(UnityEngine.Object.FindObjectsOfType<Wall>().Length > steps);
 			Assert.Empty(Play.Errors());
 		}
 	}
