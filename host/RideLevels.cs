@@ -332,7 +332,7 @@ namespace Host
 			Engine.BuildingAssets = false;
 		}
 
-		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35, a tilting platform over the pit at 100 to 110 and a spinning one over the pit at 120 to 130, and a platform generator from 140 laying steps overhead.</summary>
+		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35, a tilting platform over the pit at 100 to 110 and a spinning one over the pit at 120 to 130, and a platform generator from 140 laying steps overhead, and a spiral of stars at 170.</summary>
 		static void VehicleLevel(GameObject root, Player hero)
 		{
 			hero.body.gameObject.AddComponent<MeshRenderer>();
@@ -365,6 +365,15 @@ namespace Host
 			step.AddComponent<Wall>();
 			Engine.BuildingAssets = false;
 			generator.platformPrefab = step.transform;
+			SpiralPlatform spiral = RunnerLevels.Box(root, "spiral", new Vector3(170, 3, 0), new Vector3(2, 6, 4), true).AddComponent<SpiralPlatform>();
+			spiral.GetComponent<Rigidbody>().isKinematic = true;
+			spiral.layout = "s s s";
+			spiral.keys.Add("s");
+			GameObject star = Asset("spiralStar", 1, true);
+			Engine.BuildingAssets = true;
+			star.AddComponent<Collection>();
+			Engine.BuildingAssets = false;
+			spiral.values.Add(star.transform);
 		}
 	}
 }

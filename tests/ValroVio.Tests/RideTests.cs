@@ -151,6 +151,11 @@ namespace ValroVio.Tests
 			int steps = UnityEngine.Object.FindObjectsOfType<Wall>().Length;
 			RunTo(160);
 			Assert.True(UnityEngine.Object.FindObjectsOfType<Wall>().Length > steps);
+			Transform spiral = GameObject.Find("spiral").transform;
+			Assert.Equal(3, spiral.childCount);
+			RunTo(180);
+			Assert.NotEqual(Quaternion.identity, spiral.rotation);
+			Assert.True(spiral.position.x > 175f);
 			Assert.Empty(Play.Errors());
 		}
 	}
