@@ -332,7 +332,7 @@ namespace Host
 			Engine.BuildingAssets = false;
 		}
 
-		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35, a tilting platform over the pit at 100 to 110 and a spinning one over the pit at 120 to 130, and a platform generator from 140 laying steps overhead, and a spiral of stars at 170.</summary>
+		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35, a tilting platform over the pit at 100 to 110 and a spinning one over the pit at 120 to 130, and a platform generator from 140 laying steps overhead, a spiral of stars at 170, a cannon with a fuse at 210 and one on a conveyor at 240.</summary>
 		static void VehicleLevel(GameObject root, Player hero)
 		{
 			hero.body.gameObject.AddComponent<MeshRenderer>();
@@ -374,6 +374,17 @@ namespace Host
 			star.AddComponent<Collection>();
 			Engine.BuildingAssets = false;
 			spiral.values.Add(star.transform);
+			Cannon fuseCannon = RunnerLevels.Box(root, "fuseCannon", new Vector3(210, 1, 0), new Vector3(1, 2, 4), true).AddComponent<Cannon>();
+			fuseCannon.damageOnImpact = false;
+			fuseCannon.transform.rotation = Quaternion.Euler(0, 0, -100);
+			fuseCannon.force = 10f;
+			fuseCannon.fuse = Scenes.Child(fuseCannon.gameObject, "fuse", typeof(LineRenderer)).AddComponent<Fuse>();
+			Cannon conveyor = RunnerLevels.Box(root, "conveyorCannon", new Vector3(240, 1, 0), new Vector3(1, 2, 4), true).AddComponent<Cannon>();
+			conveyor.damageOnImpact = false;
+			conveyor.transform.rotation = Quaternion.Euler(0, 0, -100);
+			conveyor.force = 10f;
+			conveyor.autoFire = true;
+			conveyor.conveyorOffset = new Vector3(5, 2, 0);
 		}
 	}
 }

@@ -156,6 +156,12 @@ namespace ValroVio.Tests
 			RunTo(180);
 			Assert.NotEqual(Quaternion.identity, spiral.rotation);
 			Assert.True(spiral.position.x > 175f);
+			Until(() => hero.cachedRigidbody.isKinematic, 400);
+			Assert.Equal(210f, hero.transform.position.x, 1);
+			Until(() => !hero.cachedRigidbody.isKinematic && hero.transform.position.x > 211f, 100);
+			Until(() => hero.cachedRigidbody.isKinematic && hero.transform.position.x > 239f, 600);
+			Until(() => hero.transform.position.x > 244f, 100);
+			Until(() => !hero.cachedRigidbody.isKinematic, 50);
 			Assert.Empty(Play.Errors());
 		}
 	}
