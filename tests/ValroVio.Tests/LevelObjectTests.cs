@@ -25,6 +25,7 @@ namespace ValroVio.Tests
 			Assert.True(bridge.position.y < -20f);
 			Assert.True(GameObject.Find("starA") == null ^ GameObject.Find("starB") == null);
 			Until(() => GameObject.Find("signOff(Clone)") != null, 100);
+			Until(() => GameObject.Find("treeModel") != null && GameObject.Find("treeModel").transform.parent == null, 100);
 			Until(() => X > 4f, 200);
 			Assert.Equal(1, GameManager.Singleton.Jumps);
 			Until(() => X > 11f, 200);
