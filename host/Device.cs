@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class Device
 	{
-		public const string Help = "frames N | click NAME | tap | hold | release | swipe DX DY | press BUTTON | show | log | quit";
+		public const string Help = "frames N | click NAME | tap | hold | release | swipe DX DY | press BUTTON | level NAME | show | log | quit";
 
 		static int logShown;
 
@@ -57,6 +57,10 @@ namespace Host
 					break;
 				case "swipe":
 					Swipe(float.Parse(words[1]), float.Parse(words[2]));
+					break;
+				case "level":
+					LevelManager.Singleton.LoadLevel(words[1]);
+					Engine.Step();
 					break;
 				case "show":
 					output.Write(Show());
