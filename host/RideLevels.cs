@@ -336,7 +336,7 @@ namespace Host
 			Engine.BuildingAssets = false;
 		}
 
-		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35, a tilting platform over the pit at 100 to 110 and a spinning one over the pit at 120 to 130, and a platform generator from 140 laying steps overhead, a spiral of stars at 170, a cannon with a fuse at 210 and one on a conveyor at 240.</summary>
+		/// <summary>A vehicle at 10 on two lanes to 70, a ramp on both lanes at 35, a tilting platform over the pit at 100 to 110 and a spinning one over the pit at 120 to 130, and a platform generator from 140 laying steps overhead, a spiral of stars at 170, a cannon with a fuse at 210, one on a conveyor at 240 and a platform transition from 265 over to 278.</summary>
 		static void VehicleLevel(GameObject root, Player hero)
 		{
 			hero.body.gameObject.AddComponent<MeshRenderer>();
@@ -389,6 +389,13 @@ namespace Host
 			conveyor.force = 10f;
 			conveyor.autoFire = true;
 			conveyor.conveyorOffset = new Vector3(5, 2, 0);
+			PlatformTransition lift = RunnerLevels.Box(root, "platformTransition", new Vector3(265, 1, 0), new Vector3(1, 2, 4), true).AddComponent<PlatformTransition>();
+			CurvySpline liftPath = lift.GetComponent<CurvySpline>();
+			liftPath.Interpolation = CurvyInterpolation.Linear;
+			liftPath.Add(new Vector3(265, 1, 0), new Vector3(270, 8, 0), new Vector3(278, 1, 0));
+			lift.duration = 1.5f;
+			lift.activeTarget = Scenes.Child(root, "liftCar");
+			lift.startTarget = Scenes.Child(root, "liftDock");
 		}
 	}
 }

@@ -162,6 +162,11 @@ namespace ValroVio.Tests
 			Until(() => hero.cachedRigidbody.isKinematic && hero.transform.position.x > 239f, 600);
 			Until(() => hero.transform.position.x > 244f, 100);
 			Until(() => !hero.cachedRigidbody.isKinematic, 50);
+			Until(() => GameObject.Find("liftCar") != null, 400);
+			Until(() => hero.transform.position.y > 6f, 60);
+			Until(() => GameObject.Find("liftCar") == null, 60);
+			Assert.Equal(278f, hero.transform.position.x, 0);
+			Until(() => hero.IsGrounded, 100);
 			Assert.Empty(Play.Errors());
 		}
 	}
