@@ -274,7 +274,7 @@ namespace Host
 			fight.boss = giant;
 		}
 
-		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a shake effect at 36, a direction trigger at 40 turning the hero, a shaking rock at 45, an egg at 47, a bird at 48 and spikes at 50; a tree at 35 that flies by in the foreground; the bridge sags when landed on; a star at 60 randomised and a sign at 65 toggled on game start.</summary>
+		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a shake effect at 36, a direction trigger at 40 turning the hero, a shaking rock at 45, an egg at 47, a bird at 48 and spikes at 50; a tree at 35 that flies by in the foreground; the first floor plays its keys in turn as the hero runs along it; the bridge sags when landed on; a star at 60 randomised and a sign at 65 toggled on game start.</summary>
 		static void Objects(GameObject root, Player hero)
 		{
 			RunnerLevels.Box(root, "jump", new Vector3(3, 1, 0), new Vector3(1, 6, 4), true).AddComponent<ActionCommand>().targetName = "Player";
@@ -321,6 +321,15 @@ namespace Host
 			bird.startledTweenPos = Scenes.Child(bird.gameObject, "flyAway").AddComponent<TweenPosition>();
 			bird.startledTweenPos.to = Vector3.up * 10;
 			bird.startledTweenPos.enabled = false;
+			GameObject keys = root.transform.Find("floor0").gameObject;
+			keys.AddComponent<CollisionSequence>().tweens = new UITweener[4];
+			for (int i = 0; i < 4; i++)
+			{
+				TweenScale key = Scenes.Child(keys, "key" + i).AddComponent<TweenScale>();
+				key.to = new Vector3(1, 1.5f, 1);
+				key.duration = 0.1f;
+				keys.GetComponent<CollisionSequence>().tweens[i] = key;
+			}
 			Scenes.Child(root, "foreground").AddComponent<Foreground>();
 			ForegroundElement tree = Scenes.Child(root, "tree").AddComponent<ForegroundElement>();
 			tree.transform.position = new Vector3(35, 0, 5);

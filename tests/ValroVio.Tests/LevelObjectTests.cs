@@ -28,7 +28,8 @@ namespace ValroVio.Tests
 			Until(() => GameObject.Find("treeModel") != null && GameObject.Find("treeModel").transform.parent == null, 100);
 			Until(() => X > 4f, 200);
 			Assert.Equal(1, GameManager.Singleton.Jumps);
-			Until(() => X > 11f, 200);
+			Until(() => X > 15f, 200);
+			Until(() => GameObject.Find("key3").transform.localScale.y > 1.4f, 50);
 			Assert.Equal("Mind the gap!", UnityEngine.Object.FindObjectOfType<GameInterface>().gameText.text);
 			Until(() => X > 24f, 300);
 			Assert.Equal(-0.5f, bridge.position.y, 1);
