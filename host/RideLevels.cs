@@ -84,13 +84,13 @@ namespace Host
 			hero.pogoStick.minBounce = 8f;
 			hero.pogoStick.maxBounce = 12f;
 			hero.gravityBoots = Ability<GravityBoots>(hero, "gravityBoots");
-			hero.gravityBoots.riseForce = 1000f;
-			hero.gravityBoots.fallForce = 1000f;
+			hero.gravityBoots.riseForce = 400f;
+			hero.gravityBoots.fallForce = 400f;
 			hero.shooter = Ability<ShooterShip>(hero, "shooter");
 			Pickup<JetpackPickup>(root, "jetpackPickup", 5, "JetpackLabel").duration = 2f;
 			Pickup<GliderPickup>(root, "gliderPickup", 40, "GliderLabel").duration = 2f;
 			Pickup<PogoStickPickup>(root, "pogoStickPickup", 70, "PogoStickLabel").duration = 5f;
-			Pickup<GravityBootsPickup>(root, "gravityBootsPickup", 140, "GravityBootsLabel").duration = 4f;
+			Pickup<GravityBootsPickup>(root, "gravityBootsPickup", 140, "GravityBootsLabel").duration = 6f;
 			RunnerLevels.Platform(root, "ceiling", 135, 185).transform.position += Vector3.up * 8;
 			Pickup<ShooterPickup>(root, "shooterPickup", 200, "ShooterLabel").duration = 1f;
 			Pickup<GliderPickup>(root, "gliderPickup2", 220, "GliderLabel").duration = 10f;

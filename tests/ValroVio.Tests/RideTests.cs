@@ -56,7 +56,7 @@ namespace ValroVio.Tests
 			RunTo(141);
 			Assert.True(hero.IsGravityBootsActive);
 			Assert.True(Boot.RunUntil(() => Y > 6f, 100));
-			Engine.Step(40);
+			Engine.Step(60);
 			Assert.True(hero.IsInverted && Y > 6f);
 			Tap();
 			Assert.True(Boot.RunUntil(() => Y < 1f, 100));
@@ -66,8 +66,9 @@ namespace ValroVio.Tests
 			Assert.True(Boot.RunUntil(() => Y < 1f, 200));
 
 			RunTo(201);
-			Assert.True(hero.IsShooterActive);
+			Assert.True(hero.IsShooterActive && hero.sidekick.useAsSidearm);
 			Assert.True(Boot.RunUntil(() => !hero.IsShooterActive, 60));
+			Assert.False(hero.sidekick.useAsSidearm);
 
 			RunTo(221);
 			Assert.True(hero.IsGliderActive);
