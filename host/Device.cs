@@ -29,10 +29,6 @@ namespace Host
 				case "frames":
 					Engine.Step(int.Parse(words[1]));
 					break;
-				case "level":
-					LevelManager.Singleton.LoadLevel(words[1]);
-					Engine.Step();
-					break;
 				case "tilt":
 					Input.acceleration = new Vector3(float.Parse(words[1]), 0, 0);
 					Engine.Step();
@@ -69,6 +65,10 @@ namespace Host
 					break;
 				case "swipe":
 					Swipe(float.Parse(words[1]), float.Parse(words[2]), words.Length > 3 ? int.Parse(words[3]) : 5);
+					break;
+				case "level":
+					LevelManager.Singleton.LoadLevel(words[1]);
+					Engine.Step();
 					break;
 				case "show":
 					output.Write(Show());

@@ -1345,13 +1345,16 @@ namespace ValroVio
 		}
 		
 		/// <summary>
-		/// Repeats every second until cancelled, re-applying the pending weapon UI, and each call
-		/// restarts WeaponCountdown.
+		/// Repeats every second until cancelled; the pending weapon UI is applied once, which
+		/// starts WeaponCountdown.
 		/// </summary>
 		void NextWeapon()
 		{
 			if ( nextWeapon != null )
+			{
 				SetWeaponUI(nextWeapon.iconName, nextWeaponDuration);
+				nextWeapon = null;
+			}
 		}
 
 		/// <summary>

@@ -74,6 +74,16 @@ namespace ValroVio.Tests
 			Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton != null && Player.Singleton.gameObject.activeSelf);
 		}
 
+		/// <summary>From the main menu, tutorials off, a level loaded as level select would, until its run has started.</summary>
+		public static Player StartLevel(string level)
+		{
+			StartToMainMenu(NewData());
+			GameManager.Singleton.EnableTutorials = false;
+			LevelManager.Singleton.LoadLevel(level);
+			Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 1500);
+			return Player.Singleton;
+		}
+
 		/// <summary>Runs until the hero has run past x.</summary>
 		public static void RunTo(float x)
 		{

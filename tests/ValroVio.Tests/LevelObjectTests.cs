@@ -1,0 +1,58 @@
+using System;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace ValroVio.Tests
+{
+	public class LevelObjectTests
+	{
+		static void Until(Func<bool> condition, int frames)
+		{
+			Assert.True(Boot.RunUntil(condition, frames), Device.Show());
+		}
+
+		static float X { get { return Player.Singleton.transform.position.x; } }
+
+		[Fact]
+		public void TriggersJumpTheHeroShowTextRaiseTheBridgeEachRunStartTheChaseAndTurnTheHero()
+		{
+			Play.StartLevel("objects1");
+			Transform bridge = GameObject.Find("bridge").transform;
+			Transform chaser = GameObject.Find("chaser").transform;
+			Assert.True(bridge.position.y < -20f);
+			Assert.True(GameObject.Find("starA") == null ^ GameObject.Find("starB") == null);
+			Until(() => GameObject.Find("signOff(Clone)") != null, 100);
+			Until(() => GameObject.Find("treeModel") != null && GameObject.Find("treeModel").transform.parent == null, 100);
+			Until(() => X > 4f, 200);
+			Assert.Equal(1, GameManager.Singleton.Jumps);
+			Until(() => X > 15f, 200);
+			Until(() => GameObject.Find("key3").transform.localScale.y > 1.4f, 50);
+			Assert.Equal("Mind the gap!", UnityEngine.Object.FindObjectOfType<GameInterface>().gameText.text);
+			Until(() => X > 24f, 300);
+			Assert.Equal(-0.5f, bridge.position.y, 1);
+			Until(() => bridge.Find("bridgeModel").localPosition.y < -0.1f, 30);
+			Until(() => X > 30f, 300);
+			Assert.Equal(20f, chaser.position.x, 1);
+			Until(() => X > 34f, 100);
+			Assert.True(chaser.position.x > 20.5f);
+			Until(() => X > 37f, 100);
+			Assert.True(GameObject.Find("dust").activeSelf);
+			Vector3 rock = GameObject.Find("shakingRock").transform.position;
+			Until(() => X > 41f, 100);
+			Assert.NotEqual(rock, GameObject.Find("shakingRock").transform.position);
+			Until(() => X > 44f, 100);
+			Until(() => GameObject.Find("bird").transform.position.y > 4f, 50);
+			Until(() => GameObject.Find("hatchling") != null && GameObject.Find("cracked") != null, 100);
+			Assert.Null(GameObject.Find("shell"));
+			Assert.Equal(Vector3.left, Player.Singleton.FacingDirection);
+
+			Until(() => !Player.Singleton.gameObject.activeSelf, 200);
+			Until(() => GameManager.Singleton.State == GameManager.GameState.Started && X < 1f, 600);
+			Assert.True(bridge.position.y < -20f);
+			Until(() => X > 30f, 600);
+			Assert.True(Player.Singleton.transform.position.y > 0f);
+			Assert.Empty(Play.Errors());
+		}
+	}
+}
