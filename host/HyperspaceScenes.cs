@@ -12,7 +12,7 @@ namespace Host
 		public const string MinigameLevel = "MinigameLevel";
 
 		static GameObject starPrefab, obstaclePrefab, platformPrefab, cannonPrefab, minigameEndPrefab;
-		static GameObject enemyPrefab, lootPrefab, endGatePrefab, tutorialPrefab, zoneStartPrefab, shipProjectile, enemyProjectile;
+		static GameObject enemyPrefab, asteroidPrefab, lootPrefab, endGatePrefab, tutorialPrefab, zoneStartPrefab, shipProjectile, enemyProjectile;
 
 		public static void Register()
 		{
@@ -36,6 +36,12 @@ namespace Host
 				warpShip.lootDrops = new Transform[] { lootPrefab.transform };
 				warpShip.dropRates = new float[] { 1f };
 				warpShip.weapon = WeaponChild(enemyPrefab, enemyProjectile, 1.5f);
+
+				asteroidPrefab = Ent("asteroid", typeof(SphereCollider), typeof(HyperspaceMovement), typeof(Obstacle));
+				asteroidPrefab.GetComponent<SphereCollider>().isTrigger = true;
+				asteroidPrefab.GetComponent<SphereCollider>().radius = 1f;
+				asteroidPrefab.GetComponent<HyperspaceMovement>().startDepth = 5f;
+				asteroidPrefab.GetComponent<Obstacle>().health = 100;
 
 				endGatePrefab = Ent("endGate", typeof(BoxCollider), typeof(HyperspaceMovement), typeof(LevelContinued));
 				endGatePrefab.GetComponent<BoxCollider>().isTrigger = true;
@@ -92,6 +98,7 @@ namespace Host
 			movement.speed = speed;
 			movement.moveRange = 0f;
 			shot.GetComponent<Projectile>().lifetime = 2f;
+			shot.GetComponent<Projectile>().nextDamageDelay = 5f;
 			return shot;
 		}
 
@@ -160,7 +167,7 @@ namespace Host
 			generator.splineLength = 300f;
 			generator.endGate = endGatePrefab.transform;
 			generator.zoneStartPrefab = zoneStartPrefab.GetComponent<ZoneStart>();
-			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(260f, 40f, enemyPrefab) };
+			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(200f, 40f, enemyPrefab), Zone(40f, 10f, asteroidPrefab) };
 			Ship(root);
 			root.SetActive(true);
 		}

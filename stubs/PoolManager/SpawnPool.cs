@@ -132,7 +132,7 @@ namespace PathologicalGames
 			prefabPool.despawned.Add(instance);
 		}
 
-		// Despawns after the delay, if the instance is still spawned then.
+		// Despawns after the delay, unless the instance was despawned (deactivated) meanwhile.
 		public void Despawn(Transform instance, float seconds)
 		{
 			StartCoroutine(DespawnAfter(instance, seconds));
@@ -140,7 +140,16 @@ namespace PathologicalGames
 
 		IEnumerator DespawnAfter(Transform instance, float seconds)
 		{
-			yield return new WaitForSeconds(seconds);
+			GameObject go = instance.gameObject;
+			while (seconds > 0f)
+			{
+				yield return null;
+				if (go == null || !go.activeInHierarchy)
+				{
+					yield break;
+				}
+				seconds -= Time.deltaTime;
+			}
 			if (IsSpawned(instance))
 			{
 				Despawn(instance, true);

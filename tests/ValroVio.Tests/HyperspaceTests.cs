@@ -1,3 +1,4 @@
+using Object = UnityEngine.Object;
 using System.IO;
 using System.Linq;
 using Host;
@@ -9,21 +10,36 @@ namespace ValroVio.Tests
 	public class HyperspaceTests
 	{
 		[Fact]
-		public void HyperspaceShipFliesTheSplineKillsWarpShipsAndWinsAtTheEndGate()
+		public void HyperspaceShipKillsWarpShipsIntoTurboSteersPastTheAsteroidsAndWinsAtTheEndGate()
 		{
 			Play.StartToMainMenu(Play.NewData());
+			GameManager.Singleton.EnableTutorials = false;
 			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
-			Device.Run("hold", TextWriter.Null);
-			int ships = WarpShip.ShipsRemaining;
-			Assert.True(ships > 0);
 			int bestStreak = 0;
+			bool turbo = false, loot = false;
 			Assert.True(Boot.RunUntil(() =>
 			{
 				bestStreak = Mathf.Max(bestStreak, GameManager.Singleton.KillStreak);
-				return Engine.Log.Contains("UnityAnalytics: CustomEvent level action=hyperspace-win name=0 value=20");
+				turbo |= Object.FindObjectOfType<SplinePathMeshBuilder>().renderer.material?.name == "turbo";
+				loot |= Object.FindObjectsOfType<HealthPickup>().Any(h => h.gameObject.activeInHierarchy);
+				return HyperspaceShip.Singleton.Distance > 220f;
 			}, 2000));
-			Assert.True(WarpShip.ShipsRemaining < ships);
+			Device.Run("hold", TextWriter.Null);
+			Assert.True(Boot.RunUntil(() => Engine.Log.Contains("UnityAnalytics: CustomEvent level action=hyperspace-win name=0 value=20"), 500));
+			Assert.Equal(3, HyperspaceShip.Singleton.health);
+			Assert.True(bestStreak > 0 && turbo && loot);
 			Assert.Empty(Play.Errors());
+		}
+
+		[Fact]
+		public void FlyingStraightIntoTheAsteroidsKillsTheShipAndLosesTheLevel()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameManager.Singleton.EnableTutorials = false;
+			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
+			Assert.True(Boot.RunUntil(() => HyperspaceShip.Singleton.health == 2, 1500));
+			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-lose")), 500));
+			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && HyperspaceShip.Singleton.health == 3, 500));
 		}
 
 		[Fact]
@@ -39,16 +55,17 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void FreeFallerTiltsAndReturnsToTheLaunchingSceneAtTheEnd()
+		public void FreeFallerTiltsAsideOfTheObstaclesAndReturnsAtTheEnd()
 		{
 			Play.StartToMainMenu(Play.NewData());
 			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Falling, 0.5f);
-			Assert.True(Boot.RunUntil(() => FreeFaller.Singleton != null && FreeFaller.Singleton.gameObject.activeSelf, 500));
-			Device.Run("tilt 0.5", TextWriter.Null);
+			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && FreeFaller.Singleton.gameObject.activeSelf, 500));
+			Device.Run("tilt 1", TextWriter.Null);
 			Engine.Step(50);
-			Assert.NotEqual(0f, FreeFaller.Singleton.transform.position.x - FreeFaller.Singleton.follow.Transform.position.x);
-			Device.Run("tilt 0", TextWriter.Null);
-			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 2000));
+			Assert.Equal(5f, (FreeFaller.Singleton.transform.position - FreeFaller.Singleton.follow.Transform.position).magnitude, 1);
+			Assert.True(Boot.RunUntil(() => !FreeFaller.Singleton.gameObject.activeSelf, 1000));
+			Assert.Equal(1, FreeFaller.Singleton.health);
+			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
 		}
 	}
 }
