@@ -69,7 +69,7 @@ namespace Host
 				cannonPrefab.GetComponent<Cannon>().force = 30f;
 				minigameEndPrefab = Ent("minigameEnd", typeof(BoxCollider), typeof(MinigameEnd));
 				minigameEndPrefab.GetComponent<BoxCollider>().isTrigger = true;
-				minigameEndPrefab.GetComponent<BoxCollider>().size = new Vector3(60f, 8f, 60f);
+				minigameEndPrefab.GetComponent<BoxCollider>().size = new Vector3(60f, 60f, 8f);
 			}
 			finally
 			{
@@ -225,6 +225,7 @@ namespace Host
 			generator.minStarsPerPlatform = 1;
 			SpaceJumper jumper = Player<SpaceJumper>(root, true);
 			jumper.cameraTransform = Scenes.Child(root, "camera").transform;
+			jumper.tiltSensitivity = 600f;
 			root.SetActive(true);
 		}
 

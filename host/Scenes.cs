@@ -163,7 +163,7 @@ namespace Host
 			GameObject child = Child(parent, name);
 			if (type == typeof(UIButton) || type == typeof(UIToggle))
 			{
-				child.AddComponent<BoxCollider>();
+				child.AddComponent<BoxCollider>().isTrigger = true;
 				child.AddComponent<UISprite>();
 				Child(child, "glow", typeof(UISprite));
 			}

@@ -67,5 +67,21 @@ namespace ValroVio.Tests
 			Assert.Equal(1, FreeFaller.Singleton.health);
 			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
 		}
+
+		[Fact]
+		public void SpaceJumperBouncesUpThroughThePlatformsToTheTop()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			Random.seed = 1;
+			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Jumping, 0.5f);
+			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && SpaceJumper.Singleton.gameObject.activeSelf, 500));
+			Device.Run("tilt 0.1", TextWriter.Null);
+			Engine.Step(10);
+			Assert.Equal(1.2f, SpaceJumper.Singleton.rigidbody.velocity.x, 2);
+			Device.Run("tilt 0", TextWriter.Null);
+			Assert.True(Boot.RunUntil(() => !SpaceJumper.Singleton.gameObject.activeSelf, 1000));
+			Assert.True(SpaceJumper.Singleton.transform.position.y > 50f);
+			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
+		}
 	}
 }
