@@ -66,7 +66,8 @@ namespace Host
 				cannonPrefab.GetComponent<BoxCollider>().isTrigger = true;
 				cannonPrefab.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
 				cannonPrefab.GetComponent<Cannon>().autoFire = true;
-				cannonPrefab.GetComponent<Cannon>().force = 30f;
+				cannonPrefab.GetComponent<Cannon>().force = 60f;
+				cannonPrefab.GetComponent<Cannon>().damageOnImpact = false;
 				minigameEndPrefab = Ent("minigameEnd", typeof(BoxCollider), typeof(MinigameEnd));
 				minigameEndPrefab.GetComponent<BoxCollider>().isTrigger = true;
 				minigameEndPrefab.GetComponent<BoxCollider>().size = new Vector3(60f, 60f, 8f);
@@ -180,19 +181,19 @@ namespace Host
 			return player.AddComponent<T>();
 		}
 
-		/// <summary>A runner stretch with a checkpoint and, past it, a launch into the FreeFall minigame.</summary>
+		/// <summary>A runner level with, on its first platform, a launch into the CannonFire minigame that returns to the checkpoint past the gap.</summary>
 		static void BuildMinigameLevel()
 		{
-			GameObject root = Scenes.Root(MinigameLevel);
-			root.AddComponent<Level>();
-			GameObject checkpoint = Scenes.Child(root, "checkpoint", typeof(BoxCollider), typeof(Checkpoint));
-			checkpoint.transform.position = new Vector3(20f, 0f, 0f);
-			MinigameLaunch launch = Scenes.Child(root, "minigameLaunch", typeof(BoxCollider)).AddComponent<MinigameLaunch>();
-			launch.transform.position = new Vector3(25f, 0f, 0f);
-			launch.type = LevelManager.Minigame.Falling;
+			RunnerLevels.Build(0);
+			GameObject root = GameObject.Find("Level");
+			MinigameLaunch launch = Scenes.Child(root, "minigameLaunch").AddComponent<MinigameLaunch>();
+			launch.transform.position = new Vector3(14f, 1f, 0f);
+			BoxCollider box = launch.gameObject.AddComponent<BoxCollider>();
+			box.size = new Vector3(1f, 6f, 4f);
+			box.isTrigger = true;
+			launch.type = LevelManager.Minigame.Cannon;
 			launch.difficulty = 0.5f;
-			launch.returnCheckpoint = checkpoint.GetComponent<Checkpoint>();
-			root.SetActive(true);
+			launch.returnCheckpoint = root.transform.Find("checkpoint").GetComponent<Checkpoint>();
 		}
 
 		static void BuildFreeFall()
@@ -242,6 +243,7 @@ namespace Host
 			generator.rotatingProbability = 0f;
 			generator.maxVerticalOffset = 0f;
 			CannonFirePlayer player = Player<CannonFirePlayer>(root, false);
+			player.transform.position = new Vector3(-10f, 0f, 0f);
 			player.gameCamera = Scenes.Child(root, "camera").AddComponent<GameFollowCamera>();
 			player.gameCamera.target = Scenes.Child(root, "cameraTarget").transform;
 			root.SetActive(true);

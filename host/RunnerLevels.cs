@@ -47,7 +47,7 @@ namespace Host
 		}
 
 		/// <summary>A level: start at x 0, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
-		static void Build(int keyIndex)
+		internal static void Build(int keyIndex)
 		{
 			GameObject root = Scenes.Root("Level");
 			GameObject start = Scenes.Child(root, "LevelStart");

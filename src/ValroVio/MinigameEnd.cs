@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 namespace ValroVio
@@ -49,6 +50,13 @@ namespace ValroVio
 			// back to the level the minigame was launched from, resumed at its checkpoint with the stars saved above
 			LevelManager.Singleton.LoadCurrentLevel(true);
 			ScreenManager.ReplaceScreenBlocking("Game", true);
+			LevelManager.Singleton.StartCoroutine(Revive());
+		}
+		
+		// the level's objects start on the frame after the load; the revive comes after them
+		static IEnumerator Revive ()
+		{
+			yield return null;
 			EventManager.TriggerRevive();
 		}
 	}

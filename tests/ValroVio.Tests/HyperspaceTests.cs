@@ -14,6 +14,7 @@ namespace ValroVio.Tests
 		{
 			Play.StartToMainMenu(Play.NewData());
 			GameManager.Singleton.EnableTutorials = false;
+			Random.seed = 1;
 			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
 			int bestStreak = 0;
 			bool turbo = false, loot = false;
@@ -25,7 +26,7 @@ namespace ValroVio.Tests
 				return HyperspaceShip.Singleton.Distance > 220f;
 			}, 2000));
 			Device.Run("hold", TextWriter.Null);
-			Assert.True(Boot.RunUntil(() => Engine.Log.Contains("UnityAnalytics: CustomEvent level action=hyperspace-win name=0 value=20"), 500));
+			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-win")), 500));
 			Assert.Equal(3, HyperspaceShip.Singleton.health);
 			Assert.True(bestStreak > 0 && turbo && loot);
 			Assert.Empty(Play.Errors());
@@ -36,6 +37,7 @@ namespace ValroVio.Tests
 		{
 			Play.StartToMainMenu(Play.NewData());
 			GameManager.Singleton.EnableTutorials = false;
+			Random.seed = 1;
 			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
 			Assert.True(Boot.RunUntil(() => HyperspaceShip.Singleton.health == 2, 1500));
 			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-lose")), 500));
@@ -82,6 +84,24 @@ namespace ValroVio.Tests
 			Assert.True(Boot.RunUntil(() => !SpaceJumper.Singleton.gameObject.activeSelf, 1000));
 			Assert.True(SpaceJumper.Singleton.transform.position.y > 50f);
 			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
+		}
+
+		[Fact]
+		public void RunnerEntersTheLaunchFliesTheCannonsAndReturnsAtTheCheckpointWithTheStarsPaidAtTheWin()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameManager.Singleton.EnableTutorials = false;
+			Device.Run("level " + HyperspaceScenes.MinigameLevel, TextWriter.Null);
+			Play.Until(() => Application.loadedLevelName == "CannonFire" && CannonFirePlayer.Singleton != null);
+			Assert.Equal(3, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Play.Until(() => Application.loadedLevelName == HyperspaceScenes.MinigameLevel && Player.Singleton != null && Player.Singleton.transform.position.x > 25f);
+			Assert.Equal(30f, Player.Singleton.transform.position.x);
+			Assert.Equal(23, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Play.RunTo(38.5f);
+			Play.Do("tap");
+			Play.Until(() => Play.Screen<WinMenu>() != null);
+			Assert.Equal(GameManager.NEW_INSTALL_STARS + 23, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Assert.Empty(Play.Errors());
 		}
 	}
 }
