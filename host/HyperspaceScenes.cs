@@ -10,8 +10,9 @@ namespace Host
 		public const string Hyperspace = "Hyperspace";
 		public const string HyperspaceBoss = "HyperspaceBoss";
 		public const string MinigameLevel = "MinigameLevel";
+		public const string SpacePigLevel = "SpacePigLevel";
 
-		static GameObject starPrefab, obstaclePrefab, platformPrefab, cannonPrefab, minigameEndPrefab;
+		static GameObject pigShotPrefab, starPrefab, obstaclePrefab, platformPrefab, cannonPrefab, minigameEndPrefab;
 		static GameObject enemyPrefab, asteroidPrefab, lootPrefab, endGatePrefab, tutorialPrefab, zoneStartPrefab, shipProjectile, enemyProjectile;
 
 		public static void Register()
@@ -54,6 +55,8 @@ namespace Host
 
 				zoneStartPrefab = new GameObject("zoneStart", typeof(ZoneStart));
 
+				pigShotPrefab = new GameObject("pigShot");
+
 				starPrefab = Ent("star", typeof(SphereCollider), typeof(Collection));
 				starPrefab.GetComponent<SphereCollider>().isTrigger = true;
 				starPrefab.GetComponent<SphereCollider>().radius = 1f;
@@ -78,6 +81,7 @@ namespace Host
 			}
 			Engine.RegisterScene(Hyperspace, () => BuildHyperspace(false));
 			Engine.RegisterScene(MinigameLevel, BuildMinigameLevel);
+			Engine.RegisterScene(SpacePigLevel, BuildSpacePigLevel);
 			Engine.RegisterScene("FreeFall", BuildFreeFall);
 			Engine.RegisterScene("SpaceJump", BuildSpaceJump);
 			Engine.RegisterScene("CannonFire", BuildCannonFire);
@@ -194,6 +198,20 @@ namespace Host
 			launch.type = LevelManager.Minigame.Cannon;
 			launch.difficulty = 0.5f;
 			launch.returnCheckpoint = root.transform.Find("checkpoint").GetComponent<Checkpoint>();
+		}
+
+		/// <summary>A runner level with the space pig flying over the hero, firing at the ground under it.</summary>
+		static void BuildSpacePigLevel()
+		{
+			RunnerLevels.Build(0);
+			SpacePigAttack pig = Scenes.Child(GameObject.Find("Level"), "spacePig").AddComponent<SpacePigAttack>();
+			pig.playerFollowOffset = new Vector3(5f, 8f, 0f);
+			pig.followDistance = 60f;
+			pig.leftWeapon = Scenes.Child(pig.gameObject, "leftWeapon").transform;
+			pig.rightWeapon = Scenes.Child(pig.gameObject, "rightWeapon").transform;
+			pig.fireTrail = Scenes.Child(pig.gameObject, "fireTrail").AddComponent<LineRenderer>();
+			pig.fireEffectPrefab = pigShotPrefab;
+			pig.fireImpactPrefab = pigShotPrefab;
 		}
 
 		static void BuildFreeFall()

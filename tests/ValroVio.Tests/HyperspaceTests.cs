@@ -103,5 +103,23 @@ namespace ValroVio.Tests
 			Assert.Equal(GameManager.NEW_INSTALL_STARS + 23, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
 			Assert.Empty(Play.Errors());
 		}
+
+		[Fact]
+		public void SpacePigFiresAtTheGroundUnderTheHeroAgainAfterARestart()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameManager.Singleton.EnableTutorials = false;
+			Device.Run("level " + HyperspaceScenes.SpacePigLevel, TextWriter.Null);
+			Play.Until(() => PigShots() > 0, 300);
+			Play.Until(() => !Player.Singleton.gameObject.activeSelf);
+			Play.Until(() => PigShots() == 0);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.gameObject.activeSelf);
+			Play.Until(() => PigShots() > 0, 300);
+		}
+
+		static int PigShots()
+		{
+			return Object.FindObjectsOfType<Transform>().Count(t => t.name == "pigShot(Clone)" && t.gameObject.activeInHierarchy);
+		}
 	}
 }
