@@ -80,6 +80,7 @@ namespace Host
 				Engine.BuildingAssets = false;
 			}
 			Engine.RegisterScene(Hyperspace, () => BuildHyperspace(false));
+			Engine.RegisterScene(HyperspaceBoss, () => BuildHyperspace(true));
 			Engine.RegisterScene(MinigameLevel, BuildMinigameLevel);
 			Engine.RegisterScene(SpacePigLevel, BuildSpacePigLevel);
 			Engine.RegisterScene("FreeFall", BuildFreeFall);
@@ -168,15 +169,59 @@ namespace Host
 		static void BuildHyperspace(bool boss)
 		{
 			HyperspaceGenerator generator;
-			GameObject root = LevelRoot(Hyperspace, out generator);
+			GameObject root = LevelRoot(boss ? HyperspaceBoss : Hyperspace, out generator);
 			generator.splineLength = 300f;
+			if (boss)
+			{
+				generator.zones = new HyperspaceGenerator.Zone[0];
+				BossFight(root);
+				HyperspaceShip ship = Ship(root);
+				ship.health = 10;
+				ship.GetComponent<HyperspaceMovement>().speed = 0f;
+				root.SetActive(true);
+				return;
+			}
 			generator.endGate = endGatePrefab.transform;
 			generator.zoneStartPrefab = zoneStartPrefab.GetComponent<ZoneStart>();
 			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(200f, 40f, enemyPrefab), Zone(40f, 10f, asteroidPrefab) };
 			Ship(root);
 			root.SetActive(true);
 		}
-	
+
+		/// <summary>The boss ahead of the ship, a weapon on each side, one stage of warp ships it retreats behind, and the level end its death opens.</summary>
+		static void BossFight(GameObject root)
+		{
+			GameObject bossObject = Scenes.Child(root, "boss", typeof(SphereCollider), typeof(MeshRenderer), typeof(HyperspaceMovement));
+			bossObject.GetComponent<SphereCollider>().radius = 2f;
+			bossObject.GetComponent<HyperspaceMovement>().startDepth = 5f;
+			bossObject.GetComponent<HyperspaceMovement>().speed = 0f;
+			HyperspaceBoss boss = bossObject.AddComponent<HyperspaceBoss>();
+			boss.health = 30;
+			boss.attackStageHealth = 10;
+			boss.fireDelay = 1f;
+			boss.weaponsLeft = new[] { WeaponChild(bossObject, enemyProjectile, 1f) };
+			boss.weaponsRight = new[] { WeaponChild(bossObject, enemyProjectile, 1f) };
+
+			GameObject stage = Scenes.Child(root, "stage1", typeof(HyperspaceMovement));
+			stage.GetComponent<HyperspaceMovement>().startDistance = 50f;
+			stage.GetComponent<HyperspaceMovement>().speed = 0f;
+			Formation formation = stage.AddComponent<Formation>();
+			formation.layout = "A";
+			formation.offsetSpacing = 0f;
+			formation.createOnGameStart = false;
+			formation.keys.Add("A");
+			formation.values.Add(enemyPrefab.GetComponent<HyperspaceMovement>());
+			boss.enemyStages = new[] { formation };
+
+			LevelContinued end = Scenes.Child(root, "levelEnd", typeof(BoxCollider)).AddComponent<LevelContinued>();
+			end.isLevelEnd = true;
+			end.nextSceneName = "WinBossMenu";
+			boss.levelEnd = end;
+			BossFight fight = Scenes.Child(root, "bossFight").AddComponent<BossFight>();
+			fight.boss = boss;
+			Scenes.Fades(root);
+		}
+
 		static T Player<T>(GameObject root, bool gravity) where T : GameEnt
 		{
 			GameObject player = Scenes.Child(root, "player", typeof(SphereCollider), typeof(Rigidbody));

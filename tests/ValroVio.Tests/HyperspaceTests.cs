@@ -33,6 +33,22 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
+		public void HyperspaceBossRetreatsBehindItsWarpShipsReturnsAtACheckpointAndItsDeathWinsTheLevel()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameManager.Singleton.EnableTutorials = false;
+			Device.Run("level " + HyperspaceScenes.HyperspaceBoss, TextWriter.Null);
+			Play.Until(() => WarpShip.ShipsRemaining > 0, 1500);
+			HyperspaceBoss boss = Object.FindObjectOfType<HyperspaceBoss>();
+			Assert.Equal(20, boss.health);
+			Assert.False(boss.GetComponent<Collider>().enabled);
+			Play.Until(() => Engine.Log.Any(l => l.Contains("action=hyperspace-checkpoint")), 1500);
+			Assert.Equal(0, WarpShip.ShipsRemaining);
+			Play.Until(() => ScreenManager.CurrentScreen == "WinBossMenu", 1500);
+			Assert.Empty(Play.Errors());
+		}
+
+		[Fact]
 		public void FlyingStraightIntoTheAsteroidsKillsTheShipAndLosesTheLevel()
 		{
 			Play.StartToMainMenu(Play.NewData());
