@@ -174,6 +174,8 @@ namespace Host
 			if (boss)
 			{
 				generator.zones = new HyperspaceGenerator.Zone[0];
+				generator.isPregeneratedSpline = true;
+				generator.gameObject.AddComponent<HyperspaceInfiniteGenerator>();
 				BossFight(root);
 				HyperspaceShip ship = Ship(root);
 				ship.health = 10;
@@ -185,6 +187,13 @@ namespace Host
 			generator.zoneStartPrefab = zoneStartPrefab.GetComponent<ZoneStart>();
 			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(200f, 40f, enemyPrefab), Zone(40f, 10f, asteroidPrefab) };
 			Ship(root);
+			GameObject pig = Scenes.Child(root, "spacePig", typeof(HyperspaceMovement));
+			pig.GetComponent<HyperspaceMovement>().startDistance = 60f;
+			pig.GetComponent<HyperspaceMovement>().startDepth = 8f;
+			SpacePigWarpEnemy pigEnemy = pig.AddComponent<SpacePigWarpEnemy>();
+			pigEnemy.retreatDistance = 30f;
+			pigEnemy.retreatSpeed = 30f;
+			pigEnemy.disableDistance = 60f;
 			root.SetActive(true);
 		}
 

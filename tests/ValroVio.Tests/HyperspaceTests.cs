@@ -18,13 +18,16 @@ namespace ValroVio.Tests
 			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
 			int bestStreak = 0;
 			bool turbo = false, loot = false;
+			SpacePigWarpEnemy pig = null;
 			Assert.True(Boot.RunUntil(() =>
 			{
+				pig = pig ?? Object.FindObjectOfType<SpacePigWarpEnemy>();
 				bestStreak = Mathf.Max(bestStreak, GameManager.Singleton.KillStreak);
 				turbo |= Object.FindObjectOfType<SplinePathMeshBuilder>().renderer.material?.name == "turbo";
 				loot |= Object.FindObjectsOfType<HealthPickup>().Any(h => h.gameObject.activeInHierarchy);
 				return HyperspaceShip.Singleton.Distance > 220f;
 			}, 2000));
+			Assert.True(pig.GetComponent<HyperspaceMovement>().Distance > 80f && !pig.gameObject.activeSelf);
 			Device.Run("hold", TextWriter.Null);
 			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-win")), 500));
 			Assert.Equal(3, HyperspaceShip.Singleton.health);
