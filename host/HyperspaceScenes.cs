@@ -273,7 +273,7 @@ namespace Host
 			GameObject root = Scenes.Root("FreeFall");
 			root.AddComponent<Level>();
 			GameObject spline = Scenes.Child(root, "spline", typeof(CurvySpline));
-			Scenes.Child(spline, "CP0", typeof(CurvySplineSegment));
+			Scenes.Child(spline, "CP0", typeof(CurvySplineSegment)).transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 			FreeFallGenerator generator = spline.AddComponent<FreeFallGenerator>();
 			generator.endPrefab = minigameEndPrefab.transform;
 			generator.starPrefab = starPrefab.transform;

@@ -14,7 +14,7 @@ namespace ValroVio.Tests
 		{
 			Play.StartToMainMenu(Play.NewData());
 			GameManager.Singleton.EnableTutorials = false;
-			Random.seed = 1;
+			Random.seed = 7;
 			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
 			int bestStreak = 0;
 			bool turbo = false, loot = false;
@@ -56,7 +56,7 @@ namespace ValroVio.Tests
 		{
 			Play.StartToMainMenu(Play.NewData());
 			GameManager.Singleton.EnableTutorials = false;
-			Random.seed = 1;
+			Random.seed = 7;
 			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
 			Assert.True(Boot.RunUntil(() => HyperspaceShip.Singleton.health == 2, 1500));
 			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-lose")), 500));
@@ -76,16 +76,28 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void FreeFallerTiltsAsideOfTheObstaclesAndReturnsAtTheEnd()
+		public void FreeFallerTiltsAlongTheStarsPastTheObstaclesAndReturnsAtTheEnd()
 		{
 			Play.StartToMainMenu(Play.NewData());
+			Random.seed = 7;
 			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Falling, 0.5f);
 			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && FreeFaller.Singleton.gameObject.activeSelf, 500));
-			Device.Run("tilt 1", TextWriter.Null);
-			Engine.Step(50);
-			Assert.Equal(5f, (FreeFaller.Singleton.transform.position - FreeFaller.Singleton.follow.Transform.position).magnitude, 1);
-			Assert.True(Boot.RunUntil(() => !FreeFaller.Singleton.gameObject.activeSelf, 1000));
+			int stars = 0;
+			Assert.True(Boot.RunUntil(() =>
+			{
+				if (!FreeFaller.Singleton.gameObject.activeSelf)
+				{
+					return true;
+				}
+				stars = GameManager.Singleton.NumCollections(Collection.Rarity.Common);
+				Vector3 at = FreeFaller.Singleton.transform.position;
+				Collection next = Object.FindObjectsOfType<Collection>().Where(c => c.transform.position.y < at.y).OrderByDescending(c => c.transform.position.y).FirstOrDefault();
+				float dx = next == null ? 0f : Mathf.Clamp(next.transform.position.x - at.x, -1f, 1f);
+				Device.Run("tilt " + (-dx).ToString(System.Globalization.CultureInfo.InvariantCulture), TextWriter.Null);
+				return false;
+			}, 1500));
 			Assert.Equal(1, FreeFaller.Singleton.health);
+			Assert.True(stars > 5);
 			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
 		}
 
@@ -93,7 +105,7 @@ namespace ValroVio.Tests
 		public void SpaceJumperBouncesUpThroughThePlatformsToTheTop()
 		{
 			Play.StartToMainMenu(Play.NewData());
-			Random.seed = 1;
+			Random.seed = 7;
 			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Jumping, 0.5f);
 			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && SpaceJumper.Singleton.gameObject.activeSelf, 500));
 			Device.Run("tilt 0.1", TextWriter.Null);
