@@ -10,9 +10,10 @@ namespace Host
 		public const string Hyperspace = "Hyperspace";
 		public const string HyperspaceBoss = "HyperspaceBoss";
 		public const string MinigameLevel = "MinigameLevel";
+		public const string SpacePigLevel = "SpacePigLevel";
 
-		static GameObject starPrefab, obstaclePrefab, platformPrefab, cannonPrefab, minigameEndPrefab;
-		static GameObject enemyPrefab, lootPrefab, endGatePrefab, tutorialPrefab, zoneStartPrefab, shipProjectile, enemyProjectile;
+		static GameObject pigShotPrefab, starPrefab, obstaclePrefab, platformPrefab, cannonPrefab, minigameEndPrefab;
+		static GameObject enemyPrefab, asteroidPrefab, lootPrefab, endGatePrefab, tutorialPrefab, zoneStartPrefab, shipProjectile, enemyProjectile;
 
 		public static void Register()
 		{
@@ -37,6 +38,12 @@ namespace Host
 				warpShip.dropRates = new float[] { 1f };
 				warpShip.weapon = WeaponChild(enemyPrefab, enemyProjectile, 1.5f);
 
+				asteroidPrefab = Ent("asteroid", typeof(SphereCollider), typeof(HyperspaceMovement), typeof(Obstacle));
+				asteroidPrefab.GetComponent<SphereCollider>().isTrigger = true;
+				asteroidPrefab.GetComponent<SphereCollider>().radius = 1f;
+				asteroidPrefab.GetComponent<HyperspaceMovement>().startDepth = 5f;
+				asteroidPrefab.GetComponent<Obstacle>().health = 100;
+
 				endGatePrefab = Ent("endGate", typeof(BoxCollider), typeof(HyperspaceMovement), typeof(LevelContinued));
 				endGatePrefab.GetComponent<BoxCollider>().isTrigger = true;
 				endGatePrefab.GetComponent<BoxCollider>().size = new Vector3(30f, 30f, 2f);
@@ -47,6 +54,8 @@ namespace Host
 				tutorialPrefab.GetComponent<BoxCollider>().size = new Vector3(30f, 30f, 2f);
 
 				zoneStartPrefab = new GameObject("zoneStart", typeof(ZoneStart));
+
+				pigShotPrefab = new GameObject("pigShot");
 
 				starPrefab = Ent("star", typeof(SphereCollider), typeof(Collection));
 				starPrefab.GetComponent<SphereCollider>().isTrigger = true;
@@ -60,17 +69,20 @@ namespace Host
 				cannonPrefab.GetComponent<BoxCollider>().isTrigger = true;
 				cannonPrefab.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
 				cannonPrefab.GetComponent<Cannon>().autoFire = true;
-				cannonPrefab.GetComponent<Cannon>().force = 30f;
+				cannonPrefab.GetComponent<Cannon>().force = 60f;
+				cannonPrefab.GetComponent<Cannon>().damageOnImpact = false;
 				minigameEndPrefab = Ent("minigameEnd", typeof(BoxCollider), typeof(MinigameEnd));
 				minigameEndPrefab.GetComponent<BoxCollider>().isTrigger = true;
-				minigameEndPrefab.GetComponent<BoxCollider>().size = new Vector3(60f, 8f, 60f);
+				minigameEndPrefab.GetComponent<BoxCollider>().size = new Vector3(60f, 60f, 8f);
 			}
 			finally
 			{
 				Engine.BuildingAssets = false;
 			}
 			Engine.RegisterScene(Hyperspace, () => BuildHyperspace(false));
+			Engine.RegisterScene(HyperspaceBoss, () => BuildHyperspace(true));
 			Engine.RegisterScene(MinigameLevel, BuildMinigameLevel);
+			Engine.RegisterScene(SpacePigLevel, BuildSpacePigLevel);
 			Engine.RegisterScene("FreeFall", BuildFreeFall);
 			Engine.RegisterScene("SpaceJump", BuildSpaceJump);
 			Engine.RegisterScene("CannonFire", BuildCannonFire);
@@ -92,6 +104,7 @@ namespace Host
 			movement.speed = speed;
 			movement.moveRange = 0f;
 			shot.GetComponent<Projectile>().lifetime = 2f;
+			shot.GetComponent<Projectile>().nextDamageDelay = 5f;
 			return shot;
 		}
 
@@ -156,15 +169,68 @@ namespace Host
 		static void BuildHyperspace(bool boss)
 		{
 			HyperspaceGenerator generator;
-			GameObject root = LevelRoot(Hyperspace, out generator);
+			GameObject root = LevelRoot(boss ? HyperspaceBoss : Hyperspace, out generator);
 			generator.splineLength = 300f;
+			if (boss)
+			{
+				generator.zones = new HyperspaceGenerator.Zone[0];
+				generator.isPregeneratedSpline = true;
+				generator.gameObject.AddComponent<HyperspaceInfiniteGenerator>();
+				BossFight(root);
+				HyperspaceShip ship = Ship(root);
+				ship.health = 10;
+				ship.GetComponent<HyperspaceMovement>().speed = 0f;
+				root.SetActive(true);
+				return;
+			}
 			generator.endGate = endGatePrefab.transform;
 			generator.zoneStartPrefab = zoneStartPrefab.GetComponent<ZoneStart>();
-			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(260f, 40f, enemyPrefab) };
+			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(200f, 40f, enemyPrefab), Zone(40f, 10f, asteroidPrefab) };
 			Ship(root);
+			GameObject pig = Scenes.Child(root, "spacePig", typeof(HyperspaceMovement));
+			pig.GetComponent<HyperspaceMovement>().startDistance = 60f;
+			pig.GetComponent<HyperspaceMovement>().startDepth = 8f;
+			SpacePigWarpEnemy pigEnemy = pig.AddComponent<SpacePigWarpEnemy>();
+			pigEnemy.retreatDistance = 30f;
+			pigEnemy.retreatSpeed = 30f;
+			pigEnemy.disableDistance = 60f;
 			root.SetActive(true);
 		}
-	
+
+		/// <summary>The boss ahead of the ship, a weapon on each side, one stage of warp ships it retreats behind, and the level end its death opens.</summary>
+		static void BossFight(GameObject root)
+		{
+			GameObject bossObject = Scenes.Child(root, "boss", typeof(SphereCollider), typeof(MeshRenderer), typeof(HyperspaceMovement));
+			bossObject.GetComponent<SphereCollider>().radius = 2f;
+			bossObject.GetComponent<HyperspaceMovement>().startDepth = 5f;
+			bossObject.GetComponent<HyperspaceMovement>().speed = 0f;
+			HyperspaceBoss boss = bossObject.AddComponent<HyperspaceBoss>();
+			boss.health = 30;
+			boss.attackStageHealth = 10;
+			boss.fireDelay = 1f;
+			boss.weaponsLeft = new[] { WeaponChild(bossObject, enemyProjectile, 1f) };
+			boss.weaponsRight = new[] { WeaponChild(bossObject, enemyProjectile, 1f) };
+
+			GameObject stage = Scenes.Child(root, "stage1", typeof(HyperspaceMovement));
+			stage.GetComponent<HyperspaceMovement>().startDistance = 50f;
+			stage.GetComponent<HyperspaceMovement>().speed = 0f;
+			Formation formation = stage.AddComponent<Formation>();
+			formation.layout = "A";
+			formation.offsetSpacing = 0f;
+			formation.createOnGameStart = false;
+			formation.keys.Add("A");
+			formation.values.Add(enemyPrefab.GetComponent<HyperspaceMovement>());
+			boss.enemyStages = new[] { formation };
+
+			LevelContinued end = Scenes.Child(root, "levelEnd", typeof(BoxCollider)).AddComponent<LevelContinued>();
+			end.isLevelEnd = true;
+			end.nextSceneName = "WinBossMenu";
+			boss.levelEnd = end;
+			BossFight fight = Scenes.Child(root, "bossFight").AddComponent<BossFight>();
+			fight.boss = boss;
+			Scenes.Fades(root);
+		}
+
 		static T Player<T>(GameObject root, bool gravity) where T : GameEnt
 		{
 			GameObject player = Scenes.Child(root, "player", typeof(SphereCollider), typeof(Rigidbody));
@@ -173,19 +239,33 @@ namespace Host
 			return player.AddComponent<T>();
 		}
 
-		/// <summary>A runner stretch with a checkpoint and, past it, a launch into the FreeFall minigame.</summary>
+		/// <summary>A runner level with, on its first platform, a launch into the CannonFire minigame that returns to the checkpoint past the gap.</summary>
 		static void BuildMinigameLevel()
 		{
-			GameObject root = Scenes.Root(MinigameLevel);
-			root.AddComponent<Level>();
-			GameObject checkpoint = Scenes.Child(root, "checkpoint", typeof(BoxCollider), typeof(Checkpoint));
-			checkpoint.transform.position = new Vector3(20f, 0f, 0f);
-			MinigameLaunch launch = Scenes.Child(root, "minigameLaunch", typeof(BoxCollider)).AddComponent<MinigameLaunch>();
-			launch.transform.position = new Vector3(25f, 0f, 0f);
-			launch.type = LevelManager.Minigame.Falling;
+			RunnerLevels.Build(false);
+			GameObject root = GameObject.Find("Level");
+			MinigameLaunch launch = Scenes.Child(root, "minigameLaunch").AddComponent<MinigameLaunch>();
+			launch.transform.position = new Vector3(14f, 1f, 0f);
+			BoxCollider box = launch.gameObject.AddComponent<BoxCollider>();
+			box.size = new Vector3(1f, 6f, 4f);
+			box.isTrigger = true;
+			launch.type = LevelManager.Minigame.Cannon;
 			launch.difficulty = 0.5f;
-			launch.returnCheckpoint = checkpoint.GetComponent<Checkpoint>();
-			root.SetActive(true);
+			launch.returnCheckpoint = root.transform.Find("checkpoint").GetComponent<Checkpoint>();
+		}
+
+		/// <summary>A runner level with the space pig flying over the hero, firing at the ground under it.</summary>
+		static void BuildSpacePigLevel()
+		{
+			RunnerLevels.Build(false);
+			SpacePigAttack pig = Scenes.Child(GameObject.Find("Level"), "spacePig").AddComponent<SpacePigAttack>();
+			pig.playerFollowOffset = new Vector3(5f, 8f, 0f);
+			pig.followDistance = 60f;
+			pig.leftWeapon = Scenes.Child(pig.gameObject, "leftWeapon").transform;
+			pig.rightWeapon = Scenes.Child(pig.gameObject, "rightWeapon").transform;
+			pig.fireTrail = Scenes.Child(pig.gameObject, "fireTrail").AddComponent<LineRenderer>();
+			pig.fireEffectPrefab = pigShotPrefab;
+			pig.fireImpactPrefab = pigShotPrefab;
 		}
 
 		static void BuildFreeFall()
@@ -193,7 +273,7 @@ namespace Host
 			GameObject root = Scenes.Root("FreeFall");
 			root.AddComponent<Level>();
 			GameObject spline = Scenes.Child(root, "spline", typeof(CurvySpline));
-			Scenes.Child(spline, "CP0", typeof(CurvySplineSegment));
+			Scenes.Child(spline, "CP0", typeof(CurvySplineSegment)).transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 			FreeFallGenerator generator = spline.AddComponent<FreeFallGenerator>();
 			generator.endPrefab = minigameEndPrefab.transform;
 			generator.starPrefab = starPrefab.transform;
@@ -218,6 +298,7 @@ namespace Host
 			generator.minStarsPerPlatform = 1;
 			SpaceJumper jumper = Player<SpaceJumper>(root, true);
 			jumper.cameraTransform = Scenes.Child(root, "camera").transform;
+			jumper.tiltSensitivity = 600f;
 			root.SetActive(true);
 		}
 
@@ -234,6 +315,7 @@ namespace Host
 			generator.rotatingProbability = 0f;
 			generator.maxVerticalOffset = 0f;
 			CannonFirePlayer player = Player<CannonFirePlayer>(root, false);
+			player.transform.position = new Vector3(-10f, 0f, 0f);
 			player.gameCamera = Scenes.Child(root, "camera").AddComponent<GameFollowCamera>();
 			player.gameCamera.target = Scenes.Child(root, "cameraTarget").transform;
 			root.SetActive(true);

@@ -57,7 +57,7 @@ namespace Host
 		}
 
 		/// <summary>A level (the second opens with an intro and has a ball smash tip up in the air at x 10): start at x 0, a jump tip at 3, a fog volume over the first gap, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
-		static void Build(bool intro)
+		internal static void Build(bool intro)
 		{
 			GameObject root = Scenes.Root("Level");
 			GameObject start = Scenes.Child(root, "LevelStart");

@@ -1,3 +1,4 @@
+using Object = UnityEngine.Object;
 using System.IO;
 using System.Linq;
 using Host;
@@ -9,21 +10,57 @@ namespace ValroVio.Tests
 	public class HyperspaceTests
 	{
 		[Fact]
-		public void HyperspaceShipFliesTheSplineKillsWarpShipsAndWinsAtTheEndGate()
+		public void HyperspaceShipKillsWarpShipsIntoTurboSteersPastTheAsteroidsAndWinsAtTheEndGate()
 		{
 			Play.StartToMainMenu(Play.NewData());
+			GameManager.Singleton.EnableTutorials = false;
+			Random.seed = 7;
 			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
-			Device.Run("hold", TextWriter.Null);
-			int ships = WarpShip.ShipsRemaining;
-			Assert.True(ships > 0);
 			int bestStreak = 0;
+			bool turbo = false, loot = false;
+			SpacePigWarpEnemy pig = null;
 			Assert.True(Boot.RunUntil(() =>
 			{
+				pig = pig ?? Object.FindObjectOfType<SpacePigWarpEnemy>();
 				bestStreak = Mathf.Max(bestStreak, GameManager.Singleton.KillStreak);
-				return Engine.Log.Contains("UnityAnalytics: CustomEvent level action=hyperspace-win name=0 value=20");
+				turbo |= Object.FindObjectOfType<SplinePathMeshBuilder>().renderer.material?.name == "turbo";
+				loot |= Object.FindObjectsOfType<HealthPickup>().Any(h => h.gameObject.activeInHierarchy);
+				return HyperspaceShip.Singleton.Distance > 220f;
 			}, 2000));
-			Assert.True(WarpShip.ShipsRemaining < ships);
+			Assert.True(pig.GetComponent<HyperspaceMovement>().Distance > 80f && !pig.gameObject.activeSelf);
+			Device.Run("hold", TextWriter.Null);
+			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-win")), 500));
+			Assert.Equal(3, HyperspaceShip.Singleton.health);
+			Assert.True(bestStreak > 0 && turbo && loot);
 			Assert.Empty(Play.Errors());
+		}
+
+		[Fact]
+		public void HyperspaceBossRetreatsBehindItsWarpShipsReturnsAtACheckpointAndItsDeathWinsTheLevel()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameManager.Singleton.EnableTutorials = false;
+			Device.Run("level " + HyperspaceScenes.HyperspaceBoss, TextWriter.Null);
+			Play.Until(() => WarpShip.ShipsRemaining > 0, 1500);
+			HyperspaceBoss boss = Object.FindObjectOfType<HyperspaceBoss>();
+			Assert.Equal(20, boss.health);
+			Assert.False(boss.GetComponent<Collider>().enabled);
+			Play.Until(() => Engine.Log.Any(l => l.Contains("action=hyperspace-checkpoint")), 1500);
+			Assert.Equal(0, WarpShip.ShipsRemaining);
+			Play.Until(() => ScreenManager.CurrentScreen == "WinBossMenu", 1500);
+			Assert.Empty(Play.Errors());
+		}
+
+		[Fact]
+		public void FlyingStraightIntoTheAsteroidsKillsTheShipAndLosesTheLevel()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameManager.Singleton.EnableTutorials = false;
+			Random.seed = 7;
+			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
+			Assert.True(Boot.RunUntil(() => HyperspaceShip.Singleton.health == 2, 1500));
+			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-lose")), 500));
+			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && HyperspaceShip.Singleton.health == 3, 500));
 		}
 
 		[Fact]
@@ -39,16 +76,81 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void FreeFallerTiltsAndReturnsToTheLaunchingSceneAtTheEnd()
+		public void FreeFallerTiltsAlongTheStarsPastTheObstaclesAndReturnsAtTheEnd()
 		{
 			Play.StartToMainMenu(Play.NewData());
+			Random.seed = 7;
 			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Falling, 0.5f);
-			Assert.True(Boot.RunUntil(() => FreeFaller.Singleton != null && FreeFaller.Singleton.gameObject.activeSelf, 500));
-			Device.Run("tilt 0.5", TextWriter.Null);
-			Engine.Step(50);
-			Assert.NotEqual(0f, FreeFaller.Singleton.transform.position.x - FreeFaller.Singleton.follow.Transform.position.x);
+			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && FreeFaller.Singleton.gameObject.activeSelf, 500));
+			int stars = 0;
+			Assert.True(Boot.RunUntil(() =>
+			{
+				if (!FreeFaller.Singleton.gameObject.activeSelf)
+				{
+					return true;
+				}
+				stars = GameManager.Singleton.NumCollections(Collection.Rarity.Common);
+				Vector3 at = FreeFaller.Singleton.transform.position;
+				Collection next = Object.FindObjectsOfType<Collection>().Where(c => c.transform.position.y < at.y).OrderByDescending(c => c.transform.position.y).FirstOrDefault();
+				float dx = next == null ? 0f : Mathf.Clamp(next.transform.position.x - at.x, -1f, 1f);
+				Device.Run("tilt " + (-dx).ToString(System.Globalization.CultureInfo.InvariantCulture), TextWriter.Null);
+				return false;
+			}, 1500));
+			Assert.Equal(1, FreeFaller.Singleton.health);
+			Assert.True(stars > 5);
+			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
+		}
+
+		[Fact]
+		public void SpaceJumperBouncesUpThroughThePlatformsToTheTop()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			Random.seed = 7;
+			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Jumping, 0.5f);
+			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && SpaceJumper.Singleton.gameObject.activeSelf, 500));
+			Device.Run("tilt 0.1", TextWriter.Null);
+			Engine.Step(10);
+			Assert.Equal(1.2f, SpaceJumper.Singleton.rigidbody.velocity.x, 2);
 			Device.Run("tilt 0", TextWriter.Null);
-			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 2000));
+			Assert.True(Boot.RunUntil(() => !SpaceJumper.Singleton.gameObject.activeSelf, 1000));
+			Assert.True(SpaceJumper.Singleton.transform.position.y > 50f);
+			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
+		}
+
+		[Fact]
+		public void RunnerEntersTheLaunchFliesTheCannonsAndReturnsAtTheCheckpointWithTheStarsPaidAtTheWin()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameManager.Singleton.EnableTutorials = false;
+			Device.Run("level " + HyperspaceScenes.MinigameLevel, TextWriter.Null);
+			Play.Until(() => Application.loadedLevelName == "CannonFire" && CannonFirePlayer.Singleton != null);
+			Assert.Equal(3, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Play.Until(() => Application.loadedLevelName == HyperspaceScenes.MinigameLevel && Player.Singleton != null && Player.Singleton.transform.position.x > 25f);
+			Assert.Equal(30f, Player.Singleton.transform.position.x);
+			Assert.Equal(23, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Play.RunTo(38.5f);
+			Play.Do("tap");
+			Play.Until(() => Play.Screen<WinMenu>() != null);
+			Assert.Equal(GameManager.NEW_INSTALL_STARS + 23, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Assert.Empty(Play.Errors());
+		}
+
+		[Fact]
+		public void SpacePigFiresAtTheGroundUnderTheHeroAgainAfterARestart()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			GameManager.Singleton.EnableTutorials = false;
+			Device.Run("level " + HyperspaceScenes.SpacePigLevel, TextWriter.Null);
+			Play.Until(() => PigShots() > 0, 300);
+			Play.Until(() => !Player.Singleton.gameObject.activeSelf);
+			Play.Until(() => PigShots() == 0);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.gameObject.activeSelf);
+			Play.Until(() => PigShots() > 0, 300);
+		}
+
+		static int PigShots()
+		{
+			return Object.FindObjectsOfType<Transform>().Count(t => t.name == "pigShot(Clone)" && t.gameObject.activeInHierarchy);
 		}
 	}
 }
