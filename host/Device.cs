@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class Device
 	{
-		public const string Help = "frames N | level NAME | tilt X | click NAME | slide NAME V | tap | hold | release | swipe DX DY [FRAMES] | press BUTTON | show | log | quit";
+		public const string Help = "frames N | level NAME | tilt X | click NAME | slide NAME V | tap | hold [NAME] | release [NAME] | swipe DX DY [FRAMES] | press BUTTON | show | log | quit";
 
 		static int logShown;
 
@@ -58,10 +58,12 @@ namespace Host
 					Engine.Step();
 					break;
 				case "hold":
-					Touch(true);
-					break;
 				case "release":
-					Touch(false);
+					if (words.Length > 1)
+					{
+						UICamera.Notify(FindButton(words[1]), "OnPress", words[0] == "hold");
+					}
+					Touch(words[0] == "hold");
 					break;
 				case "swipe":
 					Swipe(float.Parse(words[1]), float.Parse(words[2]), words.Length > 3 ? int.Parse(words[3]) : 5);

@@ -29,7 +29,7 @@ namespace Host
 		}
 
 
-		/// <summary>The win screen: the medals, the star pile and its sprites, the banks, the hero and the spin wheel with a slot for each reward.</summary>
+		/// <summary>The win screen: the medals, the star pile and its sprites, the banks, the hero and the spin wheel (shown once the stars are counted, with its spin button) with a slot for each reward.</summary>
 		static void DressWin(ScreenController screen)
 		{
 			WinMenu menu = (WinMenu)screen;
@@ -49,17 +49,25 @@ namespace Host
 				typeof(WinMenu).GetField(pile).SetValue(menu, sprite);
 			}
 			Engine.BuildingAssets = false;
-			GameObject wheel = Scenes.Child(root, "spinWheel");
+			GameObject wheelRoot = Scenes.Child(root, "spinWheelRoot");
+			wheelRoot.SetActive(false);
+			menu.spinWheelRoot = wheelRoot.transform;
+			GameObject wheel = Scenes.Child(wheelRoot, "spinWheel");
 			wheel.AddComponent<SphereCollider>().isTrigger = true;
 			menu.spinWheel = wheel.AddComponent<SpinWheel>();
-			menu.spinWheel.spinButton = Scenes.Child(root, "spinWheelButton", typeof(BoxCollider)).AddComponent<PressDownButton>();
+			wheel.GetComponent<Rigidbody>().isKinematic = true;
+			menu.spinWheel.spinButton = Scenes.Child(wheelRoot, "spinButton", typeof(BoxCollider)).AddComponent<PressDownButton>();
+			menu.spinWheel.spinButton.collider.isTrigger = true;
+			menu.spinButton = menu.spinWheel.spinButton;
 			menu.spinWheel.wheelBody = Scenes.Child(wheel, "wheelBody").AddComponent<Rigidbody>();
+			menu.spinWheel.wheelBody.transform.localPosition = Vector3.forward;
 			menu.spinWheel.wheelBody.useGravity = false;
-			SpinWheelReward.Type[] types = { SpinWheelReward.Type.Star, SpinWheelReward.Type.Gem, SpinWheelReward.Type.Star, SpinWheelReward.Type.SpinAgain };
+			SpinWheelReward.Type[] types = { SpinWheelReward.Type.Star, SpinWheelReward.Type.Gem, SpinWheelReward.Type.Star, SpinWheelReward.Type.Gem };
 			for (int i = 0; i < types.Length; i++)
 			{
 				float angle = i * Mathf.PI * 2 / types.Length;
 				GameObject slot = Scenes.Child(menu.spinWheel.wheelBody.gameObject, "slot" + i, typeof(SphereCollider));
+				slot.GetComponent<SphereCollider>().isTrigger = true;
 				slot.transform.localPosition = new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle));
 				SpinWheelReward reward = slot.AddComponent<SpinWheelReward>();
 				reward.type = types[i];

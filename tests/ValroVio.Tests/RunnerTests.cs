@@ -254,5 +254,26 @@ namespace ValroVio.Tests
 			Assert.False(tip.activeSelf);
 			Assert.True(Player.Singleton.IsBallSmash);
 		}
+	
+		[Fact]
+		public void AnEarnedSpinTurnsTheWheelThatPaysItsSlotAndThenOffersTheReplayShare()
+		{
+			Player hero = Play.StartLevel("combat1");
+			Play.Until(() => hero.health == 4, 1000);
+			Play.Do("tap");
+			Play.Until(() => hero.transform.position.x > 130.5f);
+			Play.Do("tap");
+			Play.Until(() => Play.Screen<WinMenu>() != null);
+			Engine.Step(2);
+			Play.Until(() => Device.FindButton("spinButton") != null);
+			int coins = Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID) + Play.Balance(Gem);
+			Play.Do("hold spinButton");
+			Engine.Step(30);
+			Play.Do("release spinButton");
+			Play.Until(() => Device.FindButton("shareReplayButton") != null);
+			Assert.True(Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID) + Play.Balance(Gem) > coins);
+			Play.Click("shareReplayButton");
+			Assert.Contains(Engine.Log, l => l.StartsWith("Everyplay: sharing last recording"));
+		}
 	}
 }
