@@ -13,6 +13,7 @@ namespace Host
 		public const string SpacePigLevel = "SpacePigLevel";
 
 		static GameObject pigShotPrefab, starPrefab, obstaclePrefab, platformPrefab, cannonPrefab, minigameEndPrefab;
+		static GameObject octopusPrefab, snakePrefab;
 		static GameObject enemyPrefab, asteroidPrefab, lootPrefab, endGatePrefab, tutorialPrefab, zoneStartPrefab, shipProjectile, enemyProjectile;
 
 		public static void Register()
@@ -37,6 +38,11 @@ namespace Host
 				warpShip.lootDrops = new Transform[] { lootPrefab.transform };
 				warpShip.dropRates = new float[] { 1f };
 				warpShip.weapon = WeaponChild(enemyPrefab, enemyProjectile, 1.5f);
+
+				GameObject inkProjectile = ProjectilePrefab("inkShot", -40f);
+				inkProjectile.GetComponent<Projectile>().lifetime = 4f;
+				octopusPrefab = Octopus(inkProjectile);
+				snakePrefab = Snake();
 
 				asteroidPrefab = Ent("asteroid", typeof(SphereCollider), typeof(HyperspaceMovement), typeof(Obstacle));
 				asteroidPrefab.GetComponent<SphereCollider>().isTrigger = true;
@@ -119,6 +125,47 @@ namespace Host
 			return weapon;
 		}
 
+		/// <summary>An octopus whose four limbs circle it, each with a weapon on its tip.</summary>
+		static GameObject Octopus(GameObject ink)
+		{
+			GameObject body = Ent("octopus", typeof(SphereCollider), typeof(Rigidbody), typeof(HyperspaceMovement));
+			body.GetComponent<Rigidbody>().isKinematic = true;
+			body.GetComponent<HyperspaceMovement>().startDepth = 5f;
+			Octopus octopus = body.AddComponent<Octopus>();
+			octopus.health = 20;
+			octopus.shootRange = 80f;
+			octopus.limbs = new OctopusArm[4];
+			for (int i = 0; i < octopus.limbs.Length; i++)
+			{
+				GameObject limb = Scenes.Child(body, "limb" + i, typeof(SphereCollider), typeof(LineRenderer), typeof(HyperspaceMovement));
+				limb.GetComponent<HyperspaceMovement>().startDepth = 5f;
+				limb.GetComponent<LineRenderer>().SetVertexCount(10);
+				OctopusArm arm = limb.AddComponent<OctopusArm>();
+				arm.health = 5;
+				arm.octopus = octopus;
+				arm.weapon = WeaponChild(limb, ink, 0.5f);
+				octopus.limbs[i] = arm;
+			}
+			return body;
+		}
+
+		/// <summary>A snake: a warp ship whose three body segments sway behind its head, drawn by its line.</summary>
+		static GameObject Snake()
+		{
+			GameObject head = Ent("snake", typeof(SphereCollider), typeof(Rigidbody), typeof(LineRenderer), typeof(HyperspaceMovement));
+			head.GetComponent<Rigidbody>().isKinematic = true;
+			head.GetComponent<LineRenderer>().SetVertexCount(3);
+			head.GetComponent<HyperspaceMovement>().startDepth = 5f;
+			Snake snake = head.AddComponent<Snake>();
+			snake.health = 10;
+			snake.segments = new EntMovement[3];
+			for (int i = 0; i < snake.segments.Length; i++)
+			{
+				snake.segments[i] = Scenes.Child(head, "segment" + i).AddComponent<HyperspaceMovement>();
+			}
+			return head;
+		}
+
 		static HyperspaceGenerator.Zone Zone(float length, float spacing, params GameObject[] ents)
 		{
 			HyperspaceGenerator.Zone zone = new HyperspaceGenerator.Zone();
@@ -197,7 +244,7 @@ namespace Host
 			root.SetActive(true);
 		}
 
-		/// <summary>The boss ahead of the ship, a weapon on each side, one stage of warp ships it retreats behind, and the level end its death opens.</summary>
+		/// <summary>The boss ahead of the ship, a weapon on each side, one stage of a warp ship, an octopus and a snake it retreats behind, and the level end its death opens.</summary>
 		static void BossFight(GameObject root)
 		{
 			GameObject bossObject = Scenes.Child(root, "boss", typeof(SphereCollider), typeof(MeshRenderer), typeof(HyperspaceMovement));
@@ -215,11 +262,14 @@ namespace Host
 			stage.GetComponent<HyperspaceMovement>().startDistance = 50f;
 			stage.GetComponent<HyperspaceMovement>().speed = 0f;
 			Formation formation = stage.AddComponent<Formation>();
-			formation.layout = "A";
+			formation.layout = "A\nO\nS";
 			formation.offsetSpacing = 0f;
+			formation.distanceSpacing = 5f;
 			formation.createOnGameStart = false;
-			formation.keys.Add("A");
+			formation.keys.AddRange(new[] { "A", "O", "S" });
 			formation.values.Add(enemyPrefab.GetComponent<HyperspaceMovement>());
+			formation.values.Add(octopusPrefab.GetComponent<HyperspaceMovement>());
+			formation.values.Add(snakePrefab.GetComponent<HyperspaceMovement>());
 			boss.enemyStages = new[] { formation };
 
 			LevelContinued end = Scenes.Child(root, "levelEnd", typeof(BoxCollider)).AddComponent<LevelContinued>();
