@@ -210,6 +210,8 @@ namespace Host
 			hyperspaceShip.health = 3;
 			hyperspaceShip.tiltSensitivity = 40f;
 			hyperspaceShip.weapon = WeaponChild(ship, shipProjectile, 0.25f);
+			hyperspaceShip.targetLine = Scenes.Child(root, "targetLine", typeof(LineRenderer)).AddComponent<SplineLineRenderer>();
+			hyperspaceShip.targetLine.totalDistance = 20f;
 			return hyperspaceShip;
 		}
 
@@ -349,6 +351,10 @@ namespace Host
 			SpaceJumper jumper = Player<SpaceJumper>(root, true);
 			jumper.cameraTransform = Scenes.Child(root, "camera").transform;
 			jumper.tiltSensitivity = 600f;
+			BoxCollider boundary = Scenes.Child(root, "levelBoundary", typeof(BoxCollider), typeof(LevelBoundary)).GetComponent<BoxCollider>();
+			boundary.isTrigger = true;
+			boundary.center = new Vector3(0f, 35f, 0f);
+			boundary.size = new Vector3(200f, 100f, 20f);
 			root.SetActive(true);
 		}
 

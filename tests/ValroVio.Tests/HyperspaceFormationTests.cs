@@ -20,12 +20,24 @@ namespace ValroVio.Tests
 			float sway = snake.segments[1].Offset;
 			Engine.Step(10);
 			Assert.NotEqual(sway, snake.segments[1].Offset);
+			Assert.Equal(HyperspaceShip.Singleton.Distance + 1, HyperspaceShip.Singleton.targetLine.startDistance);
 			Play.Do("press Pause");
 			Play.Until(() => Play.Screen<PauseMenu>() != null);
 			Play.Click("restartButton");
 			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && InkShots() == 0);
 			Play.Until(() => InkShots() > 0, 1500);
 			Assert.Empty(Play.Errors());
+		}
+
+		[Fact]
+		public void ASpaceJumperThatMissesThePlatformsFallsOutOfTheLevelAndLoses()
+		{
+			Play.StartToMainMenu(Play.NewData());
+			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Jumping, 0.5f);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && SpaceJumper.Singleton.gameObject.activeSelf, 500);
+			Device.Run("tilt -1", TextWriter.Null);
+			Play.Until(() => GameManager.Singleton.State != GameManager.GameState.Started, 1000);
+			Assert.True(SpaceJumper.Singleton.transform.position.y < -15f);
 		}
 
 		static int InkShots()
