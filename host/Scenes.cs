@@ -21,7 +21,7 @@ namespace Host
 			{ "PurchaseSoftMenu", "PurchaseMenu" },
 		};
 
-		/// <summary>Full screens that fade through a "spotlight" effect.</summary>
+		/// <summary>Full screens, which hold the "spotlight" and "spiral" fades.</summary>
 		static readonly string[] fadeScreens = { "IntroMenu", "MainMenu", "LevelSelectMenu", "PreGameMenu", "WinMenu", "WinBossMenu", "IntroCinematic" };
 
 		public static Prefabs prefabs;
