@@ -134,7 +134,6 @@ namespace UnityEngine
 					Call(b, "FixedUpdate", null, false);
 				}
 				Physics.Simulate(Time.fixedDeltaTime);
-				ResumeCoroutines(typeof(WaitForFixedUpdate));
 				Time.inFixedStep = false;
 			}
 			RunStarts();
@@ -488,7 +487,7 @@ namespace UnityEngine
 				}
 				object w = c.waitingFor;
 				bool ready;
-				if (w is WaitForEndOfFrame || w is WaitForFixedUpdate)
+				if (w is WaitForEndOfFrame)
 				{
 					ready = w.GetType() == phase;
 				}
@@ -577,7 +576,6 @@ namespace UnityEngine
 				}
 				pendingDestroys.RemoveAll(p => p.Key.destroyed);
 				Application.loadedLevelName = name;
-				Application.loadedLevel = sceneOrder.IndexOf(name);
 			}
 			build();
 			levelWasLoaded = sceneOrder.IndexOf(name);

@@ -85,12 +85,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
 		public void SetActive(bool value)
 		{
 			if (value == activeSelfValue)
@@ -114,11 +108,6 @@ namespace UnityEngine
 					Engine.Activate(this);
 				}
 			}
-		}
-
-		public bool CompareTag(string t)
-		{
-			return tag == t;
 		}
 
 		public T AddComponent<T>() where T : Component
@@ -157,11 +146,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public Component GetComponent(string type)
-		{
-			return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
 		}
 
 		public T GetComponent<T>()
@@ -252,16 +236,6 @@ namespace UnityEngine
 			return (T)(object)GetComponentInParent(typeof(T));
 		}
 
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				found.AddRange(t.gameObject.GetComponents<T>());
-			}
-			return found.ToArray();
-		}
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			if (!activeInHierarchy)
@@ -282,33 +256,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform.children.ToArray())
-			{
-				child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			}
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			}
-		}
-
 		public static GameObject Find(string name)
 		{
 			string[] path = name.Split(new[] { '/' }, 2);
@@ -326,21 +273,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			return Engine.SceneObjects().FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.SceneObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
-		}
-
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -348,7 +280,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 	}
 
 	public class Component : Object
@@ -377,13 +308,7 @@ namespace UnityEngine
 			set { holder.tag = value; }
 		}
 
-		public bool CompareTag(string t)
-		{
-			return holder.tag == t;
-		}
-
 		public Component GetComponent(Type type) { return holder.GetComponent(type); }
-		public Component GetComponent(string type) { return holder.GetComponent(type); }
 		public T GetComponent<T>() { return holder.GetComponent<T>(); }
 		public Component[] GetComponents(Type type) { return holder.GetComponents(type); }
 		public T[] GetComponents<T>() { return holder.GetComponents<T>(); }
@@ -393,31 +318,10 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return holder.GetComponentsInChildren<T>(includeInactive); }
 		public Component GetComponentInParent(Type type) { return holder.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return holder.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return holder.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			holder.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			holder.SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			holder.BroadcastMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			holder.BroadcastMessage(methodName, null, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			holder.SendMessageUpwards(methodName, value, options);
 		}
 
 		public Rigidbody rigidbody { get { return holder.rigidbody; } }
@@ -427,7 +331,6 @@ namespace UnityEngine
 		public Animation animation { get { return holder.animation; } }
 		public ParticleSystem particleSystem { get { return holder.particleSystem; } }
 		public Camera camera { get { return holder.camera; } }
-		public Light light { get { return holder.light; } }
 	}
 
 	public class Behaviour : Component

@@ -47,19 +47,9 @@ namespace UnityEngine
 			return !mouse[button] && mouseBefore[button];
 		}
 
-		public static bool GetButton(string name)
-		{
-			return buttons.Contains(name);
-		}
-
 		public static bool GetButtonDown(string name)
 		{
 			return buttons.Contains(name) && !buttonsBefore.Contains(name);
-		}
-
-		public static bool GetButtonUp(string name)
-		{
-			return !buttons.Contains(name) && buttonsBefore.Contains(name);
 		}
 
 		internal static void EndFrame()

@@ -22,10 +22,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
@@ -39,17 +35,10 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool finished;
-		public int priority;
-		public bool allowSceneActivation = true;
 
 		public bool isDone
 		{
 			get { return finished; }
-		}
-
-		public float progress
-		{
-			get { return finished ? 1f : 0f; }
 		}
 	}
 
@@ -57,8 +46,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool awoken;
 		[NonSerialized] internal bool startCalled;
-
-		public bool useGUILayout = true;
 
 		public void Invoke(string methodName, float time)
 		{
@@ -80,11 +67,6 @@ namespace UnityEngine
 			Engine.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName);
 		}
 
-		public bool IsInvoking()
-		{
-			return Engine.invokes.Exists(i => i.owner == this);
-		}
-
 		public bool IsInvoking(string methodName)
 		{
 			return Engine.invokes.Exists(i => i.owner == this && i.methodName == methodName);
@@ -101,34 +83,14 @@ namespace UnityEngine
 			return result is IEnumerator routine ? Engine.StartCoroutine(this, routine, methodName) : null;
 		}
 
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
 		public void StopCoroutine(string methodName)
 		{
 			Engine.StopCoroutines(c => c.owner == this && c.methodName == methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Engine.StopCoroutines(c => c.owner == this && c.routine == routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Engine.StopCoroutines(c => c == routine);
-		}
-
 		public void StopAllCoroutines()
 		{
 			Engine.StopCoroutines(c => c.owner == this);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

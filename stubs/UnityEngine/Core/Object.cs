@@ -35,11 +35,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return instanceId;
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().Name + ")";
@@ -79,11 +74,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t = 0)
 		{
 			Engine.ScheduleDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			Engine.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object obj)
@@ -142,11 +132,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Clone(original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Clone(original, null, null);
 		}
 
 		static Object Clone(Object original, Vector3? position, Quaternion? rotation)

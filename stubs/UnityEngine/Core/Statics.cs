@@ -1,6 +1,5 @@
 // Stand-ins for Unity's static services: Time (advanced by the engine's fixed step), Screen, Debug, Application (scene loads through the engine's table), Resources, QualitySettings and the attributes the game uses.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -12,7 +11,6 @@ namespace UnityEngine
 		internal static bool inFixedStep;
 
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
@@ -34,18 +32,12 @@ namespace UnityEngine
 			set { fixedStep = value; }
 		}
 
-		public static float timeSinceLevelLoad
-		{
-			get { return time; }
-		}
-
 		internal static void BeginFrame(float realStep)
 		{
 			frameCount++;
 			unscaledDeltaTime = realStep;
 			frameDelta = realStep * scale;
 			time += frameDelta;
-			unscaledTime += realStep;
 			realtimeSinceStartup += realStep;
 		}
 
@@ -54,7 +46,7 @@ namespace UnityEngine
 			scale = 1f;
 			fixedStep = 0.02f;
 			frameDelta = 0;
-			time = unscaledTime = realtimeSinceStartup = unscaledDeltaTime = 0;
+			time = realtimeSinceStartup = unscaledDeltaTime = 0;
 			frameCount = 0;
 		}
 	}
@@ -63,18 +55,10 @@ namespace UnityEngine
 	{
 		public static int width = 1280;
 		public static int height = 720;
-		public static bool autorotateToPortrait;
-		public static bool autorotateToPortraitUpsideDown;
-		public static int sleepTimeout;
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild
-		{
-			get { return false; }
-		}
-
 		static void Write(string line)
 		{
 			Engine.Log.Add(line);
@@ -123,13 +107,6 @@ namespace UnityEngine
 		{
 		}
 
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f)
-		{
-		}
-
-		public static void Break()
-		{
-		}
 	}
 
 	public enum ThreadPriority
@@ -144,10 +121,8 @@ namespace UnityEngine
 	{
 		public static string persistentDataPath = ".";
 		public static string loadedLevelName { get; internal set; }
-		public static int loadedLevel { get; internal set; }
 		public static int targetFrameRate = -1;
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.BelowNormal;
-		public static readonly List<string> OpenedUrls = new List<string>();
 
 		public static void LoadLevel(string name)
 		{
@@ -171,7 +146,6 @@ namespace UnityEngine
 
 		public static void OpenURL(string url)
 		{
-			OpenedUrls.Add(url);
 			Debug.Log("OpenURL: " + url);
 		}
 
@@ -183,11 +157,6 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string filename)
 		{
 			Debug.Log("CaptureScreenshot: " + filename);
-		}
-
-		public static void Quit()
-		{
-			Debug.Log("Application.Quit");
 		}
 	}
 
@@ -203,11 +172,6 @@ namespace UnityEngine
 		{
 			Object found = Load(path);
 			return found != null && type.IsInstanceOfType(found) ? found : null;
-		}
-
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
 		}
 	}
 
