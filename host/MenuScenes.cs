@@ -89,6 +89,7 @@ namespace Host
 			GameObject root = hud.gameObject;
 			hud.uiCamera = Scenes.Child(root, "uiCamera").AddComponent<Camera>();
 			hud.uiCamera.orthographic = true;
+			hud.uiCamera.orthographicSize = 1f;
 			hud.trophies = Widgets<UISprite>(root, "trophy", 3);
 			hud.trophyPrefabs = Enumerable.Range(0, 3).Select(i => Scenes.Child(root, "trophyEffect" + i)).ToArray();
 			hud.boostIcons = Widgets<UISprite>(root, "boostIcon", (int)Powerup.PowerupType.Count);

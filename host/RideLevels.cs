@@ -15,6 +15,7 @@ namespace Host
 			Engine.RegisterScene("boss1", () => Build(BossLevel));
 			Engine.RegisterScene("objects1", () => Build(Objects, 22, 28));
 			Engine.RegisterScene("vehicle1", () => Build(VehicleLevel, 100, 110, 120, 130));
+			Engine.RegisterScene("objects2", () => Build(MoreObjects));
 			Action<ScreenController> dressGame = Scenes.dressing["Game"];
 			Scenes.dressing["Game"] = screen =>
 			{
@@ -405,6 +406,99 @@ namespace Host
 			lift.duration = 1.5f;
 			lift.activeTarget = Scenes.Child(root, "liftCar");
 			lift.startTarget = Scenes.Child(root, "liftDock");
+		}
+
+		/// <summary>A runner camera turned to the hero's back by a camera switch at 8, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star, a swimming fish, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a snake at 45 and a weapon rack.</summary>
+		static void MoreObjects(GameObject root, Player hero)
+		{
+			root.transform.Find("Main Camera").gameObject.SetActive(false);
+			GameObject view = Scenes.Child(root, "runnerCamera");
+			view.tag = "MainCamera";
+			view.AddComponent<Camera>();
+			RunnerCamera runner = view.AddComponent<RunnerCamera>();
+			runner.rb = hero.GetComponent<Rigidbody>();
+			runner.targetSide = hero.sideCamAnchor;
+			runner.targetSide.localPosition = new Vector3(0, 2, -15);
+			runner.targetBack = Scenes.Child(hero.gameObject, "backCamAnchor").transform;
+			runner.targetBack.localPosition = new Vector3(-8, 3, 0);
+			runner.targetBack.localRotation = Quaternion.Euler(0, 90, 0);
+			view.AddComponent<PreRenderNoClipping>();
+			ScreenAspectRatioFOV fov = view.AddComponent<ScreenAspectRatioFOV>();
+			fov.defaultScreenWidth = 2f;
+			fov.defaultScreenHeight = 1f;
+			RunnerLevels.Box(root, "cameraSwitch", new Vector3(8, 3, 0), new Vector3(1, 10, 4), true).AddComponent<CameraSwitch>().type = CameraSwitch.Type.Back;
+
+			WorldObjectIndicator marker = Scenes.Child(root, "chestMarker").AddComponent<WorldObjectIndicator>();
+			marker.indicator = Scenes.Child(marker.gameObject, "arrow").transform;
+			marker.worldTarget = Scenes.Child(root, "chest").transform;
+			marker.worldTarget.position = new Vector3(60, 1, 0);
+
+			RunnerLevels.Box(root, "jump", new Vector3(12, 1, 0), new Vector3(1, 6, 4), true).AddComponent<ActionCommand>().targetName = "Player";
+			RunnerLevels.Box(root, "ballsmash", new Vector3(14, 3, 0), new Vector3(1, 6, 4), true).AddComponent<ActionCommand>().targetName = "Player";
+			GameObject ball = Asset("ballPrefab", 0.5f, true);
+			Engine.BuildingAssets = true;
+			ball.AddComponent<Rigidbody>();
+			Engine.BuildingAssets = false;
+			ProjectileLauncher launcher = RunnerLevels.Box(root, "launcher", new Vector3(14, 0.5f, 0), new Vector3(2, 1, 4), true).AddComponent<ProjectileLauncher>();
+			launcher.projectile = ball.transform;
+			launcher.damageOnImpact = false;
+			launcher.canAttack = false;
+			GameObject owl = Scenes.Child(root, "owl");
+			owl.transform.position = new Vector3(30, 6, 0);
+			owl.AddComponent<LookAtPlayer>();
+			launcher.target = owl.transform;
+
+			GameObject lamp = Scenes.Child(root, "lamp", typeof(MeshRenderer));
+			lamp.GetComponent<MeshRenderer>().material = new Material("lampOff");
+			lamp.SetActive(false);
+			Blink blink = lamp.AddComponent<Blink>();
+			blink.targetRenderer = lamp.GetComponent<MeshRenderer>();
+			blink.mat = new Material("lampFlash");
+			RunnerLevels.Box(root, "lampTrigger", new Vector3(20, 3, 0), new Vector3(1, 10, 4), true).AddComponent<GameToggleTrigger>().toggleOn = lamp;
+
+			GameObject spark = Scenes.Child(lamp, "spark", typeof(TrailRenderer));
+			spark.AddComponent<RestartTrail>();
+			spark.AddComponent<DisableAfterTime>().lifetime = 1f;
+			GameObject floating = Scenes.Child(root, "floatingStar", typeof(MeshRenderer));
+			floating.transform.position = new Vector3(25, 3, 0);
+			floating.AddComponent(typeof(Player).Assembly.GetType("ValroVio.FloatingMotion"));
+			GameObject fish = Scenes.Child(root, "fish");
+			fish.transform.position = new Vector3(28, 2, 0);
+			SideScrollerMovement swim = fish.AddComponent<SideScrollerMovement>();
+			swim.torque = 2f;
+			swim.moveRange = 0f;
+
+			UILabel sign = Scenes.Child(root, "sign").AddComponent<UILabel>();
+			sign.text = "Keep running!";
+			Scenes.Child(sign.gameObject, "signShadow", typeof(UILabel)).AddComponent<MatchParentLabel>();
+			GameObject river = Scenes.Child(root, "river", typeof(MeshRenderer));
+			river.GetComponent<MeshRenderer>().material = new Material("water");
+			river.AddComponent<ScrollingUVs>().uvAnimationRate = new Vector2(0.5f, 0);
+
+			TweenChain lights = Scenes.Child(root, "lights").AddComponent<TweenChain>();
+			for (int i = 0; i < 2; i++)
+			{
+				TweenScale light = Scenes.Child(lights.gameObject, "light" + i).AddComponent<TweenScale>();
+				light.to = Vector3.one * 2;
+				light.duration = 0.5f;
+				light.enabled = false;
+				light.onFinished.Add(new EventDelegate(lights, "NextTween"));
+				lights.tweens.Add(light);
+			}
+
+			SlitherCreature snake = Scenes.Child(root, "snake", typeof(MeshRenderer), typeof(LineRenderer)).AddComponent<SlitherCreature>();
+			snake.transform.position = new Vector3(45, 1, 0);
+			snake.lineRenderer = snake.GetComponent<LineRenderer>();
+			snake.startledTweenPos = Scenes.Child(snake.gameObject, "slitherAway").AddComponent<TweenPosition>();
+			snake.startledTweenPos.to = Vector3.forward * 10;
+			snake.startledTweenPos.enabled = false;
+
+			GameObject rack = Scenes.Child(root, "weaponRack");
+			WeaponFactory factory = rack.AddComponent<WeaponFactory>();
+			for (int i = 0; i < factory.weapons.Length; i++)
+			{
+				factory.weapons[i] = Scenes.Child(rack, ((WeaponFactory.Type)i).ToString()).AddComponent<Weapon>();
+			}
 		}
 	}
 }

@@ -54,5 +54,44 @@ namespace ValroVio.Tests
 			Assert.True(Player.Singleton.transform.position.y > 0f);
 			Assert.Empty(Play.Errors());
 		}
+
+		[Fact]
+		public void TheCameraSwitchTurnsTheCameraTheSmashLaunchesAtTheOwlAndTheSmallBehavioursRun()
+		{
+			Play.StartLevel("objects2");
+			Camera view = GameObject.Find("runnerCamera").GetComponent<Camera>();
+			Assert.Equal(1000f, view.farClipPlane);
+			Assert.Equal(67.5f, view.fieldOfView, 1);
+			Assert.False(GameObject.Find("weaponRack").transform.Find("Bazooka").gameObject.activeSelf);
+			Assert.Equal("Keep running!", GameObject.Find("signShadow").GetComponent<UILabel>().text);
+			Until(() => GameObject.Find("arrow") != null, 50);
+			Vector3 star = GameObject.Find("floatingStar").transform.position;
+			Vector3 fish = GameObject.Find("fish").transform.position;
+			Until(() => GameObject.Find("light1").transform.localScale.x > 1.9f, 60);
+			Engine.Step(10);
+			Assert.NotEqual(star, GameObject.Find("floatingStar").transform.position);
+			Assert.NotEqual(fish.y, GameObject.Find("fish").transform.position.y);
+			Assert.True(GameObject.Find("river").GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x > 0.1f);
+
+			Assert.True(view.transform.position.z < -10f);
+			Until(() => X > 10f, 300);
+			Until(() => view.transform.position.z > -3f && view.transform.forward.x > 0.5f, 150);
+			Until(() => GameObject.Find("ballPrefab(Clone)") != null, 200);
+			Rigidbody ball = GameObject.Find("ballPrefab(Clone)").GetComponent<Rigidbody>();
+			Assert.True(ball.velocity.x > 0f && ball.velocity.y > 0f);
+			Until(() => GameObject.Find("lamp") != null, 300);
+			Renderer lamp = GameObject.Find("lamp").GetComponent<Renderer>();
+			Assert.Equal(GameObject.Find("lamp").GetComponent<Blink>().mat, lamp.sharedMaterial);
+			Until(() => lamp.sharedMaterial != GameObject.Find("lamp").GetComponent<Blink>().mat, 20);
+			TrailRenderer spark = GameObject.Find("spark").GetComponent<TrailRenderer>();
+			Assert.True(spark.time > 0f);
+			Until(() => !spark.gameObject.activeSelf, 60);
+			Assert.True(spark.time < 0f);
+			Transform owl = GameObject.Find("owl").transform;
+			Assert.True(Vector3.Dot(owl.forward, (Player.Singleton.transform.position - owl.position).normalized) > 0.99f);
+			Until(() => GameObject.Find("snake").transform.position.z > 1f, 300);
+			Until(() => GameObject.Find("arrow") == null, 300);
+			Assert.Empty(Play.Errors());
+		}
 	}
 }
