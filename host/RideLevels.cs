@@ -123,7 +123,7 @@ namespace Host
 			return spline;
 		}
 
-		/// <summary>Launcher pad at 8, bounce pad at 30, portal at 50 to 70, balloon at 90 to 130, rope at 150, zipline at 175 to 195, water at 210 to 230, cannon at 250 under a ledge.</summary>
+		/// <summary>Launcher pad at 8, bounce pad at 30, portal at 50 to 70, balloon at 90 to 130, rope at 150, zipline at 175 to 195 with a bat on it that flees, water at 210 to 230, cannon at 250 under a ledge.</summary>
 		static void Rides(GameObject root, Player hero)
 		{
 			LauncherPad pad = RunnerLevels.Box(root, "launcherPad", new Vector3(8, 0.5f, 0), new Vector3(1, 1, 4), true).AddComponent<LauncherPad>();
@@ -148,7 +148,16 @@ namespace Host
 			ClimbPath zipline = Scenes.Child(root, "zipline").AddComponent<ClimbPath>();
 			zipline.spline = Spline(root, "ziplinePath", new Vector3(175, 1.5f, 0), new Vector3(195, 5, 0));
 			zipline.traverseSpeed = 8f;
-			zipline.creatures = new ZiplineCreature[0];
+			ZiplineCreature bat = Scenes.Child(root, "ziplineBat", typeof(Animator)).AddComponent<ZiplineCreature>();
+			bat.transform.position = new Vector3(185, 4, 0);
+			bat.animator = bat.GetComponent<Animator>();
+			bat.endOffset = new Vector3(10, 10, 0);
+			bat.tweenPos = bat.gameObject.AddComponent<TweenPosition>();
+			bat.tweenRot = bat.gameObject.AddComponent<TweenRotation>();
+			bat.tweenPos.duration = 0.5f;
+			bat.tweenPos.enabled = false;
+			bat.tweenRot.enabled = false;
+			zipline.creatures = new[] { bat };
 			RunnerLevels.Box(root, "ziplineTrigger", new Vector3(175, 1, 0), new Vector3(1, 2, 4), true).AddComponent<ClimbPathTrigger>().path = zipline;
 
 			RunnerLevels.Box(root, "water", new Vector3(220, 2, 0), new Vector3(20, 4, 4), true).AddComponent<WaterVolume>();

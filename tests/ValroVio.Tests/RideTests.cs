@@ -106,6 +106,7 @@ namespace ValroVio.Tests
 			Tap();
 			Assert.False(hero.IsSwinging);
 			Until(() => hero.IsClimbing, 600);
+			Until(() => GameObject.Find("ziplineBat").transform.position.y > 10f, 60);
 			Until(() => !hero.IsClimbing, 300);
 			Assert.True(hero.transform.position.x > 194f);
 			Until(() => hero.IsSwimming, 600);
