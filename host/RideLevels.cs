@@ -92,7 +92,9 @@ namespace Host
 			Pickup<GliderPickup>(root, "gliderPickup", 40, "GliderLabel").duration = 2f;
 			Pickup<PogoStickPickup>(root, "pogoStickPickup", 70, "PogoStickLabel").duration = 5f;
 			Pickup<GravityBootsPickup>(root, "gravityBootsPickup", 140, "GravityBootsLabel").duration = 6f;
-			RunnerLevels.Platform(root, "ceiling", 135, 185).transform.position += Vector3.up * 8;
+			GameObject ceiling = RunnerLevels.Platform(root, "ceiling", 135, 185);
+			ceiling.transform.position += Vector3.up * 8;
+			ceiling.AddComponent<Ceiling>();
 			Pickup<ShooterPickup>(root, "shooterPickup", 200, "ShooterLabel").duration = 1f;
 			Pickup<GliderPickup>(root, "gliderPickup2", 220, "GliderLabel").duration = 10f;
 			RunnerLevels.Box(root, "deactivatePickup", new Vector3(235, 10, 0), new Vector3(1, 30, 4), true).AddComponent<DeactivatePickup>();
