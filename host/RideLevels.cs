@@ -71,7 +71,7 @@ namespace Host
 			return pickup;
 		}
 
-		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 for the sidekick.</summary>
+		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255 and a crab at 275 in the laser's path.</summary>
 		static void Pickups(GameObject root, Player hero)
 		{
 			hero.jetpack = Ability<Jetpack>(hero, "jetpack");
@@ -100,7 +100,7 @@ namespace Host
 			RunnerLevels.Box(root, "deactivatePickup", new Vector3(235, 10, 0), new Vector3(1, 30, 4), true).AddComponent<DeactivatePickup>();
 
 			GameObject sidekick = Scenes.Child(root, "sidekick");
-			sidekick.AddComponent<EntMovement>();
+			sidekick.AddComponent<SideScrollerMovement>().trackTransform = true;
 			sidekick.AddComponent<LineRenderer>();
 			hero.sidekick = sidekick.AddComponent<Sidekick>();
 			hero.sidekick.followAnchor = Scenes.Child(hero.gameObject, "sidekickAnchor").transform;
@@ -108,13 +108,19 @@ namespace Host
 			hero.sidekick.weapon = Scenes.Child(sidekick, "blaster").AddComponent<Weapon>();
 			hero.sidekick.groundAttackTrail = sidekick.GetComponent<LineRenderer>();
 			Engine.BuildingAssets = true;
-			Weapon laser = new GameObject("laser").AddComponent<Weapon>();
+			Weapon laser = new GameObject("laser").AddComponent<LaserWeapon>();
 			laser.iconName = "laser";
 			Engine.BuildingAssets = false;
 			WeaponPickup weapon = RunnerLevels.Box(root, "weaponPickup", new Vector3(250, 1, 0), Vector3.one, true).AddComponent<WeaponPickup>();
 			weapon.weaponPrefab = laser;
 			weapon.duration = 3f;
 			weapon.displayName = "LaserLabel";
+			Pickup<ShooterPickup>(root, "shooterPickup2", 255, "ShooterLabel").duration = 3f;
+			Enemy crab = Ent<Enemy>(root, "laserCrab", new Vector3(275, 1, 0), Vector3.one, true);
+			crab.moveBehavior = Enemy.MoveBehavior.Stationary;
+			crab.health = 3;
+			crab.movement = crab.gameObject.AddComponent<SideScrollerMovement>();
+			((SideScrollerMovement)crab.movement).trackTransform = true;
 		}
 
 		static CurvySpline Spline(GameObject root, string name, params Vector3[] points)
