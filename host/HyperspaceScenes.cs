@@ -229,6 +229,7 @@ namespace Host
 				HyperspaceShip ship = Ship(root);
 				ship.health = 10;
 				ship.GetComponent<HyperspaceMovement>().speed = 0f;
+				ship.GetComponent<HyperspaceMovement>().startDepth = 7.5f;
 				root.SetActive(true);
 				return;
 			}
@@ -251,18 +252,20 @@ namespace Host
 		{
 			GameObject bossObject = Scenes.Child(root, "boss", typeof(SphereCollider), typeof(MeshRenderer), typeof(HyperspaceMovement));
 			bossObject.GetComponent<SphereCollider>().radius = 2f;
-			bossObject.GetComponent<HyperspaceMovement>().startDepth = 5f;
+			bossObject.GetComponent<HyperspaceMovement>().startDepth = 7.5f;
 			bossObject.GetComponent<HyperspaceMovement>().speed = 0f;
 			HyperspaceBoss boss = bossObject.AddComponent<HyperspaceBoss>();
 			boss.health = 30;
 			boss.attackStageHealth = 10;
 			boss.fireDelay = 1f;
-			boss.weaponsLeft = new[] { WeaponChild(bossObject, enemyProjectile, 1f) };
-			boss.weaponsRight = new[] { WeaponChild(bossObject, enemyProjectile, 1f) };
+			GameObject fireball = ProjectilePrefab("bossShot", -60f);
+			boss.weaponsLeft = new[] { WeaponChild(bossObject, fireball, 1f) };
+			boss.weaponsRight = new[] { WeaponChild(bossObject, fireball, 1f) };
 
 			GameObject stage = Scenes.Child(root, "stage1", typeof(HyperspaceMovement));
 			stage.GetComponent<HyperspaceMovement>().startDistance = 50f;
 			stage.GetComponent<HyperspaceMovement>().speed = 0f;
+			stage.GetComponent<HyperspaceMovement>().startDepth = 2.5f;
 			Formation formation = stage.AddComponent<Formation>();
 			formation.layout = "A\nO\nS";
 			formation.offsetSpacing = 0f;

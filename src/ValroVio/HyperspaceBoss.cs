@@ -204,6 +204,7 @@ namespace ValroVio
 
 			// No enemies spawn until combat begins.
 			DisableEnemyFormations();
+			Restart();
 		}
 
 		// Step through combat loop.
