@@ -7,17 +7,12 @@ namespace ValroVio.Tests
 {
 	public class BossTests
 	{
-		static void Until(Func<bool> condition, int frames)
-		{
-			Assert.True(Boot.RunUntil(condition, frames), Device.Show());
-		}
-
 		static Giant StartBossLevel()
 		{
 			Play.StartToMainMenu(Play.NewData());
 			LevelManager.Singleton.LoadLevel("boss1");
-			Until(() => GameManager.Singleton != null && GameManager.Singleton.State == GameManager.GameState.Paused && UnityEngine.Object.FindObjectOfType<Giant>() != null, 1500);
-			Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 200);
+			Play.Until(() => GameManager.Singleton != null && GameManager.Singleton.State == GameManager.GameState.Paused && UnityEngine.Object.FindObjectOfType<Giant>() != null, 1500);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 200);
 			return UnityEngine.Object.FindObjectOfType<Giant>();
 		}
 
@@ -30,17 +25,17 @@ namespace ValroVio.Tests
 			Engine.Step(50);
 			for (int hits = 1; hits <= 3; hits++)
 			{
-				Until(() => Player.Singleton.IsGrounded, 200);
+				Play.Until(() => Player.Singleton.IsGrounded, 200);
 				Device.Run("tap", System.IO.TextWriter.Null);
-				Until(() => giant.health == 3 - hits, 100);
+				Play.Until(() => giant.health == 3 - hits, 100);
 				Assert.Equal((3 - hits) / 3f, bar.value, 2);
 			}
-			Until(() => ScreenManager.CurrentScreen == "WinBossMenu" && Device.FindButton("retryButton") != null, 600);
+			Play.Until(() => ScreenManager.CurrentScreen == "WinBossMenu" && Device.FindButton("retryButton") != null, 600);
 			Assert.Contains("dead", Engine.Log);
 			Assert.DoesNotContain("exit dead", Engine.Log);
 			Engine.Step(100);
 			Play.Click("retryButton");
-			Until(() => GameManager.Singleton.State == GameManager.GameState.Started && UnityEngine.Object.FindObjectOfType<Giant>()?.health == 3, 1500);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && UnityEngine.Object.FindObjectOfType<Giant>()?.health == 3, 1500);
 			Assert.Empty(Play.Errors());
 		}
 	}

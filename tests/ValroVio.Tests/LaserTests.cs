@@ -7,21 +7,16 @@ namespace ValroVio.Tests
 {
 	public class LaserTests
 	{
-		static void Until(Func<bool> condition, int frames)
-		{
-			Assert.True(Boot.RunUntil(condition, frames), Device.Show());
-		}
-
 		[Fact]
 		public void TheSidekicksLaserFromTheWeaponPickupDamagesTheCrabAlongItsPath()
 		{
 			Player hero = Play.StartLevel("pickups1");
 			GameEnt crab = GameObject.Find("laserCrab").GetComponent<GameEnt>();
-			Until(() => hero.sidekick.weapon is LaserWeapon && hero.sidekick.useAsSidearm, 3000);
-			Until(() => crab.Health < 3, 100);
+			Play.Until(() => hero.sidekick.weapon is LaserWeapon && hero.sidekick.useAsSidearm, 3000);
+			Play.Until(() => crab.Health < 3, 100);
 			Assert.True(hero.transform.position.x < 273f);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<Projectile>());
-			Until(() => !crab.gameObject.activeInHierarchy, 100);
+			Play.Until(() => !crab.gameObject.activeInHierarchy, 100);
 			Assert.Empty(Play.Errors());
 		}
 	}

@@ -7,11 +7,6 @@ namespace ValroVio.Tests
 {
 	public class LevelObjectTests
 	{
-		static void Until(Func<bool> condition, int frames)
-		{
-			Assert.True(Boot.RunUntil(condition, frames), Device.Show());
-		}
-
 		static float X { get { return Player.Singleton.transform.position.x; } }
 
 		[Fact]
@@ -22,35 +17,35 @@ namespace ValroVio.Tests
 			Transform chaser = GameObject.Find("chaser").transform;
 			Assert.True(bridge.position.y < -20f);
 			Assert.True(GameObject.Find("starA") == null ^ GameObject.Find("starB") == null);
-			Until(() => GameObject.Find("signOff(Clone)") != null, 100);
-			Until(() => GameObject.Find("treeModel") != null && GameObject.Find("treeModel").transform.parent == null, 100);
-			Until(() => X > 4f, 200);
+			Play.Until(() => GameObject.Find("signOff(Clone)") != null, 100);
+			Play.Until(() => GameObject.Find("treeModel") != null && GameObject.Find("treeModel").transform.parent == null, 100);
+			Play.Until(() => X > 4f, 200);
 			Assert.Equal(1, GameManager.Singleton.Jumps);
-			Until(() => X > 15f, 200);
-			Until(() => GameObject.Find("key3").transform.localScale.y > 1.4f, 50);
+			Play.Until(() => X > 15f, 200);
+			Play.Until(() => GameObject.Find("key3").transform.localScale.y > 1.4f, 50);
 			Assert.Equal("Mind the gap!", UnityEngine.Object.FindObjectOfType<GameInterface>().gameText.text);
-			Until(() => X > 24f, 300);
+			Play.Until(() => X > 24f, 300);
 			Assert.Equal(-0.5f, bridge.position.y, 1);
-			Until(() => bridge.Find("bridgeModel").localPosition.y < -0.1f, 30);
-			Until(() => X > 30f, 300);
+			Play.Until(() => bridge.Find("bridgeModel").localPosition.y < -0.1f, 30);
+			Play.Until(() => X > 30f, 300);
 			Assert.Equal(20f, chaser.position.x, 1);
-			Until(() => X > 34f, 100);
+			Play.Until(() => X > 34f, 100);
 			Assert.True(chaser.position.x > 20.5f);
-			Until(() => X > 37f, 100);
+			Play.Until(() => X > 37f, 100);
 			Assert.True(GameObject.Find("dust").activeSelf);
 			Vector3 rock = GameObject.Find("shakingRock").transform.position;
-			Until(() => X > 41f, 100);
+			Play.Until(() => X > 41f, 100);
 			Assert.NotEqual(rock, GameObject.Find("shakingRock").transform.position);
-			Until(() => X > 44f, 100);
-			Until(() => GameObject.Find("bird").transform.position.y > 4f, 50);
-			Until(() => GameObject.Find("hatchling") != null && GameObject.Find("cracked") != null, 100);
+			Play.Until(() => X > 44f, 100);
+			Play.Until(() => GameObject.Find("bird").transform.position.y > 4f, 50);
+			Play.Until(() => GameObject.Find("hatchling") != null && GameObject.Find("cracked") != null, 100);
 			Assert.Null(GameObject.Find("shell"));
 			Assert.Equal(Vector3.left, Player.Singleton.FacingDirection);
 
-			Until(() => !Player.Singleton.gameObject.activeSelf, 200);
-			Until(() => GameManager.Singleton.State == GameManager.GameState.Started && X < 1f, 600);
+			Play.Until(() => !Player.Singleton.gameObject.activeSelf, 200);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && X < 1f, 600);
 			Assert.True(bridge.position.y < -20f);
-			Until(() => X > 30f, 600);
+			Play.Until(() => X > 30f, 600);
 			Assert.True(Player.Singleton.transform.position.y > 0f);
 			Assert.Empty(Play.Errors());
 		}
@@ -64,33 +59,33 @@ namespace ValroVio.Tests
 			Assert.Equal(67.5f, view.fieldOfView, 1);
 			Assert.False(GameObject.Find("weaponRack").transform.Find("Bazooka").gameObject.activeSelf);
 			Assert.Equal("Keep running!", GameObject.Find("signShadow").GetComponent<UILabel>().text);
-			Until(() => GameObject.Find("arrow") != null, 50);
+			Play.Until(() => GameObject.Find("arrow") != null, 50);
 			Vector3 star = GameObject.Find("floatingStar").transform.position;
 			Vector3 fish = GameObject.Find("fish").transform.position;
-			Until(() => GameObject.Find("light1").transform.localScale.x > 1.9f, 60);
+			Play.Until(() => GameObject.Find("light1").transform.localScale.x > 1.9f, 60);
 			Engine.Step(10);
 			Assert.NotEqual(star, GameObject.Find("floatingStar").transform.position);
 			Assert.NotEqual(fish.y, GameObject.Find("fish").transform.position.y);
 			Assert.True(GameObject.Find("river").GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x > 0.1f);
 
 			Assert.True(view.transform.position.z < -10f);
-			Until(() => X > 10f, 300);
-			Until(() => view.transform.position.z > -3f && view.transform.forward.x > 0.5f, 150);
-			Until(() => GameObject.Find("ballPrefab(Clone)") != null, 200);
+			Play.Until(() => X > 10f, 300);
+			Play.Until(() => view.transform.position.z > -3f && view.transform.forward.x > 0.5f, 150);
+			Play.Until(() => GameObject.Find("ballPrefab(Clone)") != null, 200);
 			Rigidbody ball = GameObject.Find("ballPrefab(Clone)").GetComponent<Rigidbody>();
 			Assert.True(ball.velocity.x > 0f && ball.velocity.y > 0f);
-			Until(() => GameObject.Find("lamp") != null, 300);
+			Play.Until(() => GameObject.Find("lamp") != null, 300);
 			Renderer lamp = GameObject.Find("lamp").GetComponent<Renderer>();
 			Assert.Equal(GameObject.Find("lamp").GetComponent<Blink>().mat, lamp.sharedMaterial);
-			Until(() => lamp.sharedMaterial != GameObject.Find("lamp").GetComponent<Blink>().mat, 20);
+			Play.Until(() => lamp.sharedMaterial != GameObject.Find("lamp").GetComponent<Blink>().mat, 20);
 			TrailRenderer spark = GameObject.Find("spark").GetComponent<TrailRenderer>();
 			Assert.True(spark.time > 0f);
-			Until(() => !spark.gameObject.activeSelf, 60);
+			Play.Until(() => !spark.gameObject.activeSelf, 60);
 			Assert.True(spark.time < 0f);
 			Transform owl = GameObject.Find("owl").transform;
 			Assert.True(Vector3.Dot(owl.forward, (Player.Singleton.transform.position - owl.position).normalized) > 0.99f);
-			Until(() => GameObject.Find("snake").transform.position.z > 1f, 300);
-			Until(() => GameObject.Find("arrow") == null, 300);
+			Play.Until(() => GameObject.Find("snake").transform.position.z > 1f, 300);
+			Play.Until(() => GameObject.Find("arrow") == null, 300);
 			Assert.Empty(Play.Errors());
 		}
 	}

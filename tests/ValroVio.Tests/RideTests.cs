@@ -69,57 +69,52 @@ namespace ValroVio.Tests
 			RunTo(251);
 			Assert.Equal("laser", hero.sidekick.weapon.iconName);
 			UILabel countdown = UnityEngine.Object.FindObjectOfType<GameInterface>().weaponCountdown;
-			Until(() => countdown.text == "3", 60);
+			Play.Until(() => countdown.text == "3", 60);
 			Engine.Step(50);
 			Assert.Equal("2", countdown.text);
-			Until(() => hero.sidekick.weapon.name == "blaster", 100);
+			Play.Until(() => hero.sidekick.weapon.name == "blaster", 100);
 			Assert.Equal("", countdown.text);
 			Assert.Empty(Play.Errors());
 		}
 	
-		static void Until(Func<bool> condition, int frames)
-		{
-			Assert.True(Boot.RunUntil(condition, frames), Device.Show());
-		}
-
 		[Fact]
 		public void RidesCarryTheHeroAndLetGoAndAfterwardsTheHeroRunsAndJumpsAgain()
 		{
 			Player hero = Play.StartLevel("rides1");
 			RunTo(8);
-			Until(() => Y > 4f, 60);
+			Play.Until(() => Y > 4f, 60);
 			RunTo(30);
-			Until(() => Y > 3f, 40);
+			Play.Until(() => Y > 3f, 40);
 			RunTo(49);
-			Until(() => Mathf.Abs(hero.transform.position.x - 70f) < 0.5f && Mathf.Abs(Y - 3f) < 0.5f, 100);
+			Play.Until(() => Mathf.Abs(hero.transform.position.x - 70f) < 0.5f && Mathf.Abs(Y - 3f) < 0.5f, 100);
 
 			RunTo(89);
-			Until(() => hero.IsBallooning, 60);
-			Until(() => !hero.IsBallooning, 600);
+			Play.Until(() => hero.IsBallooning, 60);
+			Play.Until(() => !hero.IsBallooning, 600);
 			Assert.True(hero.transform.position.x > 129f);
-			Until(() => hero.IsGrounded, 100);
+			Play.Until(() => hero.IsGrounded, 100);
 			Tap();
-			Until(() => Y > 2f, 30);
+			Play.Until(() => Y > 2f, 30);
 
-			Until(() => hero.IsSwinging, 600);
+			Play.Until(() => hero.IsSwinging, 600);
 			Engine.Step(20);
 			Tap();
 			Assert.False(hero.IsSwinging);
-			Until(() => hero.IsClimbing, 600);
-			Until(() => GameObject.Find("ziplineBat").transform.position.y > 10f, 60);
-			Until(() => !hero.IsClimbing, 300);
+			Play.Until(() => hero.IsClimbing, 600);
+			Play.Until(() => GameObject.Find("ziplineBat").transform.position.y > 10f, 60);
+			Play.Until(() => !hero.IsClimbing, 300);
 			Assert.True(hero.transform.position.x > 194f);
-			Until(() => hero.IsSwimming, 600);
+			Play.Until(() => hero.IsSwimming, 600);
 			Tap();
-			Until(() => !hero.IsSwimming, 600);
+			Play.Until(() => !hero.IsSwimming, 600);
 			Assert.True(hero.transform.position.x > 229f);
 
-			Until(() => hero.cachedRigidbody.isKinematic, 600);
+			Play.Until(() => hero.cachedRigidbody.isKinematic, 600);
 			Engine.Step(30);
 			Assert.Equal(250f, hero.transform.position.x, 1);
 			Tap();
-			Until(() => Y > 5f && hero.transform.position.x > 254f, 60);
-			Until(() => hero.IsGrounded && hero.transform.position.x > 256f, 200);
+			Play.Until(() => Y > 5f && hero.transform.position.x > 254f, 60);
+			Play.Until(() => hero.IsGrounded && hero.transform.position.x > 256f, 200);
 			Assert.Empty(Play.Errors());
 		}
 	
@@ -131,12 +126,12 @@ namespace ValroVio.Tests
 			RunTo(15);
 			Assert.Equal(hero.transform.position.x, vehicle.position.x, 1);
 			Tap();
-			Until(() => vehicle.position.z > 1.9f, 100);
-			Until(() => vehicle.position.x > 35f, 200);
-			Until(() => vehicle.position.y > 3f, 50);
-			Until(() => hero.transform.position.x > 71f, 400);
+			Play.Until(() => vehicle.position.z > 1.9f, 100);
+			Play.Until(() => vehicle.position.x > 35f, 200);
+			Play.Until(() => vehicle.position.y > 3f, 50);
+			Play.Until(() => hero.transform.position.x > 71f, 400);
 			Assert.Equal(70f, vehicle.position.x, 1);
-			Until(() => hero.IsGrounded, 200);
+			Play.Until(() => hero.IsGrounded, 200);
 			RunTo(108);
 			Assert.NotEqual(Quaternion.identity, GameObject.Find("seesaw").transform.rotation);
 			RunTo(128);
@@ -149,17 +144,17 @@ namespace ValroVio.Tests
 			RunTo(180);
 			Assert.NotEqual(Quaternion.identity, spiral.rotation);
 			Assert.True(spiral.position.x > 175f);
-			Until(() => hero.cachedRigidbody.isKinematic, 400);
+			Play.Until(() => hero.cachedRigidbody.isKinematic, 400);
 			Assert.Equal(210f, hero.transform.position.x, 1);
-			Until(() => !hero.cachedRigidbody.isKinematic && hero.transform.position.x > 211f, 100);
-			Until(() => hero.cachedRigidbody.isKinematic && hero.transform.position.x > 239f, 600);
-			Until(() => hero.transform.position.x > 244f, 100);
-			Until(() => !hero.cachedRigidbody.isKinematic, 50);
-			Until(() => GameObject.Find("liftCar") != null, 400);
-			Until(() => hero.transform.position.y > 6f, 60);
-			Until(() => GameObject.Find("liftCar") == null, 60);
+			Play.Until(() => !hero.cachedRigidbody.isKinematic && hero.transform.position.x > 211f, 100);
+			Play.Until(() => hero.cachedRigidbody.isKinematic && hero.transform.position.x > 239f, 600);
+			Play.Until(() => hero.transform.position.x > 244f, 100);
+			Play.Until(() => !hero.cachedRigidbody.isKinematic, 50);
+			Play.Until(() => GameObject.Find("liftCar") != null, 400);
+			Play.Until(() => hero.transform.position.y > 6f, 60);
+			Play.Until(() => GameObject.Find("liftCar") == null, 60);
 			Assert.Equal(278f, hero.transform.position.x, 0);
-			Until(() => hero.IsGrounded, 100);
+			Play.Until(() => hero.IsGrounded, 100);
 			Assert.Empty(Play.Errors());
 		}
 	}
