@@ -11,9 +11,7 @@ namespace ValroVio.Tests
 		[Fact]
 		public void ShipTakingTheInkReachesTheCheckpointIsKilledByTheBossesFireballsAndRevivesThere()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			GameManager.Singleton.EnableTutorials = false;
-			Device.Run("level " + HyperspaceScenes.HyperspaceBoss, TextWriter.Null);
+			Play.LoadLevel(HyperspaceScenes.HyperspaceBoss);
 			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && HyperspaceShip.Singleton.gameObject.activeInHierarchy, 500);
 			HyperspaceShip ship = HyperspaceShip.Singleton;
 			Play.Do("hold");

@@ -12,9 +12,7 @@ namespace ValroVio.Tests
 		[Fact]
 		public void TheBossFormationsOctopusAndSnakeFightAndTheOctopusFiresAgainAfterARestart()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			GameManager.Singleton.EnableTutorials = false;
-			Device.Run("level " + HyperspaceScenes.HyperspaceBoss, TextWriter.Null);
+			Play.LoadLevel(HyperspaceScenes.HyperspaceBoss);
 			Play.Until(() => InkShots() > 0, 1500);
 			Snake snake = Object.FindObjectOfType<Snake>();
 			float sway = snake.segments[1].Offset;

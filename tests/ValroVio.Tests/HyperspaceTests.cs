@@ -12,10 +12,7 @@ namespace ValroVio.Tests
 		[Fact]
 		public void HyperspaceShipKillsWarpShipsIntoTurboSteersPastTheAsteroidsAndWinsAtTheEndGate()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			GameManager.Singleton.EnableTutorials = false;
-			Random.seed = 7;
-			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
+			Play.LoadLevel(HyperspaceScenes.Hyperspace, 7);
 			int bestStreak = 0;
 			bool turbo = false, loot = false;
 			SpacePigWarpEnemy pig = null;
@@ -38,9 +35,7 @@ namespace ValroVio.Tests
 		[Fact]
 		public void HyperspaceBossRetreatsBehindItsWarpShipsReturnsAtACheckpointAndItsDeathWinsTheLevel()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			GameManager.Singleton.EnableTutorials = false;
-			Device.Run("level " + HyperspaceScenes.HyperspaceBoss, TextWriter.Null);
+			Play.LoadLevel(HyperspaceScenes.HyperspaceBoss);
 			Play.Until(() => WarpShip.ShipsRemaining > 0, 1500);
 			HyperspaceBoss boss = Object.FindObjectOfType<HyperspaceBoss>();
 			Assert.Equal(20, boss.health);
@@ -54,10 +49,7 @@ namespace ValroVio.Tests
 		[Fact]
 		public void FlyingStraightIntoTheAsteroidsKillsTheShipAndLosesTheLevel()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			GameManager.Singleton.EnableTutorials = false;
-			Random.seed = 7;
-			Device.Run("level " + HyperspaceScenes.Hyperspace, TextWriter.Null);
+			Play.LoadLevel(HyperspaceScenes.Hyperspace, 7);
 			Assert.True(Boot.RunUntil(() => HyperspaceShip.Singleton.health == 2, 1500));
 			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-lose")), 500));
 			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && HyperspaceShip.Singleton.health == 3, 500));
@@ -120,9 +112,7 @@ namespace ValroVio.Tests
 		[Fact]
 		public void RunnerEntersTheLaunchFliesTheCannonsAndReturnsAtTheCheckpointWithTheStarsPaidAtTheWin()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			GameManager.Singleton.EnableTutorials = false;
-			Device.Run("level " + HyperspaceScenes.MinigameLevel, TextWriter.Null);
+			Play.LoadLevel(HyperspaceScenes.MinigameLevel);
 			Play.Until(() => Application.loadedLevelName == "CannonFire" && CannonFirePlayer.Singleton != null);
 			Assert.Equal(3, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
 			Play.Until(() => Application.loadedLevelName == HyperspaceScenes.MinigameLevel && Player.Singleton != null && Player.Singleton.transform.position.x > 25f);
@@ -138,9 +128,7 @@ namespace ValroVio.Tests
 		[Fact]
 		public void SpacePigFiresAtTheGroundUnderTheHeroAgainAfterARestart()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			GameManager.Singleton.EnableTutorials = false;
-			Device.Run("level " + HyperspaceScenes.SpacePigLevel, TextWriter.Null);
+			Play.LoadLevel(HyperspaceScenes.SpacePigLevel);
 			Play.Until(() => PigShots() > 0, 300);
 			Play.Until(() => !Player.Singleton.gameObject.activeSelf);
 			Play.Until(() => PigShots() == 0);

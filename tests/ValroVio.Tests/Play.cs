@@ -74,12 +74,22 @@ namespace ValroVio.Tests
 			Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton != null && Player.Singleton.gameObject.activeSelf);
 		}
 
-		/// <summary>From the main menu, tutorials off, a level loaded as level select would, until its run has started.</summary>
-		public static Player StartLevel(string level)
+		/// <summary>From the main menu of a new install, tutorials off, a level loaded by the host's level command (its layout from the given seed, if any).</summary>
+		public static void LoadLevel(string level, int? seed = null)
 		{
 			StartToMainMenu(NewData());
 			GameManager.Singleton.EnableTutorials = false;
-			LevelManager.Singleton.LoadLevel(level);
+			if (seed.HasValue)
+			{
+				UnityEngine.Random.seed = seed.Value;
+			}
+			Do("level " + level);
+		}
+
+		/// <summary>A level loaded as level select would, until its run has started.</summary>
+		public static Player StartLevel(string level)
+		{
+			LoadLevel(level);
 			Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 1500);
 			return Player.Singleton;
 		}
