@@ -132,6 +132,10 @@ namespace Host
 				Vector3 p = Player.Singleton.transform.position;
 				b.AppendLine(string.Format("player: x {0:F1} y {1:F1} health {2} active {3} grounded {4}; game {5}, stars {6}, jumps {7}", p.x, p.y, Player.Singleton.health, Player.Singleton.gameObject.activeSelf, Player.Singleton.IsGrounded, GameManager.Singleton.State, GameManager.Singleton.NumCollections(Collection.Rarity.Common), GameManager.Singleton.Jumps));
 			}
+			if (GL.LastColor.a > 0f)
+			{
+				b.AppendLine("screen overlay: alpha " + GL.LastColor.a.ToString("F2"));
+			}
 			b.AppendLine("gems: " + Balance(StorePackages.MAIN_CURRENCY_ITEM_ID) + " stars: " + Balance(StorePackages.SOFT_CURRENCY_ITEM_ID) + " tokens: " + Balance(StorePackages.TOKEN_CURRENCY_ITEM_ID));
 			return b.ToString();
 		}

@@ -237,6 +237,17 @@ namespace Host
 			generator.zoneStartPrefab = zoneStartPrefab.GetComponent<ZoneStart>();
 			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(200f, 40f, enemyPrefab), Zone(40f, 10f, asteroidPrefab) };
 			Ship(root);
+			GameObject chaser = (GameObject)UnityEngine.Object.Instantiate(enemyPrefab);
+			chaser.transform.parent = root.transform;
+			HyperspaceMovement chase = chaser.GetComponent<HyperspaceMovement>();
+			chase.comeFromBehind = true;
+			chase.startDistance = 100f;
+			chase.moveRange = 5f;
+			chase.speed = 20f;
+			chaser.GetComponent<WarpShip>().weapon = null;
+			RadialWorldObjectIndicator indicator = Scenes.Child(root, "chaserIndicator").AddComponent<RadialWorldObjectIndicator>();
+			indicator.worldTarget = chase;
+			indicator.indicator = Scenes.Child(indicator.gameObject, "behindArrow").transform;
 			GameObject pig = Scenes.Child(root, "spacePig", typeof(HyperspaceMovement));
 			pig.GetComponent<HyperspaceMovement>().startDistance = 60f;
 			pig.GetComponent<HyperspaceMovement>().startDepth = 8f;

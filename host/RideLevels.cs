@@ -195,7 +195,7 @@ namespace Host
 			return go.AddComponent<T>();
 		}
 
-		/// <summary>Five bats at 10 to 48, a bounce apart, that pay a star each, a crab at 60 that hurts from the side and one at 69 to land on, an obstacle at 80, a projectile spawner at 100 firing back along the floor, a bomb at 118 armed by a toggle trigger at 110 beside a crab, a vanishing platform over the pit at 135 to 141.</summary>
+		/// <summary>Five bats at 10 to 48, a bounce apart, that pay a star each, a crab at 60 that hurts from the side and snaps its claw, splashing sand, as the hero nears, and one at 69 to land on, an obstacle at 80, a projectile spawner at 100 firing back along the floor, a bomb at 118 armed by a toggle trigger at 110 beside a crab, a vanishing platform over the pit at 135 to 141.</summary>
 		static void Combat(GameObject root, Player hero)
 		{
 			hero.health = 5;
@@ -216,6 +216,16 @@ namespace Host
 			Enemy crab = Ent<Enemy>(root, "crab", new Vector3(60, 0.5f, 0), new Vector3(1, 1, 4), false);
 			crab.moveBehavior = Enemy.MoveBehavior.Stationary;
 			crab.damageOrientation = Vector3.left;
+			crab.anim = crab.gameObject.AddComponent<Animation>();
+			crab.startledAnimationName = "snap";
+			AnimationEffects effects = crab.gameObject.AddComponent<AnimationEffects>();
+			effects.nodes.Add(Scenes.Child(crab.gameObject, "claw").transform);
+			effects.nodes[0].localPosition = new Vector3(-0.5f, 0.5f, 0);
+			GameObject sand = Asset("sandSplash", 0.2f, true);
+			AnimationClip snap = new AnimationClip();
+			snap.AddEvent(new AnimationEvent { functionName = "bindNode", intParameter = 0 });
+			snap.AddEvent(new AnimationEvent { functionName = "positionEffect", objectReferenceParameter = sand });
+			crab.anim.AddClip(snap, "snap");
 			Enemy landingCrab = Ent<Enemy>(root, "landingCrab", new Vector3(68.8f, 0.5f, 0), new Vector3(1.6f, 1, 4), false);
 			landingCrab.moveBehavior = Enemy.MoveBehavior.Stationary;
 			landingCrab.damageOrientation = Vector3.left;
@@ -425,7 +435,7 @@ namespace Host
 			lift.startTarget = Scenes.Child(root, "liftDock");
 		}
 
-		/// <summary>A runner camera turned to the hero's back by a camera switch at 8, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star, a swimming fish, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a snake at 45 and a weapon rack.</summary>
+		/// <summary>A runner camera turned to the hero's back by a camera switch at 8, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star, a swimming fish, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
 		static void MoreObjects(GameObject root, Player hero)
 		{
 			root.transform.Find("Main Camera").gameObject.SetActive(false);
@@ -443,6 +453,11 @@ namespace Host
 			ScreenAspectRatioFOV fov = view.AddComponent<ScreenAspectRatioFOV>();
 			fov.defaultScreenWidth = 2f;
 			fov.defaultScreenHeight = 1f;
+			ColorFade flash = view.AddComponent<ColorFade>();
+			flash.start = 1f;
+			flash.end = 0f;
+			flash.enabled = false;
+			RunnerLevels.Box(root, "flash", new Vector3(40, 3, 0), new Vector3(1, 10, 4), true).AddComponent<GameTrigger>().Action = new EventDelegate(flash, "RestartEffect");
 			RunnerLevels.Box(root, "cameraSwitch", new Vector3(8, 3, 0), new Vector3(1, 10, 4), true).AddComponent<CameraSwitch>().type = CameraSwitch.Type.Back;
 
 			WorldObjectIndicator marker = Scenes.Child(root, "chestMarker").AddComponent<WorldObjectIndicator>();

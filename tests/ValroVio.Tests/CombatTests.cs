@@ -22,6 +22,8 @@ namespace ValroVio.Tests
 			Assert.Equal(5, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
 			Assert.Equal(1, GameManager.Singleton.Spins);
 			Assert.True(Gone("bat4"));
+			Play.Until(() => !Gone("sandSplash(Clone)"), 100);
+			Assert.Equal(GameObject.Find("claw").transform.position, GameObject.Find("sandSplash(Clone)").transform.position);
 
 			Play.Until(() => hero.health == 4, 300);
 			Device.Run("tap", System.IO.TextWriter.Null);

@@ -14,10 +14,12 @@ namespace ValroVio.Tests
 		{
 			Play.LoadLevel(HyperspaceScenes.Hyperspace, 7);
 			int bestStreak = 0;
-			bool turbo = false, loot = false;
+			bool turbo = false, loot = false, chaserBehind = false;
 			SpacePigWarpEnemy pig = null;
+			GameObject arrow = Object.FindObjectOfType<RadialWorldObjectIndicator>().indicator.gameObject;
 			Assert.True(Boot.RunUntil(() =>
 			{
+				chaserBehind |= arrow.activeSelf;
 				pig = pig ?? Object.FindObjectOfType<SpacePigWarpEnemy>();
 				bestStreak = Mathf.Max(bestStreak, GameManager.Singleton.KillStreak);
 				turbo |= Object.FindObjectOfType<SplinePathMeshBuilder>().renderer.material?.name == "turbo";
@@ -28,7 +30,7 @@ namespace ValroVio.Tests
 			Device.Run("hold", TextWriter.Null);
 			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-win")), 500));
 			Assert.Equal(3, HyperspaceShip.Singleton.health);
-			Assert.True(bestStreak > 0 && turbo && loot);
+			Assert.True(bestStreak > 0 && turbo && loot && chaserBehind);
 			Assert.Empty(Play.Errors());
 		}
 

@@ -147,6 +147,14 @@ namespace UnityEngine
 			{
 				Call(b, "LateUpdate", null, false);
 			}
+			GL.BeginFrame();
+			foreach (MonoBehaviour b in Live())
+			{
+				if (Find(b.GetType(), "OnPostRender", 0) != null && b.GetComponent<Camera>()?.enabled == true)
+				{
+					Call(b, "OnPostRender", null, false);
+				}
+			}
 			ResumeCoroutines(typeof(WaitForEndOfFrame));
 			RunDestroys();
 			RunLoads();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GL (low-level drawing): accepts the calls and draws nothing.
+// Stand-in for UnityEngine.GL (low-level drawing): draws nothing, but keeps the colour of this frame's last drawing (clear when nothing drew), which the host shows.
 namespace UnityEngine
 {
 	public static class GL
@@ -30,8 +30,16 @@ namespace UnityEngine
 		{
 		}
 
+		public static Color LastColor { get; private set; }
+
+		internal static void BeginFrame()
+		{
+			LastColor = default(Color);
+		}
+
 		public static void Color(Color c)
 		{
+			LastColor = c;
 		}
 
 		public static void Vertex3(float x, float y, float z)
