@@ -71,7 +71,7 @@ namespace Host
 			return pickup;
 		}
 
-		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255 and a crab at 275 in the laser's path.</summary>
+		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, a bat at 120 the sidekick zaps, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255 and a crab at 275 in the laser's path.</summary>
 		static void Pickups(GameObject root, Player hero)
 		{
 			hero.jetpack = Ability<Jetpack>(hero, "jetpack");
@@ -107,6 +107,12 @@ namespace Host
 			hero.sidekick.sidearmAnchor = Scenes.Child(hero.gameObject, "sidearmAnchor").transform;
 			hero.sidekick.weapon = Scenes.Child(sidekick, "blaster").AddComponent<Weapon>();
 			hero.sidekick.groundAttackTrail = sidekick.GetComponent<LineRenderer>();
+			hero.sidekick.groundEffectPrefab = Asset("zapSpark", 0.2f, true);
+			hero.sidekick.groundImpactPrefab = Asset("zapImpact", 0.2f, true);
+			Enemy bat = Ent<Enemy>(root, "zapBat", new Vector3(120, 5, 0), Vector3.one, true);
+			bat.moveBehavior = Enemy.MoveBehavior.Stationary;
+			bat.health = 3;
+			bat.gameObject.AddComponent<SidekickTarget>().type = SidekickTarget.Action.Attack;
 			Engine.BuildingAssets = true;
 			Weapon laser = new GameObject("laser").AddComponent<LaserWeapon>();
 			laser.iconName = "laser";

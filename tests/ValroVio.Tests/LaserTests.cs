@@ -8,6 +8,19 @@ namespace ValroVio.Tests
 	public class LaserTests
 	{
 		[Fact]
+		public void TheSidekickZapsTheBatItTargetsWithLightning()
+		{
+			Player hero = Play.StartLevel("pickups1");
+			GameObject bat = GameObject.Find("zapBat");
+			Play.Until(() => hero.sidekick.groundAttackTrail.enabled, 2000);
+			Assert.True(bat.activeInHierarchy);
+			Play.Until(() => !bat.activeInHierarchy, 10);
+			Assert.NotNull(GameObject.Find("zapImpact(Clone)"));
+			Assert.True(hero.transform.position.x < 120f);
+			Assert.Empty(Play.Errors());
+		}
+
+		[Fact]
 		public void TheSidekicksLaserFromTheWeaponPickupDamagesTheCrabAlongItsPath()
 		{
 			Player hero = Play.StartLevel("pickups1");
