@@ -134,7 +134,7 @@ namespace Host
 			}
 			if (GL.LastColor.a > 0f)
 			{
-				b.AppendLine("screen overlay: alpha " + GL.LastColor.a.ToString("F2"));
+				b.AppendLine(string.Format("screen overlay: rgba {0:F2} {1:F2} {2:F2} {3:F2}", GL.LastColor.r, GL.LastColor.g, GL.LastColor.b, GL.LastColor.a));
 			}
 			b.AppendLine("gems: " + Balance(StorePackages.MAIN_CURRENCY_ITEM_ID) + " stars: " + Balance(StorePackages.SOFT_CURRENCY_ITEM_ID) + " tokens: " + Balance(StorePackages.TOKEN_CURRENCY_ITEM_ID));
 			return b.ToString();

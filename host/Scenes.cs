@@ -138,9 +138,33 @@ namespace Host
 			{
 				GameObject fade = Child(root, name);
 				ScreenFade screenFade = fade.AddComponent<ScreenFade>();
-				screenFade.startEffect = Child(fade, "startEffect");
-				screenFade.endEffect = Child(fade, "endEffect");
+				screenFade.startEffect = FadeEffect(fade, "startEffect", true);
+				screenFade.endEffect = FadeEffect(fade, "endEffect", false);
 			}
+		}
+
+		/// <summary>A camera drawing its fade over the screen: a spotlight's hole or a spiral's width tweening between shut (black) and open.</summary>
+		static GameObject FadeEffect(GameObject fade, string name, bool opening)
+		{
+			GameObject effect = Child(fade, name, typeof(Camera));
+			TweenPosition centre = effect.AddComponent<TweenPosition>();
+			centre.from = centre.to = new Vector3(0.5f, 0.5f, 0);
+			TweenScale size = effect.AddComponent<TweenScale>();
+			bool spiral = fade.name == "spiral";
+			size.from = opening != spiral ? Vector3.zero : Vector3.one;
+			size.to = Vector3.one - size.from;
+			if (!spiral)
+			{
+				effect.AddComponent<Spotlight>();
+				return effect;
+			}
+			Spiral draw = effect.AddComponent<Spiral>();
+			draw.tweenPos = centre;
+			draw.tweenWidth = size;
+			draw.tweenGrowth = effect.AddComponent<TweenScale>();
+			draw.tweenSpirals = effect.AddComponent<TweenScale>();
+			draw.tweenSpirals.from = draw.tweenSpirals.to = new Vector3(0, 1, 1);
+			return effect;
 		}
 
 		static object MakeWidget(GameObject parent, string name, Type type)

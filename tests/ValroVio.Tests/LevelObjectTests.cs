@@ -84,7 +84,7 @@ namespace ValroVio.Tests
 			Assert.True(spark.time < 0f);
 			Transform owl = GameObject.Find("owl").transform;
 			Assert.True(Vector3.Dot(owl.forward, (Player.Singleton.transform.position - owl.position).normalized) > 0.99f);
-			Play.Until(() => GL.LastColor.a == 1f, 300);
+			Play.Until(() => GL.LastColor == Color.white, 300);
 			Play.Until(() => GL.LastColor.a == 0f, 60);
 			Play.Until(() => GameObject.Find("snake").transform.position.z > 1f, 300);
 			Play.Until(() => GameObject.Find("arrow") == null, 300);

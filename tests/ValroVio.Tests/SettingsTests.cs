@@ -135,11 +135,14 @@ namespace ValroVio.Tests
 			int completed = 0;
 			Play.StartToMainMenu(Play.NewData());
 			EventManager.OnCompletedStartFade += () => completed++;
+			Assert.Equal(Color.black, GL.LastColor);
 			Engine.Step(60);
 			Assert.True(completed > 0);
 			Assert.False(Find<ScreenFade>("spotlight").startEffect.activeSelf);
+			Assert.Equal(0f, GL.LastColor.a);
 		}
-			[Fact]
+
+		[Fact]
 		public void MechanicTutorialShowsOnceAcrossStartsAndItsTipPausesTheRun()
 		{
 			string data = Play.NewData();
@@ -288,7 +291,8 @@ namespace ValroVio.Tests
 			Assert.Equal(30, Application.targetFrameRate);
 			Assert.InRange(follower.transform.position.x, 4.8f, 5.2f);
 		}
-			[Fact]
+
+		[Fact]
 		public void LevelPreviewButtonOpensThePreviewOfItsLevelAndItsVideo()
 		{
 			Play.StartToMainMenu(Play.NewData());

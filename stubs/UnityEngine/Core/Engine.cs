@@ -150,7 +150,7 @@ namespace UnityEngine
 			GL.BeginFrame();
 			foreach (MonoBehaviour b in Live())
 			{
-				if (Find(b.GetType(), "OnPostRender", 0) != null && b.GetComponent<Camera>()?.enabled == true)
+				if (b.startCalled && Find(b.GetType(), "OnPostRender", 0) != null && b.GetComponent<Camera>()?.enabled == true)
 				{
 					Call(b, "OnPostRender", null, false);
 				}
