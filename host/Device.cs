@@ -131,6 +131,8 @@ namespace Host
 			{
 				Vector3 p = Player.Singleton.transform.position;
 				b.AppendLine(string.Format("player: x {0:F1} y {1:F1} health {2} active {3} grounded {4}; game {5}, stars {6}, jumps {7}", p.x, p.y, Player.Singleton.health, Player.Singleton.gameObject.activeSelf, Player.Singleton.IsGrounded, GameManager.Singleton.State, GameManager.Singleton.NumCollections(Collection.Rarity.Common), GameManager.Singleton.Jumps));
+				IEnumerable<Collider> near = UnityEngine.Object.FindObjectsOfType<Collider>().Where(c => c.gameObject != Player.Singleton.gameObject && Mathf.Abs(c.transform.position.x - p.x) < 10f);
+				b.AppendLine("near: " + string.Join(" ", near.Select(c => string.Format("{0} ({1:F0}, {2:F0})", c.name, c.transform.position.x, c.transform.position.y))));
 			}
 			if (GL.LastColor.a > 0f)
 			{
