@@ -26,6 +26,8 @@ namespace Host
 
 				lootPrefab = Ent("healthLoot", typeof(SphereCollider), typeof(HyperspaceMovement), typeof(HealthPickup));
 				lootPrefab.GetComponent<SphereCollider>().isTrigger = true;
+				lootPrefab.GetComponent<HyperspaceMovement>().startDepth = 5f;
+				lootPrefab.GetComponent<SphereCollider>().radius = 1f;
 
 				enemyPrefab = Ent("warpShip", typeof(SphereCollider), typeof(MeshRenderer), typeof(Rigidbody), typeof(HyperspaceMovement), typeof(WarpShip));
 				enemyPrefab.GetComponent<Rigidbody>().isKinematic = true;
@@ -208,6 +210,7 @@ namespace Host
 			movement.faceForward = true;
 			HyperspaceShip hyperspaceShip = ship.AddComponent<HyperspaceShip>();
 			hyperspaceShip.health = 3;
+			hyperspaceShip.damageOnImpact = false;
 			hyperspaceShip.tiltSensitivity = 40f;
 			hyperspaceShip.weapon = WeaponChild(ship, shipProjectile, 0.25f);
 			hyperspaceShip.targetLine = Scenes.Child(root, "targetLine", typeof(LineRenderer)).AddComponent<SplineLineRenderer>();
@@ -235,13 +238,13 @@ namespace Host
 			}
 			generator.endGate = endGatePrefab.transform;
 			generator.zoneStartPrefab = zoneStartPrefab.GetComponent<ZoneStart>();
-			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(200f, 40f, enemyPrefab), Zone(40f, 10f, asteroidPrefab) };
+			generator.zones = new[] { Zone(40f, 20f, tutorialPrefab), Zone(20f, 10f, asteroidPrefab), Zone(60f, 20f, lootPrefab), Zone(120f, 40f, enemyPrefab), Zone(40f, 10f, asteroidPrefab) };
 			Ship(root);
 			GameObject chaser = (GameObject)UnityEngine.Object.Instantiate(enemyPrefab);
 			chaser.transform.parent = root.transform;
 			HyperspaceMovement chase = chaser.GetComponent<HyperspaceMovement>();
 			chase.comeFromBehind = true;
-			chase.startDistance = 100f;
+			chase.startDistance = 150f;
 			chase.moveRange = 5f;
 			chase.speed = 20f;
 			chaser.GetComponent<WarpShip>().weapon = null;

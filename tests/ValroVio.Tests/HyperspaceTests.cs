@@ -10,16 +10,17 @@ namespace ValroVio.Tests
 	public class HyperspaceTests
 	{
 		[Fact]
-		public void HyperspaceShipKillsWarpShipsIntoTurboSteersPastTheAsteroidsAndWinsAtTheEndGate()
+		public void HyperspaceShipIsHealedByLootKillsWarpShipsIntoTurboSteersPastTheAsteroidsAndWinsAtTheEndGate()
 		{
 			Play.LoadLevel(HyperspaceScenes.Hyperspace, 7);
 			int bestStreak = 0;
-			bool turbo = false, loot = false, chaserBehind = false;
+			bool turbo = false, loot = false, chaserBehind = false, hurt = false;
 			SpacePigWarpEnemy pig = null;
 			GameObject arrow = Object.FindObjectOfType<RadialWorldObjectIndicator>().indicator.gameObject;
 			Assert.True(Boot.RunUntil(() =>
 			{
 				chaserBehind |= arrow.activeSelf;
+				hurt |= HyperspaceShip.Singleton.health < 3;
 				pig = pig ?? Object.FindObjectOfType<SpacePigWarpEnemy>();
 				bestStreak = Mathf.Max(bestStreak, GameManager.Singleton.KillStreak);
 				turbo |= Object.FindObjectOfType<SplinePathMeshBuilder>().renderer.material?.name == "turbo";
@@ -30,7 +31,7 @@ namespace ValroVio.Tests
 			Device.Run("hold", TextWriter.Null);
 			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-win")), 500));
 			Assert.Equal(3, HyperspaceShip.Singleton.health);
-			Assert.True(bestStreak > 0 && turbo && loot && chaserBehind);
+			Assert.True(bestStreak > 0 && turbo && loot && chaserBehind && hurt);
 			Assert.Empty(Play.Errors());
 		}
 
@@ -53,7 +54,7 @@ namespace ValroVio.Tests
 		{
 			Play.LoadLevel(HyperspaceScenes.Hyperspace, 7);
 			Assert.True(Boot.RunUntil(() => HyperspaceShip.Singleton.health == 2, 1500));
-			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-lose")), 500));
+			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-lose")), 1500));
 			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && HyperspaceShip.Singleton.health == 3, 500));
 		}
 
