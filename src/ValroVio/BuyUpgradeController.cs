@@ -94,15 +94,15 @@ namespace ValroVio
         private void OnBuy() {
             if(CanAffordUpgrade())
             {
-                GameStore.Singleton.BuyItem(StorePackages.GetUpgrades(type)[level].ItemId, "upgrade");
+                GameStore.Singleton.BuyItem(NextUpgrade().ItemId, "upgrade");
             }
         }
 
         // Listen for any store events related to Purchasable Item changes
         private void onItemPurchased(Soomla.Store.PurchasableVirtualItem pvi, string payload)
         {
-            VirtualGood[] upgrades = StorePackages.GetUpgrades(type);
-            if(level < upgrades.Length && pvi.ItemId == upgrades[level].ItemId)
+            VirtualGood next = NextUpgrade();
+            if(next != null && pvi.ItemId == next.ItemId)
             {
                 UpdateUpgradeLevel();
                 EventManager.TriggerBoostUpgraded(type, level);
@@ -122,8 +122,15 @@ namespace ValroVio
 
         private bool CanAffordUpgrade()
         {
+            VirtualGood next = NextUpgrade();
+            return next != null && GameStore.Singleton.CanAffordItem(next.ItemId);
+        }
+
+        // The upgrade the buy button sells: the first one not owned, or null once maximized.
+        private VirtualGood NextUpgrade()
+        {
             VirtualGood[] upgrades = StorePackages.GetUpgrades(type);
-            return level < upgrades.Length && GameStore.Singleton.CanAffordItem(upgrades[level].ItemId);
+            return level < upgrades.Length ? upgrades[level] : null;
         }
     }
 }
