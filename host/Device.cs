@@ -34,14 +34,10 @@ namespace Host
 					Engine.Step();
 					break;
 				case "click":
-					GameObject button = FindButton(words[1]);
-					if (button == null)
+					if (TouchButton(words[1], "OnClick", null, output))
 					{
-						output.WriteLine("no button " + words[1]);
-						break;
+						Engine.Step();
 					}
-					UICamera.Notify(button, "OnClick", null);
-					Engine.Step();
 					break;
 				case "slide":
 					UnityEngine.Object.FindObjectsOfType<UISlider>().First(u => u.name == words[1]).value = float.Parse(words[2]);
@@ -61,7 +57,7 @@ namespace Host
 				case "release":
 					if (words.Length > 1)
 					{
-						UICamera.Notify(FindButton(words[1]), "OnPress", words[0] == "hold");
+						TouchButton(words[1], "OnPress", words[0] == "hold", output);
 					}
 					Touch(words[0] == "hold");
 					break;
@@ -109,6 +105,27 @@ namespace Host
 			}
 			Touch(false);
 			Input.mousePosition = start;
+		}
+
+		/// <summary>Sends a touch's message to the named button; one whose collider is off (or missing) takes no touch. False when there is no such button.</summary>
+		static bool TouchButton(string name, string message, object arg, TextWriter output)
+		{
+			GameObject button = FindButton(name);
+			if (button == null)
+			{
+				output.WriteLine("no button " + name);
+				return false;
+			}
+			Collider collider = button.GetComponent<Collider>();
+			if (collider == null || !collider.enabled)
+			{
+				output.WriteLine(name + " is disabled: it takes no touch");
+			}
+			else
+			{
+				UICamera.Notify(button, message, arg);
+			}
+			return true;
 		}
 
 		public static GameObject FindButton(string name)

@@ -110,6 +110,8 @@ namespace ValroVio.Tests
 			Play.Click("tokenPack1");
 			Assert.Equal("PurchaseHardMenu", ScreenManager.CurrentScreen);
 			Assert.Equal(0, Play.Balance(Tokens));
+			Play.Click("closeButton");
+			Play.Until(() => ScreenManager.CurrentScreen == "DailyChallengeTokens");
 			Play.Click("tokenPack0");
 			Assert.Equal(3, Play.Balance(Tokens));
 			Assert.NotNull(GameObject.Find("token2"));

@@ -33,12 +33,13 @@ namespace ValroVio.Tests
 			Assert.True(Boot.RunUntil(condition, maxFrames), "waited in vain; log: " + string.Join("\n", Engine.Log.TakeLast(20)));
 		}
 
-		/// <summary>Clicks a button the player sees: a frame has shown it.</summary>
+		/// <summary>Clicks a button the player sees and can touch: a frame has shown it.</summary>
 		public static void Click(string button)
 		{
 			Engine.Step();
-			Assert.NotNull(Device.FindButton(button));
-			Device.Run("click " + button, TextWriter.Null);
+			StringWriter said = new StringWriter();
+			Device.Run("click " + button, said);
+			Assert.Equal("", said.ToString());
 		}
 
 		public static void Do(string command)

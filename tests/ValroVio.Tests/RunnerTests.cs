@@ -19,9 +19,13 @@ namespace ValroVio.Tests
 			Assert.Equal("10", Play.Screen<LevelSelectMenu>().levelButtons[1].buyUnlockLabel.text);
 
 			Play.Until(() => Device.FindButton("level2BuyUnlock") != null);
+			Play.Do("click level2");
+			Engine.Step(200);
+			Assert.Equal("LevelSelectMenu", ScreenManager.CurrentScreen);
 			Play.Click("level2BuyUnlock");
 			Assert.Equal(0, Play.Balance(Gem));
 			Assert.Equal(LevelManager.LevelState.Unlocked, LevelManager.Singleton.GetLockState("level2"));
+			Play.Until(() => Device.FindButton("level2").GetComponent<Collider>().enabled);
 			Play.Click("level2");
 			Play.Until(() => Play.Screen<PreGameMenu>() != null);
 			Engine.Step(2);
