@@ -56,7 +56,7 @@ namespace Host
 			star.AddComponent<Collection>().collectedPrefab = flyingStar;
 		}
 
-		/// <summary>A level (the second opens with an intro and has a ball smash tip up in the air at x 10): start at x 0, a jump tip at 3, a fog volume over the first gap, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
+		/// <summary>A level (the second opens with an intro and has a ball smash tip up in the air at x 10): start at x 0, a jump tip at 3, a fog volume over the first gap, platforms to x 60 with gaps at 24 to 27 and 40 to 43, two stars up high at 19 and 21 that only a magnet reaches, the checkpoint at 30 between them, the finish at 55.</summary>
 		internal static void Build(bool intro)
 		{
 			GameObject root = Scenes.Root("Level");
@@ -71,6 +71,8 @@ namespace Host
 			{
 				Star(root, i, 6 + 3 * i, 1);
 			}
+			Star(root, 5, 19, 4);
+			Star(root, 6, 21, 4);
 			Box(root, "keyHigh", new Vector3(12, 5, 0), Vector3.one, true).AddComponent<Collectable>();
 			Box(root, "key", new Vector3(20, 1, 0), Vector3.one, true).AddComponent<Collectable>();
 
@@ -96,7 +98,7 @@ namespace Host
 			root.SetActive(true);
 		}
 
-		/// <summary>The hero with its children and tweens at the level start, and the camera following it.</summary>
+		/// <summary>The hero with its children (the magnet off, on a kinematic body of its own so its touches are not the hero's), its tweens at the level start, and the camera following it.</summary>
 		public static Player Hero(GameObject root, Vector3 position)
 		{
 			GameObject player = Scenes.Child(root, "Player");
@@ -111,6 +113,11 @@ namespace Host
 			hero.movementSpeed = 1f;
 			hero.jumpForce = 10f;
 			MenuScenes.Hat(hero.body.gameObject);
+			GameObject magnet = Scenes.Child(player, "magnet", typeof(Rigidbody));
+			magnet.GetComponent<Rigidbody>().isKinematic = true;
+			hero.magnet = magnet.AddComponent<Magnet>();
+			magnet.GetComponent<SphereCollider>().isTrigger = true;
+			magnet.SetActive(false);
 			GameObject tweens = Scenes.Child(player, "tweens");
 			hero.expandTween = ScaleTween(tweens, 1.2f);
 			hero.shrinkTween = ScaleTween(tweens, 0.8f);

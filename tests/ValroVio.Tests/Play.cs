@@ -62,15 +62,15 @@ namespace ValroVio.Tests
 			return Screen<LevelSelectMenu>();
 		}
 
-		/// <summary>Through level select and pre-game into a running level, tutorials off as the settings offer.</summary>
-		public static void ToLevel(string data, string level)
+		/// <summary>Through level select and pre-game (choosing the boost, which the first pre-game's tutorial holds to the shield) into a running level, tutorials off as the settings offer.</summary>
+		public static void ToLevel(string data, string level, string boostButton = "shieldButton")
 		{
 			ToLevelSelect(data);
 			GameManager.Singleton.EnableTutorials = false;
 			Click(level);
 			Until(() => Screen<PreGameMenu>() != null);
 			Engine.Step(2);
-			Click("shieldButton");
+			Click(boostButton);
 			Click("playButton");
 			Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton != null && Player.Singleton.gameObject.activeSelf);
 		}

@@ -120,6 +120,19 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
+		public void TheMagnetBoostPullsInStarsOffTheHerosPath()
+		{
+			string data = Play.NewData();
+			Play.ToLevel(data, "level1");
+			Play.ToLevel(data, "level1", "magnetButton");
+			Play.Until(() => Device.FindButton("boostButton") != null, 500);
+			Assert.Equal(5, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Play.Click("boostButton");
+			Play.RunTo(20f);
+			Assert.Equal(8, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+		}
+
+		[Fact]
 		public void ThePauseInputPausesAndTheMenuResumesRestartsOrLeaves()
 		{
 			Play.ToLevel(Play.NewData(), "level1");
