@@ -295,20 +295,18 @@ namespace ValroVio.Tests
 		[Fact]
 		public void LevelPreviewButtonOpensThePreviewOfItsLevelAndItsVideo()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			GameObject button = Scenes.Root("level2Button");
-			LevelButton level = button.AddComponent<LevelButton>();
-			level.levelId = "level2";
-			level.previewButton = Scenes.Child(button, "previewButton", typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>();
-			button.SetActive(true);
-			Engine.Step();
-			level.previewButton.gameObject.SetActive(true);
-			Play.Click("previewButton");
+			Play.ToLevelSelect(Play.NewData());
+			Play.Until(() => Device.FindButton("level2Preview") != null);
+			Play.Click("level2Preview");
 			Engine.Step(2);
 			Assert.Equal("LevelPreviewMenu", ScreenManager.CurrentScreen);
+			Assert.Equal("Level 2", Play.Screen<LevelPreviewMenu>().levelTitle.text);
 			Assert.DoesNotContain(Object.FindObjectsOfType<UISprite>(), u => u.name == "level1Preview");
 			Play.Click("watchButton");
 			Assert.Contains("OpenURL: https://www.youtube.com/watch?v=level2video", Engine.Log);
+			Play.Click("closeButton");
+			Play.Until(() => Play.Screen<LevelPreviewMenu>() == null);
+			Assert.Equal("LevelSelectMenu", ScreenManager.CurrentScreen);
 		}
 	}
 }
