@@ -142,6 +142,8 @@ namespace Host
 			menu.currencyBank = StoreScenes.Counter(menu.gameObject, "gemBank", CurrencyBank.CurrencyType.HardCurrency);
 			GameObject pages = Scenes.Child(menu.gameObject, "pages", typeof(PageScrollView));
 			menu.slider = Scenes.Widget<UISlider>(menu.gameObject, "slider");
+			menu.dailyChallengeButton = Scenes.Widget<UIButton>(menu.gameObject, "dailyChallengeButton");
+			Scenes.Widget<UILabel>(menu.dailyChallengeButton.gameObject, "timeleft");
 			pages.GetComponent<PageScrollView>().horizontalScrollBar = menu.slider;
 			List<LevelButton> buttons = new List<LevelButton>();
 			foreach (LevelDescription level in Scenes.prefabs.levelManager.GetComponents<LevelDescription>())

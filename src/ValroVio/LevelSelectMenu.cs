@@ -103,6 +103,8 @@ namespace ValroVio
 
 			EventManager.OnLevelSelected += OnLevelSelected;
 			EventManager.OnCompletedEndFade += OnCompletedEndFade;
+
+			InvokeRepeating("UpdateDailyChallengeTimer", 0f, 1.0f);
 			
 			// set up localization
 			LanguageManager.SetDontDestroyOnLoad();

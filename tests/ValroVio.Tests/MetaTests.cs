@@ -83,6 +83,16 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
+		public void LevelSelectCountsDownToTheNextDailyChallenge()
+		{
+			Play.ToLevelSelect(Play.NewData());
+			TimeSpan shown = TimeSpan.Parse(Label("timeleft"));
+			System.Threading.Thread.Sleep(1100);
+			Engine.Step(50);
+			Assert.True(TimeSpan.Parse(Label("timeleft")) < shown);
+		}
+
+		[Fact]
 		public void DailyChallengeSpendsTokensPaysRewardsOnceAndSellsTokenPacks()
 		{
 			Play.StartToMainMenu(Play.NewData());
