@@ -14,7 +14,19 @@ namespace Host
 			Scenes.dressing["PreGameMenu"] = DressPreGame;
 			Scenes.dressing["Game"] = DressGame;
 			Scenes.dressing["WinMenu"] = DressWin;
-			Scenes.dressing["ReviveMenu"] = screen => ((ReviveMenu)screen).levelProgress = Scenes.Widget<LevelProgressBar>(screen.gameObject, "levelProgress");
+			Scenes.dressing["ReviveMenu"] = DressRevive;
+		}
+
+		/// <summary>The revive screen: its main window, hidden on a revive, holds the buttons, the price and the countdown.</summary>
+		static void DressRevive(ScreenController screen)
+		{
+			ReviveMenu menu = (ReviveMenu)screen;
+			menu.levelProgress = Scenes.Widget<LevelProgressBar>(menu.gameObject, "levelProgress");
+			Scenes.Fill(menu);
+			foreach (Component part in new Component[] { menu.buyButton, menu.closeButton, menu.rewardedVideoButton, menu.priceLabel, menu.countdown })
+			{
+				part.transform.SetParent(menu.mainWindow.transform, false);
+			}
 		}
 
 		static void Medals(GameObject root, List<UILabel> labels, List<Transform> earned, List<Transform> missing, List<Transform> effects)

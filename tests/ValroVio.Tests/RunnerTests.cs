@@ -96,6 +96,7 @@ namespace ValroVio.Tests
 			Play.Until(() => Play.Screen<ReviveMenu>() != null);
 			Engine.Step(2);
 			Play.Click("buyButton");
+			Play.Do("click buyButton");
 			Assert.Equal(GameManager.NEW_INSTALL_GEMS - 4, Play.Balance(Gem));
 			Assert.Equal(0, Play.Balance(StorePackages.REVIVE_ID));
 			Play.Until(() => Player.Singleton.gameObject.activeSelf && GameManager.Singleton.State == GameManager.GameState.Started);
