@@ -56,7 +56,7 @@ namespace Host
 			star.AddComponent<Collection>().collectedPrefab = flyingStar;
 		}
 
-		/// <summary>A level (the second opens with an intro and has a ball smash tip up in the air at x 10): start at x 0, a jump tip at 3, a fog volume over the first gap, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55.</summary>
+		/// <summary>A level (the second opens with an intro and has a ball smash tip up in the air at x 10): start at x 0, a jump tip at 3, a fog volume over the first gap, platforms to x 60 with gaps at 24 to 27 and 40 to 43, the checkpoint at 30 between them, the finish at 55 (to the win screen; the second's to the replay screen first).</summary>
 		internal static void Build(bool intro)
 		{
 			GameObject root = Scenes.Root("Level");
@@ -84,7 +84,7 @@ namespace Host
 			Box(root, "boundary", new Vector3(30, -20, 0), new Vector3(200, 4, 20), true).AddComponent<LevelBoundary>();
 			LevelContinued finish = Box(root, "finish", new Vector3(55, 1, 0), new Vector3(1, 6, 4), true).AddComponent<LevelContinued>();
 			finish.isLevelEnd = true;
-			finish.nextSceneName = "WinMenu";
+			finish.nextSceneName = intro ? "ReplayMenu" : "WinMenu";
 
 			if (intro)
 			{

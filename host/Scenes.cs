@@ -22,7 +22,7 @@ namespace Host
 		};
 
 		/// <summary>Full screens, which hold the "spotlight" and "spiral" fades.</summary>
-		static readonly string[] fadeScreens = { "IntroMenu", "MainMenu", "LevelSelectMenu", "PreGameMenu", "WinMenu", "WinBossMenu", "IntroCinematic" };
+		static readonly string[] fadeScreens = { "IntroMenu", "MainMenu", "LevelSelectMenu", "PreGameMenu", "WinMenu", "WinBossMenu", "IntroCinematic", "ReplayMenu" };
 
 		public static Prefabs prefabs;
 

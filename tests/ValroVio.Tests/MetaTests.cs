@@ -164,19 +164,26 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void ARunIsRecordedAndTheReplayMenuPlaysAndSharesIt()
+		public void Level2sFinishShowsTheReplayMenuThatPlaysAndSharesTheRunAndClosesToItsResults()
 		{
-			Play.ToLevel(Play.NewData(), "level1");
+			string data = Play.NewData();
+			Play.StartToMainMenu(data);
+			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Lock, (int)LevelManager.LevelState.Completed, "level1");
+			Play.ToLevel(data, "level2");
 			Assert.Equal(1, Logged("Everyplay: recording started"));
-			Play.WinLevel1();
+			Play.WinLevel1("ReplayMenu");
 			Assert.Equal(1, Logged("Everyplay: recording stopped"));
-			ScreenManager.PushScreen("ReplayMenu");
-			Assert.True(Boot.RunUntil(() => UnityEngine.Object.FindObjectOfType<ReplayMenu>() != null));
-			Engine.Step();
+			int stars = Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID);
 			Play.Click("watchReplayButton");
 			Assert.Equal(1, Logged("Everyplay: playing last recording"));
-			UICamera.Notify(UnityEngine.Object.FindObjectOfType<ReplayMenu>().shareReplayButton.gameObject, "OnClick", null);
+			Play.Click("shareReplayButton");
 			Assert.Equal(1, Logged("Everyplay: sharing last recording"));
+			Assert.Equal(stars + 25, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Play.Click("closeButton");
+			Play.Until(() => Play.Screen<WinMenu>() != null);
+			Engine.Step(2);
+			Assert.Equal("Level 2 Complete!", Label("levelCompleteLabel"));
+			Assert.Equal("6/7", Label("scoreEarlyReveal"));
 		}
 
 		[Fact]

@@ -100,14 +100,14 @@ namespace ValroVio.Tests
 			Until(() => Player.Singleton.transform.position.x >= x, 1000);
 		}
 
-		/// <summary>Jumps both gaps of a runner level and runs to its finish.</summary>
-		public static void WinLevel1()
+		/// <summary>Jumps both gaps of a runner level and runs to its finish, until the screen it leads to shows.</summary>
+		public static void WinLevel1(string endScreen = "WinMenu")
 		{
 			RunTo(22.5f);
 			Do("tap");
 			RunTo(38.5f);
 			Do("tap");
-			Until(() => Screen<WinMenu>() != null);
+			Until(() => UnityEngine.Object.FindObjectsOfType<ScreenController>().Any(s => s.name == endScreen));
 			Engine.Step(2);
 		}
 
