@@ -143,8 +143,10 @@ namespace Host
 			LauncherPad pad = RunnerLevels.Box(root, "launcherPad", new Vector3(8, 0.5f, 0), new Vector3(1, 1, 4), true).AddComponent<LauncherPad>();
 			pad.force = new Vector3(6, 12, 0);
 			pad.damageOnImpact = false;
+			pad.canAttack = false;
 			Bounce bounce = RunnerLevels.Box(root, "bouncePad", new Vector3(30, 0.5f, 0), new Vector3(1, 1, 4), true).AddComponent<Bounce>();
 			bounce.minBounceSpeed = 12f;
+			bounce.canAttack = false;
 			Portal portal = RunnerLevels.Box(root, "portal", new Vector3(50, 1, 0), new Vector3(1, 2, 4), true).AddComponent<Portal>();
 			portal.exit = Scenes.Child(root, "portalExit").transform;
 			portal.exit.position = new Vector3(70, 3, 0);

@@ -15,6 +15,14 @@ namespace ValroVio.Tests
 
 		static float Y { get { return Player.Singleton.transform.position.y; } }
 
+		/// <summary>The height the hero's next rise tops out at.</summary>
+		static float Apex()
+		{
+			Play.Until(() => Player.Singleton.cachedRigidbody.velocity.y > 1f, 60);
+			Play.Until(() => Player.Singleton.cachedRigidbody.velocity.y <= 0f, 200);
+			return Y;
+		}
+
 		static void Tap()
 		{
 			Device.Run("tap", TextWriter.Null);
@@ -81,10 +89,10 @@ namespace ValroVio.Tests
 		public void RidesCarryTheHeroAndLetGoAndAfterwardsTheHeroRunsAndJumpsAgain()
 		{
 			Player hero = Play.StartLevel("rides1");
-			RunTo(8);
-			Play.Until(() => Y > 4f, 60);
-			RunTo(30);
-			Play.Until(() => Y > 3f, 40);
+			RunTo(7);
+			Assert.InRange(Apex(), 7.6f, 8f);
+			RunTo(29);
+			Assert.InRange(Apex(), 2.1f, 2.6f);
 			RunTo(49);
 			Play.Until(() => Mathf.Abs(hero.transform.position.x - 70f) < 0.5f && Mathf.Abs(Y - 3f) < 0.5f, 100);
 
