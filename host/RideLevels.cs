@@ -71,7 +71,7 @@ namespace Host
 			return pickup;
 		}
 
-		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, a bat at 120 the sidekick zaps, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255 and a crab at 275 in the laser's path.</summary>
+		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, a bat at 120 the sidekick zaps, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255, a second laser pickup at 262 within the first's countdown and a crab at 275 in the laser's path.</summary>
 		static void Pickups(GameObject root, Player hero)
 		{
 			hero.jetpack = Ability<Jetpack>(hero, "jetpack");
@@ -121,6 +121,10 @@ namespace Host
 			weapon.weaponPrefab = laser;
 			weapon.duration = 3f;
 			weapon.displayName = "LaserLabel";
+			WeaponPickup second = RunnerLevels.Box(root, "weaponPickup2", new Vector3(262, 1, 0), Vector3.one, true).AddComponent<WeaponPickup>();
+			second.weaponPrefab = laser;
+			second.duration = 4f;
+			second.displayName = "LaserLabel";
 			Pickup<ShooterPickup>(root, "shooterPickup2", 255, "ShooterLabel").duration = 3f;
 			Enemy crab = Ent<Enemy>(root, "laserCrab", new Vector3(275, 1, 0), Vector3.one, true);
 			crab.moveBehavior = Enemy.MoveBehavior.Stationary;

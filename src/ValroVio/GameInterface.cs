@@ -1366,6 +1366,7 @@ namespace ValroVio
 			{
 				weaponTimeleft = (int)duration;
 				weaponCountdown.text = weaponTimeleft.ToString();
+				CancelInvoke("WeaponCountdown");
 				InvokeRepeating("WeaponCountdown", 1, 1);
 			}
 			else

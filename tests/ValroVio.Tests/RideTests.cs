@@ -80,6 +80,11 @@ namespace ValroVio.Tests
 			Play.Until(() => countdown.text == "3", 60);
 			Engine.Step(50);
 			Assert.Equal("2", countdown.text);
+			Play.Until(() => countdown.text == "4", 60);
+			Engine.Step(75);
+			Assert.Equal("3", countdown.text);
+			Engine.Step(50);
+			Assert.Equal("2", countdown.text);
 			Play.Until(() => hero.sidekick.weapon.name == "blaster", 100);
 			Assert.Equal("", countdown.text);
 			Assert.Empty(Play.Errors());
