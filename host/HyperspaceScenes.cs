@@ -56,6 +56,7 @@ namespace Host
 				endGatePrefab.GetComponent<BoxCollider>().isTrigger = true;
 				endGatePrefab.GetComponent<BoxCollider>().size = new Vector3(30f, 30f, 2f);
 				endGatePrefab.GetComponent<LevelContinued>().isLevelEnd = true;
+				endGatePrefab.GetComponent<LevelContinued>().nextSceneName = "WinMenu";
 
 				tutorialPrefab = Ent("tutorialGate", typeof(BoxCollider), typeof(HyperspaceMovement), typeof(HyperspaceTutorial));
 				tutorialPrefab.GetComponent<BoxCollider>().isTrigger = true;
@@ -223,6 +224,7 @@ namespace Host
 			HyperspaceGenerator generator;
 			GameObject root = LevelRoot(boss ? HyperspaceBoss : Hyperspace, out generator);
 			generator.splineLength = 300f;
+			Scenes.Fades(root);
 			if (boss)
 			{
 				generator.zones = new HyperspaceGenerator.Zone[0];
@@ -297,7 +299,6 @@ namespace Host
 			boss.levelEnd = end;
 			BossFight fight = Scenes.Child(root, "bossFight").AddComponent<BossFight>();
 			fight.boss = boss;
-			Scenes.Fades(root);
 		}
 
 		static T Player<T>(GameObject root, bool gravity) where T : GameEnt

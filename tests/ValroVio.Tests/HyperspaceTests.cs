@@ -10,7 +10,7 @@ namespace ValroVio.Tests
 	public class HyperspaceTests
 	{
 		[Fact]
-		public void HyperspaceShipIsHealedByLootKillsWarpShipsIntoTurboSteersPastTheAsteroidsAndWinsAtTheEndGate()
+		public void HyperspaceShipIsHealedByLootKillsWarpShipsIntoTurboSteersPastTheAsteroidsAndWinsAtTheEndGateToTheWinMenu()
 		{
 			Play.LoadLevel(HyperspaceScenes.Hyperspace, 7);
 			int bestStreak = 0;
@@ -32,6 +32,14 @@ namespace ValroVio.Tests
 			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-win")), 500));
 			Assert.Equal(3, HyperspaceShip.Singleton.health);
 			Assert.True(bestStreak > 0 && turbo && loot && chaserBehind && hurt);
+			int stars = GameManager.Singleton.NumCollections(Collection.Rarity.Common);
+			Play.Until(() => Play.Screen<WinMenu>() != null, 500);
+			Engine.Step(2);
+			Play.Until(() => Device.FindButton("menuButton") != null, 1000);
+			Assert.True(stars > 0);
+			Assert.Equal(GameManager.NEW_INSTALL_STARS + stars, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Play.Click("menuButton");
+			Play.Until(() => Play.Screen<LevelSelectMenu>() != null);
 			Assert.Empty(Play.Errors());
 		}
 
