@@ -12,7 +12,7 @@ namespace Host
 {
 	public static class Device
 	{
-		public const string Help = "frames N | level NAME | tilt X | click NAME | slide NAME V | tap | hold [NAME] | release [NAME] | swipe DX DY [FRAMES] | press BUTTON | show | log | quit";
+		public const string Help = "frames N | level NAME [SEED] | tilt X | click NAME | slide NAME V | tap | hold [NAME] | release [NAME] | swipe DX DY [FRAMES] | press BUTTON | show | log | quit";
 
 		static int logShown;
 
@@ -69,6 +69,10 @@ namespace Host
 					Swipe(float.Parse(words[1]), float.Parse(words[2]), words.Length > 3 ? int.Parse(words[3]) : 5);
 					break;
 				case "level":
+					if (words.Length > 2)
+					{
+						UnityEngine.Random.seed = int.Parse(words[2]);
+					}
 					LevelManager.Singleton.LoadLevel(words[1]);
 					Engine.Step();
 					break;

@@ -309,7 +309,7 @@ namespace Host
 			return player.AddComponent<T>();
 		}
 
-		/// <summary>A runner level with, on its first platform, a launch into the CannonFire minigame that returns to the checkpoint past the gap.</summary>
+		/// <summary>A runner level with, on its first platform, a launch into a minigame the game picks at random, which returns to the checkpoint past the gap.</summary>
 		static void BuildMinigameLevel()
 		{
 			RunnerLevels.Build(false);
@@ -319,7 +319,6 @@ namespace Host
 			BoxCollider box = launch.gameObject.AddComponent<BoxCollider>();
 			box.size = new Vector3(1f, 6f, 4f);
 			box.isTrigger = true;
-			launch.type = LevelManager.Minigame.Cannon;
 			launch.difficulty = 0.5f;
 			launch.returnCheckpoint = root.transform.Find("checkpoint").GetComponent<Checkpoint>();
 		}

@@ -120,19 +120,27 @@ namespace ValroVio.Tests
 			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
 		}
 
-		[Fact]
-		public void RunnerEntersTheLaunchFliesTheCannonsAndReturnsAtTheCheckpointWithTheStarsPaidAtTheWin()
+		[Theory]
+		[InlineData(7, "FreeFall")]
+		[InlineData(2, "SpaceJump")]
+		[InlineData(3, "CannonFire")]
+		public void RunnerEntersTheLaunchPlaysTheSeedsMinigameAndReturnsAtTheCheckpointWithItsStarsPaidAtTheWin(int seed, string minigame)
 		{
-			Play.LoadLevel(HyperspaceScenes.MinigameLevel);
-			Play.Until(() => Application.loadedLevelName == "CannonFire" && CannonFirePlayer.Singleton != null);
+			Play.LoadLevel(HyperspaceScenes.MinigameLevel, seed);
+			Play.Until(() => Application.loadedLevelName == minigame);
 			Assert.Equal(3, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
-			Play.Until(() => Application.loadedLevelName == HyperspaceScenes.MinigameLevel && Player.Singleton != null && Player.Singleton.transform.position.x > 25f);
+			int stars = 0;
+			Play.Until(() =>
+			{
+				stars = Application.loadedLevelName == minigame ? GameManager.Singleton.NumCollections(Collection.Rarity.Common) : stars;
+				return Application.loadedLevelName == HyperspaceScenes.MinigameLevel && Player.Singleton != null && Player.Singleton.transform.position.x > 25f;
+			});
 			Assert.Equal(30f, Player.Singleton.transform.position.x);
-			Assert.Equal(23, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Assert.Equal(stars, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
 			Play.RunTo(38.5f);
 			Play.Do("tap");
 			Play.Until(() => Play.Screen<WinMenu>() != null);
-			Assert.Equal(GameManager.NEW_INSTALL_STARS + 23, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Assert.Equal(GameManager.NEW_INSTALL_STARS + stars, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
 			Assert.Empty(Play.Errors());
 		}
 

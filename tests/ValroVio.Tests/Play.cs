@@ -79,11 +79,7 @@ namespace ValroVio.Tests
 		{
 			StartToMainMenu(NewData());
 			GameManager.Singleton.EnableTutorials = false;
-			if (seed.HasValue)
-			{
-				UnityEngine.Random.seed = seed.Value;
-			}
-			Do("level " + level);
+			Do("level " + level + " " + seed);
 		}
 
 		/// <summary>A level loaded as level select would, until its run has started.</summary>
