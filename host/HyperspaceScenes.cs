@@ -368,11 +368,17 @@ namespace Host
 			SpaceJumper jumper = Player<SpaceJumper>(root, true);
 			jumper.cameraTransform = Scenes.Child(root, "camera").transform;
 			jumper.tiltSensitivity = 600f;
+			Boundary(root, new Vector3(0f, 35f, 0f), new Vector3(200f, 100f, 20f));
+			root.SetActive(true);
+		}
+
+		/// <summary>The level boundary: a player leaving it is out of the level.</summary>
+		static void Boundary(GameObject root, Vector3 center, Vector3 size)
+		{
 			BoxCollider boundary = Scenes.Child(root, "levelBoundary", typeof(BoxCollider), typeof(LevelBoundary)).GetComponent<BoxCollider>();
 			boundary.isTrigger = true;
-			boundary.center = new Vector3(0f, 35f, 0f);
-			boundary.size = new Vector3(200f, 100f, 20f);
-			root.SetActive(true);
+			boundary.center = center;
+			boundary.size = size;
 		}
 
 		static void BuildCannonFire()
@@ -384,13 +390,11 @@ namespace Host
 			generator.starPrefab = starPrefab.transform;
 			generator.cannonPrefab = cannonPrefab.transform;
 			generator.maxLength = 60f;
-			generator.movingProbability = 0f;
-			generator.rotatingProbability = 0f;
-			generator.maxVerticalOffset = 0f;
 			CannonFirePlayer player = Player<CannonFirePlayer>(root, false);
 			player.transform.position = new Vector3(-10f, 0f, 0f);
 			player.gameCamera = Scenes.Child(root, "camera").AddComponent<GameFollowCamera>();
 			player.gameCamera.target = Scenes.Child(root, "cameraTarget").transform;
+			Boundary(root, new Vector3(30f, 0f, 0f), new Vector3(100f, 40f, 20f));
 			root.SetActive(true);
 		}
 	}

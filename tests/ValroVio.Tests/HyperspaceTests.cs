@@ -145,6 +145,18 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
+		public void CannonFireShotsThatMeetTheCannonsReachTheEndAndAShotThatMissesLeavesTheLevelAndLoses()
+		{
+			Play.LoadLevel("CannonFire", 4);
+			Play.Until(() => CannonFirePlayer.Singleton != null && !CannonFirePlayer.Singleton.gameObject.activeSelf, 1000);
+			Assert.True(CannonFirePlayer.Singleton.transform.position.x > 55f);
+			Assert.Equal(14, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Play.LoadLevel("CannonFire", 11);
+			Play.Until(() => Engine.Log.Any(l => l.Contains("action=run-lose")), 1000);
+			Assert.False(Object.FindObjectOfType<LevelBoundary>().collider.bounds.Contains(CannonFirePlayer.Singleton.transform.position));
+		}
+
+		[Fact]
 		public void SpacePigFiresAtTheGroundUnderTheHeroAgainAfterARestart()
 		{
 			Play.LoadLevel(HyperspaceScenes.SpacePigLevel);
