@@ -1,4 +1,4 @@
-// The hyperspace levels and the minigames, as a designer would have placed them: a hyperspace level, a hyperspace boss level, a runner level with a minigame launch, and the FreeFall, SpaceJump and CannonFire scenes.
+// The hyperspace levels and the minigames, as a designer would have placed them: a hyperspace level, a hyperspace boss level, the daily challenge's hyperspace run, a runner level with a minigame launch, and the FreeFall, SpaceJump and CannonFire scenes.
 using System;
 using UnityEngine;
 using ValroVio;
@@ -11,6 +11,7 @@ namespace Host
 		public const string HyperspaceBoss = "HyperspaceBoss";
 		public const string MinigameLevel = "MinigameLevel";
 		public const string SpacePigLevel = "SpacePigLevel";
+		public const string DailyChallengeHyperspace = "DailyChallengeHyperspace";
 
 		static GameObject pigShotPrefab, starPrefab, obstaclePrefab, platformPrefab, cannonPrefab, minigameEndPrefab;
 		static GameObject octopusPrefab, snakePrefab;
@@ -92,6 +93,7 @@ namespace Host
 			Engine.RegisterScene(HyperspaceBoss, () => BuildHyperspace(true));
 			Engine.RegisterScene(MinigameLevel, BuildMinigameLevel);
 			Engine.RegisterScene(SpacePigLevel, BuildSpacePigLevel);
+			Engine.RegisterScene(DailyChallengeHyperspace, BuildDailyChallenge);
 			Engine.RegisterScene("FreeFall", BuildFreeFall);
 			Engine.RegisterScene("SpaceJump", BuildSpaceJump);
 			Engine.RegisterScene("CannonFire", BuildCannonFire);
@@ -260,6 +262,19 @@ namespace Host
 			pigEnemy.retreatDistance = 30f;
 			pigEnemy.retreatSpeed = 30f;
 			pigEnemy.disableDistance = 60f;
+			root.SetActive(true);
+		}
+
+		/// <summary>The daily challenge's run, which has no end: the spline grows ahead of the ship while it meets asteroids, health loot, warp ships that fire at it and a last asteroid field.</summary>
+		static void BuildDailyChallenge()
+		{
+			HyperspaceGenerator generator;
+			GameObject root = LevelRoot(DailyChallengeHyperspace, out generator);
+			generator.splineLength = 300f;
+			generator.zoneStartPrefab = zoneStartPrefab.GetComponent<ZoneStart>();
+			generator.zones = new[] { Zone(20f, 10f, asteroidPrefab), Zone(60f, 20f, lootPrefab), Zone(120f, 40f, enemyPrefab), Zone(60f, 10f, asteroidPrefab) };
+			generator.gameObject.AddComponent<HyperspaceInfiniteGenerator>();
+			Ship(root);
 			root.SetActive(true);
 		}
 

@@ -48,7 +48,6 @@ namespace Host
 			Engine.RegisterScene("DailyChallenge", () => BuildDailyChallenge(prefabs));
 			Engine.RegisterScene("DailyChallengeTokens", BuildTokens);
 			Engine.RegisterScene("ReplayMenu", () => Scenes.BuildScreen(typeof(ReplayMenu), "ReplayMenu").gameObject.AddComponent<UIPanel>());
-			Engine.RegisterScene("DailyChallengeHyperspace", () => Scenes.Root("DailyChallengeHyperspace").SetActive(true));
 		}
 
 		static void BuildNotification()

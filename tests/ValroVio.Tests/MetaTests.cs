@@ -36,14 +36,14 @@ namespace ValroVio.Tests
 			return Engine.Log.Count(l => l.Contains(text));
 		}
 
-		/// <summary>A daily challenge run: spends a token, plays for the given seconds and is lost.</summary>
-		static void PlayDailyChallenge(float seconds)
+		/// <summary>A daily challenge run, tutorials off as the settings offer: spends a token and flies straight on until what the ship meets destroys it, which loses the run.</summary>
+		static void PlayDailyChallenge()
 		{
+			GameManager.Singleton.EnableTutorials = false;
 			Play.Click("playButton");
-			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "DailyChallengeHyperspace"));
-			Engine.Step((int)(1f / Engine.FrameTime) + 5 + (int)(seconds / Engine.FrameTime));
-			EventManager.TriggerLose();
+			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == HyperspaceScenes.DailyChallengeHyperspace));
 			Assert.True(Boot.RunUntil(() => UnityEngine.Object.FindObjectOfType<DailyChallengeMenu>() != null));
+			Assert.True(HyperspaceShip.Singleton.health <= 0);
 			Engine.Step();
 		}
 
@@ -93,13 +93,13 @@ namespace ValroVio.Tests
 			Assert.Equal(3, Play.Balance(Tokens));
 			Assert.NotNull(GameObject.Find("token2"));
 
-			PlayDailyChallenge(30);
+			PlayDailyChallenge();
 			Assert.Equal(2, Play.Balance(Tokens));
-			Assert.Equal(stars + 25 + 50, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
-			Assert.True(DailyChallengeManager.Singleton.BestScore >= 250);
-			PlayDailyChallenge(30);
-			PlayDailyChallenge(1);
-			Assert.Equal(stars + 25 + 50, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Assert.Equal(stars + 25, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Assert.True(DailyChallengeManager.Singleton.BestScore >= 100);
+			PlayDailyChallenge();
+			PlayDailyChallenge();
+			Assert.Equal(stars + 25, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
 			Assert.Null(GameObject.Find("token0"));
 
 			Play.Click("playButton");
@@ -139,7 +139,7 @@ namespace ValroVio.Tests
 			ToDailyChallenge();
 			Play.Click("leaderboardButton");
 			Assert.Equal(1, Logged("Social: Authenticate (failed"));
-			PlayDailyChallenge(15);
+			PlayDailyChallenge();
 			Assert.Equal(0, Logged("Social: ReportScore"));
 		}
 
@@ -149,17 +149,17 @@ namespace ValroVio.Tests
 			Play.StartToMainMenu(Play.NewData());
 			ToDailyChallenge();
 			int asked = Logged("Chartboost: cacheInterstitial");
-			PlayDailyChallenge(1);
-			PlayDailyChallenge(1);
+			PlayDailyChallenge();
+			PlayDailyChallenge();
 			Assert.Equal(asked, Logged("Chartboost: cacheInterstitial"));
-			PlayDailyChallenge(1);
+			PlayDailyChallenge();
 			Assert.Equal(asked + 1, Logged("Chartboost: cacheInterstitial"));
 
 			GameStore.Singleton.GiveItem(StorePackages.NO_ADS_PRODUCT_ID, 1, "test");
 			GameStore.Singleton.GiveItem(Tokens, 3, "test");
-			PlayDailyChallenge(1);
-			PlayDailyChallenge(1);
-			PlayDailyChallenge(1);
+			PlayDailyChallenge();
+			PlayDailyChallenge();
+			PlayDailyChallenge();
 			Assert.Equal(asked + 1, Logged("Chartboost: cacheInterstitial"));
 		}
 
