@@ -1,4 +1,4 @@
-// The hyperspace levels and the minigames, as a designer would have placed them: a hyperspace level, a hyperspace boss level, a runner level with a minigame launch, and the FreeFall, SpaceJump and CannonFire scenes.
+// The hyperspace levels and the minigames, as a designer would have placed them: a hyperspace level, a hyperspace boss level, the daily challenge's hyperspace run, a runner level with a minigame launch, and the FreeFall, SpaceJump and CannonFire scenes.
 using System;
 using UnityEngine;
 using ValroVio;
@@ -11,6 +11,7 @@ namespace Host
 		public const string HyperspaceBoss = "HyperspaceBoss";
 		public const string MinigameLevel = "MinigameLevel";
 		public const string SpacePigLevel = "SpacePigLevel";
+		public const string DailyChallengeHyperspace = "DailyChallengeHyperspace";
 
 		static GameObject pigShotPrefab, starPrefab, obstaclePrefab, platformPrefab, cannonPrefab, minigameEndPrefab;
 		static GameObject octopusPrefab, snakePrefab;
@@ -56,6 +57,7 @@ namespace Host
 				endGatePrefab.GetComponent<BoxCollider>().isTrigger = true;
 				endGatePrefab.GetComponent<BoxCollider>().size = new Vector3(30f, 30f, 2f);
 				endGatePrefab.GetComponent<LevelContinued>().isLevelEnd = true;
+				endGatePrefab.GetComponent<LevelContinued>().nextSceneName = "WinMenu";
 
 				tutorialPrefab = Ent("tutorialGate", typeof(BoxCollider), typeof(HyperspaceMovement), typeof(HyperspaceTutorial));
 				tutorialPrefab.GetComponent<BoxCollider>().isTrigger = true;
@@ -91,6 +93,7 @@ namespace Host
 			Engine.RegisterScene(HyperspaceBoss, () => BuildHyperspace(true));
 			Engine.RegisterScene(MinigameLevel, BuildMinigameLevel);
 			Engine.RegisterScene(SpacePigLevel, BuildSpacePigLevel);
+			Engine.RegisterScene(DailyChallengeHyperspace, BuildDailyChallenge);
 			Engine.RegisterScene("FreeFall", BuildFreeFall);
 			Engine.RegisterScene("SpaceJump", BuildSpaceJump);
 			Engine.RegisterScene("CannonFire", BuildCannonFire);
@@ -223,6 +226,7 @@ namespace Host
 			HyperspaceGenerator generator;
 			GameObject root = LevelRoot(boss ? HyperspaceBoss : Hyperspace, out generator);
 			generator.splineLength = 300f;
+			Scenes.Fades(root);
 			if (boss)
 			{
 				generator.zones = new HyperspaceGenerator.Zone[0];
@@ -258,6 +262,19 @@ namespace Host
 			pigEnemy.retreatDistance = 30f;
 			pigEnemy.retreatSpeed = 30f;
 			pigEnemy.disableDistance = 60f;
+			root.SetActive(true);
+		}
+
+		/// <summary>The daily challenge's run, which has no end: the spline grows ahead of the ship while it meets asteroids, health loot, warp ships that fire at it and a last asteroid field.</summary>
+		static void BuildDailyChallenge()
+		{
+			HyperspaceGenerator generator;
+			GameObject root = LevelRoot(DailyChallengeHyperspace, out generator);
+			generator.splineLength = 300f;
+			generator.zoneStartPrefab = zoneStartPrefab.GetComponent<ZoneStart>();
+			generator.zones = new[] { Zone(20f, 10f, asteroidPrefab), Zone(60f, 20f, lootPrefab), Zone(120f, 40f, enemyPrefab), Zone(60f, 10f, asteroidPrefab) };
+			generator.gameObject.AddComponent<HyperspaceInfiniteGenerator>();
+			Ship(root);
 			root.SetActive(true);
 		}
 
@@ -297,7 +314,6 @@ namespace Host
 			boss.levelEnd = end;
 			BossFight fight = Scenes.Child(root, "bossFight").AddComponent<BossFight>();
 			fight.boss = boss;
-			Scenes.Fades(root);
 		}
 
 		static T Player<T>(GameObject root, bool gravity) where T : GameEnt
@@ -308,7 +324,7 @@ namespace Host
 			return player.AddComponent<T>();
 		}
 
-		/// <summary>A runner level with, on its first platform, a launch into the CannonFire minigame that returns to the checkpoint past the gap.</summary>
+		/// <summary>A runner level with, on its first platform, a launch into a minigame the game picks at random, which returns to the checkpoint past the gap.</summary>
 		static void BuildMinigameLevel()
 		{
 			RunnerLevels.Build(false);
@@ -318,7 +334,6 @@ namespace Host
 			BoxCollider box = launch.gameObject.AddComponent<BoxCollider>();
 			box.size = new Vector3(1f, 6f, 4f);
 			box.isTrigger = true;
-			launch.type = LevelManager.Minigame.Cannon;
 			launch.difficulty = 0.5f;
 			launch.returnCheckpoint = root.transform.Find("checkpoint").GetComponent<Checkpoint>();
 		}
@@ -368,11 +383,17 @@ namespace Host
 			SpaceJumper jumper = Player<SpaceJumper>(root, true);
 			jumper.cameraTransform = Scenes.Child(root, "camera").transform;
 			jumper.tiltSensitivity = 600f;
+			Boundary(root, new Vector3(0f, 35f, 0f), new Vector3(200f, 100f, 20f));
+			root.SetActive(true);
+		}
+
+		/// <summary>The level boundary: a player leaving it is out of the level.</summary>
+		static void Boundary(GameObject root, Vector3 center, Vector3 size)
+		{
 			BoxCollider boundary = Scenes.Child(root, "levelBoundary", typeof(BoxCollider), typeof(LevelBoundary)).GetComponent<BoxCollider>();
 			boundary.isTrigger = true;
-			boundary.center = new Vector3(0f, 35f, 0f);
-			boundary.size = new Vector3(200f, 100f, 20f);
-			root.SetActive(true);
+			boundary.center = center;
+			boundary.size = size;
 		}
 
 		static void BuildCannonFire()
@@ -384,13 +405,11 @@ namespace Host
 			generator.starPrefab = starPrefab.transform;
 			generator.cannonPrefab = cannonPrefab.transform;
 			generator.maxLength = 60f;
-			generator.movingProbability = 0f;
-			generator.rotatingProbability = 0f;
-			generator.maxVerticalOffset = 0f;
 			CannonFirePlayer player = Player<CannonFirePlayer>(root, false);
 			player.transform.position = new Vector3(-10f, 0f, 0f);
 			player.gameCamera = Scenes.Child(root, "camera").AddComponent<GameFollowCamera>();
 			player.gameCamera.target = Scenes.Child(root, "cameraTarget").transform;
+			Boundary(root, new Vector3(30f, 0f, 0f), new Vector3(100f, 40f, 20f));
 			root.SetActive(true);
 		}
 	}

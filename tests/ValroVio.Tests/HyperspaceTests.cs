@@ -10,7 +10,7 @@ namespace ValroVio.Tests
 	public class HyperspaceTests
 	{
 		[Fact]
-		public void HyperspaceShipIsHealedByLootKillsWarpShipsIntoTurboSteersPastTheAsteroidsAndWinsAtTheEndGate()
+		public void HyperspaceShipIsHealedByLootKillsWarpShipsIntoTurboSteersPastTheAsteroidsAndWinsAtTheEndGateToTheWinMenu()
 		{
 			Play.LoadLevel(HyperspaceScenes.Hyperspace, 7);
 			int bestStreak = 0;
@@ -32,6 +32,14 @@ namespace ValroVio.Tests
 			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-win")), 500));
 			Assert.Equal(3, HyperspaceShip.Singleton.health);
 			Assert.True(bestStreak > 0 && turbo && loot && chaserBehind && hurt);
+			int stars = GameManager.Singleton.NumCollections(Collection.Rarity.Common);
+			Play.Until(() => Play.Screen<WinMenu>() != null, 500);
+			Engine.Step(2);
+			Play.Until(() => Device.FindButton("menuButton") != null, 1000);
+			Assert.True(stars > 0);
+			Assert.Equal(GameManager.NEW_INSTALL_STARS + stars, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Play.Click("menuButton");
+			Play.Until(() => Play.Screen<LevelSelectMenu>() != null);
 			Assert.Empty(Play.Errors());
 		}
 
@@ -112,20 +120,40 @@ namespace ValroVio.Tests
 			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
 		}
 
-		[Fact]
-		public void RunnerEntersTheLaunchFliesTheCannonsAndReturnsAtTheCheckpointWithTheStarsPaidAtTheWin()
+		[Theory]
+		[InlineData(7, "FreeFall")]
+		[InlineData(2, "SpaceJump")]
+		[InlineData(3, "CannonFire")]
+		public void RunnerEntersTheLaunchPlaysTheSeedsMinigameAndReturnsAtTheCheckpointWithItsStarsPaidAtTheWin(int seed, string minigame)
 		{
-			Play.LoadLevel(HyperspaceScenes.MinigameLevel);
-			Play.Until(() => Application.loadedLevelName == "CannonFire" && CannonFirePlayer.Singleton != null);
+			Play.LoadLevel(HyperspaceScenes.MinigameLevel, seed);
+			Play.Until(() => Application.loadedLevelName == minigame);
 			Assert.Equal(3, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
-			Play.Until(() => Application.loadedLevelName == HyperspaceScenes.MinigameLevel && Player.Singleton != null && Player.Singleton.transform.position.x > 25f);
+			int stars = 0;
+			Play.Until(() =>
+			{
+				stars = Application.loadedLevelName == minigame ? GameManager.Singleton.NumCollections(Collection.Rarity.Common) : stars;
+				return Application.loadedLevelName == HyperspaceScenes.MinigameLevel && Player.Singleton != null && Player.Singleton.transform.position.x > 25f;
+			});
 			Assert.Equal(30f, Player.Singleton.transform.position.x);
-			Assert.Equal(23, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Assert.Equal(stars, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
 			Play.RunTo(38.5f);
 			Play.Do("tap");
 			Play.Until(() => Play.Screen<WinMenu>() != null);
-			Assert.Equal(GameManager.NEW_INSTALL_STARS + 23, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Assert.Equal(GameManager.NEW_INSTALL_STARS + stars, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
 			Assert.Empty(Play.Errors());
+		}
+
+		[Fact]
+		public void CannonFireShotsThatMeetTheCannonsReachTheEndAndAShotThatMissesLeavesTheLevelAndLoses()
+		{
+			Play.LoadLevel("CannonFire", 4);
+			Play.Until(() => CannonFirePlayer.Singleton != null && !CannonFirePlayer.Singleton.gameObject.activeSelf, 1000);
+			Assert.True(CannonFirePlayer.Singleton.transform.position.x > 55f);
+			Assert.Equal(14, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Play.LoadLevel("CannonFire", 11);
+			Play.Until(() => Engine.Log.Any(l => l.Contains("action=run-lose")), 1000);
+			Assert.False(Object.FindObjectOfType<LevelBoundary>().collider.bounds.Contains(CannonFirePlayer.Singleton.transform.position));
 		}
 
 		[Fact]
