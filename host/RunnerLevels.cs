@@ -110,6 +110,7 @@ namespace Host
 			hero.sideCamAnchor = Scenes.Child(player, "sideCamAnchor").transform;
 			hero.movementSpeed = 1f;
 			hero.jumpForce = 10f;
+			hero.jumpClip = new AudioClip { name = "jump" };
 			MenuScenes.Hat(hero.body.gameObject);
 			GameObject tweens = Scenes.Child(player, "tweens");
 			hero.expandTween = ScaleTween(tweens, 1.2f);

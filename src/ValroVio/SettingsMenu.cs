@@ -41,6 +41,7 @@ public class SettingsMenu : ScreenController {
 			sfxVolume.value = NGUITools.soundVolume;
 			// An unset persisted music volume is shown as full volume.
 			musicVolume.value = MasterAudio.PersistentAudioSettings.MusicVolume.HasValue ? MasterAudio.PersistentAudioSettings.MusicVolume.Value : 1f;
+			tutorialToggle.value = GameManager.Singleton.EnableTutorials;
 		}
 		// The notification toggle starts off and cannot be clicked.
 		notificationToggle.startsActive = false;

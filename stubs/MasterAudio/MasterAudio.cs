@@ -1,4 +1,4 @@
-// Stand-in for Master Audio's MasterAudio: keeps what it is given (last sound, volumes, group pitches, mute); plays nothing.
+// Stand-in for Master Audio's MasterAudio: keeps what it is given (last sound, playlist fade, group pitches, mute), its mixer and music volumes being the saved settings; plays nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,8 +13,9 @@ namespace DarkTonic.MasterAudio
 		public static float LastPlayedPitch { get; private set; }
 		public static Transform LastPlayedTransform { get; private set; }
 		public static bool IsMuted { get; private set; }
-		public static float MasterVolumeLevel { get; set; } = 1f;
-		public static float PlaylistMasterVolume { get; set; } = 1f;
+		// The mixer and playlist volumes are the saved settings from the start, full while unset.
+		public static float MasterVolumeLevel { get { return PersistentAudioSettings.MixerVolume ?? 1f; } }
+		public static float PlaylistMasterVolume { get { return PersistentAudioSettings.MusicVolume ?? 1f; } }
 		public static float PlaylistVolume { get; private set; } = 1f;
 
 		// The one playlist controller in the scene, if any.
@@ -108,10 +109,6 @@ namespace DarkTonic.MasterAudio
 				set
 				{
 					Write(MusicVolumeKey, value);
-					if (value.HasValue)
-					{
-						PlaylistMasterVolume = value.Value;
-					}
 				}
 			}
 
@@ -121,10 +118,6 @@ namespace DarkTonic.MasterAudio
 				set
 				{
 					Write(MixerVolumeKey, value);
-					if (value.HasValue)
-					{
-						MasterVolumeLevel = value.Value;
-					}
 				}
 			}
 

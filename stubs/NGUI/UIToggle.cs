@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIToggle: a click flips its value; onChange is raised when the value changes.
+// Stand-in for NGUI's UIToggle: starts at startsActive (a value set before its start becomes its start value); a click flips its value; onChange is raised when the value changes.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,18 +8,29 @@ public class UIToggle : MonoBehaviour
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	bool mValue;
+	bool mStarted;
 
 	public bool value
 	{
-		get { return mValue; }
+		get { return mStarted ? mValue : startsActive; }
 		set
 		{
-			if (value != mValue)
+			if (!mStarted)
+			{
+				startsActive = value;
+			}
+			else if (value != mValue)
 			{
 				mValue = value;
 				EventDelegate.Execute(onChange);
 			}
 		}
+	}
+
+	void Start()
+	{
+		mValue = startsActive;
+		mStarted = true;
 	}
 
 	void OnClick()

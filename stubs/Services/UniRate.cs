@@ -1,4 +1,4 @@
-// Stand-in for the UniRate plug-in: the rating prompt asks the game's delegate and logs; nothing is shown.
+// Stand-in for the UniRate plug-in: the player's request for the rating prompt logs it; the game's delegate is kept for prompts UniRate decides on by itself (none here); nothing is shown.
 using System;
 using UnityEngine;
 
@@ -22,12 +22,6 @@ public class UniRate
 
 	public void PromptIfNetworkAvailable()
 	{
-		Func<bool> should = ShouldUniRatePromptForRating;
-		if (should != null && !should())
-		{
-			Debug.Log("UniRate: rating prompt declined by the game");
-			return;
-		}
 		Debug.Log("UniRate: rating prompt");
 	}
 }

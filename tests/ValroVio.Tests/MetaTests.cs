@@ -180,7 +180,7 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void TheRatingPromptIsAllowedOnlyOnTheMainMenuAndLevelSelect()
+		public void RateFromTheMainMenuAndFromSettingsPrompts()
 		{
 			Play.StartToMainMenu(Play.NewData());
 			Play.Click("rateButton");
@@ -189,7 +189,7 @@ namespace ValroVio.Tests
 			Assert.True(Boot.RunUntil(() => UnityEngine.Object.FindObjectOfType<SettingsMenu>() != null));
 			Engine.Step();
 			UICamera.Notify(UnityEngine.Object.FindObjectOfType<SettingsMenu>().rateButton.gameObject, "OnClick", null);
-			Assert.Equal(1, Logged("UniRate: rating prompt declined by the game"));
+			Assert.Equal(new[] { "UniRate: rating prompt", "UniRate: rating prompt" }, Engine.Log.Where(l => l.StartsWith("UniRate")));
 		}
 
 		[Fact]

@@ -47,8 +47,7 @@ namespace ValroVio.Tests
 			Assert.Equal(1f, Find<UISlider>("musicVolume").value);
 			Device.Run("slide musicVolume 0.3", System.IO.TextWriter.Null);
 			Assert.Equal(0.3f, MasterAudio.PlaylistMasterVolume);
-			Find<UISlider>("sfxVolume").value = 0.6f;
-			Find<UIToggle>("tutorialToggle").value = true;
+			Play.Do("slide sfxVolume 0.6");
 			Play.Click("tutorialToggle");
 			Assert.False(GameManager.Singleton.EnableTutorials);
 			Play.Click("restoreButton");
@@ -66,9 +65,17 @@ namespace ValroVio.Tests
 
 			Play.StartToMainMenu(data);
 			Assert.False(GameManager.Singleton.EnableTutorials);
+			Assert.Equal(0.3f, MasterAudio.PlaylistMasterVolume);
 			OpenSettings();
+			Assert.False(Find<UIToggle>("tutorialToggle").value);
 			Assert.Equal(0.3f, Find<UISlider>("musicVolume").value);
 			Assert.Equal(0.6f, MasterAudio.PersistentAudioSettings.MixerVolume);
+
+			Play.ToLevel(data, "level1");
+			Play.RunTo(5);
+			Play.Do("tap");
+			Assert.Equal("jump", MasterAudio.LastPlayedSound);
+			Assert.Equal(0.6f, MasterAudio.LastPlayedVolume);
 		}
 
 		[Fact]
@@ -91,8 +98,18 @@ namespace ValroVio.Tests
 			Assert.Equal("Nivel 1", LanguageManager.Instance.GetTextValue("Level 1"));
 			Assert.Equal("SettingsMenu", ScreenManager.CurrentScreen);
 
-			Play.StartToMainMenu(data);
+			Play.ToLevel(data, "level1");
 			Assert.Equal("Nivel 1", LanguageManager.Instance.GetTextValue("Level 1"));
+			Play.WinLevel1();
+			Play.Until(() => Device.FindButton("menuButton") != null);
+			Play.Click("menuButton");
+			Play.Until(() => Play.Screen<LevelSelectMenu>() != null);
+			Engine.Step(2);
+			Play.Until(() => Device.FindButton("achievementsButton") != null);
+			Play.Click("achievementsButton");
+			Play.Until(() => Play.Screen<AchievementsMenu>() != null);
+			Engine.Step();
+			Assert.Contains("label description: Gana una medalla de oro", Device.Show());
 		}
 
 		[Fact]
