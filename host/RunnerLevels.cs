@@ -112,6 +112,7 @@ namespace Host
 			hero.sideCamAnchor = Scenes.Child(player, "sideCamAnchor").transform;
 			hero.movementSpeed = 1f;
 			hero.jumpForce = 10f;
+			hero.jumpClip = new AudioClip { name = "jump" };
 			MenuScenes.Hat(hero.body.gameObject);
 			GameObject magnet = Scenes.Child(player, "magnet", typeof(Rigidbody));
 			magnet.GetComponent<Rigidbody>().isKinematic = true;
