@@ -1,4 +1,4 @@
-// The settings area's scenes: the intro cinematic with its fades, the hyperspace cinematic, the tutorial and tip screens the game pushes, and the level preview.
+// The settings area's scenes: the intro cinematic with its fades, the hyperspace cinematic, the tutorial and tip screens the game pushes, the level preview, and a runner level with its song, a sound on the path and a tutorial step.
 using UnityEngine;
 using ValroVio;
 
@@ -6,6 +6,8 @@ namespace Host
 {
 	public static class SettingsScenes
 	{
+		public const string TutorialLevel = "TutorialLevel";
+
 		/// <summary>Screens the game pushes by name that a TipMenu shows: the mechanic tutorials, the keys tutorials of the host's levels and the level tips.</summary>
 		public static readonly string[] TipScreens =
 		{
@@ -22,6 +24,7 @@ namespace Host
 			}
 			Engine.RegisterScene("IntroCinematic", BuildIntroCinematic);
 			Engine.RegisterScene("LevelPreviewMenu", BuildLevelPreview);
+			Engine.RegisterScene(TutorialLevel, BuildTutorialLevel);
 			if (!Engine.HasScene("HyperspaceCinematic"))
 			{
 				Engine.RegisterScene("HyperspaceCinematic", () => Scenes.Root("HyperspaceCinematic").SetActive(true));
@@ -49,6 +52,21 @@ namespace Host
 			LevelPreviewMenu preview = (LevelPreviewMenu)Scenes.BuildScreen(typeof(LevelPreviewMenu), "LevelPreviewMenu");
 			preview.levelPreviews = new[] { Scenes.Child(preview.gameObject, "level1Preview").AddComponent<UISprite>(), Scenes.Child(preview.gameObject, "level2Preview").AddComponent<UISprite>() };
 			preview.youtubeVideoIds = new[] { "level1video", "level2video" };
+		}
+
+		/// <summary>A runner level with its song, which waits for the run to start and plays while the level is loaded, a whoosh sounding on the path at 10, and a tutorial step at 14 to 18 that stops the run when the hero jumps in it and ends at a swipe.</summary>
+		static void BuildTutorialLevel()
+		{
+			RunnerLevels.Build(false);
+			GameObject root = GameObject.Find("Level");
+			RunnerLevels.Box(root, "whoosh", new Vector3(10, 3, 0), new Vector3(1, 10, 4), true).AddComponent<SoundTrigger>().sound = new AudioClip { name = "whoosh" };
+			RunnerLevels.Box(root, "tutorialStep", new Vector3(16, 3, 0), new Vector3(4, 10, 4), true).AddComponent<TutorialStep>();
+			GameObject music = Scenes.Root("Music");
+			music.AddComponent<AudioSource>().clip = new AudioClip { name = "tutorialSong" };
+			BackgroundMusic song = music.AddComponent<BackgroundMusic>();
+			song.persistAcrossScene = TutorialLevel;
+			song.waitForGameStart = true;
+			music.SetActive(true);
 		}
 	}
 }

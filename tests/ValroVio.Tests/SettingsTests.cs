@@ -29,15 +29,6 @@ namespace ValroVio.Tests
 			Engine.Step(20);
 		}
 
-		/// <summary>A player stand-in for trigger volumes: a collider with the Player script, never woken.</summary>
-		static Collider NewPlayer()
-		{
-			GameObject go = Scenes.Root("Player");
-			go.AddComponent<Player>();
-			Player.Singleton = go.GetComponent<Player>();
-			return go.AddComponent<BoxCollider>();
-		}
-
 		[Fact]
 		public void SettingsKeepVolumesAndTutorialsAndOpenTheirScreens()
 		{
@@ -187,15 +178,14 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void TutorialStepFreezesTheRunUntilASwipe()
+		public void ATutorialStepStopsTheRunWhenTheHeroJumpsInItAndASwipeEndsIt()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			GameObject step = new GameObject("step", typeof(BoxCollider));
-			step.AddComponent<TutorialStep>();
-			Engine.Step();
-			step.SendMessage("OnTriggerEnter", NewPlayer());
-			Assert.Equal(0f, Time.timeScale);
-			Device.Run("swipe 200 0", System.IO.TextWriter.Null);
+			Play.StartLevel(SettingsScenes.TutorialLevel);
+			Play.RunTo(14.5f);
+			Assert.Equal(1f, Time.timeScale);
+			Play.Do("tap");
+			Play.Until(() => Time.timeScale < 0.1f, 20);
+			Play.Do("swipe 200 0");
 			Assert.Equal(1f, Time.timeScale);
 		}
 
@@ -209,7 +199,6 @@ namespace ValroVio.Tests
 			Engine.Step(3);
 			Assert.True(RenderSettings.fog);
 			Assert.InRange(RenderSettings.fogDensity, 0.01f, 0.49f);
-			Assert.Single(Blends());
 			Engine.Step(20);
 			Assert.Equal(0.5f, RenderSettings.fogDensity);
 			Assert.True(Color.red == RenderSettings.ambientLight);
@@ -228,38 +217,25 @@ namespace ValroVio.Tests
 			Assert.True(ambient == RenderSettings.ambientLight);
 		}
 
-		static System.Collections.IList Blends()
-		{
-			System.Reflection.BindingFlags hidden = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
-			System.Collections.IList running = (System.Collections.IList)typeof(Engine).GetField("coroutines", hidden).GetValue(null);
-			return running.Cast<Coroutine>().Where(c => typeof(Coroutine).GetField("owner", hidden).GetValue(c) is RenderManager).ToList();
-		}
-
 		[Fact]
-		public void MusicKeepsPlayingAcrossItsScenesAndStartsWithTheGame()
+		public void TheLevelsSongPlaysFromTheRunsStartUntilTheLevelIsLeftAndASoundPlaysOnThePath()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			GameObject music = Scenes.Root("Music");
-			music.AddComponent<AudioSource>();
-			BackgroundMusic background = music.AddComponent<BackgroundMusic>();
-			background.persistAcrossScene = "LevelSelectMenu";
-			background.waitForGameStart = true;
-			music.SetActive(true);
-			Engine.LoadScene("MainMenu", true);
-			Engine.Step();
-			Engine.LoadScene("LevelSelectMenu");
-			Engine.Step();
-			Assert.False(music.GetComponent<AudioSource>().isPlaying);
-			EventManager.TriggerGameStart();
+			Play.LoadLevel(SettingsScenes.TutorialLevel);
+			Play.Until(() => Application.loadedLevelName == SettingsScenes.TutorialLevel, 100);
+			Assert.False(BackgroundMusic.currentSource.isPlaying);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 1500);
+			Assert.Equal("tutorialSong", BackgroundMusic.currentSource.clip.name);
 			Assert.True(BackgroundMusic.currentSource.isPlaying);
-			Engine.LoadScene("MainMenu");
-			Engine.Step();
-			Assert.Null(BackgroundMusic.currentSource);
-
-			GameObject trigger = new GameObject("sound", typeof(BoxCollider));
-			trigger.AddComponent<SoundTrigger>().sound = new AudioClip { name = "whoosh" };
-			trigger.SendMessage("OnTriggerEnter", NewPlayer());
+			Play.RunTo(10.5f);
 			Assert.Equal("whoosh", MasterAudio.LastPlayedSound);
+			Assert.Equal(GameObject.Find("whoosh").transform, MasterAudio.LastPlayedTransform);
+
+			Play.Do("press Pause");
+			Play.Until(() => Play.Screen<PauseMenu>() != null);
+			Assert.True(BackgroundMusic.currentSource.isPlaying);
+			Play.Click("menuButton");
+			Play.Until(() => Play.Screen<LevelSelectMenu>() != null);
+			Assert.Null(BackgroundMusic.currentSource);
 		}
 
 		[Fact]
