@@ -1,4 +1,4 @@
-// Stand-in for the Everyplay SDK: keeps the recording state and metadata; replay and sharing only log.
+// Stand-in for the Everyplay SDK: keeps the recording state and metadata; replay only logs; sharing a recording logs it and reports its upload complete.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -79,6 +79,10 @@ public static class Everyplay
 	public static void ShowSharingModal()
 	{
 		Debug.Log(sHasRecording ? "Everyplay: sharing last recording" : "Everyplay: nothing to share");
+		if (sHasRecording && UploadDidComplete != null)
+		{
+			UploadDidComplete(1);
+		}
 	}
 
 	public static void Show()

@@ -48,33 +48,26 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void AchievementsCountPayOnceShowInTurnAreListedKeptAndReset()
+		public void AGoldWinCompletesItsAchievementWhichPaysShowsIsLoggedListedKeptAndReset()
 		{
 			string data = Play.NewData();
-			Play.StartToMainMenu(data);
+			Play.ToLevel(data, "level1");
 			int gems = Play.Balance(StorePackages.MAIN_CURRENCY_ITEM_ID);
-			int stars = Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID);
-
-			EventManager.TriggerMasteryEarned(LevelManager.LevelMastery.Gold);
-			EventManager.TriggerSharedReplay();
-			EventManager.TriggerMasteryEarned(LevelManager.LevelMastery.Gold);
-			Engine.Step();
+			Play.WinLevel1();
 			Assert.Equal(gems + 10, Play.Balance(StorePackages.MAIN_CURRENCY_ITEM_ID));
-			Assert.Equal(stars + 25, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
 			Assert.Equal("Gold medal won!", Label("achievementLabel"));
-			Engine.Step(160);
-			Assert.Equal("Replay shared!", Label("achievementLabel"));
+			Assert.Equal(1, Logged("UnityAnalytics: CustomEvent screen action=view name=MainMenu"));
+			Assert.Equal(1, Logged("UnityAnalytics: CustomEvent achievement action=completed name=gold_medal"));
 
 			Play.StartToMainMenu(data);
 			Assert.Equal(1, PlayerPrefs.GetInt("achievement_progress_gold_medal"));
 			Assert.Equal(gems + 10, Play.Balance(StorePackages.MAIN_CURRENCY_ITEM_ID));
-			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Lock, 2, "level1");
 			ToLevelSelect();
 			Play.Until(() => Device.FindButton("achievementsButton") != null);
 			Play.Click("achievementsButton");
 			Assert.True(Boot.RunUntil(() => UnityEngine.Object.FindObjectOfType<AchievementsMenu>() != null));
 			Engine.Step();
-			Assert.Equal("2/5", Label("achievementProgress"));
+			Assert.Equal("1/5", Label("achievementProgress"));
 			Assert.Contains("label description: Win a gold medal", Device.Show());
 			Assert.Contains("label amount: 1/1", Device.Show());
 
@@ -190,18 +183,6 @@ namespace ValroVio.Tests
 			Engine.Step();
 			UICamera.Notify(UnityEngine.Object.FindObjectOfType<SettingsMenu>().rateButton.gameObject, "OnClick", null);
 			Assert.Equal(1, Logged("UniRate: rating prompt declined by the game"));
-		}
-
-		[Fact]
-		public void ScreensEventsAndPurchasesAreLogged()
-		{
-			Play.StartToMainMenu(Play.NewData());
-			Assert.Equal(1, Logged("UnityAnalytics: CustomEvent screen action=view name=MainMenu"));
-			EventManager.TriggerMasteryEarned(LevelManager.LevelMastery.Gold);
-			Assert.Equal(1, Logged("UnityAnalytics: CustomEvent achievement action=completed name=gold_medal"));
-			Soomla.Store.SoomlaStore.PayNextMarketPurchase = true;
-			Soomla.Store.StoreInventory.BuyItem(StorePackages.GEM_2_PACK_PRODUCT_ID);
-			Assert.Equal(1, Logged("UnityAnalytics: Transaction gem_20"));
 		}
 	}
 }

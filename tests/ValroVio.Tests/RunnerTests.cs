@@ -256,7 +256,7 @@ namespace ValroVio.Tests
 		}
 	
 		[Fact]
-		public void AnEarnedSpinTurnsTheWheelThatPaysItsSlotAndThenOffersTheReplayShare()
+		public void AnEarnedSpinTurnsTheWheelThatPaysItsSlotAndThenOffersTheReplayShareWhoseAchievementPays()
 		{
 			Player hero = Play.StartLevel("combat1");
 			Play.Until(() => hero.health == 4, 1000);
@@ -272,8 +272,11 @@ namespace ValroVio.Tests
 			Play.Do("release spinButton");
 			Play.Until(() => Device.FindButton("shareReplayButton") != null);
 			Assert.True(Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID) + Play.Balance(Gem) > coins);
+			int stars = Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID);
 			Play.Click("shareReplayButton");
 			Assert.Contains(Engine.Log, l => l.StartsWith("Everyplay: sharing last recording"));
+			Assert.Equal(stars + 25, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
+			Assert.Equal("Replay shared!", UnityEngine.Object.FindObjectsOfType<UILabel>().First(l => l.name == "achievementLabel").text);
 		}
 	}
 }

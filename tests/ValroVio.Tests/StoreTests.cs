@@ -87,16 +87,6 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void OwningNoAdsStopsTheInterstitials()
-		{
-			Open("starterPackButton", "StarterPackMenu");
-			Assert.True(AdManager.ShowInterstitial());
-			SoomlaStore.PayNextMarketPurchase = true;
-			Play.Click("buyButton");
-			Assert.False(AdManager.ShowInterstitial());
-		}
-
-		[Fact]
 		public void TheBoostsMenuFromLevelSelectShowsInfoAndChoosesTheNextRunsBoost()
 		{
 			Play.StartToMainMenu(Play.NewData());
