@@ -188,7 +188,7 @@ namespace ValroVio.Tests
 			Play.Until(() => Play.Screen<WinMenu>() != null);
 			Engine.Step(2);
 			Assert.Equal("Level 2 Complete!", Label("levelCompleteLabel"));
-			Assert.Equal("6/7", Label("scoreEarlyReveal"));
+			Assert.Equal("6/9", Label("scoreEarlyReveal"));
 		}
 
 		[Fact]
