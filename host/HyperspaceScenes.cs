@@ -352,10 +352,18 @@ namespace Host
 			pig.fireImpactPrefab = pigShotPrefab;
 		}
 
+		/// <summary>A minigame's root: its level, and the screen fades that a loss after the launching level's checkpoint waits for.</summary>
+		static GameObject MinigameRoot(string name)
+		{
+			GameObject root = Scenes.Root(name);
+			root.AddComponent<Level>();
+			Scenes.Fades(root);
+			return root;
+		}
+
 		static void BuildFreeFall()
 		{
-			GameObject root = Scenes.Root("FreeFall");
-			root.AddComponent<Level>();
+			GameObject root = MinigameRoot("FreeFall");
 			GameObject spline = Scenes.Child(root, "spline", typeof(CurvySpline));
 			Scenes.Child(spline, "CP0", typeof(CurvySplineSegment)).transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 			FreeFallGenerator generator = spline.AddComponent<FreeFallGenerator>();
@@ -372,8 +380,7 @@ namespace Host
 
 		static void BuildSpaceJump()
 		{
-			GameObject root = Scenes.Root("SpaceJump");
-			root.AddComponent<Level>();
+			GameObject root = MinigameRoot("SpaceJump");
 			SpaceJumpGenerator generator = Scenes.Child(root, "generator").AddComponent<SpaceJumpGenerator>();
 			generator.endPrefab = minigameEndPrefab.transform;
 			generator.starPrefab = starPrefab.transform;
@@ -398,8 +405,7 @@ namespace Host
 
 		static void BuildCannonFire()
 		{
-			GameObject root = Scenes.Root("CannonFire");
-			root.AddComponent<Level>();
+			GameObject root = MinigameRoot("CannonFire");
 			CannonFireGenerator generator = Scenes.Child(root, "generator").AddComponent<CannonFireGenerator>();
 			generator.endPrefab = minigameEndPrefab.transform;
 			generator.starPrefab = starPrefab.transform;

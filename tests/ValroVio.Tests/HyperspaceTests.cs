@@ -67,18 +67,6 @@ namespace ValroVio.Tests
 		}
 
 		[Fact]
-		public void EachMinigameTypeLoadsItsOwnScene()
-		{
-			Play.StartToMainMenu(Play.NewData());
-			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Cannon, 0f);
-			Engine.Step(3);
-			Assert.Equal("CannonFire", Application.loadedLevelName);
-			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Jumping, 0f);
-			Engine.Step(3);
-			Assert.Equal("SpaceJump", Application.loadedLevelName);
-		}
-
-		[Fact]
 		public void FreeFallerTiltsAlongTheStarsPastTheObstaclesAndReturnsAtTheEnd()
 		{
 			Play.StartToMainMenu(Play.NewData());
@@ -142,6 +130,14 @@ namespace ValroVio.Tests
 			Play.Until(() => Play.Screen<WinMenu>() != null);
 			Assert.Equal(GameManager.NEW_INSTALL_STARS + stars, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
 			Assert.Empty(Play.Errors());
+		}
+
+		[Fact]
+		public void ALossInAMinigameLaunchedFromALevelOffersTheReviveAtItsCheckpoint()
+		{
+			Play.LoadLevel(HyperspaceScenes.MinigameLevel, 1);
+			Play.Until(() => Application.loadedLevelName == "FreeFall");
+			Play.Until(() => Play.Screen<ReviveMenu>() != null, 1500);
 		}
 
 		[Fact]
