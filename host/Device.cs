@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using DarkTonic.MasterAudio;
 using Soomla.Store;
 using UnityEngine;
 using ValroVio;
@@ -137,7 +138,7 @@ namespace Host
 			return UnityEngine.Object.FindObjectsOfType<UIButton>().Select(b => b.gameObject).Concat(UnityEngine.Object.FindObjectsOfType<UIToggle>().Select(t => t.gameObject)).Where(g => g.name == name).OrderBy(g => g.GetComponent<Collider>() != null && !g.GetComponent<Collider>().enabled).FirstOrDefault();
 		}
 
-		/// <summary>The current screen stack, its labels' texts, its buttons and the balances.</summary>
+		/// <summary>The current screen stack, its labels' texts, its buttons, the music volume and the last sound, and the balances.</summary>
 		public static string Show()
 		{
 			StringBuilder b = new StringBuilder();
@@ -159,6 +160,7 @@ namespace Host
 			{
 				b.AppendLine(string.Format("screen overlay: rgba {0:F2} {1:F2} {2:F2} {3:F2}", GL.LastColor.r, GL.LastColor.g, GL.LastColor.b, GL.LastColor.a));
 			}
+			b.AppendLine(string.Format("music volume {0:F2}; last sound {1} at {2:F2}", MasterAudio.PlaylistMasterVolume, MasterAudio.LastPlayedSound, MasterAudio.LastPlayedVolume));
 			b.AppendLine("gems: " + Balance(StorePackages.MAIN_CURRENCY_ITEM_ID) + " stars: " + Balance(StorePackages.SOFT_CURRENCY_ITEM_ID) + " tokens: " + Balance(StorePackages.TOKEN_CURRENCY_ITEM_ID));
 			return b.ToString();
 		}

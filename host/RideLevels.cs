@@ -493,11 +493,11 @@ namespace Host
 			launcher.target = owl.transform;
 
 			GameObject lamp = Scenes.Child(root, "lamp", typeof(MeshRenderer));
-			lamp.GetComponent<MeshRenderer>().material = new Material("lampOff");
+			lamp.GetComponent<MeshRenderer>().material = new Material("lampOff") { name = "lampOff" };
 			lamp.SetActive(false);
 			Blink blink = lamp.AddComponent<Blink>();
 			blink.targetRenderer = lamp.GetComponent<MeshRenderer>();
-			blink.mat = new Material("lampFlash");
+			blink.mat = new Material("lampFlash") { name = "lampFlash" };
 			RunnerLevels.Box(root, "lampTrigger", new Vector3(20, 3, 0), new Vector3(1, 10, 4), true).AddComponent<GameToggleTrigger>().toggleOn = lamp;
 
 			GameObject spark = Scenes.Child(lamp, "spark", typeof(TrailRenderer));

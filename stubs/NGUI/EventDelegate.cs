@@ -14,10 +14,6 @@ public class EventDelegate
 
 	Callback callback;
 
-	public EventDelegate()
-	{
-	}
-
 	public EventDelegate(Callback call)
 	{
 		callback = call;

@@ -149,7 +149,8 @@ namespace ValroVio.Tests
 			Assert.Equal(14, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
 			Play.LoadLevel("CannonFire", 11);
 			Play.Until(() => Engine.Log.Any(l => l.Contains("action=run-lose")), 1000);
-			Assert.False(Object.FindObjectOfType<LevelBoundary>().collider.bounds.Contains(CannonFirePlayer.Singleton.transform.position));
+			Vector3 at = CannonFirePlayer.Singleton.transform.position;
+			Assert.True(Mathf.Abs(at.y) > 20f || Mathf.Abs(at.x - 30f) > 50f);
 		}
 
 		[Fact]

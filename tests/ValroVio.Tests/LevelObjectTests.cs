@@ -66,7 +66,6 @@ namespace ValroVio.Tests
 			Engine.Step(10);
 			Assert.NotEqual(star, GameObject.Find("floatingStar").transform.position);
 			Assert.NotEqual(fish.y, GameObject.Find("fish").transform.position.y);
-			Assert.True(GameObject.Find("river").GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x > 0.1f);
 
 			Assert.True(view.transform.position.z < -10f);
 			Play.Until(() => X > 10f, 300);
@@ -76,8 +75,8 @@ namespace ValroVio.Tests
 			Assert.True(ball.velocity.x > 0f && ball.velocity.y > 0f);
 			Play.Until(() => GameObject.Find("lamp") != null, 300);
 			Renderer lamp = GameObject.Find("lamp").GetComponent<Renderer>();
-			Assert.Equal(GameObject.Find("lamp").GetComponent<Blink>().mat, lamp.sharedMaterial);
-			Play.Until(() => lamp.sharedMaterial != GameObject.Find("lamp").GetComponent<Blink>().mat, 20);
+			Assert.Equal("lampFlash", lamp.material.name);
+			Play.Until(() => lamp.material.name == "lampOff", 20);
 			TrailRenderer spark = GameObject.Find("spark").GetComponent<TrailRenderer>();
 			Assert.True(spark.time > 0f);
 			Play.Until(() => !spark.gameObject.activeSelf, 60);

@@ -20,10 +20,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, false)
 		{
 		}
@@ -310,13 +306,9 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) { return holder.GetComponent(type); }
 		public T GetComponent<T>() { return holder.GetComponent<T>(); }
-		public Component[] GetComponents(Type type) { return holder.GetComponents(type); }
 		public T[] GetComponents<T>() { return holder.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return holder.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return holder.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return holder.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return holder.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type type) { return holder.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return holder.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Bounds: an axis-aligned box (center, extents) with Unity's containment, overlap and distance tests.
+// Stand-in for UnityEngine.Bounds: an axis-aligned box: its center, size, min and max.
 namespace UnityEngine
 {
 	public struct Bounds
@@ -16,12 +16,6 @@ namespace UnityEngine
 		{
 			get { return m_Center; }
 			set { m_Center = value; }
-		}
-
-		public Vector3 extents
-		{
-			get { return m_Extents; }
-			set { m_Extents = value; }
 		}
 
 		public Vector3 size
@@ -46,51 +40,6 @@ namespace UnityEngine
 		{
 			m_Extents = (max - min) * 0.5f;
 			m_Center = min + m_Extents;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min;
-			Vector3 hi = max;
-			return point.x >= lo.x && point.x <= hi.x
-				&& point.y >= lo.y && point.y <= hi.y
-				&& point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 lo = min;
-			Vector3 hi = max;
-			Vector3 otherLo = bounds.min;
-			Vector3 otherHi = bounds.max;
-			return lo.x <= otherHi.x && hi.x >= otherLo.x
-				&& lo.y <= otherHi.y && hi.y >= otherLo.y
-				&& lo.z <= otherHi.z && hi.z >= otherLo.z;
-		}
-
-		public void Encapsulate(Vector3 point)
-		{
-			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-		}
-
-		public void Encapsulate(Bounds bounds)
-		{
-			SetMinMax(Vector3.Min(min, bounds.min), Vector3.Max(max, bounds.max));
-		}
-
-		public Vector3 ClosestPoint(Vector3 point)
-		{
-			Vector3 lo = min;
-			Vector3 hi = max;
-			return new Vector3(
-				Mathf.Clamp(point.x, lo.x, hi.x),
-				Mathf.Clamp(point.y, lo.y, hi.y),
-				Mathf.Clamp(point.z, lo.z, hi.z));
-		}
-
-		public float SqrDistance(Vector3 point)
-		{
-			return (ClosestPoint(point) - point).sqrMagnitude;
 		}
 	}
 }

@@ -26,11 +26,6 @@ namespace UnityEngine
 			get { return other.transform; }
 		}
 
-		public Rigidbody rigidbody
-		{
-			get { return otherBody; }
-		}
-
 		public ContactPoint[] contacts
 		{
 			get { return contactPoints; }

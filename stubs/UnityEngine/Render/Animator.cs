@@ -59,12 +59,6 @@ namespace UnityEngine
 			bools[name] = value;
 		}
 
-		public bool GetBool(string name)
-		{
-			bool value;
-			return bools.TryGetValue(name, out value) && value;
-		}
-
 		public void SetTrigger(string name)
 		{
 			triggers.Add(name);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AudioSource: keeps its clip and settings; isPlaying is true after Play until Stop; sounds nothing.
+// Stand-in for UnityEngine.AudioSource: keeps its clip and settings; isPlaying is true after Play; sounds nothing.
 namespace UnityEngine
 {
 	public class AudioSource : Behaviour
@@ -16,11 +16,6 @@ namespace UnityEngine
 		public void Play()
 		{
 			playing = true;
-		}
-
-		public void Stop()
-		{
-			playing = false;
 		}
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Camera: converts between world, viewport and screen points with a perspective or orthographic projection from its transform (scale ignored); renders nothing.
+// Stand-in for UnityEngine.Camera: converts between world and viewport points with a perspective or orthographic projection from its transform (scale ignored); renders nothing.
 namespace UnityEngine
 {
 	public class Camera : Behaviour
@@ -72,41 +72,6 @@ namespace UnityEngine
 			float halfWidth = halfHeight * aspect;
 			Vector3 local = new Vector3((position.x - 0.5f) * 2f * halfWidth, (position.y - 0.5f) * 2f * halfHeight, position.z);
 			return transform.position + transform.rotation * local;
-		}
-
-		public Vector3 ViewportToScreenPoint(Vector3 position)
-		{
-			return new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
-		}
-
-		Vector3 ScreenToViewportPoint(Vector3 position)
-		{
-			return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			return ViewportToScreenPoint(WorldToViewportPoint(position));
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(ScreenToViewportPoint(position));
-		}
-
-		public Ray ViewportPointToRay(Vector3 position)
-		{
-			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			if (orthographic)
-			{
-				return new Ray(origin, transform.rotation * Vector3.forward);
-			}
-			return new Ray(origin, origin - transform.position);
-		}
-
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			return ViewportPointToRay(ScreenToViewportPoint(position));
 		}
 	}
 }

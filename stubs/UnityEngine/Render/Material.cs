@@ -30,11 +30,5 @@ namespace UnityEngine
 		{
 			textureOffsets[propertyName] = offset;
 		}
-
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 offset;
-			return textureOffsets.TryGetValue(propertyName, out offset) ? offset : Vector2.zero;
-		}
 	}
 }

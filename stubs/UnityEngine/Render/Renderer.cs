@@ -17,12 +17,6 @@ namespace UnityEngine
 			get { return enabledValue && gameObject != null && gameObject.activeInHierarchy; }
 		}
 
-		public Material sharedMaterial
-		{
-			get { return current; }
-			set { current = value; }
-		}
-
 		public Material material
 		{
 			get
