@@ -447,7 +447,7 @@ namespace Host
 			lift.startTarget = Scenes.Child(root, "liftDock");
 		}
 
-		/// <summary>A runner camera turned to the hero's back by a camera switch at 8, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star, a swimming fish, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
+		/// <summary>A runner camera turned to the hero's back by a camera switch at 8, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star, a swimming fish, a gull flying from 20 to 80 at the speed its path's points give, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
 		static void MoreObjects(GameObject root, Player hero)
 		{
 			root.transform.Find("Main Camera").gameObject.SetActive(false);
@@ -511,6 +511,12 @@ namespace Host
 			SideScrollerMovement swim = fish.AddComponent<SideScrollerMovement>();
 			swim.torque = 2f;
 			swim.moveRange = 0f;
+			CurvySpline flight = Scenes.Child(root, "flight").AddComponent<CurvySpline>();
+			foreach (CurvySplineSegment point in flight.Add(new Vector3(20, 8, 0), new Vector3(80, 8, 0)))
+			{
+				point.UserValues = new[] { new Vector3(5, 0, 0) };
+			}
+			Scenes.Child(root, "gull").AddComponent<FluffyUnderware.Curvy.Examples.FollowSplineVariableSpeed>().Spline = flight;
 
 			UILabel sign = Scenes.Child(root, "sign").AddComponent<UILabel>();
 			sign.text = "Keep running!";

@@ -53,7 +53,7 @@ namespace Host
 			HyperspaceScenes.Register();
 		}
 
-		/// <summary>The first scene: every spawner with its prefab, and the intro screen.</summary>
+		/// <summary>The first scene: every spawner with its prefab, the frame rate setter, and the intro screen.</summary>
 		static void BuildBoot()
 		{
 			GameObject spawners = Root("Spawners");
@@ -66,6 +66,7 @@ namespace Host
 			spawners.AddComponent<DailyChallengeSpawner>().dcPrefab = prefabs.dailyChallengeManager;
 			spawners.AddComponent<LeaderboardManagerSpawner>().lmPrefab = prefabs.leaderboardManager;
 			spawners.AddComponent<LoadingIndicatorSpawner>().prefab = prefabs.loadingIndicator;
+			spawners.AddComponent<TargetFrameRate>();
 			spawners.SetActive(true);
 			BuildScreen(typeof(IntroMenu), "IntroMenu");
 		}

@@ -62,10 +62,13 @@ namespace ValroVio.Tests
 			Play.Until(() => GameObject.Find("arrow") != null, 50);
 			Vector3 star = GameObject.Find("floatingStar").transform.position;
 			Vector3 fish = GameObject.Find("fish").transform.position;
+			Transform gull = GameObject.Find("gull").transform;
+			float gullX = gull.position.x, since = Time.time;
 			Play.Until(() => GameObject.Find("light1").transform.localScale.x > 1.9f, 60);
 			Engine.Step(10);
 			Assert.NotEqual(star, GameObject.Find("floatingStar").transform.position);
 			Assert.NotEqual(fish.y, GameObject.Find("fish").transform.position.y);
+			Assert.InRange((gull.position.x - gullX) / (Time.time - since), 4.8f, 5.2f);
 
 			Assert.True(view.transform.position.z < -10f);
 			Play.Until(() => X > 10f, 300);

@@ -1,7 +1,5 @@
 using System.Linq;
 using DarkTonic.MasterAudio;
-using FluffyUnderware.Curvy;
-using FluffyUnderware.Curvy.Examples;
 using Host;
 using SmartLocalization;
 using UnityCloud;
@@ -269,20 +267,6 @@ namespace ValroVio.Tests
 			UniRatePlayerPrefs.SetDate("UniRateFirstUse", asked);
 			Assert.Equal(asked, UniRatePlayerPrefs.GetDate("UniRateFirstUse"));
 
-			new GameObject("FrameRate").AddComponent<TargetFrameRate>().target = 30;
-
-			CurvySpline spline = CurvySpline.Create();
-			foreach (CurvySplineSegment point in spline.Add(Vector3.zero, new Vector3(10, 0, 0)))
-			{
-				point.UserValues = new[] { new Vector3(5, 0, 0) };
-			}
-			GameObject follower = new GameObject("follower");
-			follower.SetActive(false);
-			follower.AddComponent<FollowSplineVariableSpeed>().Spline = spline;
-			follower.SetActive(true);
-			Engine.Step(51);
-			Assert.Equal(30, Application.targetFrameRate);
-			Assert.InRange(follower.transform.position.x, 4.8f, 5.2f);
 		}
 
 		[Fact]

@@ -16,6 +16,7 @@ namespace ValroVio.Tests
 			Assert.Equal(GameManager.NEW_INSTALL_GEMS, Play.Balance(StorePackages.MAIN_CURRENCY_ITEM_ID));
 			Assert.Equal(GameManager.NEW_INSTALL_STARS, Play.Balance(StorePackages.SOFT_CURRENCY_ITEM_ID));
 			Assert.Contains("startButton", Device.Show());
+			Assert.Equal(60, Application.targetFrameRate);
 
 			Engine.LoadScene(Boot.FirstScene, true);
 			Engine.Step(5);
