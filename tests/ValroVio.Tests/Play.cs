@@ -62,11 +62,11 @@ namespace ValroVio.Tests
 			return Screen<LevelSelectMenu>();
 		}
 
-		/// <summary>Through level select and pre-game (choosing the boost, which the first pre-game's tutorial holds to the shield) into a running level, tutorials off as the settings offer.</summary>
-		public static void ToLevel(string data, string level, string boostButton = "shieldButton")
+		/// <summary>Through level select and pre-game (choosing the boost, which the first pre-game's tutorial holds to the shield) into a running level, tutorials off as the settings offer unless on is asked.</summary>
+		public static void ToLevel(string data, string level, string boostButton = "shieldButton", bool tutorials = false)
 		{
 			ToLevelSelect(data);
-			GameManager.Singleton.EnableTutorials = false;
+			GameManager.Singleton.EnableTutorials = tutorials;
 			Click(level);
 			Until(() => Screen<PreGameMenu>() != null);
 			Engine.Step(2);

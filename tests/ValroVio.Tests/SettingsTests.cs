@@ -152,23 +152,27 @@ namespace ValroVio.Tests
 		public void MechanicTutorialShowsOnceAcrossStartsAndItsTipPausesTheRun()
 		{
 			string data = Play.NewData();
-			Play.StartToMainMenu(data);
-			GameManager.Singleton.ShowMechanicTutorial("HowToKeysMenu01", false, 0f);
-			Engine.Step(5);
-			Assert.Equal("HowToKeysMenu01", ScreenManager.CurrentScreen);
-			Assert.Equal(0f, Time.timeScale);
-			Play.Click("continueButton");
-			Assert.Equal("HowToKeysMenu01", ScreenManager.CurrentScreen);
-			Engine.Step(40);
-			Play.Click("continueButton");
-			Engine.Step(20);
-			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+			Play.ToLevel(data, "level1", tutorials: true);
+			foreach (string tip in new[] { "TipJumpMenu", "HowToBoostMenu", "HowToKeysMenu01" })
+			{
+				Play.Until(() => ScreenManager.CurrentScreen == tip);
+				Play.Click("continueButton");
+				Assert.Equal(tip, ScreenManager.CurrentScreen);
+				Assert.Equal(0f, Time.timeScale);
+				Engine.Step(40);
+				Play.Click("continueButton");
+			}
+			Assert.InRange(Player.Singleton.transform.position.x, 19f, 20f);
+			Play.Until(() => ScreenManager.CurrentScreen == "Game", 20);
 			Assert.True(Time.timeScale > 0f);
 
-			Play.StartToMainMenu(data);
-			GameManager.Singleton.ShowMechanicTutorial("HowToKeysMenu01", false, 0f);
-			Engine.Step(2);
-			Assert.Equal("MainMenu", ScreenManager.CurrentScreen);
+			Play.ToLevel(data, "level1", tutorials: true);
+			Play.Until(() => ScreenManager.CurrentScreen == "TipJumpMenu");
+			Engine.Step(40);
+			Play.Click("continueButton");
+			Play.RunTo(20f);
+			Assert.Null(GameObject.Find("key"));
+			Assert.Equal("Game", ScreenManager.CurrentScreen);
 		}
 
 		[Fact]
