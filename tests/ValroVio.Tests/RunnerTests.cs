@@ -111,13 +111,15 @@ namespace ValroVio.Tests
 		public void AFullBoostBarLetsTheBoostButtonFireTheChosenPowerUp()
 		{
 			Play.ToLevel(Play.NewData(), "level1");
+			Play.Do("level combat1");
 			Assert.Null(Device.FindButton("boostButton"));
-			Play.Until(() => Device.FindButton("boostButton") != null, 500);
+			Play.Until(() => Device.FindButton("boostButton") != null, 600);
 			Assert.True(GameManager.Singleton.IsBoostReady);
 			Play.Click("boostButton");
 			Assert.Equal(0, GameManager.Singleton.BoostEnergy);
-			Player.Singleton.TakeDamage(1, null);
-			Assert.Equal(1, Player.Singleton.health);
+			Play.RunTo(58.5f);
+			Engine.Step(20);
+			Assert.Equal(5, Player.Singleton.health);
 		}
 
 		[Fact]
