@@ -30,8 +30,7 @@ namespace ValroVio.Tests
 		[Fact]
 		public void ASpaceJumperThatMissesThePlatformsFallsOutOfTheLevelAndLoses()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Jumping, 0.5f);
+			Play.LoadLevel("SpaceJump", 2);
 			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && SpaceJumper.Singleton.gameObject.activeSelf, 500);
 			Device.Run("tilt -1", TextWriter.Null);
 			Play.Until(() => GameManager.Singleton.State != GameManager.GameState.Started, 1000);

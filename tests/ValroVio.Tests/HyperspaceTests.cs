@@ -69,10 +69,9 @@ namespace ValroVio.Tests
 		[Fact]
 		public void FreeFallerTiltsAlongTheStarsPastTheObstaclesAndReturnsAtTheEnd()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			Random.seed = 7;
-			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Falling, 0.5f);
-			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && FreeFaller.Singleton.gameObject.activeSelf, 500));
+			Play.LoadLevel(HyperspaceScenes.MinigameLevel, 29);
+			Play.Until(() => Application.loadedLevelName == "FreeFall" && !FreeFaller.Singleton.gameObject.activeSelf);
+			Play.Until(() => FreeFaller.Singleton.gameObject.activeSelf);
 			int stars = 0;
 			Assert.True(Boot.RunUntil(() =>
 			{
@@ -88,24 +87,23 @@ namespace ValroVio.Tests
 				return false;
 			}, 1500));
 			Assert.Equal(1, FreeFaller.Singleton.health);
-			Assert.True(stars > 5);
-			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
+			Assert.True(stars > 3 + 5);
+			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == HyperspaceScenes.MinigameLevel, 500));
 		}
 
 		[Fact]
 		public void SpaceJumperBouncesUpThroughThePlatformsToTheTop()
 		{
-			Play.StartToMainMenu(Play.NewData());
-			Random.seed = 7;
-			LevelManager.Singleton.LoadMinigame(LevelManager.Minigame.Jumping, 0.5f);
-			Assert.True(Boot.RunUntil(() => GameManager.Singleton.State == GameManager.GameState.Started && SpaceJumper.Singleton.gameObject.activeSelf, 500));
+			Play.LoadLevel(HyperspaceScenes.MinigameLevel, 2);
+			Play.Until(() => Application.loadedLevelName == "SpaceJump" && !SpaceJumper.Singleton.gameObject.activeSelf);
+			Play.Until(() => SpaceJumper.Singleton.gameObject.activeSelf);
 			Device.Run("tilt 0.1", TextWriter.Null);
 			Engine.Step(10);
 			Assert.Equal(1.2f, SpaceJumper.Singleton.rigidbody.velocity.x, 2);
 			Device.Run("tilt 0", TextWriter.Null);
 			Assert.True(Boot.RunUntil(() => !SpaceJumper.Singleton.gameObject.activeSelf, 1000));
 			Assert.True(SpaceJumper.Singleton.transform.position.y > 50f);
-			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "MainMenu", 500));
+			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == HyperspaceScenes.MinigameLevel, 500));
 		}
 
 		[Theory]
