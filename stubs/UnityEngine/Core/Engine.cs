@@ -87,6 +87,7 @@ namespace UnityEngine
 			Log.Clear();
 			Time.Reset();
 			Input.Reset();
+			RenderSettings.Reset();
 			Random.InitState(0);
 			Application.loadedLevelName = null;
 			fixedAccumulator = 0;
