@@ -411,7 +411,7 @@ namespace ValroVio {
 						}
 					}
 						
-					if(bundle.equipped) {
+					if(bundle != null && bundle.equipped) {
 						currentBundleIndex = i;
 					}
 					

@@ -150,7 +150,7 @@ namespace ValroVio {
     /// ignores swipes meanwhile.
     /// </summary>
     public void SmoothScrollTo(int mid, int end, float seconds) {
-      StopCoroutine("AutoScroll");
+      StopAllCoroutines();
       StartCoroutine(AutoScroll(mid, end, seconds));
     }
 
