@@ -33,6 +33,7 @@ public class UnitProgressBar : MonoBehaviour {
 			tween.from = Vector3.one * 0.75f;
 			tween.style = UITweener.Style.PingPong;
 			tween.method = UITweener.Method.EaseInOut;
+			tween.delay = delay;
 		}
 	}
 	

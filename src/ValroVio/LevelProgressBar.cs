@@ -127,9 +127,7 @@ public class LevelProgressBar : MonoBehaviour
             if ( LevelManager.Singleton.IsRunnerStart )
             {
                 // position markers
-                SetMarkerPosition( runnerEnd, 0.75f );
-                // The runner end marker sits at a fixed 0.75, whatever runnerLevelPercentage is
-                // set to.
+                SetMarkerPosition( runnerEnd, runnerLevelPercentage );
                 SetMarkerPosition( hyperspaceEnd, 1.0f );
                     
                 // The extra 1 keeps the last checkpoint short of the runner end. With 3

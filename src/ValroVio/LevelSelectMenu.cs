@@ -286,10 +286,10 @@ namespace ValroVio
 
 				UpdateMusic();
 				UpdateLeaderboardButton();
-			}
 
-			// With 10 pages and index 5 the slider sits at 0.5.
-			slider.value = (float)index / (float)pageScrollView.NumPages();
+				// With 10 pages and index 5 the slider sits at 0.5.
+				slider.value = (float)index / (float)pageScrollView.NumPages();
+			}
 		}
 
 		void UpdateLeaderboardButton()
@@ -533,14 +533,14 @@ namespace ValroVio
 				}
 
 				// disable built-in tweens
-				TweenAlpha[] tween = tweenButton.GetComponents<TweenAlpha>();
+				TweenAlpha[] tween = levelButtons[i].GetComponents<TweenAlpha>();
 				for (int j = 0; j < tween.Length; ++j)
 				{
 					tween[j].enabled = false;
 				}
 
 				// run custom tween
-				TweenAlpha.Begin(tweenButton.gameObject, 0.25f, flag ? 1 : 0);
+				TweenAlpha.Begin(levelButtons[i].gameObject, 0.25f, flag ? 1 : 0);
 
 				// Enable or disable LevelButton script
 				levelButtons[i].enabled = flag;

@@ -23,9 +23,11 @@ namespace ValroVio {
 
     void LateUpdate() {
       bool isVisible = IsOutsideView();
-      // IsOutsideView returns false when indicator is null, so this line never runs with a missing
-      // indicator, but every other reference is still used below.
-      indicator.gameObject.SetActive(isVisible);
+      // IsOutsideView returns false when indicator is null, so nothing below this check runs
+      // without one.
+      if (indicator != null) {
+        indicator.gameObject.SetActive(isVisible);
+      }
 
       if (!isVisible) {
         return;

@@ -284,7 +284,7 @@ namespace ValroVio
                     starSprite = Instantiate(starPileGoldPrefab) as UISprite;
                 }
                 
-                if(i >= currentStars)
+                if(i > currentStars)
                 {
                     starSprite.alpha = .125f;
                 }
