@@ -27,10 +27,11 @@ namespace Host
 			Engine.RegisterScene(TutorialLevel, BuildTutorialLevel);
 			if (!Engine.HasScene("HyperspaceCinematic"))
 			{
-				Engine.RegisterScene("HyperspaceCinematic", () => Scenes.Root("HyperspaceCinematic").SetActive(true));
+				Engine.RegisterScene("HyperspaceCinematic", BuildHyperspaceCinematic);
 			}
 		}
 
+		/// <summary>The intro cinematic with its fades: the white one only ever closes it, so it has no start effect.</summary>
 		static void BuildIntroCinematic()
 		{
 			ScreenController intro = Scenes.BuildScreen(typeof(IntroCinematicMenu), "IntroCinematic");
@@ -41,10 +42,19 @@ namespace Host
 				fade.SetActive(false);
 				ScreenFade screenFade = fade.AddComponent<ScreenFade>();
 				screenFade.autoStart = false;
-				screenFade.startEffect = Scenes.Child(fade, "startEffect");
+				screenFade.startEffect = fadeName == "spiral" ? Scenes.Child(fade, "startEffect") : null;
 				screenFade.endEffect = Scenes.Child(fade, "endEffect");
 				fade.SetActive(true);
 			}
+		}
+
+		/// <summary>The hyperspace cinematic opens from the intro's white: a fade with a start effect only.</summary>
+		static void BuildHyperspaceCinematic()
+		{
+			GameObject root = Scenes.Root("HyperspaceCinematic");
+			GameObject fade = Scenes.Child(root, "fadeWhite");
+			fade.AddComponent<ScreenFade>().startEffect = Scenes.Child(fade, "startEffect");
+			root.SetActive(true);
 		}
 
 		static void BuildLevelPreview()

@@ -77,7 +77,9 @@ namespace ValroVio {
       if (startEffect != null) {
         CancelInvoke();
 
-        endEffect.SetActive(false);
+        if (endEffect != null) {
+          endEffect.SetActive(false);
+        }
         // Deactivating and then reactivating restarts the effect's animations from the beginning.
         startEffect.SetActive(false);
         startEffect.SetActive(true);
@@ -91,7 +93,9 @@ namespace ValroVio {
       if (endEffect != null) {
         CancelInvoke();
 
-        startEffect.SetActive(false);
+        if (startEffect != null) {
+          startEffect.SetActive(false);
+        }
         endEffect.SetActive(false);
         endEffect.SetActive(true);
         beganEnd = true;

@@ -125,6 +125,7 @@ namespace ValroVio.Tests
 			Play.StartToMainMenu(data);
 			Engine.LoadScene("IntroCinematic");
 			Assert.True(Boot.RunUntil(() => Application.loadedLevelName == "HyperspaceCinematic", 300));
+			Assert.True(Boot.RunUntil(() => !Find<ScreenFade>("fadeWhite").startEffect.activeSelf, 100));
 			Assert.Equal(1, PlayerPrefs.GetInt("CompletedCinematic"));
 
 			Play.StartToMainMenu(data);
