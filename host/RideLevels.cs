@@ -71,7 +71,7 @@ namespace Host
 			return pickup;
 		}
 
-		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, a bat at 120 the sidekick zaps, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255, a second laser pickup at 262 within the first's countdown and a crab at 275 in the laser's path.</summary>
+		/// <summary>Jetpack at 5 ended by a DeactivatePickup at 16, a second one at 24, glider at 40, pogo stick at 70, a bat at 120 the sidekick zaps, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255, a second laser pickup at 262 within the first's countdown and a crab at 275 in the laser's path.</summary>
 		static void Pickups(GameObject root, Player hero)
 		{
 			hero.jetpack = Ability<Jetpack>(hero, "jetpack");
@@ -88,7 +88,9 @@ namespace Host
 			hero.gravityBoots.riseForce = 400f;
 			hero.gravityBoots.fallForce = 400f;
 			hero.shooter = Ability<ShooterShip>(hero, "shooter");
-			Pickup<JetpackPickup>(root, "jetpackPickup", 5, "JetpackLabel").duration = 2f;
+			Pickup<JetpackPickup>(root, "jetpackPickup", 5, "JetpackLabel").duration = 4f;
+			RunnerLevels.Box(root, "deactivateJetpack", new Vector3(16, 10, 0), new Vector3(1, 30, 4), true).AddComponent<DeactivatePickup>();
+			Pickup<JetpackPickup>(root, "jetpackPickup2", 24, "JetpackLabel").duration = 2f;
 			Pickup<GliderPickup>(root, "gliderPickup", 40, "GliderLabel").duration = 2f;
 			Pickup<PogoStickPickup>(root, "pogoStickPickup", 70, "PogoStickLabel").duration = 5f;
 			Pickup<GravityBootsPickup>(root, "gravityBootsPickup", 140, "GravityBootsLabel").duration = 6f;

@@ -365,6 +365,7 @@ namespace ValroVio
 		void OnDeactivatedJetpack()
 		{
 			CancelInvoke("JetpackCountdown");
+			jetpackTimeleft = 0;
 			jetpackComponent.gameObject.SetActive(false);
 		}
 
@@ -550,6 +551,7 @@ namespace ValroVio
 		void OnPlayerHealthChanged(int current, int max)
 		{
 			playerHealthBar.StopBeating();
+			int previous = playerHealthBar.CurrentValue;
 			playerHealthBar.SetUnitValue(current);
 
 			// Health of 2 units or fewer counts as low. The pulse coroutine is only started or
@@ -582,9 +584,8 @@ namespace ValroVio
 				}
 			}
 
-			// This compares against the bar's previous value before any flash, so it must run
-			// while the bar still holds the old number; it runs after SetUnitValue.
-			if ( current < playerHealthBar.CurrentValue )
+			// This compares against the bar's value read before SetUnitValue changes it.
+			if ( current < previous )
 			{
 				ScreenFlash(new Color(1, 0, 0, 0.5f), 0.25f);
 				PlayTween(playerHealthBar.gameObject);

@@ -42,6 +42,10 @@ namespace ValroVio.Tests
 			Device.Run("release", TextWriter.Null);
 			Assert.True(Boot.RunUntil(() => Y < held, 60));
 			Assert.True(Boot.RunUntil(() => !hero.IsJetpackActive, 120));
+			RunTo(25);
+			Assert.True(hero.IsJetpackActive);
+			Play.Until(() => UnityEngine.Object.FindObjectOfType<GameInterface>().jetpackCounter.text == "1", 60);
+			Assert.True(Boot.RunUntil(() => !hero.IsJetpackActive, 120));
 
 			RunTo(41);
 			Assert.True(hero.IsGliderActive);
