@@ -8,6 +8,8 @@ namespace ValroVio {
 		public UIButton closeButton;
 		
 		public Transform tvNoise;
+
+		bool closing;
 		
 		public override void Start ()
 		{
@@ -48,6 +50,7 @@ namespace ValroVio {
 		/// </summary>
 		void OnClose()
 		{
+			closing = true;
 			EventManager.TriggerBeginEndFade ("spiral");
 			GetComponent<UIPanel>().alpha = 0;
 
@@ -59,10 +62,14 @@ namespace ValroVio {
 		}
 
 		/// <summary>
-		/// Daily challenge is checked first, then boss fight, and anything else goes to the regular
-		/// win menu. ReplaceScreen is a coroutine, so it must run through StartCoroutine.
+		/// Only the fade OnClose began counts. Daily challenge is checked first, then boss fight,
+		/// and anything else goes to the regular win menu. ReplaceScreen is a coroutine, so it must
+		/// run through StartCoroutine.
 		/// </summary>
 		void OnCompletedEndFade() {
+			if(!closing) {
+				return;
+			}
 			if(LevelManager.Singleton != null && LevelManager.Singleton.IsDailyChallenge) {
 				StartCoroutine((ScreenManager.ReplaceScreen ("DailyChallenge", false)));
 			}

@@ -17,6 +17,8 @@ public class ScreenChange : MonoBehaviour {
 	public GameObject destroyObject;
 	public bool replaceCurrentScreen = true;
 
+	private bool fading;
+
 	private void Start() {
 		Invoke("StartTransition", delaySeconds);
 	    EventManager.OnCompletedEndFade += OnCompletedEndFade;
@@ -25,14 +27,15 @@ public class ScreenChange : MonoBehaviour {
     private void OnDestroy() { EventManager.OnCompletedEndFade -= OnCompletedEndFade; }
 
     /// <summary>
-    /// Any end fade raised while this object exists completes the transition, not only its own.
+    /// Only the end fade this object began completes the transition, and only once.
     /// </summary>
-    void OnCompletedEndFade() { CompleteTransition(); }
+    void OnCompletedEndFade() { if (fading) { fading = false; CompleteTransition(); } }
 
 	private void StartTransition() {
 		CancelInvoke("StartTransition");
 
 		if (fadeOut) {
+			fading = true;
 			// Music fades to silence over half a second, alongside the visual end fade.
 			MasterAudio.FadePlaylistToVolume (0f, .5f);
 			EventManager.TriggerBeginEndFade(fadeName);
