@@ -73,7 +73,7 @@ namespace ValroVio
 				break;
 				case ScreenTarget.Left:
 					topLeft = new Vector2(0, Screen.height);
-					bottomRight = new Vector2(Screen.width - padding.x, 0);
+					bottomRight = new Vector2(padding.x, 0);
 				break;
 				case ScreenTarget.Right:
 					topLeft = new Vector2(Screen.width - padding.x, Screen.height);
