@@ -17,7 +17,6 @@ public class UnitProgressBar : MonoBehaviour {
 	
 	void Start () 
 	{
-		// currentValue is only ever set here, to the full slot count.
 		this.currentValue = slots.Length;
 	}
 	
@@ -47,6 +46,7 @@ public class UnitProgressBar : MonoBehaviour {
 	
 	public void SetUnitValue(int value)
 	{
+		currentValue = value;
 		for(int i = 0; i < slots.Length; i++)
 		{
 			if(i < value)

@@ -14,12 +14,17 @@ namespace ValroVio.Tests
 		{
 			Play.LoadLevel(HyperspaceScenes.Hyperspace, 7);
 			int bestStreak = 0;
-			bool turbo = false, loot = false, chaserBehind = false, hurt = false;
+			bool turbo = false, loot = false, chaserBehind = false, hurt = false, flashedAtHit = false, flashedAtHeal = false;
+			int health = 3;
 			SpacePigWarpEnemy pig = null;
 			GameObject arrow = Object.FindObjectOfType<RadialWorldObjectIndicator>().indicator.gameObject;
 			Assert.True(Boot.RunUntil(() =>
 			{
 				chaserBehind |= arrow.activeSelf;
+				bool flash = Object.FindObjectOfType<GameInterface>()?.screenFlash.alpha > 0;
+				flashedAtHit |= HyperspaceShip.Singleton.health < health && flash;
+				flashedAtHeal |= HyperspaceShip.Singleton.health > health && flash;
+				health = HyperspaceShip.Singleton.health;
 				hurt |= HyperspaceShip.Singleton.health < 3;
 				pig = pig ?? Object.FindObjectOfType<SpacePigWarpEnemy>();
 				bestStreak = Mathf.Max(bestStreak, GameManager.Singleton.KillStreak);
@@ -31,7 +36,7 @@ namespace ValroVio.Tests
 			Device.Run("hold", TextWriter.Null);
 			Assert.True(Boot.RunUntil(() => Engine.Log.Any(l => l.Contains("action=hyperspace-win")), 500));
 			Assert.Equal(3, HyperspaceShip.Singleton.health);
-			Assert.True(bestStreak > 0 && turbo && loot && chaserBehind && hurt);
+			Assert.True(bestStreak > 0 && turbo && loot && chaserBehind && hurt && flashedAtHit && !flashedAtHeal);
 			int stars = GameManager.Singleton.NumCollections(Collection.Rarity.Common);
 			Play.Until(() => Play.Screen<WinMenu>() != null, 500);
 			Engine.Step(2);
