@@ -41,17 +41,20 @@ namespace ValroVio
 
 		/// <summary>
 		/// Prepares a disabled conveyor tween toward the start position plus conveyorOffset;
-		/// conveyorHasLoop makes it ping-pong.
+		/// conveyorHasLoop makes it ping-pong. A cannon without an offset has no conveyor tween.
 		/// </summary>
 		protected override void Awake()
 		{
 			base.Awake();
-			tweenPosition = TweenPosition.Begin(gameObject, conveyorDuration, cachedTransform.position+conveyorOffset);
-			tweenPosition.method = UITweener.Method.EaseInOut;
-			tweenPosition.enabled = false;
-			tweenPosition.cachedTransform.parent = cachedTransform;
-			tweenPosition.style = (conveyorHasLoop ? UITweener.Style.PingPong : UITweener.Style.Once);
-			tweenPosition.SetOnFinished(OnConveyorEnd);
+			if (conveyorOffset != Vector3.zero)
+			{
+				tweenPosition = TweenPosition.Begin(gameObject, conveyorDuration, cachedTransform.position+conveyorOffset);
+				tweenPosition.method = UITweener.Method.EaseInOut;
+				tweenPosition.enabled = false;
+				tweenPosition.cachedTransform.parent = cachedTransform;
+				tweenPosition.style = (conveyorHasLoop ? UITweener.Style.PingPong : UITweener.Style.Once);
+				tweenPosition.SetOnFinished(OnConveyorEnd);
+			}
 			canAttack = false;
 
 			// A burnt-out fuse fires the cannon.

@@ -142,10 +142,17 @@ namespace ValroVio.Tests
 		public void CannonFireShotsThatMeetTheCannonsReachTheEndAndAShotThatMissesLeavesTheLevelAndLoses()
 		{
 			Play.LoadLevel("CannonFire", 4);
+			Play.Until(() => Object.FindObjectsOfType<Collection>().Length > 0);
+			Assert.Contains(Object.FindObjectsOfType<Collection>(), c => Mathf.Abs(c.transform.position.y) > 1f);
 			Play.Until(() => CannonFirePlayer.Singleton != null && !CannonFirePlayer.Singleton.gameObject.activeSelf, 1000);
 			Assert.True(CannonFirePlayer.Singleton.transform.position.x > 55f);
-			Assert.Equal(14, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
+			Assert.Equal(5, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
 			Play.LoadLevel("CannonFire", 11);
+			Play.Until(() => Object.FindObjectsOfType<Cannon>().Length > 0);
+			Cannon[] cannons = Object.FindObjectsOfType<Cannon>();
+			float[] heights = cannons.Select(c => c.transform.position.y).ToArray();
+			Engine.Step(25);
+			Assert.Contains(Enumerable.Range(0, cannons.Length), i => Mathf.Abs(cannons[i].transform.position.y - heights[i]) > 0.5f);
 			Play.Until(() => Engine.Log.Any(l => l.Contains("action=run-lose")), 1000);
 			Vector3 at = CannonFirePlayer.Singleton.transform.position;
 			Assert.True(Mathf.Abs(at.y) > 20f || Mathf.Abs(at.x - 30f) > 50f);
