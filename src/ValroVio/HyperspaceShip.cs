@@ -336,8 +336,8 @@ namespace ValroVio {
         if (newWeapon != null) {
           newWeapon.cachedTransform.position = weapon.cachedTransform.position;
           newWeapon.cachedTransform.rotation = weapon.cachedTransform.rotation;
-          // The replaced pickup weapon is not despawned here; only the weapon current at expiry is
-          // despawned.
+          // A replaced pickup weapon goes back to the pool; the default weapon is kept.
+          if (weapon != defaultWeapon) PathologicalGames.PoolManager.Pools["effects"].Despawn(weapon.transform, true);
           weapon = newWeapon; // this automatically changes the current weapon
           weapon.owner = collider; // this weapon is in possession
           weapon.cachedTransform.parent = cachedTransform;

@@ -252,6 +252,8 @@ namespace ValroVio
 					// here, so it appears where the old one was.
 					newWeapon.cachedTransform.position = weapon.cachedTransform.position;
 					newWeapon.cachedTransform.rotation = weapon.cachedTransform.rotation;
+					// A replaced pickup weapon goes back to the pool; the default weapon is kept.
+					if(weapon != defaultWeapon) PathologicalGames.PoolManager.Pools["effects"].Despawn(weapon.transform, true);
 					
 					weapon = newWeapon;
 					weapon.owner = collider;

@@ -81,6 +81,7 @@ namespace ValroVio.Tests
 			Engine.Step(50);
 			Assert.Equal("2", countdown.text);
 			Play.Until(() => countdown.text == "4", 60);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<LaserWeapon>());
 			Engine.Step(75);
 			Assert.Equal("3", countdown.text);
 			Engine.Step(50);
