@@ -192,8 +192,8 @@ namespace ValroVio
                         if(randomEnt != null)
                         {
                             // The angle is in radians here and converted to degrees for the
-                            // movement offset.
-                            SpawnEnt(randomEnt, current + pos, randomOffset ? Random.Range(0f, 2.0f * Mathf.PI) : 0f);
+                            // movement offset; a negative one keeps a centered ent on the spline.
+                            SpawnEnt(randomEnt, current + pos, randomOffset ? Random.Range(0f, 2.0f * Mathf.PI) : (isCentered ? -1f : 0f));
                         }
 	                }
 	
@@ -248,7 +248,7 @@ namespace ValroVio
 				}
 
 				hm.spline = spline;
-                hm.Offset = Mathf.Rad2Deg * angle;
+                hm.Offset = Mathf.Rad2Deg * Mathf.Max(angle, 0f);
 				hm.Distance = distance;
 
                 hm.Initialize();
