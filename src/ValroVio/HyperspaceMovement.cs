@@ -119,7 +119,7 @@ namespace ValroVio
 		
 		public override float OffsetFrom(float other)
 		{
-			// Returns the shortest signed angle from other to offset, in the range -180 to 180.
+			// Returns the shortest signed angle from offset to other, in the range -180 to 180.
 			return Mathf.DeltaAngle(offset, other);
 		}
 		
