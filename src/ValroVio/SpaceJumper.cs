@@ -130,10 +130,10 @@ namespace ValroVio {
     {
       base.OnDeath (attacker, showEffect, bonusMultiplier);
       EventManager.TriggerPlayerKilled ();
+      Invoke("NotifyDeath", 2);
       cachedRigidbody.gameObject.SetActive (false);
       // Camera and death trigger go back to the start height at once.
       SetPlatformHeight(0, false);
-      Invoke("NotifyDeath", 2);
     }
     
     private void NotifyDeath() {
