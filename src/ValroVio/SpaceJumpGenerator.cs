@@ -50,9 +50,9 @@ namespace ValroVio {
         float starGap = 2;
         float starY = y + starGap;
         for (var i = 0; i < stars; ++i) {
-          // Caps stars for the whole level at StarsPerMinigame; requires LevelManager.Singleton,
-          // unlike the check in Start.
-          if (totalStars < LevelManager.Singleton.StarsPerMinigame) {
+          // Caps stars for the whole level at StarsPerMinigame; without a LevelManager there is
+          // no cap, as Start allows.
+          if (LevelManager.Singleton == null || totalStars < LevelManager.Singleton.StarsPerMinigame) {
             Spawn(starPrefab, x, starY, 0.5F, 0.5F, 0.5F);
             starY += starGap;
             ++totalStars;
