@@ -42,10 +42,10 @@ namespace ValroVio {
 			// A stepDistance of zero would make the segment count divide by zero, so drawing is
 			// skipped.
 			if (lineRenderer != null && spline != null && stepDistance > 0) {
-				float endDistance = startDistance + totalDistance / stepDistance;
+				float endDistance = startDistance + totalDistance;
 				float startTF = spline.DistanceToTF(startDistance);
 				float endTF = spline.DistanceToTF(endDistance);
-				float tfInterval = (endTF - startTF) / totalDistance;
+				float tfInterval = (endTF - startTF) / GetSegments();
 				float pos = startTF;
 				int segments = GetSegments();
 
