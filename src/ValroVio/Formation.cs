@@ -188,6 +188,8 @@ namespace ValroVio
 				return;
 			
 			int numActiveEnts = 0;
+			// t advances once per frame, whatever the size of the formation.
+			if (snaking) t += frequency * Time.deltaTime;
 			
 			for (int i = 0; i < ents.Count; i++)
 			{
@@ -197,9 +199,6 @@ namespace ValroVio
 
 					if (snaking)
 					{
-						// t advances once per active member per frame, so the wave runs faster as
-						// the formation grows.
-						t += frequency * Time.deltaTime;
 						// Subtracting a distance-based phase staggers rows so the wave runs down
 						// the formation.
 						ents[i].Offset += amplitude * Mathf.Sin(t - ents[i].startDistance * curvature);

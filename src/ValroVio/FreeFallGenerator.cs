@@ -65,9 +65,9 @@ namespace ValroVio
 		private void AppendSegment(bool generateEnvironment)
 		{
 			CurvySplineSegment control = spline.Add();
-			// Each control point sits 10 units below the previous one and is jittered sideways and
-			// in depth by up to controlPointRandomDistance.
-			Vector3 randomOffset = Vector3.down * 10.0f +
+			// Each control point sits distanceBetweenSegments below the previous one and is jittered
+			// sideways and in depth by up to controlPointRandomDistance.
+			Vector3 randomOffset = Vector3.down * distanceBetweenSegments +
 									Vector3.right * Random.Range(-controlPointRandomDistance, controlPointRandomDistance) +
 									Vector3.forward * Random.Range(-controlPointRandomDistance, controlPointRandomDistance);
 
