@@ -138,6 +138,7 @@ namespace Host
 			Scenes.Child(menu.buyHatButton.gameObject, "star");
 			Scenes.Child(menu.buyHatButton.gameObject, "gem");
 			menu.heroPreview = Scenes.Child(menu.gameObject, "heroPreview").AddComponent<RotatableObject>();
+			menu.heroPreview.angleY = -20f;
 			Hat(menu.heroPreview.gameObject);
 			menu.accessoryList = Scenes.Child(menu.gameObject, "accessoryList").AddComponent<ScrollList>();
 			foreach (AccessoryBundle bundle in Scenes.prefabs.accessoriesManager.GetComponentsInChildren<AccessoryBundle>())

@@ -20,9 +20,8 @@ namespace ValroVio {
 		
 		// Update is called once per frame
 		void Update () {
-			// Only positive speeds are checked, so negative angle rates alone never rotate the
-			// object.
-			if (angleX > 0 || angleY > 0 || angleZ > 0) {
+			// Any non-zero speed rotates the object, negative ones backwards.
+			if (angleX != 0 || angleY != 0 || angleZ != 0) {
                 currentAngleX += angleX * Time.deltaTime;
 				currentAngleY += angleY * Time.deltaTime;
 				currentAngleZ += angleZ * Time.deltaTime;

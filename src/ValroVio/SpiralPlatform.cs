@@ -169,8 +169,7 @@ namespace ValroVio
 						float entRadians = angle * Mathf.Deg2Rad;
 						Vector3 localLocation = new Vector3(Mathf.Sin(entRadians), 0.0f, Mathf.Cos(entRadians));
 						Vector3 location = this.cachedTransform.position + this.radius * localLocation + height * Vector3.up;
-						// Euler takes degrees, but entRadians is passed in radians.
-						Quaternion localRotation = Quaternion.Euler(0.0f, entRadians, 0.0f);
+						Quaternion localRotation = Quaternion.Euler(0.0f, angle, 0.0f);
 						
 						// prevent GameEnt from calling despawn later
 						GameEnt entScript = ent.GetComponent<GameEnt>();

@@ -154,6 +154,10 @@ namespace ValroVio.Tests
 			Assert.True(UnityEngine.Object.FindObjectsOfType<Wall>().Length > steps);
 			Transform spiral = GameObject.Find("spiral").transform;
 			Assert.Equal(3, spiral.childCount);
+			foreach (Transform star in spiral)
+			{
+				Assert.True(Vector3.Dot(star.forward, new Vector3(star.localPosition.x, 0, star.localPosition.z).normalized) > 0.99f);
+			}
 			RunTo(180);
 			Assert.NotEqual(Quaternion.identity, spiral.rotation);
 			Assert.True(spiral.position.x > 175f);

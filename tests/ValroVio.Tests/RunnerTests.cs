@@ -206,8 +206,10 @@ namespace ValroVio.Tests
 			Play.Click("shieldButton");
 			Assert.Equal(Powerup.PowerupType.Shield, GameManager.Singleton.Boost);
 
+			Quaternion turned = menu.heroPreview.transform.rotation;
 			Play.Do("swipe -25 0 40");
 			Engine.Step(20);
+			Assert.NotEqual(turned, menu.heroPreview.transform.rotation);
 			Assert.Equal(1, menu.accessoryList.CurrentSelection);
 			Assert.Equal("25", menu.buyHatButton.transform.Find("price").GetComponent<UILabel>().text);
 			Transform head = menu.heroPreview.transform.Find("head");
