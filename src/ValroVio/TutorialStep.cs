@@ -26,7 +26,8 @@ namespace ValroVio
 		
 		void OnGameStart()
 		{
-			if (lockAction != Player.Action.None)
+			// A finished step no longer locks, as it no longer re-enables the action on entry.
+			if (lockAction != Player.Action.None && state != State.Finished)
 			{
 				EventManager.TriggerEnablePlayerAction(lockAction, false);
 			}
@@ -41,11 +42,11 @@ namespace ValroVio
 		{
 			// A finished step ignores every later entry.
 			if (state == State.Finished) return;
-			// Any collider entering the zone, not only the player, re-enables the locked action.
-			EventManager.TriggerEnablePlayerAction(lockAction, true);
 			Player player = col.gameObject.GetComponent<Player>();
 			if (player != null)
 			{
+				// Only the player entering the zone re-enables the locked action.
+				EventManager.TriggerEnablePlayerAction(lockAction, true);
 				state = State.Entered;
 				// start immediately if state is already fulfilled
 				if (player.IsGrounded == isGrounded)
@@ -57,8 +58,8 @@ namespace ValroVio
 
 		void OnTriggerExit(Collider col)
 		{
-			// Any collider leaving the zone resets the state, even one that is not the player.
-			state = State.OutOfZone;
+			// Only the player leaving the zone resets the state, and a finished step stays finished.
+			if (state != State.Finished && col.gameObject.GetComponent<Player>() != null) state = State.OutOfZone;
 		}
 
 		void OnTriggerStay(Collider col)

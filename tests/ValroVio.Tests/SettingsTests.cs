@@ -206,6 +206,16 @@ namespace ValroVio.Tests
 			Play.Until(() => Time.timeScale < 0.1f, 20);
 			Play.Do("swipe 200 0");
 			Assert.Equal(1f, Time.timeScale);
+
+			Play.Until(() => !Player.Singleton.gameObject.activeSelf);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.gameObject.activeSelf);
+			Play.RunTo(14.5f);
+			Play.Do("tap");
+			for (int i = 0; i < 20; i++)
+			{
+				Engine.Step(1);
+				Assert.Equal(1f, Time.timeScale);
+			}
 		}
 
 		[Fact]
