@@ -314,7 +314,7 @@ namespace Host
 			fight.boss = giant;
 		}
 
-		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a shake effect at 36, a direction trigger at 40 turning the hero, a shaking rock at 45, an egg at 47, a bird at 48 and spikes at 50; a tree at 35 that flies by in the foreground; the first floor plays its keys in turn as the hero runs along it; the bridge sags when landed on; a star at 60 randomised and a sign at 65 toggled on game start.</summary>
+		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a shake effect at 36, a direction trigger at 40 turning the hero, a shaking rock at 45, an egg at 47, a bird at 48 and spikes at 50; a tree at 35 (in a scenery group placed at 30) that flies by in the foreground; the first floor plays its keys in turn as the hero runs along it; the bridge sags when landed on; a star at 60 randomised and a sign at 65 toggled on game start.</summary>
 		static void Objects(GameObject root, Player hero)
 		{
 			RunnerLevels.Box(root, "jump", new Vector3(3, 1, 0), new Vector3(1, 6, 4), true).AddComponent<ActionCommand>().targetName = "Player";
@@ -371,7 +371,9 @@ namespace Host
 				keys.GetComponent<CollisionSequence>().tweens[i] = key;
 			}
 			Scenes.Child(root, "foreground").AddComponent<Foreground>();
-			ForegroundElement tree = Scenes.Child(root, "tree").AddComponent<ForegroundElement>();
+			GameObject scenery = Scenes.Child(root, "scenery");
+			scenery.transform.position = new Vector3(30, 0, 0);
+			ForegroundElement tree = Scenes.Child(scenery, "tree").AddComponent<ForegroundElement>();
 			tree.transform.position = new Vector3(35, 0, 5);
 			tree.foregroundModel = Scenes.Child(tree.gameObject, "treeModel");
 			RandomizeOnStart randomize = Scenes.Child(root, "randomStar").AddComponent<RandomizeOnStart>();

@@ -42,9 +42,6 @@ namespace ValroVio {
 
 		void OnCollisionEnter(Collision col) {
 			if (col.gameObject.GetComponent<Player>() != null) {
-				// The resting position is taken at each contact so the offset adds to where the
-				// target is now.
-				if (localTarget != null) startPos = localTarget.localPosition;
 				tween.PlayForward();
 			}
 		}

@@ -143,7 +143,7 @@ namespace ValroVio {
 			cachedTransform.localScale = tempScale;
 
 			// start tween transition
-			TweenPosition tween = TweenPosition.Begin(gameObject, backgroundDuration, startPos);
+			TweenPosition tween = TweenPosition.Begin(gameObject, backgroundDuration, startPos, true);
 			tween.method = UITweener.Method.EaseIn;
 			tween.style = UITweener.Style.Once;
 			tween.ignoreTimeScale = false;

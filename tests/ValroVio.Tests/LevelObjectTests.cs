@@ -26,6 +26,7 @@ namespace ValroVio.Tests
 			Assert.Equal("Mind the gap!", UnityEngine.Object.FindObjectOfType<GameInterface>().gameText.text);
 			Play.Until(() => X > 24f, 300);
 			Assert.Equal(-0.5f, bridge.position.y, 1);
+			Assert.Equal(35f, GameObject.Find("tree").transform.position.x, 1);
 			Play.Until(() => bridge.Find("bridgeModel").localPosition.y < -0.1f, 30);
 			Play.Until(() => X > 30f, 300);
 			Assert.Equal(20f, chaser.position.x, 1);
