@@ -39,18 +39,18 @@ namespace ValroVio
 		private Vector3 floatAxis;
 
 		/// <summary>
-		/// Caches the transform, fixes the float axis to the starting up vector and picks a
-		/// renderer for the visibility check.
+		/// Caches the transform, fixes the float axis to the starting up vector and, unless one
+		/// is assigned, picks a renderer for the visibility check.
 		/// </summary>
 		private void Awake()
 		{
 			cachedTransform = transform;
 			floatAxis = cachedTransform.up;
-			if (renderer == null)
+			if (mainRenderer == null && renderer == null)
 			{
 				mainRenderer = GetComponentInChildren<Renderer>();
 			}
-			else
+			else if (mainRenderer == null)
 			{
 				mainRenderer = renderer;
 			}

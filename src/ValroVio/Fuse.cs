@@ -43,7 +43,7 @@ namespace ValroVio
 			{	
 				// Burns maxLength over duration seconds, e.g. length 1 and duration 2 lose 0.5 per
 				// second; duration must not be zero.
-				currentLength -= maxLength * (Time.deltaTime / duration);
+				currentLength = Mathf.Max(0f, currentLength - maxLength * (Time.deltaTime / duration));
 				lineRenderer.SetPosition (1, new Vector3 (0, currentLength, 0));
 				
 				if (currentLength <= 0f)

@@ -91,9 +91,10 @@ namespace ValroVio
 				// Pulls back toward level proportionally to the current tilt, like a spring.
 				tiltSpeed -= angularPosition * tiltRecovery * Time.deltaTime;
 				float angle = tiltSpeed * Time.deltaTime;
+				float nextPosition = (cachedTransform.rotation * Quaternion.Euler(0.0f, 0.0f, angle)).z;
 
 				// A step that would pass maxTilt is dropped and motion stops at the limit.
-				if (angularPosition + angle < -maxTilt || angularPosition + angle > maxTilt) {
+				if (nextPosition < -maxTilt || nextPosition > maxTilt) {
 					tiltSpeed = 0.0f;
 				} else {
 					cachedTransform.Rotate (Vector3.forward * angle);
