@@ -314,12 +314,14 @@ namespace Host
 			fight.boss = giant;
 		}
 
-		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a shake effect at 36, a direction trigger at 40 turning the hero, a shaking rock at 45, an egg at 47, a bird at 48 and spikes at 50; a tree at 35 (in a scenery group placed at 30) that flies by in the foreground; the first floor plays its keys in turn as the hero runs along it; the bridge sags when landed on; a star at 60 randomised and a sign at 65 toggled on game start.</summary>
+		/// <summary>A jump command at 3, a game text at 10, a move trigger at 16 raising the bridge over the pit at 22 to 28, a game trigger at 32 starting the chaser, a shake effect at 36, a direction trigger at 40 turning the hero, a shaking rock at 45, an egg at 47, a bird at 48 and spikes at 50; a tree at 35 that flies by in the foreground, it and the bridge in a scenery group placed at 30; the first floor plays its keys in turn as the hero runs along it; the bridge sags when landed on; a star at 60 randomised and a sign at 65 toggled on game start.</summary>
 		static void Objects(GameObject root, Player hero)
 		{
 			RunnerLevels.Box(root, "jump", new Vector3(3, 1, 0), new Vector3(1, 6, 4), true).AddComponent<ActionCommand>().targetName = "Player";
 			RunnerLevels.Box(root, "gameText", new Vector3(10, 3, 0), new Vector3(1, 10, 4), true).AddComponent<GameTextTrigger>().text = "Mind the gap!";
-			GameObject bridge = RunnerLevels.Platform(root, "bridge", 22, 28);
+			GameObject scenery = Scenes.Child(root, "scenery");
+			scenery.transform.position = new Vector3(30, 0, 0);
+			GameObject bridge = RunnerLevels.Platform(scenery, "bridge", 22, 28);
 			TweenPosition rise = bridge.AddComponent<TweenPosition>();
 			rise.duration = 0.3f;
 			rise.enabled = false;
@@ -371,8 +373,6 @@ namespace Host
 				keys.GetComponent<CollisionSequence>().tweens[i] = key;
 			}
 			Scenes.Child(root, "foreground").AddComponent<Foreground>();
-			GameObject scenery = Scenes.Child(root, "scenery");
-			scenery.transform.position = new Vector3(30, 0, 0);
 			ForegroundElement tree = Scenes.Child(scenery, "tree").AddComponent<ForegroundElement>();
 			tree.transform.position = new Vector3(35, 0, 5);
 			tree.foregroundModel = Scenes.Child(tree.gameObject, "treeModel");
@@ -449,7 +449,7 @@ namespace Host
 			lift.startTarget = Scenes.Child(root, "liftDock");
 		}
 
-		/// <summary>A runner camera turned to the hero's back by a camera switch at 8, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star, a swimming fish, a gull flying from 20 to 80 at the speed its path's points give, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
+		/// <summary>A runner camera turned to the hero's back by a camera switch at 8, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star spinning backwards, a swimming fish, a gull flying from 20 to 80 at the speed its path's points give, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
 		static void MoreObjects(GameObject root, Player hero)
 		{
 			root.transform.Find("Main Camera").gameObject.SetActive(false);
@@ -507,7 +507,8 @@ namespace Host
 			spark.AddComponent<DisableAfterTime>().lifetime = 1f;
 			GameObject floating = Scenes.Child(root, "floatingStar", typeof(MeshRenderer));
 			floating.transform.position = new Vector3(25, 3, 0);
-			floating.AddComponent(typeof(Player).Assembly.GetType("ValroVio.FloatingMotion"));
+			Component floatingMotion = floating.AddComponent(typeof(Player).Assembly.GetType("ValroVio.FloatingMotion"));
+			floatingMotion.GetType().GetField("angleY").SetValue(floatingMotion, -90f);
 			GameObject fish = Scenes.Child(root, "fish");
 			fish.transform.position = new Vector3(28, 2, 0);
 			SideScrollerMovement swim = fish.AddComponent<SideScrollerMovement>();

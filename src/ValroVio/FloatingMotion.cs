@@ -84,8 +84,8 @@ namespace ValroVio
 			}
 			cachedTransform.position += floatAxis * (Mathf.Sign(t) * floatingOffset * delta);
 			
-			// Only positive spin rates turn the object; a negative rate alone does nothing.
-			if (angleX > 0 | angleY > 0 | angleZ > 0)
+			// Any non-zero spin rate turns the object, negative ones backwards.
+			if (angleX != 0 | angleY != 0 | angleZ != 0)
 			{
 				cachedTransform.Rotate(Vector3.up, angleY * Time.deltaTime);
 				cachedTransform.Rotate(Vector3.forward, angleX * Time.deltaTime);

@@ -20,8 +20,9 @@ namespace ValroVio
 			if (target != null) {
 				tween = (TweenPosition)target.GetComponent(typeof(TweenPosition));
 				if (tween != null) {
-					// from must be set before SetEndToCurrentValue captures the placed position as
-					// the end.
+					// Both ends are world positions; from must be set before SetEndToCurrentValue
+					// captures the placed position as the end.
+					tween.worldSpace = true;
 					tween.from = target.position + startOffset;
 					tween.SetEndToCurrentValue();
 					// Snaps target to the start offset so it is hidden until triggered.

@@ -16,6 +16,7 @@ namespace ValroVio.Tests
 			Transform bridge = GameObject.Find("bridge").transform;
 			Transform chaser = GameObject.Find("chaser").transform;
 			Assert.True(bridge.position.y < -20f);
+			Assert.Equal(25f, bridge.position.x, 1);
 			Assert.True(GameObject.Find("starA") == null ^ GameObject.Find("starB") == null);
 			Play.Until(() => GameObject.Find("signOff(Clone)") != null, 100);
 			Play.Until(() => GameObject.Find("treeModel") != null && GameObject.Find("treeModel").transform.parent == null, 100);
@@ -62,12 +63,14 @@ namespace ValroVio.Tests
 			Assert.Equal("Keep running!", GameObject.Find("signShadow").GetComponent<UILabel>().text);
 			Play.Until(() => GameObject.Find("arrow") != null, 50);
 			Vector3 star = GameObject.Find("floatingStar").transform.position;
+			Quaternion spin = GameObject.Find("floatingStar").transform.rotation;
 			Vector3 fish = GameObject.Find("fish").transform.position;
 			Transform gull = GameObject.Find("gull").transform;
 			float gullX = gull.position.x, since = Time.time;
 			Play.Until(() => GameObject.Find("light1").transform.localScale.x > 1.9f, 60);
 			Engine.Step(10);
 			Assert.NotEqual(star, GameObject.Find("floatingStar").transform.position);
+			Assert.NotEqual(spin, GameObject.Find("floatingStar").transform.rotation);
 			Assert.NotEqual(fish.y, GameObject.Find("fish").transform.position.y);
 			Assert.InRange((gull.position.x - gullX) / (Time.time - since), 4.8f, 5.2f);
 
