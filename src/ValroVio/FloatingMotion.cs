@@ -39,18 +39,18 @@ namespace ValroVio
 		private Vector3 floatAxis;
 
 		/// <summary>
-		/// Caches the transform, fixes the float axis to the starting up vector and picks a
-		/// renderer for the visibility check.
+		/// Caches the transform, fixes the float axis to the starting up vector and, unless one
+		/// is assigned, picks a renderer for the visibility check.
 		/// </summary>
 		private void Awake()
 		{
 			cachedTransform = transform;
 			floatAxis = cachedTransform.up;
-			if (renderer == null)
+			if (mainRenderer == null && renderer == null)
 			{
 				mainRenderer = GetComponentInChildren<Renderer>();
 			}
-			else
+			else if (mainRenderer == null)
 			{
 				mainRenderer = renderer;
 			}
@@ -84,8 +84,8 @@ namespace ValroVio
 			}
 			cachedTransform.position += floatAxis * (Mathf.Sign(t) * floatingOffset * delta);
 			
-			// Only positive spin rates turn the object; a negative rate alone does nothing.
-			if (angleX > 0 | angleY > 0 | angleZ > 0)
+			// Any non-zero spin rate turns the object, negative ones backwards.
+			if (angleX != 0 | angleY != 0 | angleZ != 0)
 			{
 				cachedTransform.Rotate(Vector3.up, angleY * Time.deltaTime);
 				cachedTransform.Rotate(Vector3.forward, angleX * Time.deltaTime);
