@@ -42,6 +42,9 @@ namespace ValroVio {
 
 		void OnCollisionEnter(Collision col) {
 			if (col.gameObject.GetComponent<Player>() != null) {
+				// The resting position is taken at a contact while the tween rests, so the offset
+				// adds to where the target is now and never to an offset still being played.
+				if (localTarget != null && !tween.enabled) startPos = localTarget.localPosition;
 				tween.PlayForward();
 			}
 		}
