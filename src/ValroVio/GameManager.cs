@@ -1105,6 +1105,7 @@ namespace ValroVio
 		{
 			LevelManager.Singleton.AddStat(LevelManager.LevelMetric.TotalTime, (int)playTime, string.Empty);
 			LevelManager.Singleton.AddStat(LevelManager.LevelMetric.TotalJumps, jumps, string.Empty);
+			jumps = 0;
 			LevelManager.Singleton.AddStat(LevelManager.LevelMetric.Attempts, 1, string.Empty);
 			
 			Collectable.UpdatePlayerPrefs();

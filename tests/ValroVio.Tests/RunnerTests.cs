@@ -105,6 +105,10 @@ namespace ValroVio.Tests
 			Assert.Equal(0, Play.Balance(StorePackages.REVIVE_ID));
 			Play.Until(() => Player.Singleton.gameObject.activeSelf && GameManager.Singleton.State == GameManager.GameState.Started);
 			Assert.InRange(Player.Singleton.transform.position.x, 29, 33);
+			Play.RunTo(38.5f);
+			Play.Do("tap");
+			Play.Until(() => Play.Screen<WinMenu>() != null);
+			Assert.Equal(2, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.TotalJumps, "level1"));
 		}
 	
 		[Fact]
