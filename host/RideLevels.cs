@@ -447,7 +447,7 @@ namespace Host
 			lift.startTarget = Scenes.Child(root, "liftDock");
 		}
 
-		/// <summary>A runner camera turned to the hero's back by a camera switch at 8, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star, a swimming fish, a gull flying from 20 to 80 at the speed its path's points give, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
+		/// <summary>A runner camera with no rigidbody given, turned to the hero's back by a camera switch at 8 and back to the side, 20 away, by one at 50, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star, a swimming fish, a gull flying from 20 to 80 at the speed its path's points give, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
 		static void MoreObjects(GameObject root, Player hero)
 		{
 			root.transform.Find("Main Camera").gameObject.SetActive(false);
@@ -455,7 +455,6 @@ namespace Host
 			view.tag = "MainCamera";
 			view.AddComponent<Camera>();
 			RunnerCamera runner = view.AddComponent<RunnerCamera>();
-			runner.rb = hero.GetComponent<Rigidbody>();
 			runner.targetSide = hero.sideCamAnchor;
 			runner.targetSide.localPosition = new Vector3(0, 2, -15);
 			runner.targetBack = Scenes.Child(hero.gameObject, "backCamAnchor").transform;
@@ -471,6 +470,7 @@ namespace Host
 			flash.enabled = false;
 			RunnerLevels.Box(root, "flash", new Vector3(40, 3, 0), new Vector3(1, 10, 4), true).AddComponent<GameTrigger>().Action = new EventDelegate(flash, "RestartEffect");
 			RunnerLevels.Box(root, "cameraSwitch", new Vector3(8, 3, 0), new Vector3(1, 10, 4), true).AddComponent<CameraSwitch>().type = CameraSwitch.Type.Back;
+			RunnerLevels.Box(root, "sideSwitch", new Vector3(50, 3, 0), new Vector3(1, 10, 4), true).AddComponent<CameraSwitch>().distance = 20f;
 
 			WorldObjectIndicator marker = Scenes.Child(root, "chestMarker").AddComponent<WorldObjectIndicator>();
 			marker.indicator = Scenes.Child(marker.gameObject, "arrow").transform;

@@ -446,7 +446,7 @@ public class RunnerCamera : MonoBehaviour
 		{
 			// Example: player y=20, fixedHeight 4 gives (20-4+2)/2 = 9. That is above the default
 			// zoomBaseHeight of 7, so the camera goes to wide zoom.
-			float distanceFromModeHeight = (rb.transform.position.y - fixedHeight + 2.0f) / 2.0f;
+			float distanceFromModeHeight = ((rb != null ? rb.transform : target).position.y - fixedHeight + 2.0f) / 2.0f;
 			
 			if((distanceFromModeHeight > zoomBaseHeight) || (distanceFromModeHeight < -zoomBaseHeight))
 			{
@@ -574,9 +574,6 @@ public class RunnerCamera : MonoBehaviour
 	
 	void OnSwitchCamera(CameraSwitch.Type type, float distance)
 	{
-		targetDistance = distance;
-		zoomLevel = distance;
-
 		switch(type) 
 		{
 		case CameraSwitch.Type.Side:
@@ -591,6 +588,9 @@ public class RunnerCamera : MonoBehaviour
 		default:
 			break;
 		}
+
+		targetDistance = distance;
+		zoomLevel = distance;
 	}
 
 	public void Shake(float intensity = 0.2f, float decay = 0.01f)

@@ -90,6 +90,8 @@ namespace ValroVio.Tests
 			Play.Until(() => GL.LastColor.a == 0f, 60);
 			Play.Until(() => GameObject.Find("snake").transform.position.z > 1f, 300);
 			Play.Until(() => GameObject.Find("arrow") == null, 300);
+			Play.Until(() => X > 50f, 300);
+			Play.Until(() => view.transform.position.z < -20f, 200);
 			Assert.Empty(Play.Errors());
 		}
 	}
