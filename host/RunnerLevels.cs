@@ -56,7 +56,7 @@ namespace Host
 			star.AddComponent<Collection>().collectedPrefab = flyingStar;
 		}
 
-		/// <summary>A level (the second opens with an intro and has a ball smash tip up in the air at x 10): start at x 0, a jump tip at 3, a fog volume over the first gap, platforms to x 60 with gaps at 24 to 27 and 40 to 43, two stars up high at 19 and 21 that only a magnet reaches, the checkpoint at 30 between them, the finish at 55 (to the win screen; the second's to the replay screen first).</summary>
+		/// <summary>A level (the second opens with an intro and has a ball smash tip up in the air at x 10): start at x 0, a jump tip at 3, a fog volume over the first gap and a white light volume overlapping it from 28 to 36, platforms to x 60 with gaps at 24 to 27 and 40 to 43, two stars up high at 19 and 21 that only a magnet reaches, the checkpoint at 30 between them, the finish at 55 (to the win screen; the second's to the replay screen first).</summary>
 		internal static void Build(bool intro)
 		{
 			GameObject root = Scenes.Root("Level");
@@ -82,6 +82,7 @@ namespace Host
 			fog.fog = true;
 			fog.fogDensity = 0.5f;
 			fog.ambientLight = Color.red;
+			Box(root, "lightVolume", new Vector3(32, 0, 0), new Vector3(8, 12, 4), true).AddComponent<RenderSettingsVolume>().ambientLight = Color.white;
 			Box(root, "checkpoint", new Vector3(30, 1, 0), new Vector3(1, 6, 4), true).AddComponent<Checkpoint>();
 			Box(root, "boundary", new Vector3(30, -20, 0), new Vector3(200, 4, 20), true).AddComponent<LevelBoundary>();
 			LevelContinued finish = Box(root, "finish", new Vector3(55, 1, 0), new Vector3(1, 6, 4), true).AddComponent<LevelContinued>();

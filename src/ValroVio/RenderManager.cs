@@ -156,12 +156,13 @@ namespace ValroVio {
         }
 
         /// <summary>
-        /// Without a count guard on the entry side, an extra exit could pop the default entry at
-        /// index 0.
+        /// Removes the given volume's own entry, wherever it is in the stack; an entry ResetTo has
+        /// already dropped is not found, and the default entry at index 0 is never removed.
         /// </summary>
-        public void Pop() {
-            if (renderPropertiesStack.Count > 0) {
-                renderPropertiesStack.RemoveAt(renderPropertiesStack.Count - 1);
+        public void Pop(RenderProperties properties) {
+            int index = renderPropertiesStack.LastIndexOf(properties);
+            if (index > 0) {
+                renderPropertiesStack.RemoveAt(index);
                 Refresh();
             }
         }

@@ -56,13 +56,12 @@ namespace ValroVio {
         }
 
         /// <summary>
-        /// Exit pops whatever is on top, which matches this volume only when volumes are left in
-        /// reverse order of entry.
+        /// Exit removes this volume's own entry, in whatever order volumes are left.
         /// </summary>
         void OnTriggerExit(Collider otherCollider) {
             if (otherCollider.transform == Player.Singleton.transform &&
                 RenderManager.Singleton != null) {
-                RenderManager.Singleton.Pop();
+                RenderManager.Singleton.Pop(properties);
             }
         }
     }

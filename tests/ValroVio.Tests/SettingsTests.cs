@@ -233,6 +233,9 @@ namespace ValroVio.Tests
 			Play.RunTo(32);
 			Engine.Step(20);
 			Assert.False(RenderSettings.fog);
+			Assert.True(Color.white == RenderSettings.ambientLight);
+			Play.RunTo(37);
+			Engine.Step(20);
 			Assert.True(ambient == RenderSettings.ambientLight);
 		}
 
