@@ -40,11 +40,18 @@ public class ObjectPreloader : MonoBehaviour {
     public void CancelAll()
     {
         StopAllCoroutines();
+        MasterAudio.UnmuteEverything();
     }
 
     void Awake()
     {
         Singleton = this;
+    }
+
+    // A warmup stopped while it waits for the end of the frame never reaches its unmute.
+    void OnDisable()
+    {
+        MasterAudio.UnmuteEverything();
     }
 
     void OnDestroy()
