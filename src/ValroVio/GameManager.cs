@@ -903,7 +903,9 @@ namespace ValroVio
 			}
 			
 			DarkTonic.MasterAudio.MasterAudio.FadePlaylistToVolume(0f, 1f);
-			StopCoroutine("BeginTutorial");
+			// BeginTutorial, the only coroutine here, is started by routine, which a stop by name
+			// does not reach.
+			StopAllCoroutines();
 			
 			// Daily challenges end as soon as the player is killed; other modes wait for the death
 			// or boundary event.
@@ -1065,7 +1067,7 @@ namespace ValroVio
 		
 		void OnLevelWon(LevelContinued levelContinued)
 		{
-			StopCoroutine("BeginTutorial");
+			StopAllCoroutines();
 			TrackLevelAction("win");
 			
 			EnablePlayer(false);

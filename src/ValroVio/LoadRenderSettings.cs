@@ -11,9 +11,6 @@ public class LoadRenderSettings : MonoBehaviour {
     [ContextMenuItem("Load from Scene", "LoadFromRenderSettings")]
     public bool fog;
     public Color fogColor;
-    /// <summary>
-    /// fogMode is neither applied nor captured below.
-    /// </summary>
     public FogMode fogMode;
     public float fogDensity;
     public float fogStartDistance;
@@ -36,6 +33,7 @@ public class LoadRenderSettings : MonoBehaviour {
     {
         RenderSettings.fog = fog;
         RenderSettings.fogColor = fogColor;
+        RenderSettings.fogMode = fogMode;
         RenderSettings.fogDensity = fogDensity;
         RenderSettings.fogStartDistance = fogStartDistance;
         RenderSettings.fogEndDistance = fogEndDistance;
@@ -51,6 +49,7 @@ public class LoadRenderSettings : MonoBehaviour {
     {
         fog = RenderSettings.fog;
         fogColor = RenderSettings.fogColor;
+        fogMode = RenderSettings.fogMode;
         fogDensity = RenderSettings.fogDensity;
         fogStartDistance = RenderSettings.fogStartDistance;
         fogEndDistance = RenderSettings.fogEndDistance;
