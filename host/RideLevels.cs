@@ -141,7 +141,7 @@ namespace Host
 			return spline;
 		}
 
-		/// <summary>Launcher pad at 8, bounce pad at 30, portal at 50 to 70, balloon at 90 to 130, rope at 150, zipline at 175 to 195 with a bat on it that flees, water at 210 to 230, cannon at 250 under a ledge.</summary>
+		/// <summary>Launcher pad at 8, bounce pad at 30, portal at 50 to 70, balloon at 90 to 130, rope at 150, a rope swinging from the start high over 20, zipline at 175 to 195 with a bat on it that flees, water at 210 to 230, cannon at 250 under a ledge.</summary>
 		static void Rides(GameObject root, Player hero)
 		{
 			LauncherPad pad = RunnerLevels.Box(root, "launcherPad", new Vector3(8, 0.5f, 0), new Vector3(1, 1, 4), true).AddComponent<LauncherPad>();
@@ -164,6 +164,10 @@ namespace Host
 			Rope rope = RunnerLevels.Box(root, "rope", new Vector3(150, 6, 0), new Vector3(1, 10, 4), true).AddComponent<Rope>();
 			rope.maxSwings = 3;
 			rope.swingSpeed = 60f;
+			Rope swingingRope = RunnerLevels.Box(root, "swingingRope", new Vector3(20, 30, 0), new Vector3(1, 10, 4), true).AddComponent<Rope>();
+			swingingRope.startSwinging = true;
+			swingingRope.swingSpeed = 60f;
+			swingingRope.maxSwings = 3;
 
 			ClimbPath zipline = Scenes.Child(root, "zipline").AddComponent<ClimbPath>();
 			zipline.spline = Spline(root, "ziplinePath", new Vector3(175, 1.5f, 0), new Vector3(195, 5, 0));

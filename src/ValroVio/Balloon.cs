@@ -40,6 +40,7 @@ namespace ValroVio {
 		void OnGameStart() {
 			distance = 0.0f;
 			started = false;
+			gameObject.SetActive(true);
 			UpdatePosition();
 		}
 

@@ -152,6 +152,7 @@ namespace ValroVio
 			cachedTransform.rotation = Quaternion.identity;
 			swinging = startSwinging;
 			angle = 0.0f;
+			dir = 1.0f;
 			lastAttach = 1.0f;
 			swings = 0;
 		}

@@ -131,6 +131,29 @@ namespace ValroVio.Tests
 			Assert.Empty(Play.Errors());
 		}
 	
+		static void Restart()
+		{
+			Device.Run("press Pause", TextWriter.Null);
+			Play.Click("restartButton");
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 600);
+		}
+
+		[Fact]
+		public void AfterARestartTheSwingingRopeSwingsForwardFirstAndTheRiddenBalloonIsBackToCarryTheHero()
+		{
+			Player hero = Play.StartLevel("rides1");
+			Transform rope = GameObject.Find("swingingRope").transform;
+			Engine.Step(110);
+			Restart();
+			Engine.Step(5);
+			Assert.True(rope.right.y > 0f);
+			Play.Until(() => hero.IsBallooning, 1500);
+			Play.Until(() => !hero.IsBallooning, 600);
+			Restart();
+			Play.Until(() => hero.IsBallooning, 1500);
+			Assert.Empty(Play.Errors());
+		}
+
 		[Fact]
 		public void TheVehicleChangesLaneOnATapJumpsAtTheRampAndLetsTheHeroGoAtTheTrackEnd()
 		{
