@@ -46,6 +46,7 @@ namespace ValroVio {
 			if (!silent) {
 				// remove danger state prefab
 				if (currentState != null) PathologicalGames.PoolManager.Pools["world"].Despawn(currentState, true);
+				currentState = null;
 
 				// spawn safe state prefab
 				if (onStatePrefab != null) {
