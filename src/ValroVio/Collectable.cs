@@ -20,9 +20,7 @@ namespace ValroVio
 
 		public static int RemainingCollectables
 		{
-			// Counts characters of the index string, so a two-digit index counts twice once there
-			// are more than ten collectables.
-			get { return TotalCollectables - CollectablesFound.Length; }
+			get { return TotalCollectables - Collectables.FindAll(c => c != null && c.collected).Count; }
 		}
 
 		public static bool IsCompleted
