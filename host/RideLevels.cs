@@ -451,7 +451,7 @@ namespace Host
 			lift.startTarget = Scenes.Child(root, "liftDock");
 		}
 
-		/// <summary>A runner camera turned to the hero's back by a camera switch at 8, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star, a swimming fish, a gull flying from 20 to 80 at the speed its path's points give, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
+		/// <summary>A runner camera with a path recorder that flies it back along its path in the pre-game of a restart, turned to the hero's back by a camera switch at 8, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star, a swimming fish, a gull flying from 20 to 80 at the speed its path's points give, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
 		static void MoreObjects(GameObject root, Player hero)
 		{
 			root.transform.Find("Main Camera").gameObject.SetActive(false);
@@ -465,6 +465,8 @@ namespace Host
 			runner.targetBack = Scenes.Child(hero.gameObject, "backCamAnchor").transform;
 			runner.targetBack.localPosition = new Vector3(-8, 3, 0);
 			runner.targetBack.localRotation = Quaternion.Euler(0, 90, 0);
+			runner.pathRecorder = view.AddComponent<PathRecorder>();
+			runner.pathRecorder.target = view.transform;
 			view.AddComponent<PreRenderNoClipping>();
 			ScreenAspectRatioFOV fov = view.AddComponent<ScreenAspectRatioFOV>();
 			fov.defaultScreenWidth = 2f;

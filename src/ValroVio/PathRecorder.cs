@@ -20,11 +20,12 @@ namespace ValroVio {
     private int lastCheckpointIndex;
     private bool isRevive;
     private bool isTraversing;
+    private CurvySpline spline;
 
     public bool ReturnToCheckpoint(float seconds) {
       // At least two samples are needed to build a path.
       if (positions.Count <= 1) return false;
-      StopCoroutine ("Traverse");
+      StopTraverse();
       // Plays back from the newest sample to the last checkpoint sample.
       StartCoroutine(Traverse(seconds, positions.Count - 1, lastCheckpointIndex));
       return true;
@@ -36,7 +37,7 @@ namespace ValroVio {
       EndPathUpdate();
 
       System.GC.Collect();
-      CurvySpline spline = CurvySpline.Create();
+      spline = CurvySpline.Create();
       spline.AutoRefresh = false;
       spline.AutoRefreshLength = true;
       spline.AutoRefreshOrientation = false;
@@ -47,7 +48,7 @@ namespace ValroVio {
       spline.Add(positions.ToArray());
       spline.RefreshImmediately();
 
-      // The invalid-index exits leave the temporary spline object in the scene.
+      // The invalid-index exits leave the temporary spline object in the scene until the next stop.
       if (startIndex < 0 || startIndex >= spline.ControlPointCount) {
         yield break;
       }
@@ -93,6 +94,12 @@ namespace ValroVio {
       Destroy(spline.gameObject);
     }
   
+    private void StopTraverse() {
+      StopAllCoroutines();
+      isTraversing = false;
+      if (spline != null) Destroy(spline.gameObject);
+    }
+
     private void BeginPathUpdate() {
       EndPathUpdate();
       InvokeRepeating("UpdateSpline", updateSeconds, updateSeconds);
@@ -150,7 +157,7 @@ namespace ValroVio {
     }
 
     private void OnGameStart () {
-      StopCoroutine("Traverse");
+      StopTraverse();
       
       // After a revive the path is cut back to the checkpoint; otherwise it starts over.
       if (isRevive) {

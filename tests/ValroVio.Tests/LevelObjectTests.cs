@@ -92,5 +92,27 @@ namespace ValroVio.Tests
 			Play.Until(() => GameObject.Find("arrow") == null, 300);
 			Assert.Empty(Play.Errors());
 		}
+
+		static int Splines { get { return UnityEngine.Object.FindObjectsOfType<CurvySpline>().Length; } }
+
+		[Fact]
+		public void ARestartDuringTheCameraReturnReplacesItAndTheGameStartEndsIt()
+		{
+			Play.StartLevel("objects2");
+			int levelSplines = Splines;
+			Engine.Step(200);
+			Play.Do("press Pause");
+			Play.Click("restartButton");
+			Engine.Step(50);
+			Assert.Equal(levelSplines + 1, Splines);
+			Play.Do("press Pause");
+			Play.Click("restartButton");
+			Engine.Step(5);
+			Assert.Equal(levelSplines + 1, Splines);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 300);
+			Engine.Step();
+			Assert.Equal(levelSplines, Splines);
+			Assert.Empty(Play.Errors());
+		}
 	}
 }
