@@ -24,8 +24,8 @@ namespace ValroVio {
 		}
 		
 		void OnBallSmashStarted () {
-			// Only the tip that paused the level resumes it.
-			if (started) {
+			// Only the tip that paused the level resumes it, and only while it is still paused.
+			if (started && GameManager.Singleton.State == GameManager.GameState.Paused) {
 				GameManager.Singleton.ResumeLevel();
 				EventManager.TriggerEndTip(this);
 			}
