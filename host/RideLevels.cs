@@ -143,7 +143,7 @@ namespace Host
 			return spline;
 		}
 
-		/// <summary>Launcher pad at 8, bounce pad at 30, portal at 50 to 70, balloon at 90 to 130, rope at 150, zipline at 175 to 195 with a bat on it that flees, water at 210 to 230, cannon at 250 under a ledge.</summary>
+		/// <summary>Launcher pad at 8, bounce pad at 30, portal at 50 to 70, balloon at 90 to 130, rope at 150, a rope swinging from the start high over 20, zipline at 175 to 195 with a bat on it that flees, water at 210 to 230, cannon at 250 under a ledge.</summary>
 		static void Rides(GameObject root, Player hero)
 		{
 			LauncherPad pad = RunnerLevels.Box(root, "launcherPad", new Vector3(8, 0.5f, 0), new Vector3(1, 1, 4), true).AddComponent<LauncherPad>();
@@ -166,6 +166,10 @@ namespace Host
 			Rope rope = RunnerLevels.Box(root, "rope", new Vector3(150, 6, 0), new Vector3(1, 10, 4), true).AddComponent<Rope>();
 			rope.maxSwings = 3;
 			rope.swingSpeed = 60f;
+			Rope swingingRope = RunnerLevels.Box(root, "swingingRope", new Vector3(20, 30, 0), new Vector3(1, 10, 4), true).AddComponent<Rope>();
+			swingingRope.startSwinging = true;
+			swingingRope.swingSpeed = 60f;
+			swingingRope.maxSwings = 3;
 
 			ClimbPath zipline = Scenes.Child(root, "zipline").AddComponent<ClimbPath>();
 			zipline.spline = Spline(root, "ziplinePath", new Vector3(175, 1.5f, 0), new Vector3(195, 5, 0));
@@ -451,7 +455,7 @@ namespace Host
 			lift.startTarget = Scenes.Child(root, "liftDock");
 		}
 
-		/// <summary>A runner camera with no rigidbody given, turned to the hero's back by a camera switch at 8 and back to the side, 20 away, by one at 50, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star spinning backwards, a swimming fish, a gull flying from 20 to 80 at the speed its path's points give, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
+		/// <summary>A runner camera with no rigidbody given and a path recorder that flies it back along its path in the pre-game of a restart, turned to the hero's back by a camera switch at 8 and back to the side, 20 away, by one at 50, a marker pointing at a chest at 60, a jump command at 12 and a smash command at 14 over a projectile launcher lobbing at the owl, a toggle trigger at 20 lighting a blinking lamp with a spark that burns out, a floating star spinning backwards, a swimming fish, a gull flying from 20 to 80 at the speed its path's points give, an owl that looks at the hero, a sign whose shadow label matches it, a scrolling river, a chain of light tweens, a white flash at 40 fading from the screen, a snake at 45 and a weapon rack.</summary>
 		static void MoreObjects(GameObject root, Player hero)
 		{
 			root.transform.Find("Main Camera").gameObject.SetActive(false);
@@ -464,6 +468,8 @@ namespace Host
 			runner.targetBack = Scenes.Child(hero.gameObject, "backCamAnchor").transform;
 			runner.targetBack.localPosition = new Vector3(-8, 3, 0);
 			runner.targetBack.localRotation = Quaternion.Euler(0, 90, 0);
+			runner.pathRecorder = view.AddComponent<PathRecorder>();
+			runner.pathRecorder.target = view.transform;
 			view.AddComponent<PreRenderNoClipping>();
 			ScreenAspectRatioFOV fov = view.AddComponent<ScreenAspectRatioFOV>();
 			fov.defaultScreenWidth = 2f;

@@ -98,5 +98,27 @@ namespace ValroVio.Tests
 			Play.Until(() => view.transform.position.z < -20f, 200);
 			Assert.Empty(Play.Errors());
 		}
+
+		static int Splines { get { return UnityEngine.Object.FindObjectsOfType<CurvySpline>().Length; } }
+
+		[Fact]
+		public void ARestartDuringTheCameraReturnReplacesItAndTheGameStartEndsIt()
+		{
+			Play.StartLevel("objects2");
+			int levelSplines = Splines;
+			Engine.Step(200);
+			Play.Do("press Pause");
+			Play.Click("restartButton");
+			Engine.Step(50);
+			Assert.Equal(levelSplines + 1, Splines);
+			Play.Do("press Pause");
+			Play.Click("restartButton");
+			Engine.Step(5);
+			Assert.Equal(levelSplines + 1, Splines);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 300);
+			Engine.Step();
+			Assert.Equal(levelSplines, Splines);
+			Assert.Empty(Play.Errors());
+		}
 	}
 }
