@@ -774,6 +774,7 @@ namespace ValroVio
 			CancelInvoke("ResetCombo");
 			CancelInvoke("ResetKillStreak");
 			CancelInvoke("ResetGameSpeed");
+			CancelInvoke("StartGame");
 			
 			// cannot take damage while starting
 			EnablePlayer(false);

@@ -160,6 +160,17 @@ namespace ValroVio.Tests
 
 			Play.Do("press Pause");
 			Play.Until(() => Play.Screen<PauseMenu>() != null);
+			Play.Click("restartButton");
+			Engine.Step(75);
+			Play.Do("press Pause");
+			Play.Until(() => Play.Screen<PauseMenu>() != null);
+			Play.Click("restartButton");
+			Engine.Step(100);
+			Assert.NotEqual(GameManager.GameState.Started, GameManager.Singleton.State);
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started);
+
+			Play.Do("press Pause");
+			Play.Until(() => Play.Screen<PauseMenu>() != null);
 			Play.Click("menuButton");
 			Play.Until(() => Play.Screen<LevelSelectMenu>() != null);
 		}
