@@ -207,7 +207,7 @@ namespace Host
 			return go.AddComponent<T>();
 		}
 
-		/// <summary>Five bats at 10 to 48, a bounce apart, that pay a star each, a crab at 60 that hurts from the side and snaps its claw, splashing sand, as the hero nears, and one at 69 to land on, an obstacle at 80, a projectile spawner at 100 firing back along the floor, a bomb at 118 armed by a toggle trigger at 110 beside a crab, a vanishing platform over the pit at 135 to 141.</summary>
+		/// <summary>Five bats at 10 to 48, a bounce apart, that pay a star each (the first with a hidden death effect and a side one), an armed bat high over the start firing once a second while the hero is within 10, a crab at 60 that hurts from the side and snaps its claw, splashing sand, as the hero nears, and one at 69 to land on, an obstacle at 80, a projectile spawner at 100 firing back along the floor, a bomb at 118 armed by a toggle trigger at 110 beside a crab, a vanishing platform over the pit at 135 to 141.</summary>
 		static void Combat(GameObject root, Player hero)
 		{
 			hero.health = 5;
@@ -225,6 +225,21 @@ namespace Host
 				bat.triggerMultiplier = true;
 				bat.collectionPrefab = star;
 			}
+			Enemy firstBat = root.transform.Find("bat0").GetComponent<Enemy>();
+			firstBat.poolDestroyedPrefab = false;
+			firstBat.destroyedPrefab = Asset("batPuff", 1, true).transform;
+			firstBat.sideDestroyedPrefab = Asset("batBurst", 1, true).transform;
+			Enemy gunBat = Ent<Enemy>(root, "gunBat", new Vector3(5, 20, 0), Vector3.one, true);
+			gunBat.moveBehavior = Enemy.MoveBehavior.Stationary;
+			gunBat.shootBehavior = Enemy.ShootBehavior.AutoFire;
+			gunBat.shootProximity = 10f;
+			gunBat.shootDelay = 1f;
+			gunBat.weapon = Scenes.Child(gunBat.gameObject, "gun").AddComponent<Weapon>();
+			gunBat.weapon.projectilePrefab = Asset("shell", 0.5f, true);
+			Engine.BuildingAssets = true;
+			gunBat.weapon.projectilePrefab.AddComponent<Rigidbody>().useGravity = false;
+			gunBat.weapon.projectilePrefab.AddComponent<Projectile>();
+			Engine.BuildingAssets = false;
 			Enemy crab = Ent<Enemy>(root, "crab", new Vector3(60, 0.5f, 0), new Vector3(1, 1, 4), false);
 			crab.moveBehavior = Enemy.MoveBehavior.Stationary;
 			crab.damageOrientation = Vector3.left;

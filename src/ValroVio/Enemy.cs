@@ -411,9 +411,10 @@ namespace ValroVio
 				anim.CrossFade(attackAnimationName, 0.25f);
 			}
 
-			// This is called every frame while in range, so a new FireWeapon invoke is queued each
-			// frame rather than once per shootDelay.
-			Invoke("FireWeapon", shootDelay);
+			// This is called every frame while in range, so a new FireWeapon is queued only once
+			// the last one has fired, once per shootDelay.
+			if (!IsInvoking("FireWeapon"))
+				Invoke("FireWeapon", shootDelay);
 		}
 
 		void FireWeapon()

@@ -609,25 +609,27 @@ namespace ValroVio
             if (showEffect)
             {
                 // sideDeath is only set in OnDamage, so deaths that start in CollidedWith or
-                // DeathDelayed use the side prefab only if an earlier damage call set the flag.
+                // DeathDelayed use the side prefab only if an earlier damage call set the flag. The
+                // pooled side effect is kept apart from destroyEffectInstance, which this entity owns.
+                Transform effectInstance = destroyEffectInstance;
                 if (sideDeath && sideDestroyedPrefab != null)
                 {
-                    destroyEffectInstance = PoolManager.Pools[POOL_EFFECTS].Spawn(sideDestroyedPrefab);
-                    PoolManager.Pools[POOL_EFFECTS].Despawn(destroyEffectInstance, 2f);
+                    effectInstance = PoolManager.Pools[POOL_EFFECTS].Spawn(sideDestroyedPrefab);
+                    PoolManager.Pools[POOL_EFFECTS].Despawn(effectInstance, 2f);
                 }
                 else if (poolDestroyedPrefab && destroyedPrefab != null)
                 {
-                    destroyEffectInstance = PoolManager.Pools[POOL_EFFECTS].Spawn(destroyedPrefab);
+                    effectInstance = destroyEffectInstance = PoolManager.Pools[POOL_EFFECTS].Spawn(destroyedPrefab);
                     PoolManager.Pools[POOL_EFFECTS].Despawn(destroyEffectInstance, 2f);
                 }
 
                 // When the pooled branches do not run, this may be the preallocated instance from
                 // PrepareEffects, which is placed and shown here instead.
-                if (destroyEffectInstance != null)
+                if (effectInstance != null)
                 {
-                    destroyEffectInstance.position = cachedTransform.position;
-                    destroyEffectInstance.rotation = cachedTransform.rotation;
-                    destroyEffectInstance.gameObject.SetActive(true);
+                    effectInstance.position = cachedTransform.position;
+                    effectInstance.rotation = cachedTransform.rotation;
+                    effectInstance.gameObject.SetActive(true);
                 }
             }
 
@@ -890,7 +892,7 @@ namespace ValroVio
 
         protected HUDText ShowEmote(GameObject hudTextPrefab, object display, Transform target = null, float waitSeconds = 0f)
         {
-            if (emotePrefab != null)
+            if (hudTextPrefab != null)
             {
                 // Effects spawned here are despawned back to the pool after 2 s. The effect prefab
                 // must carry UIFollowTarget and HUDText components.

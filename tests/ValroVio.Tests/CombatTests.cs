@@ -18,6 +18,15 @@ namespace ValroVio.Tests
 		public void KillsPayStarsAndAFreeSpinHitsHurtTheHeroAndSpawnersBombsAndVanishingPlatformsDoTheirPart()
 		{
 			Player hero = Play.StartLevel("combat1");
+			Play.Until(() => X > 15f, 300);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<Projectile>(), p => p.name == "shell(Clone)");
+			GameObject burst = GameObject.Find("batBurst(Clone)");
+			Assert.NotNull(burst);
+			Play.Do("press Pause");
+			Play.Until(() => Play.Screen<PauseMenu>() != null);
+			Play.Click("restartButton");
+			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && X < 2f, 300);
+			Assert.True(burst != null);
 			Play.Until(() => X > 50f, 1000);
 			Assert.Equal(5, GameManager.Singleton.NumCollections(Collection.Rarity.Common));
 			Assert.Equal(1, GameManager.Singleton.Spins);
