@@ -296,7 +296,7 @@ namespace Host
 			vanishing.damageOnImpact = false;
 		}
 
-		/// <summary>The boss fight: its trigger around the start, the Giant hovering over the hero with its eye beams, projectiles and debris, and the level end to WinBossMenu it continues to when it dies.</summary>
+		/// <summary>The boss fight: its trigger at 10, the Giant hovering over the hero with its eye beams, projectiles and debris, and the level end to WinBossMenu it continues to when it dies.</summary>
 		static void BossLevel(GameObject root, Player hero)
 		{
 			hero.health = 3;
@@ -325,7 +325,7 @@ namespace Host
 			Engine.BuildingAssets = false;
 			giant.projectilePrefab = shot.transform;
 			giant.debrisPrefab = debris.transform;
-			BossFight fight = RunnerLevels.Box(root, "bossFight", new Vector3(0, 1, 0), new Vector3(4, 6, 4), true).AddComponent<BossFight>();
+			BossFight fight = RunnerLevels.Box(root, "bossFight", new Vector3(10, 1, 0), new Vector3(4, 6, 4), true).AddComponent<BossFight>();
 			fight.boss = giant;
 		}
 

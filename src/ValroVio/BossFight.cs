@@ -29,9 +29,9 @@ namespace ValroVio {
 
 		void OnGameStart() {
 			activated = false;
-			// A game start clears the flag and starts the intro at once, not waiting for the
-			// trigger.
-			Activate();
+			// A game start clears the flag; the intro then waits for the player to reach the
+			// trigger, and starts at once only for a fight that has no trigger to reach.
+			if (collider == null) Activate();
 		}
 
 		public void OnTriggerEnter (Collider collider) {

@@ -12,6 +12,7 @@ namespace ValroVio.Tests
 			Play.StartToMainMenu(Play.NewData());
 			LevelManager.Singleton.LoadLevel("boss1");
 			Play.Until(() => GameManager.Singleton != null && GameManager.Singleton.State == GameManager.GameState.Paused && UnityEngine.Object.FindObjectOfType<Giant>() != null, 1500);
+			Assert.True(Player.Singleton.transform.position.x > 7f);
 			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 200);
 			return UnityEngine.Object.FindObjectOfType<Giant>();
 		}
