@@ -253,6 +253,10 @@ namespace ValroVio
 					newWeapon.cachedTransform.position = weapon.cachedTransform.position;
 					newWeapon.cachedTransform.rotation = weapon.cachedTransform.rotation;
 					
+					// A pooled pickup weapon still equipped goes back to the pool, as in
+					// EquipDefaultWeapon.
+					if(weapon != defaultWeapon)
+						PathologicalGames.PoolManager.Pools["effects"].Despawn(weapon.transform, true);
 					weapon = newWeapon;
 					weapon.owner = collider;
 					weapon.cachedTransform.parent = cachedTransform;

@@ -30,6 +30,8 @@ namespace ValroVio.Tests
 			Assert.True(hero.transform.position.x < 273f);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<Projectile>());
 			Play.Until(() => !crab.gameObject.activeInHierarchy, 100);
+			Play.Until(() => hero.transform.position.x > 263f, 200);
+			Assert.Single(hero.sidekick.GetComponentsInChildren<LaserWeapon>(true));
 			Assert.Empty(Play.Errors());
 		}
 	}
