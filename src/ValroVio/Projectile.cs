@@ -113,7 +113,7 @@ namespace ValroVio {
                                 OnDeath();
                                 return;
                             }
-                            if (homingTargetMovement != null) {
+                            if (homingTargetMovement != null && movement != null) {
                                 // Damping factor 1 - dt/targetLag: with dt 0.02 and lag 0.1, speed
                                 // keeps 80% each frame; a dt at or above targetLag zeroes or flips
                                 // it.

@@ -95,8 +95,7 @@ namespace ValroVio {
 
             if (isHoming) {
                 Projectile projectileScript = projectileInstance.GetComponent<Projectile>();
-                if (projectileScript != null) {
-                    // Player.Singleton is not null-checked here, unlike the range check above.
+                if (projectileScript != null && Player.Singleton != null) {
                     projectileScript.SetHomingTarget(Player.Singleton.transform);
                 }
             }
