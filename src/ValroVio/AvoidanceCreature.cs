@@ -35,11 +35,11 @@ namespace ValroVio
 			startRot = transform.rotation;
 			cachedTransform = transform;
 
-			if (renderer == null)
+			if (mainRenderer == null && renderer == null)
 			{
 				mainRenderer = GetComponentInChildren<Renderer>();
 			}
-			else
+			else if (mainRenderer == null)
 			{
 				mainRenderer = renderer;
 			}

@@ -26,11 +26,11 @@ namespace ValroVio
 		{
 			Invoke("Explode", lifetime);
 
-			if (renderer == null)
+			if (mainRenderer == null && renderer == null)
 			{
 				mainRenderer = GetComponentInChildren<Renderer>();
 			}
-			else
+			else if (mainRenderer == null)
 			{
 				mainRenderer = renderer;
 			}

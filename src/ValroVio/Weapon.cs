@@ -132,9 +132,8 @@ namespace ValroVio
 		public bool IsReadyToFire()
 		{
 			if (lastFire < fireDelay) return false;
-			// Readiness needs energy for every shot in the spread, e.g. 3 shots at 1 energy need
-			// 3.
-			if (shotEnergy < shotsPerFire*shotEnergyRequired) return false;
+			// Readiness needs the energy of one fire, which Fire takes whatever the shots per fire.
+			if (shotEnergy < shotEnergyRequired) return false;
 			return true;
 		}
 		
@@ -157,9 +156,8 @@ namespace ValroVio
 				{
 					if (movement != null) // for travel
 					{
-						// Offsets add up over the loop, so later shots in one fire can drift
-						// further out.
-						offset += 2.0f * (Random.value - 0.5f) * this.shotRadius;
+						// Each shot takes its own offset within the shot radius.
+						offset = 2.0f * (Random.value - 0.5f) * this.shotRadius;
 					}
 					else // for top-down
 					{
@@ -177,8 +175,7 @@ namespace ValroVio
 				}
 			}
 			
-			// Only one shot's cost is taken per fire, even though readiness checks the cost of
-			// every shot.
+			// The cost is taken once per fire, as readiness checks it.
 			shotEnergy -= shotEnergyRequired;
 			
 			if (spawnEffect != null)
