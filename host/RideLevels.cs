@@ -71,7 +71,7 @@ namespace Host
 			return pickup;
 		}
 
-		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, a bat at 120 the sidekick zaps, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255, a second laser pickup at 262 within the first's countdown and a crab at 275 in the laser's path.</summary>
+		/// <summary>Jetpack at 5, glider at 40, pogo stick at 70, a bat at 120 the sidekick zaps, gravity boots at 140 under a ceiling, shooter at 200 (the sidekick's blaster firing homing rockets at a drone at 215), a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255, a second laser pickup at 262 within the first's countdown and a crab at 275 in the laser's path.</summary>
 		static void Pickups(GameObject root, Player hero)
 		{
 			hero.jetpack = Ability<Jetpack>(hero, "jetpack");
@@ -109,6 +109,21 @@ namespace Host
 			hero.sidekick.groundAttackTrail = sidekick.GetComponent<LineRenderer>();
 			hero.sidekick.groundEffectPrefab = Asset("zapSpark", 0.2f, true);
 			hero.sidekick.groundImpactPrefab = Asset("zapImpact", 0.2f, true);
+			GameObject rocket = Asset("rocket", 0.5f, true);
+			Engine.BuildingAssets = true;
+			rocket.AddComponent<Rigidbody>().useGravity = false;
+			Projectile homing = rocket.AddComponent<Projectile>();
+			homing.movementTrajectory = Projectile.Movement.Homing;
+			homing.targetForce = 30f;
+			Engine.BuildingAssets = false;
+			hero.sidekick.weapon.projectilePrefab = rocket;
+			hero.sidekick.weapon.transform.rotation = Quaternion.LookRotation(Vector3.right);
+			hero.sidekick.weapon.owner = hero.collider;
+			Enemy drone = Ent<Enemy>(root, "drone", new Vector3(215, 4, 0), Vector3.one, true);
+			drone.moveBehavior = Enemy.MoveBehavior.Stationary;
+			drone.damageOnImpact = false;
+			drone.movement = drone.gameObject.AddComponent<SideScrollerMovement>();
+			((SideScrollerMovement)drone.movement).trackTransform = true;
 			Enemy bat = Ent<Enemy>(root, "zapBat", new Vector3(120, 5, 0), Vector3.one, true);
 			bat.moveBehavior = Enemy.MoveBehavior.Stationary;
 			bat.health = 3;

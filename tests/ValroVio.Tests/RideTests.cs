@@ -68,6 +68,7 @@ namespace ValroVio.Tests
 			Assert.True(hero.IsShooterActive && hero.sidekick.useAsSidearm);
 			Assert.True(Boot.RunUntil(() => !hero.IsShooterActive, 60));
 			Assert.False(hero.sidekick.useAsSidearm);
+			Assert.Null(GameObject.Find("drone"));
 
 			RunTo(221);
 			Assert.True(hero.IsGliderActive);
