@@ -71,7 +71,7 @@ namespace Host
 			return pickup;
 		}
 
-		/// <summary>Jetpack at 5 ended by a DeactivatePickup at 16, a second one at 24, glider at 40, pogo stick at 70, a bat at 120 the sidekick zaps, gravity boots at 140 under a ceiling, shooter at 200, a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255, a second laser pickup at 262 within the first's countdown and a crab at 275 in the laser's path.</summary>
+		/// <summary>Jetpack at 5 ended by a DeactivatePickup at 16, a second one at 24, glider at 40, pogo stick at 70, a bat at 120 the sidekick zaps, gravity boots at 140 under a ceiling, shooter at 200 (the sidekick's blaster firing homing rockets at a drone at 215), a second glider at 220 ended by a DeactivatePickup at 235, a weapon pickup at 250 giving the sidekick a laser, a second shooter at 255, a second laser pickup at 262 within the first's countdown and a crab at 275 in the laser's path.</summary>
 		static void Pickups(GameObject root, Player hero)
 		{
 			hero.jetpack = Ability<Jetpack>(hero, "jetpack");
@@ -111,6 +111,21 @@ namespace Host
 			hero.sidekick.groundAttackTrail = sidekick.GetComponent<LineRenderer>();
 			hero.sidekick.groundEffectPrefab = Asset("zapSpark", 0.2f, true);
 			hero.sidekick.groundImpactPrefab = Asset("zapImpact", 0.2f, true);
+			GameObject rocket = Asset("rocket", 0.5f, true);
+			Engine.BuildingAssets = true;
+			rocket.AddComponent<Rigidbody>().useGravity = false;
+			Projectile homing = rocket.AddComponent<Projectile>();
+			homing.movementTrajectory = Projectile.Movement.Homing;
+			homing.targetForce = 30f;
+			Engine.BuildingAssets = false;
+			hero.sidekick.weapon.projectilePrefab = rocket;
+			hero.sidekick.weapon.transform.rotation = Quaternion.LookRotation(Vector3.right);
+			hero.sidekick.weapon.owner = hero.collider;
+			Enemy drone = Ent<Enemy>(root, "drone", new Vector3(215, 4, 0), Vector3.one, true);
+			drone.moveBehavior = Enemy.MoveBehavior.Stationary;
+			drone.damageOnImpact = false;
+			drone.movement = drone.gameObject.AddComponent<SideScrollerMovement>();
+			((SideScrollerMovement)drone.movement).trackTransform = true;
 			Enemy bat = Ent<Enemy>(root, "zapBat", new Vector3(120, 5, 0), Vector3.one, true);
 			bat.moveBehavior = Enemy.MoveBehavior.Stationary;
 			bat.health = 3;
@@ -213,7 +228,7 @@ namespace Host
 			return go.AddComponent<T>();
 		}
 
-		/// <summary>Five bats at 10 to 48, a bounce apart, that pay a star each, a crab at 60 that hurts from the side and snaps its claw, splashing sand, as the hero nears, and one at 69 to land on, an obstacle at 80, a projectile spawner at 100 firing back along the floor, a bomb at 118 armed by a toggle trigger at 110 beside a crab, a vanishing platform over the pit at 135 to 141.</summary>
+		/// <summary>Five bats at 10 to 48, a bounce apart, that pay a star each (the first with a hidden death effect and a side one), an armed bat high over the start firing once a second while the hero is within 10, a crab at 60 that hurts from the side and snaps its claw, splashing sand, as the hero nears, and one at 69 to land on, an obstacle at 80, a projectile spawner at 100 firing back along the floor, a bomb at 118 armed by a toggle trigger at 110 beside a crab, a vanishing platform over the pit at 135 to 141.</summary>
 		static void Combat(GameObject root, Player hero)
 		{
 			hero.health = 5;
@@ -231,6 +246,21 @@ namespace Host
 				bat.triggerMultiplier = true;
 				bat.collectionPrefab = star;
 			}
+			Enemy firstBat = root.transform.Find("bat0").GetComponent<Enemy>();
+			firstBat.poolDestroyedPrefab = false;
+			firstBat.destroyedPrefab = Asset("batPuff", 1, true).transform;
+			firstBat.sideDestroyedPrefab = Asset("batBurst", 1, true).transform;
+			Enemy gunBat = Ent<Enemy>(root, "gunBat", new Vector3(5, 20, 0), Vector3.one, true);
+			gunBat.moveBehavior = Enemy.MoveBehavior.Stationary;
+			gunBat.shootBehavior = Enemy.ShootBehavior.AutoFire;
+			gunBat.shootProximity = 10f;
+			gunBat.shootDelay = 1f;
+			gunBat.weapon = Scenes.Child(gunBat.gameObject, "gun").AddComponent<Weapon>();
+			gunBat.weapon.projectilePrefab = Asset("shell", 0.5f, true);
+			Engine.BuildingAssets = true;
+			gunBat.weapon.projectilePrefab.AddComponent<Rigidbody>().useGravity = false;
+			gunBat.weapon.projectilePrefab.AddComponent<Projectile>();
+			Engine.BuildingAssets = false;
 			Enemy crab = Ent<Enemy>(root, "crab", new Vector3(60, 0.5f, 0), new Vector3(1, 1, 4), false);
 			crab.moveBehavior = Enemy.MoveBehavior.Stationary;
 			crab.damageOrientation = Vector3.left;
@@ -287,7 +317,7 @@ namespace Host
 			vanishing.damageOnImpact = false;
 		}
 
-		/// <summary>The boss fight: its trigger around the start, the Giant hovering over the hero with its eye beams, projectiles and debris, and the level end to WinBossMenu it continues to when it dies.</summary>
+		/// <summary>The boss fight: its trigger at 10, the Giant hovering over the hero with its eye beams, projectiles and debris, and the level end to WinBossMenu it continues to when it dies.</summary>
 		static void BossLevel(GameObject root, Player hero)
 		{
 			hero.health = 3;
@@ -316,7 +346,7 @@ namespace Host
 			Engine.BuildingAssets = false;
 			giant.projectilePrefab = shot.transform;
 			giant.debrisPrefab = debris.transform;
-			BossFight fight = RunnerLevels.Box(root, "bossFight", new Vector3(0, 1, 0), new Vector3(4, 6, 4), true).AddComponent<BossFight>();
+			BossFight fight = RunnerLevels.Box(root, "bossFight", new Vector3(10, 1, 0), new Vector3(4, 6, 4), true).AddComponent<BossFight>();
 			fight.boss = giant;
 		}
 

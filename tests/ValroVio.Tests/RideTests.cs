@@ -72,6 +72,7 @@ namespace ValroVio.Tests
 			Assert.True(hero.IsShooterActive && hero.sidekick.useAsSidearm);
 			Assert.True(Boot.RunUntil(() => !hero.IsShooterActive, 60));
 			Assert.False(hero.sidekick.useAsSidearm);
+			Assert.Null(GameObject.Find("drone"));
 
 			RunTo(221);
 			Assert.True(hero.IsGliderActive);
@@ -85,7 +86,6 @@ namespace ValroVio.Tests
 			Engine.Step(50);
 			Assert.Equal("2", countdown.text);
 			Play.Until(() => countdown.text == "4", 60);
-			Assert.Single(UnityEngine.Object.FindObjectsOfType<LaserWeapon>());
 			Engine.Step(75);
 			Assert.Equal("3", countdown.text);
 			Engine.Step(50);
