@@ -22,9 +22,7 @@ namespace ValroVio.Tests
 			Assert.Single(UnityEngine.Object.FindObjectsOfType<Projectile>(), p => p.name == "shell(Clone)");
 			GameObject burst = GameObject.Find("batBurst(Clone)");
 			Assert.NotNull(burst);
-			Play.Do("press Pause");
-			Play.Until(() => Play.Screen<PauseMenu>() != null);
-			Play.Click("restartButton");
+			Play.Restart();
 			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && X < 2f, 300);
 			Assert.True(burst != null);
 			Play.Until(() => X > 50f, 1000);

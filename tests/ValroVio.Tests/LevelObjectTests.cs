@@ -107,12 +107,10 @@ namespace ValroVio.Tests
 			Play.StartLevel("objects2");
 			int levelSplines = Splines;
 			Engine.Step(200);
-			Play.Do("press Pause");
-			Play.Click("restartButton");
+			Play.Restart();
 			Engine.Step(50);
 			Assert.Equal(levelSplines + 1, Splines);
-			Play.Do("press Pause");
-			Play.Click("restartButton");
+			Play.Restart();
 			Engine.Step(5);
 			Assert.Equal(levelSplines + 1, Splines);
 			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 300);

@@ -91,6 +91,14 @@ namespace ValroVio.Tests
 			return Player.Singleton;
 		}
 
+		/// <summary>Pauses the run and restarts the level from the pause menu.</summary>
+		public static void Restart()
+		{
+			Do("press Pause");
+			Until(() => Screen<PauseMenu>() != null);
+			Click("restartButton");
+		}
+
 		/// <summary>Runs until the hero has run past x.</summary>
 		public static void RunTo(float x)
 		{

@@ -138,8 +138,7 @@ namespace ValroVio.Tests
 	
 		static void Restart()
 		{
-			Device.Run("press Pause", TextWriter.Null);
-			Play.Click("restartButton");
+			Play.Restart();
 			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started, 600);
 		}
 

@@ -158,13 +158,9 @@ namespace ValroVio.Tests
 			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started && Player.Singleton.transform.position.x < 2);
 			Assert.Equal(1, LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts, "level1"));
 
-			Play.Do("press Pause");
-			Play.Until(() => Play.Screen<PauseMenu>() != null);
-			Play.Click("restartButton");
+			Play.Restart();
 			Engine.Step(75);
-			Play.Do("press Pause");
-			Play.Until(() => Play.Screen<PauseMenu>() != null);
-			Play.Click("restartButton");
+			Play.Restart();
 			Engine.Step(100);
 			Assert.NotEqual(GameManager.GameState.Started, GameManager.Singleton.State);
 			Play.Until(() => GameManager.Singleton.State == GameManager.GameState.Started);
