@@ -1,4 +1,4 @@
-namespace CodeStage.AdvanecedFPSCounter.Label
+namespace CodeStage.AdvancedFPSCounter.Label
 {
     /// <summary>
     /// Backed by a byte, so member values must stay within 0 to 255.
