@@ -9,8 +9,8 @@ public class TriangleWave : MonoBehaviour {
     }
 
 	public static float ValueAt(float x) {
-		// A triangle wave with period 1 and range [0, 1]. For example, ValueAt(0) = 1,
-		// ValueAt(0.25) = 0.5 and ValueAt(0.5) = 0.
+		// A triangle wave with period 1 and range [0, 1]. For example, ValueAt(0) = 0,
+		// ValueAt(0.25) = 0.5 and ValueAt(0.5) = 1.
 		return Mathf.Abs((x+ 0.5f - Mathf.Floor(x + 0.5f))*2f - 1f);
 	}
 	
