@@ -2339,7 +2339,7 @@ namespace ValroVio
                 powerupEffect.gameObject.renderer.enabled = false;
             }
 
-            this.Invoke("BlinkPowerupOn", 0.1f); ;
+            this.Invoke("BlinkPowerupOn", 0.1f);
         }
 
         void PlayAnimation(int animHash, float crossfadeSpeed = 0.25f)

@@ -49,7 +49,7 @@ namespace ValroVio
 		
 		void Awake ()
 		{
-			lineRenderer = (LineRenderer)GetComponent<LineRenderer>();
+			lineRenderer = GetComponent<LineRenderer>();
 			cachedTransform = transform;
 			
 			EventManager.OnGameStart += OnGameStart;
@@ -63,8 +63,7 @@ namespace ValroVio
 				
 				// x is a bend per degree, multiplied by the swing angle at draw time, so the rope
 				// bows more at wider angles and is straight at rest.
-				Vector3 pos = new Vector3(curvature * sin / 180.0f, -t * length, 0.0f);
-				segmentPositions[i] = pos;
+				segmentPositions[i] = new Vector3(curvature * sin / 180.0f, -t * length, 0.0f);
 			}
 		}
 
