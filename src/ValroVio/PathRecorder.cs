@@ -135,16 +135,16 @@ namespace ValroVio {
       positions.Add(t.position);
     }
     
-    private void ResetTo(int target) {
+    private void ResetTo(int index) {
       EndPathUpdate();
       if (positions.Count <= 0) {
         return;
       }
-      if (target < 0 || target >= positions.Count) {
+      if (index < 0 || index >= positions.Count) {
         return;
       }
       // Drops every sample from the given index to the end, including that index.
-      positions.RemoveRange(target, positions.Count - target);
+      positions.RemoveRange(index, positions.Count - index);
     }
     
     private void UpdateSpline() {

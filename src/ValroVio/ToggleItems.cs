@@ -52,12 +52,12 @@ namespace ValroVio
 				// Instances go under this object and start inactive; SwitchItem activates one at a
 				// time.
 				Transform itemInstance = Instantiate(itemPrefab, transform.position, transform.rotation) as Transform;
-				GameEnt playerTest = itemInstance.GetComponent<GameEnt>();
+				GameEnt itemEnt = itemInstance.GetComponent<GameEnt>();
 				
-				if(playerTest != null)
+				if(itemEnt != null)
 				{
 					// Flags spawned GameEnt items as runtime spawns.
-					playerTest.spawnedDuringRuntime = true;
+					itemEnt.spawnedDuringRuntime = true;
 				}
 				
 				itemInstance.parent = transform;				
