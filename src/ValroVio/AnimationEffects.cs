@@ -56,12 +56,12 @@ namespace ValroVio {
         {
             if (node != null)
             {
-                Transform go = PathologicalGames.PoolManager.Pools["effects"].Spawn(effect);
+                Transform instance = PathologicalGames.PoolManager.Pools["effects"].Spawn(effect);
                 // Despawn is scheduled 2 seconds after spawning, so every effect lasts at most
                 // that long.
-                PathologicalGames.PoolManager.Pools["effects"].Despawn(go, 2);
+                PathologicalGames.PoolManager.Pools["effects"].Despawn(instance, 2);
           
-                if (go == null)
+                if (instance == null)
                 {
                     return;
                 }
@@ -69,15 +69,15 @@ namespace ValroVio {
                 if (isParented)
                 {
                     // A parented effect follows the node as it moves.
-                    go.parent = node;
-                    go.localPosition = Vector3.zero;
+                    instance.parent = node;
+                    instance.localPosition = Vector3.zero;
                 }
                 else
                 {
                     // An unparented effect copies the node's pose once and then stays in place.
-                    go.parent = null;
-                    go.position = node.position;
-                    go.rotation = node.rotation;
+                    instance.parent = null;
+                    instance.position = node.position;
+                    instance.rotation = node.rotation;
                 }
             }
             else

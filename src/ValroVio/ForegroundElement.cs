@@ -136,11 +136,11 @@ namespace ValroVio {
 			// move object back to original position
 			cachedTransform.position = startPos + MultiplyX(backgroundOffset,startDir);
 			cachedTransform.rotation = startRotation;
-			Vector3 tempScale;
-			tempScale.x = backgroundStretch.x*startScale.x;
-			tempScale.y = backgroundStretch.y*startScale.y;
-			tempScale.z = backgroundStretch.z*startScale.z;
-			cachedTransform.localScale = tempScale;
+			Vector3 backgroundScale;
+			backgroundScale.x = backgroundStretch.x*startScale.x;
+			backgroundScale.y = backgroundStretch.y*startScale.y;
+			backgroundScale.z = backgroundStretch.z*startScale.z;
+			cachedTransform.localScale = backgroundScale;
 
 			// start tween transition
 			TweenPosition tween = TweenPosition.Begin(gameObject, backgroundDuration, startPos, true);
@@ -173,9 +173,9 @@ namespace ValroVio {
 			}
 		}
 
-		void SetForegroundModelActive(bool flag) {
+		void SetForegroundModelActive(bool active) {
 			// don't disable if object is the same as parent - code relies on ForegroundElement staying alive
-			if (foregroundModel != null && foregroundModel != gameObject) foregroundModel.SetActive(flag);
+			if (foregroundModel != null && foregroundModel != gameObject) foregroundModel.SetActive(active);
 		}
 
 		/// <summary>

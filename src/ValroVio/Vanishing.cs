@@ -65,13 +65,13 @@ namespace ValroVio
 		/// <summary>
 		/// Null state objects are skipped, so either visual may be left unassigned.
 		/// </summary>
-		private void ToggleTriggered (bool flag)
+		private void ToggleTriggered (bool triggered)
 		{
 			if (normalState != null) {
-				normalState.gameObject.SetActive (!flag);
+				normalState.gameObject.SetActive (!triggered);
 			}
 			if (triggeredState != null) {
-				triggeredState.gameObject.SetActive (flag);
+				triggeredState.gameObject.SetActive (triggered);
 			}
 		}
 

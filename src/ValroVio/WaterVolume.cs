@@ -27,10 +27,10 @@ namespace ValroVio
 			if (other.rigidbody != null && !other.rigidbody.isKinematic)
 			{
 				float vy = Mathf.Abs(other.rigidbody.velocity.y);
-				float p = other.rigidbody.mass * vy;
+				float momentum = other.rigidbody.mass * vy;
 				// Splashes only when vertical momentum exceeds 100, e.g. mass 10 falling at more
 				// than 10 units per second.
-				if (p > 100.0f)
+				if (momentum > 100.0f)
 				{
 					Vector3 point = this.collider.ClosestPointOnBounds(other.transform.position);
 					ShowSplashEffect(point);
@@ -49,8 +49,8 @@ namespace ValroVio
 			if (other.rigidbody != null && !other.rigidbody.isKinematic)
 			{
 				float vy = Mathf.Abs(other.rigidbody.velocity.y);
-				float p = other.rigidbody.mass * vy;
-				if (p > 100.0f)
+				float momentum = other.rigidbody.mass * vy;
+				if (momentum > 100.0f)
 				{
 					Vector3 point = this.collider.ClosestPointOnBounds(other.transform.position);
 					ShowSplashEffect(point);
