@@ -98,7 +98,7 @@ namespace ValroVio
 			// Steps the rotation across spinAngle in spinTurns steps, reversing each full pass;
 			// e.g. angle 90 and 3 turns gives 45, 15, -15 then mirrored. spinTurns must be above
 			// zero.
-			float angleDelta = spinAngle/(float)spinTurns;
+			float angleDelta = spinAngle/spinTurns;
 			int curRemainder = currentSpin%spinTurns;
 			float finalAngle = 0.5f*spinAngle - curRemainder*angleDelta;
 			

@@ -101,7 +101,7 @@ namespace ValroVio
                         {
                             // Moves the star column sideways along a sine of the overall progress,
                             // and then clamps it to the lane width.
-                            lastStarX += 0.25f * Mathf.Sin(50f * gapBetweenPrefabs * (float)totalGaps / splineLength);
+                            lastStarX += 0.25f * Mathf.Sin(50f * gapBetweenPrefabs * totalGaps / splineLength);
                             lastStarX = Mathf.Clamp(lastStarX, -1f, 1f);
 
                             // Caps the number of stars at the level's per-minigame amount.

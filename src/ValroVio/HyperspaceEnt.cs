@@ -25,7 +25,7 @@ namespace ValroVio
 		{
 			base.Awake();
 			
-			movement = (HyperspaceMovement)GetComponent<HyperspaceMovement>();
+			movement = GetComponent<HyperspaceMovement>();
 			
 			// The paired gate's collider is ignored so the two halves never push each other;
 			// otherGate must be assigned or Awake throws.

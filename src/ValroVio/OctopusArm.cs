@@ -44,7 +44,7 @@ namespace ValroVio
 				Vector3 up = Vector3.Cross(dir, octopus.cachedTransform.up);
 				// Segment i sits at fraction i/(segments-1) of the span beyond centerDistance;
 				// segments must be at least 2 or this divides by zero.
-				Vector3 local = (movement.Depth - centerDistance) * (float)i / (segments - 1f) * dir + offset * up;
+				Vector3 local = (movement.Depth - centerDistance) * i / (segments - 1f) * dir + offset * up;
 				Vector3 world = octopus.cachedTransform.position + local + centerDistance * dir;
 				lineRenderer.SetPosition(i, world);
 				if (weapon != null && i == segments - 1) {
