@@ -28,10 +28,10 @@ namespace ValroVio
 			float rightMost = maxLength - maxHorizontalOffset - 10f;
 			// Estimated cannon count from the mean gap, e.g. length 200 and gaps 5-10 give 180/7.5
 			// = 24.
-			int starsPerBlock = (int)(rightMost/((minHorizontalOffset+maxHorizontalOffset)/2f));
+			int cannonCount = (int)(rightMost/((minHorizontalOffset+maxHorizontalOffset)/2f));
 			// Integer division, so stars per gap round down and the total may fall short; zero
 			// cannons divides by zero.
-			int starsPerCounter = LevelManager.Singleton.StarsPerMinigame/starsPerBlock;
+			int starsPerCannon = LevelManager.Singleton.StarsPerMinigame/cannonCount;
 			int nStars = 0;
 			float x = 0f;
 			while (x < rightMost)
@@ -77,7 +77,7 @@ namespace ValroVio
 					dir = Vector3.right;
 					starStart = lastCannon.position.x*Vector3.right + 15f*dir;
 				}
-				for (int i = 0; i < starsPerCounter; i++)
+				for (int i = 0; i < starsPerCannon; i++)
 				{
 					if (nStars < LevelManager.Singleton.StarsPerMinigame)
 					{

@@ -118,7 +118,7 @@ namespace ValroVio
 		{
 			ClearEnts();
 
-			float depth = 0;
+			float offset = 0;
 			float dist = 0;
 			
 			for (int i = 0; i < layout.Length; i++)
@@ -127,12 +127,12 @@ namespace ValroVio
 				switch (c)
 				{
 				case ' ':
-					depth += offsetSpacing;
+					offset += offsetSpacing;
 					break;
 				case '\n':
 				// A CRLF pair counts as two rows, because each character adds distanceSpacing.
 				case '\r':
-					depth = 0;
+					offset = 0;
 					dist += distanceSpacing;
 					break;
 				default:
@@ -144,7 +144,7 @@ namespace ValroVio
 						
 						// The offset moves before placing, so the first member in a row sits at
 						// offsetSpacing, not zero.
-						depth += offsetSpacing;
+						offset += offsetSpacing;
 	
 						Transform entTr = PoolManager.Pools["ents"].Spawn(entPrefab.gameObject);
 						GameEnt entEnt = entTr.GetComponent<GameEnt>();		
@@ -157,7 +157,7 @@ namespace ValroVio
 						}
 
 						EntMovement ent = entTr.GetComponent<EntMovement>();						
-						ent.startOffset = depth;
+						ent.startOffset = offset;
 						ent.startDistance = dist;
 						ent.faceForward = faceForward;						
 						ent.SetFormation(this);

@@ -216,12 +216,12 @@ namespace ValroVio {
     }
 
     private void UpdateHover() {
-      float seconds = 0.5F;
+      float speed = 0.5F;
       float amount = 1F;
       hoverTime += Time.deltaTime;
       // Adds a sine offset along up each frame; the 0.5 factor gives one full cycle every 4
       // seconds.
-      cachedTransform.position += cachedTransform.up * Mathf.Sin(Mathf.PI * hoverTime * seconds) * amount;
+      cachedTransform.position += cachedTransform.up * Mathf.Sin(Mathf.PI * hoverTime * speed) * amount;
     }
     
     /// <summary>

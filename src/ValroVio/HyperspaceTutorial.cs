@@ -11,8 +11,8 @@ namespace ValroVio
 	{
 		void OnTriggerEnter (Collider otherCollider)
 		{
-			HyperspaceShip component = (HyperspaceShip)otherCollider.GetComponent(typeof(HyperspaceShip));
-			if (component != null) {
+			HyperspaceShip ship = (HyperspaceShip)otherCollider.GetComponent(typeof(HyperspaceShip));
+			if (ship != null) {
 				EventManager.TriggerHyperspaceTutorial();
 			}
 		}
