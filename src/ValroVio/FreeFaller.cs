@@ -52,9 +52,7 @@ namespace ValroVio
         {
             base.Update();
 
-            float tiltValue = 0f;
-
-            tiltValue = Input.acceleration.x;
+            float tiltValue = Input.acceleration.x;
 
             // Tilting right gives a positive acceleration x and moves the offset to the left. The
             // sensitivity is in units per second per unit of tilt.

@@ -368,8 +368,7 @@ namespace ValroVio {
         
         if (GUI.Button(new Rect(5, 130, 100, 20), "Auto Win")) {
           // Jumps to 95% of the spline parameter, near the end of the track.
-          float distance = hsMovement.spline.TFToDistance(0.95F);
-          movement.Distance = distance;
+          movement.Distance = hsMovement.spline.TFToDistance(0.95F);
         }
         
         if (GUI.Button(new Rect(5, 160, 100, 20), "Full Health")) {

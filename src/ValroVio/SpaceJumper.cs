@@ -47,9 +47,8 @@ namespace ValroVio {
       base.Update ();
       
       // Manipulate position using input.
-      float newDirection = 0;
       // Tilt is always used here; there is no keyboard fallback.
-      newDirection = Input.acceleration.x;
+      float newDirection = Input.acceleration.x;
       
       // Vertical velocity is kept so gravity and jumps still apply; horizontal comes only from
       // tilt.
