@@ -216,12 +216,12 @@ namespace ValroVio {
     }
 
     private void UpdateHover() {
-      float seconds = 0.5F;
+      float speed = 0.5F;
       float amount = 1F;
       hoverTime += Time.deltaTime;
       // Adds a sine offset along up each frame; the 0.5 factor gives one full cycle every 4
       // seconds.
-      cachedTransform.position += cachedTransform.up * Mathf.Sin(Mathf.PI * hoverTime * seconds) * amount;
+      cachedTransform.position += cachedTransform.up * Mathf.Sin(Mathf.PI * hoverTime * speed) * amount;
     }
     
     /// <summary>
@@ -368,8 +368,7 @@ namespace ValroVio {
         
         if (GUI.Button(new Rect(5, 130, 100, 20), "Auto Win")) {
           // Jumps to 95% of the spline parameter, near the end of the track.
-          float distance = hsMovement.spline.TFToDistance(0.95F);
-          movement.Distance = distance;
+          movement.Distance = hsMovement.spline.TFToDistance(0.95F);
         }
         
         if (GUI.Button(new Rect(5, 160, 100, 20), "Full Health")) {
