@@ -22,7 +22,7 @@ namespace ValroVio
         protected EntType entType;
 
         public EntType Type { get { return entType; } }
-        public Vector3 StartPos { get { return ks; } set { ks = value; } }
+        public Vector3 StartPos { get { return startPos; } set { startPos = value; } }
         public Quaternion StartRot { get { return startRot; } set { startRot = value; } }
 
         [Tooltip("entity health  -- damage it can take")]
@@ -102,7 +102,7 @@ namespace ValroVio
         public bool canTarget = true;
 
         //vectors
-        protected Vector3 ks;
+        protected Vector3 startPos;
         protected Quaternion startRot;
         protected Vector3 startScale;
 
@@ -306,7 +306,7 @@ namespace ValroVio
                 baseMaterial = mainRenderer.material;
             }
 
-            ks = cachedTransform.position;
+            startPos = cachedTransform.position;
             startRot = cachedTransform.rotation;
             startScale = cachedTransform.localScale;
             startHealth = health;
@@ -367,7 +367,7 @@ namespace ValroVio
                         // The tween values are offsets and factors relative to the captured start
                         // position and scale, so the tween's from and to values are relative, not
                         // world values.
-                        cachedTransform.position = ks + birthMove.value;
+                        cachedTransform.position = startPos + birthMove.value;
                     }
 
                     if(birthScale != null && birthScale.gameObject.activeSelf)
@@ -762,7 +762,7 @@ namespace ValroVio
                 collider.enabled = true;
             }
 
-            cachedTransform.position = ks;
+            cachedTransform.position = startPos;
 
             // A birth-tweened entity starts at the tween's from pose, so the later birth does not
             // snap the entity from its resting position.
@@ -770,7 +770,7 @@ namespace ValroVio
             {
                 if (birthMove != null)
                 {
-                    cachedTransform.position = ks + birthMove.from;
+                    cachedTransform.position = startPos + birthMove.from;
                 }
                 if (birthScale != null)
                 {

@@ -13,7 +13,7 @@ namespace ValroVio
 		public Transform rightEyeBeam;
 
 		Vector3 lastPlayerPos;
-		Vector3 startPos;
+		Vector3 playerStartPos;
 
 		AIState state;
 
@@ -28,8 +28,8 @@ namespace ValroVio
 
 			if (Player.Singleton != null)
 			{
-				startPos = Player.Singleton.cachedTransform.position;
-				lastPlayerPos = startPos;
+				playerStartPos = Player.Singleton.cachedTransform.position;
+				lastPlayerPos = playerStartPos;
 			}
 
 			StopLasers();
@@ -66,7 +66,7 @@ namespace ValroVio
 
 			if (Player.Singleton != null)
 			{
-				lastPlayerPos = startPos;
+				lastPlayerPos = playerStartPos;
 			}
 		}
 
