@@ -40,8 +40,8 @@ namespace ValroVio
 
 			if (IsMoving)
 			{
-				float cur_dt = spline.DistanceToTF(distance);
-				Vector2 spd = baseSpeed * spline.InterpolateUserValue(cur_dt, 0);
+				float currentTF = spline.DistanceToTF(distance);
+				Vector2 spd = baseSpeed * spline.InterpolateUserValue(currentTF, 0);
 
 				distance += Time.deltaTime * spd.x;
 				cachedTransform.position = spline.InterpolateByDistance(distance);

@@ -241,9 +241,9 @@ namespace ValroVio
                     {
                         diff *= -1f;
                     }
-                    float agl = Mathf.Abs(ent.movement.OffsetFrom(angle));
+                    float angleDiff = Mathf.Abs(ent.movement.OffsetFrom(angle));
                     
-                    if (diff >= minDistance && diff < nearest && agl <= maxAngle && ent.movement.Depth >= minSplineOffset && ent.movement.Depth < maxSplineOffset)
+                    if (diff >= minDistance && diff < nearest && angleDiff <= maxAngle && ent.movement.Depth >= minSplineOffset && ent.movement.Depth < maxSplineOffset)
                     {
                         nearest = diff;
                         result = ent;

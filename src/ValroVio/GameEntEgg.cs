@@ -73,13 +73,13 @@ namespace ValroVio
 			}
 		}
 
-		private void ToggleTriggered(bool flag)
+		private void ToggleTriggered(bool triggered)
 		{
 			if (normalState != null) {
-				normalState.gameObject.SetActive(!flag);
+				normalState.gameObject.SetActive(!triggered);
 			}
 			if (triggeredState != null) {
-				triggeredState.gameObject.SetActive(flag);
+				triggeredState.gameObject.SetActive(triggered);
 			}
 		}
 
@@ -116,12 +116,12 @@ namespace ValroVio
 			SetSpawnedAI(true);
 		}
 
-		private void SetSpawnedAI(bool flag)
+		private void SetSpawnedAI(bool aiEnabled)
 		{
 			if (spawnInstance != null) {
 				GameEnt ent = spawnInstance.GetComponent<GameEnt>();
 				if (ent != null) {
-					ent.enabled = flag;
+					ent.enabled = aiEnabled;
 				}
 			}
 		}

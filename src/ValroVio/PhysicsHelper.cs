@@ -11,9 +11,9 @@ namespace ValroVio {
     public static void AimAt(Transform t, Vector3 targetPosition, float lob = 1f, float maxSpeed = Mathf.Infinity) {
       // Speed is capped at maxSpeed while direction is kept, so a capped shot may fall short.
       var velocity = GetTrajectoryVelocity(t.position, targetPosition, lob, Physics.gravity);
-      var velocityDir = Vector3.Magnitude(velocity);
-      var clampedDir = velocity.normalized * Mathf.Min(velocityDir, maxSpeed);
-      t.rigidbody.velocity = clampedDir;
+      var speed = Vector3.Magnitude(velocity);
+      var clampedVelocity = velocity.normalized * Mathf.Min(speed, maxSpeed);
+      t.rigidbody.velocity = clampedVelocity;
     }
     
     /// <summary>

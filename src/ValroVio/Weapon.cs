@@ -148,7 +148,7 @@ namespace ValroVio
 			float offset = 0.0f;
 			// Fans the shots from -half to +half of shotsAngle, e.g. 3 shots at 60 degrees give
 			// -30, 0 and +30.
-			float shotsAngle = shotsPerFire > 1 ? -1.0f * this.shotsAngle * 0.5f : 0.0f;
+			float fanAngle = shotsPerFire > 1 ? -1.0f * this.shotsAngle * 0.5f : 0.0f;
 			for (int i = 0; i < shotsPerFire; ++i)
 			{
 				Vector3 pos = this.cachedTransform.position;
@@ -168,10 +168,10 @@ namespace ValroVio
 				}
 				
 				// The torque passed is four times the current fan angle.
-				firedObject = ShootProjectile(pos, movement, dir, offset, 4.0f * shotsAngle);
+				firedObject = ShootProjectile(pos, movement, dir, offset, 4.0f * fanAngle);
 				if (shotsPerFire > 1)
 				{
-					shotsAngle += this.shotsAngle / (float)(shotsPerFire - 1);
+					fanAngle += this.shotsAngle / (float)(shotsPerFire - 1);
 				}
 			}
 			

@@ -20,13 +20,13 @@ namespace ValroVio
 		public Weapon[] weapons = new Weapon[(int)Type.Count];
 		
 		// singleton for easier management
-		public static WeaponFactory wf = null;
-		public static WeaponFactory Singleton { get { return wf; } set { wf = value; } }
+		public static WeaponFactory factory = null;
+		public static WeaponFactory Singleton { get { return factory; } set { factory = value; } }
 		
 		public void Awake()
 		{
 			// The last WeaponFactory to wake becomes the singleton.
-			wf = this; // no need to set this in the scene!
+			factory = this; // no need to set this in the scene!
 			
 			// weapons start disabled and should be enabled only when used
 			for (int i = 0; i < weapons.Length; ++i)
@@ -43,7 +43,7 @@ namespace ValroVio
 		
 		void OnDestroy()
 		{
-			wf = null;
+			factory = null;
 		}
 	}
 }
