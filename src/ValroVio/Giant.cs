@@ -313,7 +313,7 @@ namespace ValroVio
 		/// </summary>
 		float Difficulty()
 		{
-			return (float)health/(float)maxHealth;
+			return (float)health/maxHealth;
 		}
 	}
 }

@@ -33,12 +33,9 @@ namespace ValroVio {
       // per frame delta
       var deltaPerFrame = timeDelta * timeDelta * gravity;
     
-      var f0 = targetPosition;  // final
-      var f1 = startingPosition;  // init
-      
       // Solves start + v*t + g*(t*t + t)/2 = target for a per-frame v, with t = lob * n frames;
       // lob is roughly the flight time in seconds.
-      var result = (f1 + ((timeScaledToProjectileFPS * timeScaledToProjectileFPS + timeScaledToProjectileFPS) * deltaPerFrame / 2) - f0) * -1 / timeScaledToProjectileFPS;
+      var result = (startingPosition + ((timeScaledToProjectileFPS * timeScaledToProjectileFPS + timeScaledToProjectileFPS) * deltaPerFrame / 2) - targetPosition) * -1 / timeScaledToProjectileFPS;
       
       // Converts the per-frame displacement into a per-second velocity.
       result /= timeDelta;      

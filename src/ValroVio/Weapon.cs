@@ -171,7 +171,7 @@ namespace ValroVio
 				firedObject = ShootProjectile(pos, movement, dir, offset, 4.0f * fanAngle);
 				if (shotsPerFire > 1)
 				{
-					fanAngle += this.shotsAngle / (float)(shotsPerFire - 1);
+					fanAngle += this.shotsAngle / (shotsPerFire - 1);
 				}
 			}
 			
