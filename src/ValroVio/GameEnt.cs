@@ -330,16 +330,16 @@ namespace ValroVio
         {
             if (ObjectPreloader.Singleton != null)
             {
-                ObjectPreloader.Singleton.Preload("effects", damagePrefab);
-                ObjectPreloader.Singleton.Preload("effects", collectionPrefab);
-                ObjectPreloader.Singleton.Preload("effects", sideDestroyedPrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, damagePrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, collectionPrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, sideDestroyedPrefab);
                 if (poolDestroyedPrefab)
                 {
-                    ObjectPreloader.Singleton.Preload("effects", destroyedPrefab);
+                    ObjectPreloader.Singleton.Preload(POOL_EFFECTS, destroyedPrefab);
                 }
-                ObjectPreloader.Singleton.Preload("effects", birthEffectPrefab);
-                ObjectPreloader.Singleton.Preload("effects", collectionPrefab);
-                ObjectPreloader.Singleton.Preload("effects", emotePrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, birthEffectPrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, collectionPrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, emotePrefab);
             }
         }
 
@@ -525,8 +525,8 @@ namespace ValroVio
 
             if (damagePrefab != null)
             {
-                var damageEffect = PoolManager.Pools["effects"].Spawn(damagePrefab, cachedTransform.position, cachedTransform.rotation);
-                PoolManager.Pools["effects"].Despawn(damageEffect, 2.0f);
+                var damageEffect = PoolManager.Pools[POOL_EFFECTS].Spawn(damagePrefab, cachedTransform.position, cachedTransform.rotation);
+                PoolManager.Pools[POOL_EFFECTS].Despawn(damageEffect, 2.0f);
             }
 
             if (damageMaterial != null)
@@ -637,8 +637,8 @@ namespace ValroVio
             // reward nothing.
             if (attacker != null && collectionPrefab != null)
             {
-                var collection = PoolManager.Pools["effects"].Spawn(collectionPrefab, cachedTransform.position, cachedTransform.rotation);
-                PoolManager.Pools["effects"].Despawn(collection, 2f);
+                var collection = PoolManager.Pools[POOL_EFFECTS].Spawn(collectionPrefab, cachedTransform.position, cachedTransform.rotation);
+                PoolManager.Pools[POOL_EFFECTS].Despawn(collection, 2f);
                 if (collection != null)
                 {
                     Collection c = collection.GetComponent<Collection>();
@@ -696,8 +696,8 @@ namespace ValroVio
         {
             if(birthEffectPrefab != null)
             {
-                var birthEffect = PoolManager.Pools["effects"].Spawn(birthEffectPrefab, cachedTransform.position, cachedTransform.rotation);
-                PoolManager.Pools["effects"].Despawn(birthEffect, 2.0f);
+                var birthEffect = PoolManager.Pools[POOL_EFFECTS].Spawn(birthEffectPrefab, cachedTransform.position, cachedTransform.rotation);
+                PoolManager.Pools[POOL_EFFECTS].Despawn(birthEffect, 2.0f);
             }
 
             if(birthEffectShake)
