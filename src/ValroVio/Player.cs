@@ -2372,9 +2372,9 @@ namespace ValroVio
 
                 if (sidekick != null)
                 {
-                    // The sidekick is given the same bool through its own trigger method, so its
+                    // The sidekick is given the same bool through its own SetAnimationState, so its
                     // animator stays in step.
-                    sidekick.SetAnimationTrigger(name, state);
+                    sidekick.SetAnimationState(name, state);
                 }
             }
         }

@@ -143,7 +143,7 @@ namespace ValroVio
 				anim.CrossFade(animHash, crossfadeSpeed);
 		}
 		
-		public void SetAnimationTrigger(string name, bool state)
+		public void SetAnimationState(string name, bool state)
 		{
 			if(anim != null)
 				anim.SetBool(name, state);		
