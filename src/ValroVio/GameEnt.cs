@@ -22,7 +22,7 @@ namespace ValroVio
         protected EntType entType;
 
         public EntType Type { get { return entType; } }
-        public Vector3 StartPos { get { return ks; } set { ks = value; } }
+        public Vector3 StartPos { get { return startPos; } set { startPos = value; } }
         public Quaternion StartRot { get { return startRot; } set { startRot = value; } }
 
         [Tooltip("entity health  -- damage it can take")]
@@ -102,7 +102,7 @@ namespace ValroVio
         public bool canTarget = true;
 
         //vectors
-        protected Vector3 ks;
+        protected Vector3 startPos;
         protected Quaternion startRot;
         protected Vector3 startScale;
 
@@ -241,9 +241,9 @@ namespace ValroVio
                     {
                         diff *= -1f;
                     }
-                    float agl = Mathf.Abs(ent.movement.OffsetFrom(angle));
+                    float angleDiff = Mathf.Abs(ent.movement.OffsetFrom(angle));
                     
-                    if (diff >= minDistance && diff < nearest && agl <= maxAngle && ent.movement.Depth >= minSplineOffset && ent.movement.Depth < maxSplineOffset)
+                    if (diff >= minDistance && diff < nearest && angleDiff <= maxAngle && ent.movement.Depth >= minSplineOffset && ent.movement.Depth < maxSplineOffset)
                     {
                         nearest = diff;
                         result = ent;
@@ -306,7 +306,7 @@ namespace ValroVio
                 baseMaterial = mainRenderer.material;
             }
 
-            ks = cachedTransform.position;
+            startPos = cachedTransform.position;
             startRot = cachedTransform.rotation;
             startScale = cachedTransform.localScale;
             startHealth = health;
@@ -330,16 +330,16 @@ namespace ValroVio
         {
             if (ObjectPreloader.Singleton != null)
             {
-                ObjectPreloader.Singleton.Preload("effects", damagePrefab);
-                ObjectPreloader.Singleton.Preload("effects", collectionPrefab);
-                ObjectPreloader.Singleton.Preload("effects", sideDestroyedPrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, damagePrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, collectionPrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, sideDestroyedPrefab);
                 if (poolDestroyedPrefab)
                 {
-                    ObjectPreloader.Singleton.Preload("effects", destroyedPrefab);
+                    ObjectPreloader.Singleton.Preload(POOL_EFFECTS, destroyedPrefab);
                 }
-                ObjectPreloader.Singleton.Preload("effects", birthEffectPrefab);
-                ObjectPreloader.Singleton.Preload("effects", collectionPrefab);
-                ObjectPreloader.Singleton.Preload("effects", emotePrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, birthEffectPrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, collectionPrefab);
+                ObjectPreloader.Singleton.Preload(POOL_EFFECTS, emotePrefab);
             }
         }
 
@@ -367,7 +367,7 @@ namespace ValroVio
                         // The tween values are offsets and factors relative to the captured start
                         // position and scale, so the tween's from and to values are relative, not
                         // world values.
-                        cachedTransform.position = ks + birthMove.value;
+                        cachedTransform.position = startPos + birthMove.value;
                     }
 
                     if(birthScale != null && birthScale.gameObject.activeSelf)
@@ -525,8 +525,8 @@ namespace ValroVio
 
             if (damagePrefab != null)
             {
-                var damageEffect = PoolManager.Pools["effects"].Spawn(damagePrefab, cachedTransform.position, cachedTransform.rotation);
-                PoolManager.Pools["effects"].Despawn(damageEffect, 2.0f);
+                var damageEffect = PoolManager.Pools[POOL_EFFECTS].Spawn(damagePrefab, cachedTransform.position, cachedTransform.rotation);
+                PoolManager.Pools[POOL_EFFECTS].Despawn(damageEffect, 2.0f);
             }
 
             if (damageMaterial != null)
@@ -637,8 +637,8 @@ namespace ValroVio
             // reward nothing.
             if (attacker != null && collectionPrefab != null)
             {
-                var collection = PoolManager.Pools["effects"].Spawn(collectionPrefab, cachedTransform.position, cachedTransform.rotation);
-                PoolManager.Pools["effects"].Despawn(collection, 2f);
+                var collection = PoolManager.Pools[POOL_EFFECTS].Spawn(collectionPrefab, cachedTransform.position, cachedTransform.rotation);
+                PoolManager.Pools[POOL_EFFECTS].Despawn(collection, 2f);
                 if (collection != null)
                 {
                     Collection c = collection.GetComponent<Collection>();
@@ -696,8 +696,8 @@ namespace ValroVio
         {
             if(birthEffectPrefab != null)
             {
-                var birthEffect = PoolManager.Pools["effects"].Spawn(birthEffectPrefab, cachedTransform.position, cachedTransform.rotation);
-                PoolManager.Pools["effects"].Despawn(birthEffect, 2.0f);
+                var birthEffect = PoolManager.Pools[POOL_EFFECTS].Spawn(birthEffectPrefab, cachedTransform.position, cachedTransform.rotation);
+                PoolManager.Pools[POOL_EFFECTS].Despawn(birthEffect, 2.0f);
             }
 
             if(birthEffectShake)
@@ -762,7 +762,7 @@ namespace ValroVio
                 collider.enabled = true;
             }
 
-            cachedTransform.position = ks;
+            cachedTransform.position = startPos;
 
             // A birth-tweened entity starts at the tween's from pose, so the later birth does not
             // snap the entity from its resting position.
@@ -770,7 +770,7 @@ namespace ValroVio
             {
                 if (birthMove != null)
                 {
-                    cachedTransform.position = ks + birthMove.from;
+                    cachedTransform.position = startPos + birthMove.from;
                 }
                 if (birthScale != null)
                 {
