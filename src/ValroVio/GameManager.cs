@@ -387,7 +387,7 @@ namespace ValroVio
 					cinematicTime += (Time.realtimeSinceStartup - lastRealtimeSinceStartup);
 					if(cinematicTime > cinematicDuration)
 					{
-						ExitCinematcMode();	
+						ExitCinematicMode();	
 					}
 					break;
 				default:
@@ -474,7 +474,7 @@ namespace ValroVio
 			{
 				// Leaves cinematic mode first so the cinematic timer cannot pull the game back out
 				// in the middle of the tutorial.
-				ExitCinematcMode();
+				ExitCinematicMode();
 				
 				StopCoroutine("ResetGameSpeed");
 				
@@ -648,7 +648,7 @@ namespace ValroVio
 			EventManager.TriggerEnteredCinematic(cinematicDuration);	
 		}
 		
-		public void ExitCinematcMode()
+		public void ExitCinematicMode()
 		{
 			state = GameState.Started;
 			// Resumes at the level's speed, not gameSpeed, so any slowdown in force is dropped.
