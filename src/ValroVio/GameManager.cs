@@ -377,8 +377,8 @@ namespace ValroVio
 			{
 				case GameState.Started:
 					// interpolate game speed
-					float a = gameSpeedTransitionSpeed * (Time.realtimeSinceStartup - lastRealtimeSinceStartup);
-					Time.timeScale = Mathf.Lerp(Time.timeScale, speedMultiplier * gameSpeed, a);
+					float blend = gameSpeedTransitionSpeed * (Time.realtimeSinceStartup - lastRealtimeSinceStartup);
+					Time.timeScale = Mathf.Lerp(Time.timeScale, speedMultiplier * gameSpeed, blend);
 					// deltaTime is scaled, so play time runs slower during slowdowns and stops
 					// while timeScale is zero.
 					playTime += Time.deltaTime;
@@ -1024,20 +1024,20 @@ namespace ValroVio
 			{
 				// Analytics value is whole seconds played, or the player's x position on runner
 				// starts, unless a value is passed in.
-				long v = (long)playTime;
+				long defaultValue = (long)playTime;
 				if(LevelManager.Singleton.IsRunnerStart)
 				{
 					float playerPosition = Player.Singleton.cachedTransform.position.x;
-					v = (long)playerPosition;
+					defaultValue = (long)playerPosition;
 				}
 				
-				long l = (value >= 0)?(long)value:v;
+				long eventValue = (value >= 0)?value:defaultValue;
 				
 				string lvl = (LevelManager.Singleton.IsDailyChallenge)?
 					"daily-challenge":LevelManager.Singleton.CurrentLevelIndex.ToString();
 				string lvlType = (LevelManager.Singleton.IsHyperspace)?
 					"hyperspace":"run";
-				AnalyticsManager.Singleton.LogEvent("level", lvlType + "-" + action, lvl, l);
+				AnalyticsManager.Singleton.LogEvent("level", lvlType + "-" + action, lvl, eventValue);
 			}
 		}
 		
@@ -1143,20 +1143,20 @@ namespace ValroVio
 			LevelManager.LevelMastery earnedMastery = LevelManager.LevelMastery.None;
 			if(LevelManager.Singleton.CurrentLevelIndex >= 0)
 			{
-				LevelDescription l = LevelManager.Singleton.GetLevelDescription(LevelManager.Singleton.CurrentLevelId);
-				if(l != null)
+				LevelDescription levelDescription = LevelManager.Singleton.GetLevelDescription(LevelManager.Singleton.CurrentLevelId);
+				if(levelDescription != null)
 				{
 					// Gold is checked first so the highest tier reached wins; with no level
 					// description mastery stays None.
-					if(l.goldStarRequirement <= stars)
+					if(levelDescription.goldStarRequirement <= stars)
 					{
 						earnedMastery = LevelManager.LevelMastery.Gold;
 					}
-					else if(l.silverStarRequirement <= stars)
+					else if(levelDescription.silverStarRequirement <= stars)
 					{
 						earnedMastery = LevelManager.LevelMastery.Silver;
 					}
-					else if(l.bronzeStarRequirement <= stars)
+					else if(levelDescription.bronzeStarRequirement <= stars)
 					{
 						earnedMastery = LevelManager.LevelMastery.Bronze;
 					}
@@ -1196,23 +1196,23 @@ namespace ValroVio
 		/// Hides or shows every kind of player object there is, so no object can still take damage
 		/// or act.
 		/// </summary>
-		void EnablePlayer(bool flag)
+		void EnablePlayer(bool enable)
 		{
 			if(ValroVio.Player.Singleton)
 			{
-				ValroVio.Player.Singleton.gameObject.SetActive(flag);
+				ValroVio.Player.Singleton.gameObject.SetActive(enable);
 			}
 			if(HyperspaceShip.Singleton)
 			{
-				HyperspaceShip.Singleton.gameObject.SetActive(flag);	
+				HyperspaceShip.Singleton.gameObject.SetActive(enable);	
 			}
 			if(FreeFaller.Singleton)
 			{
-				FreeFaller.Singleton.gameObject.SetActive(flag);	
+				FreeFaller.Singleton.gameObject.SetActive(enable);	
 			}
 			if(SpaceJumper.Singleton)
 			{
-				SpaceJumper.Singleton.gameObject.SetActive(flag);	
+				SpaceJumper.Singleton.gameObject.SetActive(enable);	
 			}
 		}
 		
@@ -1272,15 +1272,15 @@ namespace ValroVio
 				// multiplier, e.g. base 1 at multiplier 4 gives 4; the two are not multiplied.
 				amount = (useMultiplier)?Mathf.Max(amount, Multiplier):amount;
 				
-				int boost = collectable.boostAmount;
-				boost = (useMultiplier)?Mathf.Max(boost, Multiplier):boost;
+				int boostAmount = collectable.boostAmount;
+				boostAmount = (useMultiplier)?Mathf.Max(boostAmount, Multiplier):boostAmount;
 				
 				collections[(int)collectable.rarity] += amount;
 				if(collectable.rarity == Collection.Rarity.Common)
 				{
 					// Only common items add to new stars and boost energy.
 					newStars += amount;
-					BoostEnergy += boost;
+					BoostEnergy += boostAmount;
 				}
 				
 				EventManager.TriggerUpdatedCollection(collectable, amount);
