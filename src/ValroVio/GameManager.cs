@@ -608,7 +608,7 @@ namespace ValroVio
 				{
 					string levelName = LanguageManager.Instance.GetTextValue(levelDescription.displayName);
 					Everyplay.SetMetadata("level_name", levelName);
-					Everyplay.SetMetadata("score", collections[0]);
+					Everyplay.SetMetadata("score", collections[(int)Collection.Rarity.Common]);
 				}
 				else if(LevelManager.Singleton.IsDailyChallenge)
 				{
@@ -824,13 +824,13 @@ namespace ValroVio
 			EnablePlayer(false);
 			
 			// restore collections from checkpoint
-			for(int i = 0; i < 3; ++i)
+			for(int i = 0; i < checkpointCollections.Length; ++i)
 			{
 				collections[i] = checkpointCollections[i];
 			}
 			
 			// Stars earned before the checkpoint are counted again as new stars.
-			newStars = collections[0];
+			newStars = collections[(int)Collection.Rarity.Common];
 			
 			EventManager.TriggerPreGame();
 			
@@ -1172,7 +1172,7 @@ namespace ValroVio
 				// broadcast mastery
 				EventManager.TriggerMasteryEarned(earnedMastery);
 			}
-			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Lock, 2, string.Empty);
+			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Lock, (int)LevelManager.LevelState.Completed, string.Empty);
 			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Progress, 100, string.Empty);
 			
 			// newStars is cleared after payment so a later stats save cannot pay the same stars
