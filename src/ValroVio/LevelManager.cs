@@ -14,7 +14,7 @@ namespace ValroVio
 public class LevelManager : MonoBehaviour 
 {
 	private const string CommonCollectionSuffix = "common_collection";
-	private const string UnommonCollectionSuffix = "uncommon_collection";
+	private const string UncommonCollectionSuffix = "uncommon_collection";
 	private const string RareCollectionSuffix = "rare_collection";
 	private const string BestTimeSuffix = "besttime";
 	private const string StateSuffix = "state";
@@ -284,9 +284,9 @@ public class LevelManager : MonoBehaviour
 
 	public bool IsLastLevel()
 	{
-		int nextLevel = GetLevelIndex(currentLevelId);
+		int index = GetLevelIndex(currentLevelId);
 		// An unknown id gives -1 + 1 = 0, which counts as last only when there are no levels.
-		return (nextLevel + 1) >= levels.Length;
+		return (index + 1) >= levels.Length;
 	}
 	#endregion
 	
