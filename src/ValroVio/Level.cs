@@ -152,7 +152,7 @@ namespace ValroVio
 			// spawn screen effect
 			if(introEffectPrefab != null)
 			{
-				GameInterface gameInterface = FindObjectOfType<GameInterface>() as GameInterface;
+				GameInterface gameInterface = FindObjectOfType<GameInterface>();
 				if(gameInterface != null)
 				{
 					Camera uiCamera = gameInterface.uiCamera;
@@ -191,14 +191,14 @@ namespace ValroVio
 		Transform FindPlayerTransform()
 		{
 			// Falls back to the hyperspace ship when no Player is in the scene.
-			Player player = FindObjectOfType<Player>() as Player;
+			Player player = FindObjectOfType<Player>();
 			if(player != null)
 			{
 				return player.transform;
 			}
 			else
 			{
-				HyperspaceShip ship = FindObjectOfType<HyperspaceShip>() as HyperspaceShip;
+				HyperspaceShip ship = FindObjectOfType<HyperspaceShip>();
 				if(ship != null)
 				{
 					return ship.transform;

@@ -75,7 +75,7 @@ namespace ValroVio
 				}
 
 				if (preEffect != null) {
-					TweenPosition tween = (TweenPosition)preEffect.GetComponent<TweenPosition>();
+					TweenPosition tween = preEffect.GetComponent<TweenPosition>();
 					if (tween != null && tweenTarget != null) {
 						// Tweens the pre-effect from where the player vanished to tweenTarget in
 						// world coordinates.
