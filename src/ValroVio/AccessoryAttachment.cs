@@ -44,11 +44,11 @@ namespace ValroVio {
 			if (isPreview)
 				return;
 			
-			AccessoryBundle bun = AccessoriesManager.Singleton.GetEquippedAccessoryBundle();
-			if (bun != null) {
-				Accessory[] ass = bun.accessories;
-				if (ass != null) {
-					foreach (Accessory acc in ass) {
+			AccessoryBundle bundle = AccessoriesManager.Singleton.GetEquippedAccessoryBundle();
+			if (bundle != null) {
+				Accessory[] accessories = bundle.accessories;
+				if (accessories != null) {
+					foreach (Accessory acc in accessories) {
 						if (acc.type == type) {
 							ShowAccessory(acc);
 							// Only the first accessory of this slot's type is shown.

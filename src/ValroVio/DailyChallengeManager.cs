@@ -132,12 +132,12 @@ namespace ValroVio
 
 			for (int i = 0; i < this.rewards.Length; i++)
 			{
-				Reward desc = this.rewards[i];
+				Reward reward = this.rewards[i];
 				
 				// Includes every reward whose distance is reached, not just the newest.
-				if (distance >= desc.distance)
+				if (distance >= reward.distance)
 				{
-					ret.Add(desc);
+					ret.Add(reward);
 				}
 			}
 
@@ -150,13 +150,13 @@ namespace ValroVio
 
 			for (int i = 0; i < rewards.Count; i++)
 			{
-				Reward desc = rewards[i];
+				Reward reward = rewards[i];
 				// The earned flag keeps each reward to one payout per challenge.
-				if (desc.earned == false)
+				if (reward.earned == false)
 				{
-					desc.earned = true;
-					string currency = desc.type == Reward.RewardType.Gems ? "currency_gem" : "currency_star";
-					GameStore.Singleton.GiveItem(currency, desc.amount, "daily-challenge");
+					reward.earned = true;
+					string currency = reward.type == Reward.RewardType.Gems ? "currency_gem" : "currency_star";
+					GameStore.Singleton.GiveItem(currency, reward.amount, "daily-challenge");
 				}
 			}
 		}

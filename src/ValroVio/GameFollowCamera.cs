@@ -90,16 +90,16 @@ namespace ValroVio
 				tilt = tiltEffect.CurrentTilt;
 			}
 
-			float puffout = 0f;
+			float pullout = 0f;
 			// A hit sets lastPullout to 0; over one second the camera backs off along the target's
 			// back, peaking at pulloutDistance half way.
 			if (lastPullout < 1f)
 			{
 				lastPullout += Time.deltaTime;
-				puffout = pulloutDistance * Mathf.Sin(lastPullout * Mathf.PI);
+				pullout = pulloutDistance * Mathf.Sin(lastPullout * Mathf.PI);
 			}
 
-			Vector3 pos = Vector3.Lerp(cachedTransform.position, target.position - puffout*target.forward, Time.deltaTime*currentSpeed);
+			Vector3 pos = Vector3.Lerp(cachedTransform.position, target.position - pullout*target.forward, Time.deltaTime*currentSpeed);
 			Quaternion rot = Quaternion.Slerp(cachedTransform.rotation, target.rotation*tilt, Time.deltaTime*currentSpeed);
 			
 			if (shakeIntensity > 0)

@@ -333,8 +333,8 @@ public class RunnerCamera : MonoBehaviour
 			{
 				if(!curWall.alwaysMoveRight)
 				{
-					float dt = Vector3.Distance(target.position, lastTargetPos);
-					float dy = dt * Mathf.Sin(1.7453293f * curWall.cachedTransform.rotation.z);
+					float distance = Vector3.Distance(target.position, lastTargetPos);
+					float dy = distance * Mathf.Sin(1.7453293f * curWall.cachedTransform.rotation.z);
 					
 					fixedHeight += dy;
 				}
