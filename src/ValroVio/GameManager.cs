@@ -377,8 +377,8 @@ namespace ValroVio
 			{
 				case GameState.Started:
 					// interpolate game speed
-					float a = gameSpeedTransitionSpeed * (Time.realtimeSinceStartup - lastRealtimeSinceStartup);
-					Time.timeScale = Mathf.Lerp(Time.timeScale, speedMultiplier * gameSpeed, a);
+					float blend = gameSpeedTransitionSpeed * (Time.realtimeSinceStartup - lastRealtimeSinceStartup);
+					Time.timeScale = Mathf.Lerp(Time.timeScale, speedMultiplier * gameSpeed, blend);
 					// deltaTime is scaled, so play time runs slower during slowdowns and stops
 					// while timeScale is zero.
 					playTime += Time.deltaTime;
@@ -387,7 +387,7 @@ namespace ValroVio
 					cinematicTime += (Time.realtimeSinceStartup - lastRealtimeSinceStartup);
 					if(cinematicTime > cinematicDuration)
 					{
-						ExitCinematcMode();	
+						ExitCinematicMode();	
 					}
 					break;
 				default:
@@ -474,7 +474,7 @@ namespace ValroVio
 			{
 				// Leaves cinematic mode first so the cinematic timer cannot pull the game back out
 				// in the middle of the tutorial.
-				ExitCinematcMode();
+				ExitCinematicMode();
 				
 				StopCoroutine("ResetGameSpeed");
 				
@@ -608,7 +608,7 @@ namespace ValroVio
 				{
 					string levelName = LanguageManager.Instance.GetTextValue(levelDescription.displayName);
 					Everyplay.SetMetadata("level_name", levelName);
-					Everyplay.SetMetadata("score", collections[0]);
+					Everyplay.SetMetadata("score", collections[(int)Collection.Rarity.Common]);
 				}
 				else if(LevelManager.Singleton.IsDailyChallenge)
 				{
@@ -648,7 +648,7 @@ namespace ValroVio
 			EventManager.TriggerEnteredCinematic(cinematicDuration);	
 		}
 		
-		public void ExitCinematcMode()
+		public void ExitCinematicMode()
 		{
 			state = GameState.Started;
 			// Resumes at the level's speed, not gameSpeed, so any slowdown in force is dropped.
@@ -824,13 +824,13 @@ namespace ValroVio
 			EnablePlayer(false);
 			
 			// restore collections from checkpoint
-			for(int i = 0; i < 3; ++i)
+			for(int i = 0; i < checkpointCollections.Length; ++i)
 			{
 				collections[i] = checkpointCollections[i];
 			}
 			
 			// Stars earned before the checkpoint are counted again as new stars.
-			newStars = collections[0];
+			newStars = collections[(int)Collection.Rarity.Common];
 			
 			EventManager.TriggerPreGame();
 			
@@ -1024,20 +1024,20 @@ namespace ValroVio
 			{
 				// Analytics value is whole seconds played, or the player's x position on runner
 				// starts, unless a value is passed in.
-				long v = (long)playTime;
+				long defaultValue = (long)playTime;
 				if(LevelManager.Singleton.IsRunnerStart)
 				{
 					float playerPosition = Player.Singleton.cachedTransform.position.x;
-					v = (long)playerPosition;
+					defaultValue = (long)playerPosition;
 				}
 				
-				long l = (value >= 0)?(long)value:v;
+				long eventValue = (value >= 0)?value:defaultValue;
 				
 				string lvl = (LevelManager.Singleton.IsDailyChallenge)?
 					"daily-challenge":LevelManager.Singleton.CurrentLevelIndex.ToString();
 				string lvlType = (LevelManager.Singleton.IsHyperspace)?
 					"hyperspace":"run";
-				AnalyticsManager.Singleton.LogEvent("level", lvlType + "-" + action, lvl, l);
+				AnalyticsManager.Singleton.LogEvent("level", lvlType + "-" + action, lvl, eventValue);
 			}
 		}
 		
@@ -1143,20 +1143,20 @@ namespace ValroVio
 			LevelManager.LevelMastery earnedMastery = LevelManager.LevelMastery.None;
 			if(LevelManager.Singleton.CurrentLevelIndex >= 0)
 			{
-				LevelDescription l = LevelManager.Singleton.GetLevelDescription(LevelManager.Singleton.CurrentLevelId);
-				if(l != null)
+				LevelDescription levelDescription = LevelManager.Singleton.GetLevelDescription(LevelManager.Singleton.CurrentLevelId);
+				if(levelDescription != null)
 				{
 					// Gold is checked first so the highest tier reached wins; with no level
 					// description mastery stays None.
-					if(l.goldStarRequirement <= stars)
+					if(levelDescription.goldStarRequirement <= stars)
 					{
 						earnedMastery = LevelManager.LevelMastery.Gold;
 					}
-					else if(l.silverStarRequirement <= stars)
+					else if(levelDescription.silverStarRequirement <= stars)
 					{
 						earnedMastery = LevelManager.LevelMastery.Silver;
 					}
-					else if(l.bronzeStarRequirement <= stars)
+					else if(levelDescription.bronzeStarRequirement <= stars)
 					{
 						earnedMastery = LevelManager.LevelMastery.Bronze;
 					}
@@ -1172,7 +1172,7 @@ namespace ValroVio
 				// broadcast mastery
 				EventManager.TriggerMasteryEarned(earnedMastery);
 			}
-			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Lock, 2, string.Empty);
+			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Lock, (int)LevelManager.LevelState.Completed, string.Empty);
 			LevelManager.Singleton.SetStat(LevelManager.LevelMetric.Progress, 100, string.Empty);
 			
 			// newStars is cleared after payment so a later stats save cannot pay the same stars
@@ -1196,23 +1196,23 @@ namespace ValroVio
 		/// Hides or shows every kind of player object there is, so no object can still take damage
 		/// or act.
 		/// </summary>
-		void EnablePlayer(bool flag)
+		void EnablePlayer(bool enable)
 		{
 			if(ValroVio.Player.Singleton)
 			{
-				ValroVio.Player.Singleton.gameObject.SetActive(flag);
+				ValroVio.Player.Singleton.gameObject.SetActive(enable);
 			}
 			if(HyperspaceShip.Singleton)
 			{
-				HyperspaceShip.Singleton.gameObject.SetActive(flag);	
+				HyperspaceShip.Singleton.gameObject.SetActive(enable);	
 			}
 			if(FreeFaller.Singleton)
 			{
-				FreeFaller.Singleton.gameObject.SetActive(flag);	
+				FreeFaller.Singleton.gameObject.SetActive(enable);	
 			}
 			if(SpaceJumper.Singleton)
 			{
-				SpaceJumper.Singleton.gameObject.SetActive(flag);	
+				SpaceJumper.Singleton.gameObject.SetActive(enable);	
 			}
 		}
 		
@@ -1272,15 +1272,15 @@ namespace ValroVio
 				// multiplier, e.g. base 1 at multiplier 4 gives 4; the two are not multiplied.
 				amount = (useMultiplier)?Mathf.Max(amount, Multiplier):amount;
 				
-				int boost = collectable.boostAmount;
-				boost = (useMultiplier)?Mathf.Max(boost, Multiplier):boost;
+				int boostAmount = collectable.boostAmount;
+				boostAmount = (useMultiplier)?Mathf.Max(boostAmount, Multiplier):boostAmount;
 				
 				collections[(int)collectable.rarity] += amount;
 				if(collectable.rarity == Collection.Rarity.Common)
 				{
 					// Only common items add to new stars and boost energy.
 					newStars += amount;
-					BoostEnergy += boost;
+					BoostEnergy += boostAmount;
 				}
 				
 				EventManager.TriggerUpdatedCollection(collectable, amount);
