@@ -516,7 +516,7 @@ public class LevelManager : MonoBehaviour
 		get 
 		{
 			string nextLevel = Singleton.GetNextIncompleteLevelId();
-			// Also true when no level is unlocked: the null id maps to -1, so this is false then.
+			// False when no level is unlocked: the null id maps to -1.
 			return Singleton.GetLevelIndex(nextLevel) == 0;
 		}
 	}
