@@ -56,15 +56,15 @@ namespace ValroVio
         }
 
         // Primary method to show upgrades
-        public void ShowButton(bool flag)
+        public void ShowButton(bool show)
         {
             // isShown gates refreshes from OnEnable and balance changes.
-            isShown = flag;
-            buyButton.gameObject.SetActive(flag);
+            isShown = show;
+            buyButton.gameObject.SetActive(show);
             // maximized is shown and hidden together with the buy button.
-            maximized.gameObject.SetActive(flag);
+            maximized.gameObject.SetActive(show);
 
-            if(flag == true)
+            if(show == true)
             {
                 UpdateUpgradeLevel();
             }

@@ -502,25 +502,25 @@ namespace ValroVio
 			}
 		}
 
-		void EnableButtons(bool flag)
+		void EnableButtons(bool enable)
 		{
 			// In the tutorial the side controls stay hidden whatever the flag is.
 			if (!isTutorial)
 			{
-				settingsButton.gameObject.SetActive(flag);
+				settingsButton.gameObject.SetActive(enable);
 				
 				PageScrollView pageScrollView = GetComponentInChildren<PageScrollView>();
 				if (pageScrollView != null)
 				{
-					nextButton.gameObject.SetActive(flag && pageScrollView.HasNextPage());
-					prevButton.gameObject.SetActive(flag && pageScrollView.HasPrevPage());				
+					nextButton.gameObject.SetActive(enable && pageScrollView.HasNextPage());
+					prevButton.gameObject.SetActive(enable && pageScrollView.HasPrevPage());				
 				}
 
-				scoresButton.gameObject.SetActive(flag && IsRunnerLevel() && supportsScores);
-				achievementsButton.gameObject.SetActive(flag);
-				starterPackButton.gameObject.SetActive(flag && starterPackAvailable);
-				currencyBank.gameObject.SetActive(flag);
-				slider.gameObject.SetActive(flag);
+				scoresButton.gameObject.SetActive(enable && IsRunnerLevel() && supportsScores);
+				achievementsButton.gameObject.SetActive(enable);
+				starterPackButton.gameObject.SetActive(enable && starterPackAvailable);
+				currencyBank.gameObject.SetActive(enable);
+				slider.gameObject.SetActive(enable);
 			}
 
 			// enable buttons
@@ -529,7 +529,7 @@ namespace ValroVio
 				UIButton tweenButton = levelButtons[i].GetComponent<UIButton>();
 				if (tweenButton != null)
 				{
-					tweenButton.enabled = flag;
+					tweenButton.enabled = enable;
 				}
 
 				// disable built-in tweens
@@ -540,10 +540,10 @@ namespace ValroVio
 				}
 
 				// run custom tween
-				TweenAlpha.Begin(levelButtons[i].gameObject, 0.25f, flag ? 1 : 0);
+				TweenAlpha.Begin(levelButtons[i].gameObject, 0.25f, enable ? 1 : 0);
 
 				// Enable or disable LevelButton script
-				levelButtons[i].enabled = flag;
+				levelButtons[i].enabled = enable;
 			}
 		}
 

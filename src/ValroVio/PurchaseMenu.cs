@@ -63,10 +63,10 @@ namespace ValroVio {
 			EnableScreen(true);
 		}
 
-		void EnableScreen(bool flag)
+		void EnableScreen(bool enable)
 		{
-			purchaseBg.gameObject.SetActive (!flag);
-			ActivateScreen(flag);
+			purchaseBg.gameObject.SetActive (!enable);
+			ActivateScreen(enable);
 		}
 
 		void OnMarketPurchaseStarted(Soomla.Store.PurchasableVirtualItem pvi)

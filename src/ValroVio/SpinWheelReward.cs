@@ -25,12 +25,12 @@ namespace ValroVio {
       Activate(false);
     }
 
-    public void Activate(bool flag) {
+    public void Activate(bool active) {
       if(activeState != null) {
-        activeState.gameObject.SetActive(flag);
+        activeState.gameObject.SetActive(active);
       }
       if(inactiveState != null) { 
-        inactiveState.gameObject.SetActive(!flag);
+        inactiveState.gameObject.SetActive(!active);
       }
     }
 
