@@ -268,24 +268,24 @@ namespace ValroVio
 			}
 		}
 
-		private void OnMultiplier(int m, Transform t)
+		private void OnMultiplier(int multiplier, Transform target)
 		{
 			// Only multipliers above 1 count as a combo; the multiplier value is passed as the
 			// subtype.
-			if (m > 1)
+			if (multiplier > 1)
 			{
-				this.SetState(this.progress + 1, m);
+				this.SetState(this.progress + 1, multiplier);
 			}
 		}
 
-		private void OnEnemyKilled(Enemy e, GameEnt attacker)
+		private void OnEnemyKilled(Enemy enemy, GameEnt attacker)
 		{
-			if (e == null)
+			if (enemy == null)
 			{
 				return;
 			}
 
-			this.SetState(this.progress + 1, (int)e.subtype);
+			this.SetState(this.progress + 1, (int)enemy.subtype);
 		}
 
 		private void OnWarpShipKilled(WarpShip ship, GameEnt attacker)

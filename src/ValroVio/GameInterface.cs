@@ -306,15 +306,15 @@ namespace ValroVio
 			StartCoroutine(ShowTip(tapTip, 3));
 		}
 
-		void OnEnteredCannon(Cannon v)
+		void OnEnteredCannon(Cannon cannon)
 		{
-			if ( v != null && !v.autoFire )
+			if ( cannon != null && !cannon.autoFire )
 			{
 				StartCoroutine(ShowTip(tapTip, 3));
 			}
 		}
 
-		void OnExitedCannon(Cannon v)
+		void OnExitedCannon(Cannon cannon)
 		{
 			StopCoroutine("ShowTip");
 			tapTip.SetActive(false);
@@ -849,16 +849,16 @@ namespace ValroVio
 								// The star count is projected as the label value plus this pickup,
 								// since the label itself is only updated when the flying animation
 								// arrives.
-								int v = int.Parse(collectionLabel.text) + amount;
-								if ( ld.goldStarRequirement <= v )
+								int stars = int.Parse(collectionLabel.text) + amount;
+								if ( ld.goldStarRequirement <= stars )
 								{
 									mastery = LevelManager.LevelMastery.Gold;
 								}
-								else if ( ld.silverStarRequirement <= v )
+								else if ( ld.silverStarRequirement <= stars )
 								{
 									mastery = LevelManager.LevelMastery.Silver;
 								}
-								else if ( ld.bronzeStarRequirement <= v )
+								else if ( ld.bronzeStarRequirement <= stars )
 								{
 									mastery = LevelManager.LevelMastery.Bronze;
 								}
@@ -899,11 +899,11 @@ namespace ValroVio
 			{
 				if ( LevelManager.Singleton.IsRunnerStart ) 
 				{
-					string s = SmartLocalization.LanguageManager.Instance.GetTextValue("AttemptLabel");
+					string attemptText = SmartLocalization.LanguageManager.Instance.GetTextValue("AttemptLabel");
 					// Attempts is shown one-based: the first run reads as attempt 1.
-					int wave = LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts) + 1;
-					s = System.String.Format(s, wave);
-					attemptLabel.text = s;
+					int attempt = LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts) + 1;
+					attemptText = System.String.Format(attemptText, attempt);
+					attemptLabel.text = attemptText;
 					StartCoroutine("ShowAttempts");
 				}
 				else if ( LevelManager.Singleton.IsHyperspace && !LevelManager.Singleton.IsBossFight && !LevelManager.Singleton.IsCinematic )
@@ -1117,18 +1117,18 @@ namespace ValroVio
 		/// The multi-kill banner appears from 3 kills upward. A value of 0 or less slides it away,
 		/// and 1 to 2 leave it untouched.
 		/// </summary>
-		void OnKillStreak(int m)
+		void OnKillStreak(int streak)
 		{
 			TweenPosition tween = multiKill.GetComponent<TweenPosition>();
 			
-			if ( m <= 0 )
+			if ( streak <= 0 )
 			{
 				if ( tween != null )
 				{
 					tween.PlayReverse();
 				}
 			}
-			else if ( m >= 3 ) 
+			else if ( streak >= 3 ) 
 			{
 				multiKill.gameObject.SetActive(true);
 				if ( tween != null )
@@ -1137,17 +1137,17 @@ namespace ValroVio
 				}
 				
 				PlayTween(multiKillLabel.gameObject);
-				multiKillLabel.text = m + "X";
+				multiKillLabel.text = streak + "X";
 			}
 		}
 
-		void OnCombo(int m)
+		void OnCombo(int combo)
 		{
 			TweenPosition tween1 = comboCounter.GetComponent<TweenPosition>();
 			TweenPosition tween2 = comboTitle.GetComponent<TweenPosition>();
 			TweenPosition tween3 = superWeaponTitle.GetComponent<TweenPosition>();
 
-			if ( m <= 0 )
+			if ( combo <= 0 )
 			{
 				if ( tween1 != null )
 				{
@@ -1183,7 +1183,7 @@ namespace ValroVio
 				}
 
 				PlayTween(comboCounter.gameObject);
-				comboCounter.text = m.ToString();
+				comboCounter.text = combo.ToString();
 				comboCounter.gameObject.SetActive(true);
 
 				if ( !comboTitle.gameObject.activeSelf )
@@ -1247,12 +1247,12 @@ namespace ValroVio
 			}
 		}
 
-		void OnMultiplier(int m, Transform target)
+		void OnMultiplier(int multiplier, Transform target)
 		{
 			if ( multiplierHudTextPrefab == null )
 				return;
 			
-			if ( m > 1 )
+			if ( multiplier > 1 )
 			{
 				Transform t = PoolManager.Pools["ui"].Spawn(multiplierHudTextPrefab);
 				// The despawn is scheduled straight after the spawn, so the text lives 4 seconds
@@ -1272,7 +1272,7 @@ namespace ValroVio
 					fol.enabled = true;
 
 					HUDText textItem = t.GetComponent<HUDText>();
-					textItem.Add("x" + m, Color.white, 0.0f);
+					textItem.Add("x" + multiplier, Color.white, 0.0f);
 				}
 
 				if ( multiplierEffectPrefab != null )
@@ -1585,8 +1585,8 @@ namespace ValroVio
 
 			if ( startEffectPrefab != null )
 			{
-				Transform starEffectInstance = PoolManager.Pools["ui"].Spawn(startEffectPrefab, t.position, Quaternion.identity);
-				PoolManager.Pools["ui"].Despawn(starEffectInstance, 2.0f);
+				Transform startEffectInstance = PoolManager.Pools["ui"].Spawn(startEffectPrefab, t.position, Quaternion.identity);
+				PoolManager.Pools["ui"].Despawn(startEffectInstance, 2.0f);
 			}
 
 			while ( timeElapsed < duration )
@@ -1637,11 +1637,11 @@ namespace ValroVio
 			enableControls = enable;
 		}
 		
-		void OnEnteredVehicle(Vehicle v)
+		void OnEnteredVehicle(Vehicle vehicle)
 		{
 		}
 
-		void OnExitedVehicle(Vehicle v, bool isDestroyed)
+		void OnExitedVehicle(Vehicle vehicle, bool isDestroyed)
 		{
 		}
 		
@@ -1663,11 +1663,11 @@ namespace ValroVio
 			bossHealthBar.gameObject.SetActive(false);
 		}
 		
-		void OnBossHealthChanged(Boss b)
+		void OnBossHealthChanged(Boss boss)
 		{
-			// b.maxHealth must not be 0. The bar switches to the alarm colour at 25 health or
+			// boss.maxHealth must not be 0. The bar switches to the alarm colour at 25 health or
 			// less.
-			float f = (float)b.health / (float)b.maxHealth;
+			float healthFraction = (float)boss.health / (float)boss.maxHealth;
 
 			TweenColor tween = bossHealthBar.GetComponent<TweenColor>();
 			if ( tween != null )
@@ -1675,16 +1675,16 @@ namespace ValroVio
 				UIWidget widget = bossHealthBar.backgroundWidget;
 				if ( widget != null )
 				{
-					widget.color =  b.health <= 25 ? tween.to : tween.from;
+					widget.color =  boss.health <= 25 ? tween.to : tween.from;
 				}
 			}
 
-			if ( f < bossHealthBar.value )
+			if ( healthFraction < bossHealthBar.value )
 			{
 				PlayTween(bossIcon.gameObject);
 			}
 
-			bossHealthBar.value = f;
+			bossHealthBar.value = healthFraction;
 		}
 				
 		void OnBoost() 
