@@ -128,14 +128,14 @@ namespace ValroVio
 				// cleared afterwards.
 				if (couldBeSwipe) 
 				{
-					float deltaTime = Time.time - startTime;
+					float swipeTime = Time.time - startTime;
                     Vector3 delta = Input.mousePosition - startPos;
-                    float delta2 = Mathf.Abs(isVertical ? delta.y : delta.x);
+                    float swipeDistance = Mathf.Abs(isVertical ? delta.y : delta.x);
 					// Both bounds are strict. Example: 20 px in 0.3 s counts, but a duration of
 					// exactly maxSwipeTime does not.
-					if (deltaTime < maxSwipeTime && delta2 > minSwipeDist) 
+					if (swipeTime < maxSwipeTime && swipeDistance > minSwipeDist) 
 					{
-                        // delta2 > minSwipeDist guarantees a nonzero axis delta here, so one
+                        // swipeDistance > minSwipeDist guarantees a nonzero axis delta here, so one
                         // branch always sets lastSwipe.
                         float direction = Mathf.Sign(isVertical ? delta.y : delta.x);
 						if (direction > 0.0f) 
@@ -160,8 +160,8 @@ namespace ValroVio
 		/// </summary>
 		private bool InSwipeRange() 
 		{
-			Vector3 starting = Input.mousePosition;
-			return starting.x >= topLeft.x && starting.y <= topLeft.y && starting.x <= bottomRight.x && starting.y >= bottomRight.y;
+			Vector3 pointer = Input.mousePosition;
+			return pointer.x >= topLeft.x && pointer.y <= topLeft.y && pointer.x <= bottomRight.x && pointer.y >= bottomRight.y;
 		}
 	}
 }
