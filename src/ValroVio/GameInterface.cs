@@ -670,8 +670,7 @@ namespace ValroVio
 			}
 
 			// For example, current 30 and max 40 gives a bar of 0.75; overfill clamps to 1.
-			float f = Mathf.Clamp01((float)current / (float)max);
-			boostEnergyBar.ValueF = f;
+			boostEnergyBar.ValueF = Mathf.Clamp01((float)current / (float)max);
 
 			UpdateBoostControlVisibility();
 		}
@@ -1046,8 +1045,7 @@ namespace ValroVio
 
 			if ( LevelManager.Singleton.IsRunnerStart ) 
 			{
-				LevelProgressBar lpb = levelProgressBar.GetComponent<LevelProgressBar>();
-				lpb.AnimateCurrentCheckpoint();
+				levelProgressBar.GetComponent<LevelProgressBar>().AnimateCurrentCheckpoint();
 
 				StartCoroutine(ShowWidget(levelProgressBar, 0));
 			}
@@ -1691,8 +1689,7 @@ namespace ValroVio
 		{
 			if ( GameManager.Singleton != null )
 			{
-				Powerup.PowerupType p = GameManager.Singleton.Boost;
-				EventManager.TriggerPowerup(p);
+				EventManager.TriggerPowerup(GameManager.Singleton.Boost);
 			}
 		}
 		

@@ -12,8 +12,7 @@ namespace ValroVio
 			if (Application.HasProLicense())
 			{
 				// asynchronously load the level
-				AsyncOperation async = Application.LoadLevelAdditiveAsync("LevelSelectMenu");
-				yield return async;
+				yield return Application.LoadLevelAdditiveAsync("LevelSelectMenu");
 			}
 			else
 			{
