@@ -22,7 +22,7 @@ namespace ValroVio
             try {
                 VirtualCurrencyPack currencyPack = GetCurrencyPack(packageIndex);
 			
-                PurchaseWithMarket pm = ((PurchasableVirtualItem)currencyPack).PurchaseType as PurchaseWithMarket;
+                PurchaseWithMarket pm = currencyPack.PurchaseType as PurchaseWithMarket;
                 if (pm != null)
                 {
                     // An empty localized price falls back to "$" and the raw price.
@@ -45,7 +45,7 @@ namespace ValroVio
                 {
                     VirtualCurrencyPack baseHardCurrency = GetCurrencyPack(0);
                     int baseHardCurrencyAmount = baseHardCurrency.CurrencyAmount;
-                    double baseHardCurrencyPrice = ((PurchaseWithMarket)((PurchasableVirtualItem)baseHardCurrency).PurchaseType).MarketItem.Price;
+                    double baseHardCurrencyPrice = ((PurchaseWithMarket)baseHardCurrency.PurchaseType).MarketItem.Price;
 
                     // Bonus compares against pack 0 of the same list. With pack 0 at 100 for 1.00
                     // and this pack at 550 for 5.00: real value 5.50, bonus 0.50, (int)9.09 = 9%.

@@ -20,7 +20,7 @@ namespace ValroVio
                 int currAmount = currencyPack.CurrencyAmount;
 
                 // Get the amount of gems needed to buy the currency
-                double price = ((Soomla.Store.PurchaseWithVirtualItem)((Soomla.Store.PurchasableVirtualItem)currencyPack).PurchaseType).Amount;
+                double price = ((Soomla.Store.PurchaseWithVirtualItem)currencyPack.PurchaseType).Amount;
 
                 priceLabel.text = price.ToString();
                 amountLabel.text = currAmount.ToString();
