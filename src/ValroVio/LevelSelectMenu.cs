@@ -526,17 +526,17 @@ namespace ValroVio
 			// enable buttons
 			for (int i = 0; i < levelButtons.Length; ++i)
 			{
-				UIButton tweenButton = levelButtons[i].GetComponent<UIButton>();
-				if (tweenButton != null)
+				UIButton button = levelButtons[i].GetComponent<UIButton>();
+				if (button != null)
 				{
-					tweenButton.enabled = enable;
+					button.enabled = enable;
 				}
 
 				// disable built-in tweens
-				TweenAlpha[] tween = levelButtons[i].GetComponents<TweenAlpha>();
-				for (int j = 0; j < tween.Length; ++j)
+				TweenAlpha[] tweens = levelButtons[i].GetComponents<TweenAlpha>();
+				for (int j = 0; j < tweens.Length; ++j)
 				{
-					tween[j].enabled = false;
+					tweens[j].enabled = false;
 				}
 
 				// run custom tween

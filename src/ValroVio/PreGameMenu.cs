@@ -62,7 +62,7 @@ namespace ValroVio {
 			EventDelegate.Add (playButton.onClick, OnPlay);
 			EventDelegate.Add (shieldButton.onClick, OnShield);
 			EventDelegate.Add (magnetButton.onClick, OnMagnet);
-			EventDelegate.Add (slowMotionButton.onClick, OnBoots);
+			EventDelegate.Add (slowMotionButton.onClick, OnSlowMotion);
 			EventDelegate.Add (shieldInfoButton.onClick, OnShieldInfo);
 			EventDelegate.Add (magnetInfoButton.onClick, OnMagnetInfo);
 			EventDelegate.Add (slowMotionInfoButton.onClick, OnSlowMotionInfo);
@@ -168,7 +168,7 @@ namespace ValroVio {
 			BoostSelected(magnetButton, Powerup.PowerupType.Magnet);
 		}
 		
-		void OnBoots() {
+		void OnSlowMotion() {
 			if(isTutorial) {
 				return;
 			}

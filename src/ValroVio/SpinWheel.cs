@@ -30,7 +30,7 @@ namespace ValroVio {
     private bool beginStop = false;
     private bool isWarmup = false;
 
-    private float lastSpin = 0f;
+    private float spinTime = 0f;
 
     private SpinWheelReward currentReward;
 
@@ -43,10 +43,10 @@ namespace ValroVio {
 
     void Update() {
       if(startedSpin && !beginStop) {
-        lastSpin += Time.deltaTime;
+        spinTime += Time.deltaTime;
         // Stopping is only considered half a second after the spin starts, so the spin cannot end
         // before the wheel has moved.
-        if (lastSpin > 0.5f) {
+        if (spinTime > 0.5f) {
           if (currentReward != null) {
             float dist = Vector3.Distance(currentReward.transform.position, transform.position);
             if(dist < 0.25f) {
@@ -154,7 +154,7 @@ namespace ValroVio {
       }
 
       startedSpin = true;
-      lastSpin = 0f;
+      spinTime = 0f;
       isWarmup = false;
       spinButton.gameObject.SetActive(false);
     }
