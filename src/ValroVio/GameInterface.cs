@@ -1141,25 +1141,25 @@ namespace ValroVio
 
 		void OnCombo(int combo)
 		{
-			TweenPosition tween1 = comboCounter.GetComponent<TweenPosition>();
-			TweenPosition tween2 = comboTitle.GetComponent<TweenPosition>();
-			TweenPosition tween3 = superWeaponTitle.GetComponent<TweenPosition>();
+			TweenPosition counterTween = comboCounter.GetComponent<TweenPosition>();
+			TweenPosition comboTitleTween = comboTitle.GetComponent<TweenPosition>();
+			TweenPosition superWeaponTween = superWeaponTitle.GetComponent<TweenPosition>();
 
 			if ( combo <= 0 )
 			{
-				if ( tween1 != null )
+				if ( counterTween != null )
 				{
-					tween1.PlayReverse();
+					counterTween.PlayReverse();
 				}
 
-				if ( tween2 != null )
+				if ( comboTitleTween != null )
 				{
-					tween2.PlayReverse();
+					comboTitleTween.PlayReverse();
 				}
 
-				if ( tween3 != null )
+				if ( superWeaponTween != null )
 				{
-					tween3.PlayReverse();
+					superWeaponTween.PlayReverse();
 				}
 
 				// A full bar is kept when the combo breaks, so an earned super weapon is not lost.
@@ -1170,14 +1170,14 @@ namespace ValroVio
 			}
 			else
 			{
-				if ( tween1 != null )
+				if ( counterTween != null )
 				{
-					tween1.PlayForward();
+					counterTween.PlayForward();
 				}
 
-				if ( tween2 != null )
+				if ( comboTitleTween != null )
 				{
-					tween2.PlayForward();
+					comboTitleTween.PlayForward();
 				}
 
 				PlayTween(comboCounter.gameObject);
@@ -1193,11 +1193,11 @@ namespace ValroVio
 					hyperspaceComboEnergyBar.ValueF = (float)GameManager.Singleton.Combo / (float)GameManager.Singleton.comboBonus;
 				}
 
-				if ( tween3 != null )
+				if ( superWeaponTween != null )
 				{
 					// The combo title stays hidden while the super-weapon title is sliding in or
 					// fully shown.
-					bool showingSuperWeapon = superWeaponTitle.gameObject.activeSelf && (tween3.direction == AnimationOrTween.Direction.Forward || tween3.value == tween3.to);
+					bool showingSuperWeapon = superWeaponTitle.gameObject.activeSelf && (superWeaponTween.direction == AnimationOrTween.Direction.Forward || superWeaponTween.value == superWeaponTween.to);
 					comboTitle.gameObject.SetActive(!showingSuperWeapon);
 				}
 			}
@@ -1231,17 +1231,17 @@ namespace ValroVio
 			PlayTween(superWeaponTitle.gameObject);
 			superWeaponTitle.gameObject.SetActive(true);
 
-			TweenPosition tween1 = superWeaponTitle.GetComponent<TweenPosition>();
-			if ( tween1 != null )
+			TweenPosition superWeaponTween = superWeaponTitle.GetComponent<TweenPosition>();
+			if ( superWeaponTween != null )
 			{
-				tween1.PlayForward();
-				tween1.ResetToBeginning();
+				superWeaponTween.PlayForward();
+				superWeaponTween.ResetToBeginning();
 			}
 
-			TweenPosition tween2 = comboTitle.GetComponent<TweenPosition>();
-			if ( tween2 != null )
+			TweenPosition comboTitleTween = comboTitle.GetComponent<TweenPosition>();
+			if ( comboTitleTween != null )
 			{
-				tween2.ResetToBeginning();
+				comboTitleTween.ResetToBeginning();
 			}
 		}
 
@@ -1444,13 +1444,13 @@ namespace ValroVio
 
 			widget.alpha = 1;
 			widget.cachedTransform.localScale = Vector3.zero;
-			var st1 = TweenScale.Begin(widget.gameObject, 1, Vector3.one);
-			st1.method = UITweener.Method.BounceIn;
+			var scaleIn = TweenScale.Begin(widget.gameObject, 1, Vector3.one);
+			scaleIn.method = UITweener.Method.BounceIn;
 
 			yield return new WaitForSeconds(1.5f);
 
-			var st2 = TweenScale.Begin(widget.gameObject, 1, Vector3.zero);
-			st2.method = UITweener.Method.BounceOut;
+			var scaleOut = TweenScale.Begin(widget.gameObject, 1, Vector3.zero);
+			scaleOut.method = UITweener.Method.BounceOut;
 		}
 
 
