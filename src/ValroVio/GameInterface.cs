@@ -306,15 +306,15 @@ namespace ValroVio
 			StartCoroutine(ShowTip(tapTip, 3));
 		}
 
-		void OnEnteredCannon(Cannon v)
+		void OnEnteredCannon(Cannon cannon)
 		{
-			if ( v != null && !v.autoFire )
+			if ( cannon != null && !cannon.autoFire )
 			{
 				StartCoroutine(ShowTip(tapTip, 3));
 			}
 		}
 
-		void OnExitedCannon(Cannon v)
+		void OnExitedCannon(Cannon cannon)
 		{
 			StopCoroutine("ShowTip");
 			tapTip.SetActive(false);
@@ -670,8 +670,7 @@ namespace ValroVio
 			}
 
 			// For example, current 30 and max 40 gives a bar of 0.75; overfill clamps to 1.
-			float f = Mathf.Clamp01((float)current / (float)max);
-			boostEnergyBar.ValueF = f;
+			boostEnergyBar.ValueF = Mathf.Clamp01((float)current / (float)max);
 
 			UpdateBoostControlVisibility();
 		}
@@ -849,16 +848,16 @@ namespace ValroVio
 								// The star count is projected as the label value plus this pickup,
 								// since the label itself is only updated when the flying animation
 								// arrives.
-								int v = int.Parse(collectionLabel.text) + amount;
-								if ( ld.goldStarRequirement <= v )
+								int stars = int.Parse(collectionLabel.text) + amount;
+								if ( ld.goldStarRequirement <= stars )
 								{
 									mastery = LevelManager.LevelMastery.Gold;
 								}
-								else if ( ld.silverStarRequirement <= v )
+								else if ( ld.silverStarRequirement <= stars )
 								{
 									mastery = LevelManager.LevelMastery.Silver;
 								}
-								else if ( ld.bronzeStarRequirement <= v )
+								else if ( ld.bronzeStarRequirement <= stars )
 								{
 									mastery = LevelManager.LevelMastery.Bronze;
 								}
@@ -899,11 +898,11 @@ namespace ValroVio
 			{
 				if ( LevelManager.Singleton.IsRunnerStart ) 
 				{
-					string s = SmartLocalization.LanguageManager.Instance.GetTextValue("AttemptLabel");
+					string attemptText = SmartLocalization.LanguageManager.Instance.GetTextValue("AttemptLabel");
 					// Attempts is shown one-based: the first run reads as attempt 1.
-					int wave = LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts) + 1;
-					s = System.String.Format(s, wave);
-					attemptLabel.text = s;
+					int attempt = LevelManager.Singleton.GetStat(LevelManager.LevelMetric.Attempts) + 1;
+					attemptText = System.String.Format(attemptText, attempt);
+					attemptLabel.text = attemptText;
 					StartCoroutine("ShowAttempts");
 				}
 				else if ( LevelManager.Singleton.IsHyperspace && !LevelManager.Singleton.IsBossFight && !LevelManager.Singleton.IsCinematic )
@@ -1046,8 +1045,7 @@ namespace ValroVio
 
 			if ( LevelManager.Singleton.IsRunnerStart ) 
 			{
-				LevelProgressBar lpb = levelProgressBar.GetComponent<LevelProgressBar>();
-				lpb.AnimateCurrentCheckpoint();
+				levelProgressBar.GetComponent<LevelProgressBar>().AnimateCurrentCheckpoint();
 
 				StartCoroutine(ShowWidget(levelProgressBar, 0));
 			}
@@ -1117,18 +1115,18 @@ namespace ValroVio
 		/// The multi-kill banner appears from 3 kills upward. A value of 0 or less slides it away,
 		/// and 1 to 2 leave it untouched.
 		/// </summary>
-		void OnKillStreak(int m)
+		void OnKillStreak(int streak)
 		{
 			TweenPosition tween = multiKill.GetComponent<TweenPosition>();
 			
-			if ( m <= 0 )
+			if ( streak <= 0 )
 			{
 				if ( tween != null )
 				{
 					tween.PlayReverse();
 				}
 			}
-			else if ( m >= 3 ) 
+			else if ( streak >= 3 ) 
 			{
 				multiKill.gameObject.SetActive(true);
 				if ( tween != null )
@@ -1137,31 +1135,31 @@ namespace ValroVio
 				}
 				
 				PlayTween(multiKillLabel.gameObject);
-				multiKillLabel.text = m + "X";
+				multiKillLabel.text = streak + "X";
 			}
 		}
 
-		void OnCombo(int m)
+		void OnCombo(int combo)
 		{
-			TweenPosition tween1 = comboCounter.GetComponent<TweenPosition>();
-			TweenPosition tween2 = comboTitle.GetComponent<TweenPosition>();
-			TweenPosition tween3 = superWeaponTitle.GetComponent<TweenPosition>();
+			TweenPosition counterTween = comboCounter.GetComponent<TweenPosition>();
+			TweenPosition comboTitleTween = comboTitle.GetComponent<TweenPosition>();
+			TweenPosition superWeaponTween = superWeaponTitle.GetComponent<TweenPosition>();
 
-			if ( m <= 0 )
+			if ( combo <= 0 )
 			{
-				if ( tween1 != null )
+				if ( counterTween != null )
 				{
-					tween1.PlayReverse();
+					counterTween.PlayReverse();
 				}
 
-				if ( tween2 != null )
+				if ( comboTitleTween != null )
 				{
-					tween2.PlayReverse();
+					comboTitleTween.PlayReverse();
 				}
 
-				if ( tween3 != null )
+				if ( superWeaponTween != null )
 				{
-					tween3.PlayReverse();
+					superWeaponTween.PlayReverse();
 				}
 
 				// A full bar is kept when the combo breaks, so an earned super weapon is not lost.
@@ -1172,18 +1170,18 @@ namespace ValroVio
 			}
 			else
 			{
-				if ( tween1 != null )
+				if ( counterTween != null )
 				{
-					tween1.PlayForward();
+					counterTween.PlayForward();
 				}
 
-				if ( tween2 != null )
+				if ( comboTitleTween != null )
 				{
-					tween2.PlayForward();
+					comboTitleTween.PlayForward();
 				}
 
 				PlayTween(comboCounter.gameObject);
-				comboCounter.text = m.ToString();
+				comboCounter.text = combo.ToString();
 				comboCounter.gameObject.SetActive(true);
 
 				if ( !comboTitle.gameObject.activeSelf )
@@ -1195,11 +1193,11 @@ namespace ValroVio
 					hyperspaceComboEnergyBar.ValueF = (float)GameManager.Singleton.Combo / (float)GameManager.Singleton.comboBonus;
 				}
 
-				if ( tween3 != null )
+				if ( superWeaponTween != null )
 				{
 					// The combo title stays hidden while the super-weapon title is sliding in or
 					// fully shown.
-					bool showingSuperWeapon = superWeaponTitle.gameObject.activeSelf && (tween3.direction == AnimationOrTween.Direction.Forward || tween3.value == tween3.to);
+					bool showingSuperWeapon = superWeaponTitle.gameObject.activeSelf && (superWeaponTween.direction == AnimationOrTween.Direction.Forward || superWeaponTween.value == superWeaponTween.to);
 					comboTitle.gameObject.SetActive(!showingSuperWeapon);
 				}
 			}
@@ -1233,26 +1231,26 @@ namespace ValroVio
 			PlayTween(superWeaponTitle.gameObject);
 			superWeaponTitle.gameObject.SetActive(true);
 
-			TweenPosition tween1 = superWeaponTitle.GetComponent<TweenPosition>();
-			if ( tween1 != null )
+			TweenPosition superWeaponTween = superWeaponTitle.GetComponent<TweenPosition>();
+			if ( superWeaponTween != null )
 			{
-				tween1.PlayForward();
-				tween1.ResetToBeginning();
+				superWeaponTween.PlayForward();
+				superWeaponTween.ResetToBeginning();
 			}
 
-			TweenPosition tween2 = comboTitle.GetComponent<TweenPosition>();
-			if ( tween2 != null )
+			TweenPosition comboTitleTween = comboTitle.GetComponent<TweenPosition>();
+			if ( comboTitleTween != null )
 			{
-				tween2.ResetToBeginning();
+				comboTitleTween.ResetToBeginning();
 			}
 		}
 
-		void OnMultiplier(int m, Transform target)
+		void OnMultiplier(int multiplier, Transform target)
 		{
 			if ( multiplierHudTextPrefab == null )
 				return;
 			
-			if ( m > 1 )
+			if ( multiplier > 1 )
 			{
 				Transform t = PoolManager.Pools["ui"].Spawn(multiplierHudTextPrefab);
 				// The despawn is scheduled straight after the spawn, so the text lives 4 seconds
@@ -1272,7 +1270,7 @@ namespace ValroVio
 					fol.enabled = true;
 
 					HUDText textItem = t.GetComponent<HUDText>();
-					textItem.Add("x" + m, Color.white, 0.0f);
+					textItem.Add("x" + multiplier, Color.white, 0.0f);
 				}
 
 				if ( multiplierEffectPrefab != null )
@@ -1446,13 +1444,13 @@ namespace ValroVio
 
 			widget.alpha = 1;
 			widget.cachedTransform.localScale = Vector3.zero;
-			var st1 = TweenScale.Begin(widget.gameObject, 1, Vector3.one);
-			st1.method = UITweener.Method.BounceIn;
+			var scaleIn = TweenScale.Begin(widget.gameObject, 1, Vector3.one);
+			scaleIn.method = UITweener.Method.BounceIn;
 
 			yield return new WaitForSeconds(1.5f);
 
-			var st2 = TweenScale.Begin(widget.gameObject, 1, Vector3.zero);
-			st2.method = UITweener.Method.BounceOut;
+			var scaleOut = TweenScale.Begin(widget.gameObject, 1, Vector3.zero);
+			scaleOut.method = UITweener.Method.BounceOut;
 		}
 
 
@@ -1585,8 +1583,8 @@ namespace ValroVio
 
 			if ( startEffectPrefab != null )
 			{
-				Transform starEffectInstance = PoolManager.Pools["ui"].Spawn(startEffectPrefab, t.position, Quaternion.identity);
-				PoolManager.Pools["ui"].Despawn(starEffectInstance, 2.0f);
+				Transform startEffectInstance = PoolManager.Pools["ui"].Spawn(startEffectPrefab, t.position, Quaternion.identity);
+				PoolManager.Pools["ui"].Despawn(startEffectInstance, 2.0f);
 			}
 
 			while ( timeElapsed < duration )
@@ -1637,11 +1635,11 @@ namespace ValroVio
 			enableControls = enable;
 		}
 		
-		void OnEnteredVehicle(Vehicle v)
+		void OnEnteredVehicle(Vehicle vehicle)
 		{
 		}
 
-		void OnExitedVehicle(Vehicle v, bool isDestroyed)
+		void OnExitedVehicle(Vehicle vehicle, bool isDestroyed)
 		{
 		}
 		
@@ -1663,11 +1661,11 @@ namespace ValroVio
 			bossHealthBar.gameObject.SetActive(false);
 		}
 		
-		void OnBossHealthChanged(Boss b)
+		void OnBossHealthChanged(Boss boss)
 		{
-			// b.maxHealth must not be 0. The bar switches to the alarm colour at 25 health or
+			// boss.maxHealth must not be 0. The bar switches to the alarm colour at 25 health or
 			// less.
-			float f = (float)b.health / (float)b.maxHealth;
+			float healthFraction = (float)boss.health / (float)boss.maxHealth;
 
 			TweenColor tween = bossHealthBar.GetComponent<TweenColor>();
 			if ( tween != null )
@@ -1675,24 +1673,23 @@ namespace ValroVio
 				UIWidget widget = bossHealthBar.backgroundWidget;
 				if ( widget != null )
 				{
-					widget.color =  b.health <= 25 ? tween.to : tween.from;
+					widget.color =  boss.health <= 25 ? tween.to : tween.from;
 				}
 			}
 
-			if ( f < bossHealthBar.value )
+			if ( healthFraction < bossHealthBar.value )
 			{
 				PlayTween(bossIcon.gameObject);
 			}
 
-			bossHealthBar.value = f;
+			bossHealthBar.value = healthFraction;
 		}
 				
 		void OnBoost() 
 		{
 			if ( GameManager.Singleton != null )
 			{
-				Powerup.PowerupType p = GameManager.Singleton.Boost;
-				EventManager.TriggerPowerup(p);
+				EventManager.TriggerPowerup(GameManager.Singleton.Boost);
 			}
 		}
 		

@@ -502,48 +502,48 @@ namespace ValroVio
 			}
 		}
 
-		void EnableButtons(bool flag)
+		void EnableButtons(bool enable)
 		{
 			// In the tutorial the side controls stay hidden whatever the flag is.
 			if (!isTutorial)
 			{
-				settingsButton.gameObject.SetActive(flag);
+				settingsButton.gameObject.SetActive(enable);
 				
 				PageScrollView pageScrollView = GetComponentInChildren<PageScrollView>();
 				if (pageScrollView != null)
 				{
-					nextButton.gameObject.SetActive(flag && pageScrollView.HasNextPage());
-					prevButton.gameObject.SetActive(flag && pageScrollView.HasPrevPage());				
+					nextButton.gameObject.SetActive(enable && pageScrollView.HasNextPage());
+					prevButton.gameObject.SetActive(enable && pageScrollView.HasPrevPage());				
 				}
 
-				scoresButton.gameObject.SetActive(flag && IsRunnerLevel() && supportsScores);
-				achievementsButton.gameObject.SetActive(flag);
-				starterPackButton.gameObject.SetActive(flag && starterPackAvailable);
-				currencyBank.gameObject.SetActive(flag);
-				slider.gameObject.SetActive(flag);
+				scoresButton.gameObject.SetActive(enable && IsRunnerLevel() && supportsScores);
+				achievementsButton.gameObject.SetActive(enable);
+				starterPackButton.gameObject.SetActive(enable && starterPackAvailable);
+				currencyBank.gameObject.SetActive(enable);
+				slider.gameObject.SetActive(enable);
 			}
 
 			// enable buttons
 			for (int i = 0; i < levelButtons.Length; ++i)
 			{
-				UIButton tweenButton = levelButtons[i].GetComponent<UIButton>();
-				if (tweenButton != null)
+				UIButton button = levelButtons[i].GetComponent<UIButton>();
+				if (button != null)
 				{
-					tweenButton.enabled = flag;
+					button.enabled = enable;
 				}
 
 				// disable built-in tweens
-				TweenAlpha[] tween = levelButtons[i].GetComponents<TweenAlpha>();
-				for (int j = 0; j < tween.Length; ++j)
+				TweenAlpha[] tweens = levelButtons[i].GetComponents<TweenAlpha>();
+				for (int j = 0; j < tweens.Length; ++j)
 				{
-					tween[j].enabled = false;
+					tweens[j].enabled = false;
 				}
 
 				// run custom tween
-				TweenAlpha.Begin(levelButtons[i].gameObject, 0.25f, flag ? 1 : 0);
+				TweenAlpha.Begin(levelButtons[i].gameObject, 0.25f, enable ? 1 : 0);
 
 				// Enable or disable LevelButton script
-				levelButtons[i].enabled = flag;
+				levelButtons[i].enabled = enable;
 			}
 		}
 
