@@ -12,7 +12,8 @@ namespace ValroVio
 			if (Application.HasProLicense())
 			{
 				// asynchronously load the level
-				yield return Application.LoadLevelAdditiveAsync("LevelSelectMenu");
+				AsyncOperation async = Application.LoadLevelAdditiveAsync("LevelSelectMenu");
+				yield return async;
 			}
 			else
 			{
