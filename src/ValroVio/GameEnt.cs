@@ -916,23 +916,23 @@ namespace ValroVio
             return null;
         }
 
-        protected virtual void Show(bool flag)
+        protected virtual void Show(bool visible)
         {
             // Skips the work when the entity is already in the requested state. Without a renderer
             // it always counts as visible, so Show(true) does nothing.
-            if (IsVisible == flag)
+            if (IsVisible == visible)
             {
                 return;
             }
 
             if (mainRenderer != null)
             {
-                mainRenderer.enabled = flag;
+                mainRenderer.enabled = visible;
             }
 
             if (collider != null)
             {
-                collider.enabled = flag;
+                collider.enabled = visible;
             }
         }
 

@@ -326,18 +326,18 @@ namespace ValroVio
 			}
 		}
 
-		protected override void Show(bool flag)
+		protected override void Show(bool visible)
 		{
-			base.Show(flag);
+			base.Show(visible);
 
 			if (anim != null)
 			{
-				anim.gameObject.SetActive(flag);
+				anim.gameObject.SetActive(visible);
 			}
 
 			if (collider != null)
 			{
-				collider.enabled = flag;
+				collider.enabled = visible;
 			}
 		}
 

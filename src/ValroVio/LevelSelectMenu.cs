@@ -504,7 +504,7 @@ namespace ValroVio
 
 		void EnableButtons(bool enable)
 		{
-			// In the tutorial the side controls stay hidden whatever the flag is.
+			// In the tutorial the side controls stay hidden either way.
 			if (!isTutorial)
 			{
 				settingsButton.gameObject.SetActive(enable);
